@@ -1,0 +1,43 @@
+using System.Windows;
+using System.Windows.Controls;
+using ORG.AvgMaker.CommonUI;
+using ORG.AvgMaker.CommonUI.Root;
+using ORG.AvgMaker.DataStructure;
+
+namespace AvgMaker_Editor_WPF.Dialog
+{
+    /// <summary>
+    /// ChangeMaxinumWindow.xaml 的交互逻辑
+    /// </summary>
+    public partial class ChangeMaxinumWindow : BaseWindow
+    {
+        /// <summary>
+        /// Stays 0 unless OK is clicked, so read it only when DialogResult is true.
+        /// </summary>
+        public int ChangedCount = 0;
+        public ChangeMaxinumWindow(int currentCount)
+        {
+            InitializeComponent();
+            // Clamp the start value into the spinner's range; with MaxValue 100, a current count
+            // of 250 shows as 100.
+            this.MaxUpDown.Value = (currentCount > this.MaxUpDown.MaxValue) ? this.MaxUpDown.MaxValue : ((currentCount < this.MaxUpDown.MinValue) ? this.MaxUpDown.MinValue : currentCount);
+        }
+
+        private void SureBtn_Click(object sender, RoutedEventArgs e)
+        {
+            this.ChangedCount = (int)this.MaxUpDown.Value;
+            this.DialogResult = true;
+        }
+
+        private void CnacelBtn_Click(object sender, RoutedEventArgs e)
+        {
+            this.DialogResult = false;
+        }
+
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            this.MaxUpDown.Focus();
+            this.LblTitle = LangClass.GetResourceByKey("__maxinum_count_title__");
+        }
+    }
+}

@@ -1,0 +1,60 @@
+using System.Windows;
+using System.Windows.Controls;
+
+using ORG.AvgMaker.DataStructure;
+using ORG.AvgMaker.EventEdit.Base;
+using ORG.AvgMaker.DataStructure.GlobalObject;
+using ORG.AvgMaker.DataStructure.Constants;
+using ORG.MessageBox;
+using ORG.AvgMaker.CommonUI;
+using ORG.AvgMaker.CommonUI.Root;
+using ORG.AvgMaker.DataStructure.Manager;
+
+namespace AvgMaker_Editor_WPF.Dialog
+{
+    public partial class MapEdit : BaseWindow
+    {
+        /// <summary>
+        /// The map is edited in place through DataContext bindings. Changes to MapName reach
+        /// mapNode on every keystroke, even if the dialog is cancelled.
+        /// </summary>
+        private MapNode mapNode;
+        private string title = "";
+        /// <summary>
+        /// This is true only when OK closed the dialog with a non-empty name. Callers must check it
+        /// before accepting the edit.
+        /// </summary>
+        public bool IsOk = false;
+        public MapEdit(MapNode mapN,string t)
+        {
+            InitializeComponent();
+            mapNode = mapN;
+            title = t;
+
+        }
+        private void Init()
+        {
+            this.DataContext = mapNode;
+            LblTitle = title;
+        }
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            Init();
+        }
+
+        private void btnNo_Click(object sender, RoutedEventArgs e)
+        {
+            
+            this.Close();
+        }
+
+        private void btnYes_Click(object sender, RoutedEventArgs e)
+        {
+            // With an empty name, OK does nothing and the dialog stays open.
+            if (txtMapName.Text.Length <= 0 || txtMapName.Text=="")
+                return;
+            IsOk = true; 
+            this.Close();
+        }
+    }
+}
