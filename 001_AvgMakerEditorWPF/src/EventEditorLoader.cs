@@ -1,6 +1,6 @@
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.EventClass;
-using ORG.AvgMaker.EventEdit.Base.CoreClass;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.EventClass;
+using MELSAREL.AvgMaker.EventEdit.Base.CoreClass;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -439,7 +439,7 @@ namespace AvgMaker_Editor_WPF
                         Root.MakeClass_New.AddRecord(new Root.RecordItem(Root.GetVar.GetMapID(),
                             tempEventBefor, tempEvent, Root.RecordType.UpdateEvent, selectedIndex, Root.TempVar.MainForm.eventList.listHard.GetSelectIndex()));
                         Root.TempVar.MainForm.Focus();
-                        ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.allListHard = Root.TempVar.MainForm.eventList.listHard.allListHard;
+                        MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.allListHard = Root.TempVar.MainForm.eventList.listHard.allListHard;
                     }
                     else
                     {

@@ -1,9 +1,9 @@
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.AvgMaker.EventEdit.Base;
-using ORG.MessageBox;
-using ORG.OSS;
-using ORG.User;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.EventEdit.Base;
+using MELSAREL.MessageBox;
+using MELSAREL.OSS;
+using MELSAREL.User;
 using BrineLin;
 using System;
 using System.Collections;

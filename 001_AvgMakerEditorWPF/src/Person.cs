@@ -1,4 +1,4 @@
-using ORG.AvgMaker.DataStructure.Str;
+using MELSAREL.AvgMaker.DataStructure.Str;
 
 namespace AvgMaker_Editor_WPF
 {

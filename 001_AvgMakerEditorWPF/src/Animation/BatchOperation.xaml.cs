@@ -6,8 +6,8 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using ORG.AvgMaker.CommonUI.Root;
-using ORG.MessageBox;
+using MELSAREL.AvgMaker.CommonUI.Root;
+using MELSAREL.MessageBox;
 
 namespace AvgMaker_Editor_WPF.Animation
 {
@@ -20,7 +20,7 @@ namespace AvgMaker_Editor_WPF.Animation
         private int setLayerStop;
         private int setFrameBegion;
         private int setFrameStop;
-        public ORG.AvgMaker.DataStructure.ORGAnimationFormatNew.ActionNew setAcion;
+        public MELSAREL.AvgMaker.DataStructure.MELSARELAnimationFormatNew.ActionNew setAcion;
         public bool isOk = false;
         /// <summary>
         /// 图片资源
@@ -29,7 +29,7 @@ namespace AvgMaker_Editor_WPF.Animation
         /// <summary>
         /// 绑定项
         /// </summary>
-        private ORG.AvgMaker.DataStructure.CydeZa.Oaf.OAFBindItem biItem;
+        private MELSAREL.AvgMaker.DataStructure.CydeZa.Oaf.OAFBindItem biItem;
         /// <summary>
         /// 是否初始化中
         /// </summary>
@@ -44,7 +44,7 @@ namespace AvgMaker_Editor_WPF.Animation
         public bool isChangeHZoom = false;
 
 
-        public BatchOperation(ORG.AvgMaker.DataStructure.ORGAnimationFormatNew.ActionNew _action,
+        public BatchOperation(MELSAREL.AvgMaker.DataStructure.MELSARELAnimationFormatNew.ActionNew _action,
             int _setlayerb=-1,int _setlayers=-1,int _setframeb=-1,int _setframes=-1)
         {
             InitializeComponent();
@@ -57,7 +57,7 @@ namespace AvgMaker_Editor_WPF.Animation
             this.setFrameStop = _setframes + 1;
             // Edits go to a deep copy, so the caller's action changes only if it takes setAcion
             // back after isOk is set.
-            this.setAcion = (ORG.AvgMaker.DataStructure.ORGAnimationFormatNew.ActionNew)AvgMaker_Editor_WPF.Root.ProjectClass.DeepCopy(_action);
+            this.setAcion = (MELSAREL.AvgMaker.DataStructure.MELSARELAnimationFormatNew.ActionNew)AvgMaker_Editor_WPF.Root.ProjectClass.DeepCopy(_action);
         }
 
         private void BaseWindow_Loaded(object sender, RoutedEventArgs e)
@@ -84,7 +84,7 @@ namespace AvgMaker_Editor_WPF.Animation
         /// 设置选中首个参数默认值
         /// </summary>
         /// <param name="needpic"></param>
-        private void SetValue(ORG.AvgMaker.DataStructure.ORGAnimationFormatNew.FramePicNew needpic)
+        private void SetValue(MELSAREL.AvgMaker.DataStructure.MELSARELAnimationFormatNew.FramePicNew needpic)
         {
             try
             {
@@ -92,7 +92,7 @@ namespace AvgMaker_Editor_WPF.Animation
                 {
                     this.setDetails.IsEnabled = true;
                     this.btnOK.IsEnabled = true;
-                    biItem = new ORG.AvgMaker.DataStructure.CydeZa.Oaf.OAFBindItem();
+                    biItem = new MELSAREL.AvgMaker.DataStructure.CydeZa.Oaf.OAFBindItem();
 
                     biItem.ImageLocationX = needpic.MaterialX;
                     biItem.ImageLocationY = needpic.MaterialY;
@@ -164,7 +164,7 @@ namespace AvgMaker_Editor_WPF.Animation
                     }
                     // The first image's bitmap is the basis for all scale math. Its pixel size
                     // stands for 100% in the zoom boxes.
-                    this.bitmap = BrineLin.ImageClass.LoadBitmapSource(ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.ProjectPath + "\\Graphics\\Oafs\\" + needpic.MaterialPath);
+                    this.bitmap = BrineLin.ImageClass.LoadBitmapSource(MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.ProjectPath + "\\Graphics\\Oafs\\" + needpic.MaterialPath);
                     // These hold the unrounded working size and zoom. The boxes show them
                     // truncated to int, so the ratio stays exact across repeated edits.
                     this.PicZoomW = needpic.MaterialZoomW;
@@ -244,7 +244,7 @@ namespace AvgMaker_Editor_WPF.Animation
         /// 获取来自层帧范围的动画数据
         /// </summary>
         /// <returns></returns>
-        private List<ORG.AvgMaker.DataStructure.ORGAnimationFormatNew.FramePicNew> GetNeedPicList()
+        private List<MELSAREL.AvgMaker.DataStructure.MELSARELAnimationFormatNew.FramePicNew> GetNeedPicList()
         {
             try
             {
@@ -255,7 +255,7 @@ namespace AvgMaker_Editor_WPF.Animation
                 // Returns every picture in the range whether or not its file exists. A reversed
                 // range gives an empty list. A frame past the end throws, and the method then
                 // returns null.
-                List<ORG.AvgMaker.DataStructure.ORGAnimationFormatNew.FramePicNew> _list = new List<ORG.AvgMaker.DataStructure.ORGAnimationFormatNew.FramePicNew>();
+                List<MELSAREL.AvgMaker.DataStructure.MELSARELAnimationFormatNew.FramePicNew> _list = new List<MELSAREL.AvgMaker.DataStructure.MELSARELAnimationFormatNew.FramePicNew>();
                 for (int a = (int)this.nudLayerStart.Value - 1; a < (int)this.nudLayerStop.Value; a++)
                 {
                     for (int c = (int)this.nudFrameStart.Value - 1; c < (int)this.nudFrameStop.Value; c++)
@@ -282,7 +282,7 @@ namespace AvgMaker_Editor_WPF.Animation
         /// 获取来自层帧范围的动画资源数据
         /// </summary>
         /// <returns></returns>
-        private ORG.AvgMaker.DataStructure.ORGAnimationFormatNew.FramePicNew GetNeedPic()
+        private MELSAREL.AvgMaker.DataStructure.MELSARELAnimationFormatNew.FramePicNew GetNeedPic()
         {
             try
             {
@@ -297,7 +297,7 @@ namespace AvgMaker_Editor_WPF.Animation
                     {
                         for (int d = 0; d < this.setAcion.Oaf2Frames[c].Oaf2FramesPic.Count; d++)
                         {
-                            if (this.setAcion.Oaf2Frames[c].Oaf2FramesPic[d].MaterialZIndex == a && System.IO.File.Exists(ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.ProjectPath + "\\Graphics\\Oafs\\" + this.setAcion.Oaf2Frames[c].Oaf2FramesPic[d].MaterialPath))
+                            if (this.setAcion.Oaf2Frames[c].Oaf2FramesPic[d].MaterialZIndex == a && System.IO.File.Exists(MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.ProjectPath + "\\Graphics\\Oafs\\" + this.setAcion.Oaf2Frames[c].Oaf2FramesPic[d].MaterialPath))
                             {
                                 return this.setAcion.Oaf2Frames[c].Oaf2FramesPic[d];
                             }
@@ -433,8 +433,8 @@ namespace AvgMaker_Editor_WPF.Animation
             // again, and the clamped value then passes the check.
             if (this.nudLayerStart.Value > GetMaxLayerCount())
             {
-                ORGMessageBox.Show(ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
-                    ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"),
+                MELSARELMessageBox.Show(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
+                    MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"),
                     "动画层数最大不能超过：" + GetMaxLayerCount().ToString(), MessageImageType.High, MessageButtonType.OK);
                 this.nudLayerStart.Value = GetMaxLayerCount();
                 return;
@@ -448,8 +448,8 @@ namespace AvgMaker_Editor_WPF.Animation
             if (this.nudLayerStop.Value > GetMaxLayerCount())
             {
                 this.nudLayerStop.Value = GetMaxLayerCount();
-                ORGMessageBox.Show(ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
-                    ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"),
+                MELSARELMessageBox.Show(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
+                    MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"),
                     "动画层数最大不能超过：" + GetMaxLayerCount().ToString(), MessageImageType.High, MessageButtonType.OK);
                 return;
             }
@@ -462,8 +462,8 @@ namespace AvgMaker_Editor_WPF.Animation
             if (this.nudFrameStart.Value > GetMaxFrameCount())
             {
                 this.nudFrameStart.Value = GetMaxFrameCount();
-                ORGMessageBox.Show(ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
-                    ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"),
+                MELSARELMessageBox.Show(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
+                    MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"),
                     "最大帧数不能超过：" + GetMaxFrameCount().ToString(), MessageImageType.High, MessageButtonType.OK);
                 return;
             }
@@ -476,8 +476,8 @@ namespace AvgMaker_Editor_WPF.Animation
             if (this.nudFrameStop.Value > GetMaxFrameCount())
             {
                 this.nudFrameStop.Value = GetMaxFrameCount();
-                ORGMessageBox.Show(ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
-                    ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"),
+                MELSARELMessageBox.Show(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
+                    MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"),
                     "最大帧数不能超过：" + GetMaxFrameCount().ToString(), MessageImageType.High, MessageButtonType.OK);
                 return;
             }
@@ -944,8 +944,8 @@ namespace AvgMaker_Editor_WPF.Animation
             // A reversed layer or frame range is rejected before anything is written.
             if (this.nudFrameStop.Value < this.nudFrameStart.Value || this.nudLayerStop.Value < this.nudLayerStart.Value)
             {
-                Window _tempwindow = (Window)new MessageBoxEx(ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
-                    ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"),
+                Window _tempwindow = (Window)new MessageBoxEx(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
+                    MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"),
                     "无法进行批量操作，请检查参数设置", MessageImageType.High, MessageButtonType.OK, false, "", "", "", false, false);
                 _tempwindow.Topmost = true;
                 _tempwindow.ShowDialog();

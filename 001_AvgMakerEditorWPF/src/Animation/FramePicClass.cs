@@ -1,4 +1,4 @@
-using static ORG.AvgMaker.DataStructure.ORGAnimationFormatNew;
+using static MELSAREL.AvgMaker.DataStructure.MELSARELAnimationFormatNew;
 
 namespace AvgMaker_Editor_WPF.Animation
 {

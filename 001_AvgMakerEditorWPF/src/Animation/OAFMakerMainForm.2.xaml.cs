@@ -9,13 +9,13 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Input;
 using System.IO;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.CydeZa.Oaf;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.Oaf;
 using BrineLin;
 using System.Drawing.Imaging;
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.MessageBox;
-using ORG.User;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.MessageBox;
+using MELSAREL.User;
 using System.ComponentModel;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
@@ -130,7 +130,7 @@ namespace AvgMaker_Editor_WPF.Animation
                     // node-building code below still runs against the last entry of OAFS.
                     if (dialog.FileName.Contains(".oaf"))
                     {
-                        ORGAnimationFormatNew oaf2 = new ORGAnimationFormatNew(dialog.FileName, true);
+                        MELSARELAnimationFormatNew oaf2 = new MELSARELAnimationFormatNew(dialog.FileName, true);
                         for (int i = 0; i < OAFS.Count; i++)
                         {
                             // A name clash asks whether to overwrite. If the user declines, the

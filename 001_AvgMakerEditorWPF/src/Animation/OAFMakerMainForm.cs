@@ -1,11 +1,11 @@
 using AvgMaker_Editor_WPF.Root;
 using GarsaTixCom;
-using ORG.AvgMaker.CommonUI;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.AvgMaker.DataStructure.CydeZa.oac;
-using ORG.AvgMaker.DataStructure.CydeZa.Oaf;
-using ORG.MessageBox;
+using MELSAREL.AvgMaker.CommonUI;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.oac;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.Oaf;
+using MELSAREL.MessageBox;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -51,11 +51,11 @@ namespace AvgMaker_Editor_WPF.Animation
             int ActionListIndex = OAFS[currentOAFIndex].Actions.Count + 1;   //动画第几个动画组
             List<string> BoneName = new List<string>();
             BoneName.Add("动画层1");
-            OAFS[currentOAFIndex].Actions.Add(new ORGAnimationFormatNew.ActionNew(ActionName, new List<ORGAnimationFormatNew.FrameNew>(), 0, BoneName, "", ""));
+            OAFS[currentOAFIndex].Actions.Add(new MELSARELAnimationFormatNew.ActionNew(ActionName, new List<MELSARELAnimationFormatNew.FrameNew>(), 0, BoneName, "", ""));
             // Each new action starts with 360 empty frames.
             for (int i = 0; i < 360; i++)
             {
-                OAFS[currentOAFIndex].Actions[currentActionIndex].Oaf2Frames.Add(new ORGAnimationFormatNew.FrameNew(new List<ORGAnimationFormatNew.FramePicNew>()));
+                OAFS[currentOAFIndex].Actions[currentActionIndex].Oaf2Frames.Add(new MELSARELAnimationFormatNew.FrameNew(new List<MELSARELAnimationFormatNew.FramePicNew>()));
             }
             OAFNode ActionNode = new OAFNode();
             ActionNode.Id = ActionListIndex - 1;
@@ -182,7 +182,7 @@ namespace AvgMaker_Editor_WPF.Animation
                 // and reverts to the stored name.
                 if (tempTextBox.Text.Trim().Length > 15)   //重命名长度不得大于15，重命名输出默认且重命名框消失
                 {
-                    MessageBoxEx m = new MessageBoxEx(LangClass.GetResourceByKey("NEW_XINJIANGONGCHENG"), LangClass.GetResourceByKey("COMMON_LIUDINGTISHI"), LangClass.GetResourceByKey("OAF_ZUIDUOLIUZI"), ORGMessageBoxButtons.确定, ORGMessageBoxIcon.信息, false);
+                    MessageBoxEx m = new MessageBoxEx(LangClass.GetResourceByKey("NEW_XINJIANGONGCHENG"), LangClass.GetResourceByKey("COMMON_LIUDINGTISHI"), LangClass.GetResourceByKey("OAF_ZUIDUOLIUZI"), MELSARELMessageBoxButtons.确定, MELSARELMessageBoxIcon.信息, false);
                     m.ShowDialog();
                     ReNameErrorReturn();
                     return;
@@ -202,7 +202,7 @@ namespace AvgMaker_Editor_WPF.Animation
                     // name under Graphics\Oafs.
                     if (System.Text.RegularExpressions.Regex.IsMatch(tempTextBox.Text, @"[@$\/:*?""<>|]"))
                     {
-                        MessageBoxEx m2 = new MessageBoxEx(LangClass.GetResourceByKey("NEW_XINJIANGONGCHENG"), LangClass.GetResourceByKey("COMMON_LIUDINGTISHI"), LangClass.GetResourceByKey("OAF_BUNENGHANYOUZIFU") + " " + @"@$\/:*?""<>|", ORGMessageBoxButtons.确定, ORGMessageBoxIcon.信息, false);
+                        MessageBoxEx m2 = new MessageBoxEx(LangClass.GetResourceByKey("NEW_XINJIANGONGCHENG"), LangClass.GetResourceByKey("COMMON_LIUDINGTISHI"), LangClass.GetResourceByKey("OAF_BUNENGHANYOUZIFU") + " " + @"@$\/:*?""<>|", MELSARELMessageBoxButtons.确定, MELSARELMessageBoxIcon.信息, false);
                         m2.ShowDialog();
                         ReNameErrorReturn();
                         return;
@@ -223,7 +223,7 @@ namespace AvgMaker_Editor_WPF.Animation
                     }
                     if (!CheckActionName(tempTextBox.Text.Trim()))
                     {
-                        MessageBoxEx m = new MessageBoxEx(LangClass.GetResourceByKey("NEW_XINJIANGONGCHENG"), LangClass.GetResourceByKey("COMMON_LIUDINGTISHI"), LangClass.GetResourceByKey("OAF_YIJINGBEISHIYONG"), ORGMessageBoxButtons.确定, ORGMessageBoxIcon.信息, false);
+                        MessageBoxEx m = new MessageBoxEx(LangClass.GetResourceByKey("NEW_XINJIANGONGCHENG"), LangClass.GetResourceByKey("COMMON_LIUDINGTISHI"), LangClass.GetResourceByKey("OAF_YIJINGBEISHIYONG"), MELSARELMessageBoxButtons.确定, MELSARELMessageBoxIcon.信息, false);
                         m.ShowDialog();
                         ReNameErrorReturn();
                         return;
@@ -243,7 +243,7 @@ namespace AvgMaker_Editor_WPF.Animation
                     }
                     if (!CheckName(tempTextBox.Text.Trim()))
                     {
-                        MessageBoxEx m = new MessageBoxEx(LangClass.GetResourceByKey("NEW_XINJIANGONGCHENG"), LangClass.GetResourceByKey("COMMON_LIUDINGTISHI"), LangClass.GetResourceByKey("OAF_YIJINGBEISHIYONG"), ORGMessageBoxButtons.确定, ORGMessageBoxIcon.信息, false);
+                        MessageBoxEx m = new MessageBoxEx(LangClass.GetResourceByKey("NEW_XINJIANGONGCHENG"), LangClass.GetResourceByKey("COMMON_LIUDINGTISHI"), LangClass.GetResourceByKey("OAF_YIJINGBEISHIYONG"), MELSARELMessageBoxButtons.确定, MELSARELMessageBoxIcon.信息, false);
                         m.ShowDialog();
                         ReNameErrorReturn();
                         return;
@@ -304,7 +304,7 @@ namespace AvgMaker_Editor_WPF.Animation
             }
             catch (Exception ee)
             {
-                ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("OAF_CHONGMINGMINGSHIBAI"), ORGMessageBoxButtons.确定, ORGMessageBoxIcon.信息);
+                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("OAF_CHONGMINGMINGSHIBAI"), MELSARELMessageBoxButtons.确定, MELSARELMessageBoxIcon.信息);
             }
 
         }
@@ -448,7 +448,7 @@ namespace AvgMaker_Editor_WPF.Animation
                                 ItemFocus(data);
                                 ChangeID(TargetOAFNode, false);
                                 //数据层移动
-                                ORGAnimationFormatNew.ActionNew actionCur = OAFS[currentOAFIndex].Actions[ActionIndex];
+                                MELSARELAnimationFormatNew.ActionNew actionCur = OAFS[currentOAFIndex].Actions[ActionIndex];
 
                                 OAFS[currentOAFIndex].Actions.RemoveAt(ActionIndex);
                                 OAFS[currentOAFIndex].Actions.Insert(index, actionCur);
@@ -608,7 +608,7 @@ namespace AvgMaker_Editor_WPF.Animation
             ChangeID(ParentActionNode, false);
 
             //动画层数据复制
-            ORGAnimationFormatNew.ActionNew CopyAct = (ORGAnimationFormatNew.ActionNew)ProjectClass.DeepCopy(clipAcion);
+            MELSARELAnimationFormatNew.ActionNew CopyAct = (MELSARELAnimationFormatNew.ActionNew)ProjectClass.DeepCopy(clipAcion);
             OAFS[currentOAFIndex].Actions.Insert(Index, CopyAct);
 
         }
@@ -634,7 +634,7 @@ namespace AvgMaker_Editor_WPF.Animation
                 // shows a notice and leaves the data unchanged.
                 if (OAFS[currentOAFIndex].Actions.Count <= 1) //动画层低于1时，保持删除前的数据，当前树节点重新选中回到第一个子节点【保留一个动画层】
                 {
-                    Window box = new MessageBoxEx(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("OAF_ZHISHAOBAOLIUYIGE") + "！", ORGMessageBoxButtons.确定, ORGMessageBoxIcon.信息, false)
+                    Window box = new MessageBoxEx(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("OAF_ZHISHAOBAOLIUYIGE") + "！", MELSARELMessageBoxButtons.确定, MELSARELMessageBoxIcon.信息, false)
                     {
                         Topmost = true
                     };
@@ -662,9 +662,9 @@ namespace AvgMaker_Editor_WPF.Animation
             }
             else//选中节点不是动作节点时
             {
-                var m = ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
+                var m = MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
                     LangClass.GetResourceByKey("COMMON_TISHI"), LangClass.GetResourceByKey("OAF_QUEDINGSHANCHULIHUI"),
-                   ORGMessageBoxButtons.确定, ORGMessageBoxIcon.询问);
+                   MELSARELMessageBoxButtons.确定, MELSARELMessageBoxIcon.询问);
                 if (m.Value)
                 {
                     // Animations are located by their position under ParentOAFNode. That position
@@ -675,7 +675,7 @@ namespace AvgMaker_Editor_WPF.Animation
                     {
                         return;
                     }
-                    ORGAnimationFormatNew o = OAFS[ParentActionIndex];
+                    MELSARELAnimationFormatNew o = OAFS[ParentActionIndex];
                     OAFS.RemoveAt(ParentActionIndex);
                     GetMB.RemoveAt(ParentActionIndex);
                     OAFList.RemoveAt(ParentActionIndex);
@@ -724,7 +724,7 @@ namespace AvgMaker_Editor_WPF.Animation
             ItemFocus(treeSeltectedNode);
             ChangeID(ParentActionNode, false);
 
-            ORGAnimationFormatNew.ActionNew actionCur = OAFS[currentOAFIndex].Actions[Index];//置顶图层
+            MELSARELAnimationFormatNew.ActionNew actionCur = OAFS[currentOAFIndex].Actions[Index];//置顶图层
 
             OAFS[currentOAFIndex].Actions.RemoveAt(Index);
             OAFS[currentOAFIndex].Actions.Insert(0, actionCur);
@@ -750,7 +750,7 @@ namespace AvgMaker_Editor_WPF.Animation
             ItemFocus(treeSeltectedNode);
             ChangeID(ParentActionNode, false);
 
-            ORGAnimationFormatNew.ActionNew actionCur = OAFS[currentOAFIndex].Actions[Index];//上移图层
+            MELSARELAnimationFormatNew.ActionNew actionCur = OAFS[currentOAFIndex].Actions[Index];//上移图层
 
             OAFS[currentOAFIndex].Actions.RemoveAt(Index);
             OAFS[currentOAFIndex].Actions.Insert(Index - 1, actionCur);

@@ -13,33 +13,33 @@ using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using System.IO;
 using AvgMaker_Editor_WPF.Dialog;
-using ORG.AvgMaker.DataStructure.Tool;
+using MELSAREL.AvgMaker.DataStructure.Tool;
 using AvgMaker_Editor_WPF.Animation.OafMaker;
-using ORG.AvgMaker.DataStructure;
-using ORG.User;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.User;
 using JalsaRia;
 using System.Windows.Media.Effects;
 using System.Windows.Documents;
 using System.Windows.Controls.Primitives;
 using AvgMaker_Editor_WPF.Dialog.ActorDressup;
-using ORG.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
 using BrineLin;
-using ag = ORG.AvgMaker.DataStructure.CydeZa.Oaf;
-using ORG.AvgMaker.DataStructure.HandleToken;
-using ORG.AvgMaker.DataStructure.JsonProtoObject;
+using ag = MELSAREL.AvgMaker.DataStructure.CydeZa.Oaf;
+using MELSAREL.AvgMaker.DataStructure.HandleToken;
+using MELSAREL.AvgMaker.DataStructure.JsonProtoObject;
 using Newtonsoft.Json;
 using ZipExtractor;
-using ORG.AvgMaker.DataStructure.GlobalObject.HandleClass;
-using ORG.AvgMaker.DataStructure.Converter;
-using ORG.AvgMaker.CommonLib.Lang;
-using ORG.MessageBox;
-using ORG.AvgMaker.CommonUI.PicControl;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject.HandleClass;
+using MELSAREL.AvgMaker.DataStructure.Converter;
+using MELSAREL.AvgMaker.CommonLib.Lang;
+using MELSAREL.MessageBox;
+using MELSAREL.AvgMaker.CommonUI.PicControl;
 using AvgMaker_Editor_WPF.WebHandle;
 using AvgMaker_Editor_WPF.My;
 using System.Runtime.InteropServices;
 using AvgMaker_Editor_WPF.Dialog.BoardMaker;
-using ORG.AvgMaker.DataStructure.JsonProtoObject.JsonMap;
-using ORG.AvgMaker.DataStructure.JsonProtoObject.ProtoMap;
+using MELSAREL.AvgMaker.DataStructure.JsonProtoObject.JsonMap;
+using MELSAREL.AvgMaker.DataStructure.JsonProtoObject.ProtoMap;
 
 namespace AvgMaker_Editor_WPF.Animation
 {
@@ -53,7 +53,7 @@ namespace AvgMaker_Editor_WPF.Animation
         /// <summary>
         /// 动画列表
         /// </summary>
-        List<ORGAnimationFormatNew> OAFS;
+        List<MELSARELAnimationFormatNew> OAFS;
 
         /// <summary>
         /// TreeView数据
@@ -137,10 +137,10 @@ namespace AvgMaker_Editor_WPF.Animation
 
         List<int[]> playActionHash; //保存所有帧的hashcode
 
-        List<ORGAnimationFormatNew.ActionNew> playActionList; //指定播放动画集，当starAction中保存信息播放完成后无触发指定动画，则随机播放
+        List<MELSARELAnimationFormatNew.ActionNew> playActionList; //指定播放动画集，当starAction中保存信息播放完成后无触发指定动画，则随机播放
 
         ag.OAFNode clipActionData; //粘贴的动作临时保存
-        ORGAnimationFormatNew.ActionNew clipAcion;
+        MELSARELAnimationFormatNew.ActionNew clipAcion;
 
         TreeViewItem treeViewitem;
 
@@ -193,7 +193,7 @@ namespace AvgMaker_Editor_WPF.Animation
             // even when opened from a Windows Forms event.
             interopHelper.Owner = GetActiveWindow(); //Winform事件调用弹主WPF的方法
             //基础列表
-            OAFS = new List<ORGAnimationFormatNew>();
+            OAFS = new List<MELSARELAnimationFormatNew>();
 
             GetMB = new List<string>();
 
@@ -217,7 +217,7 @@ namespace AvgMaker_Editor_WPF.Animation
             addPicPaths = new List<string>();
 
             //获取图片到内存里，并显示到pic列表里
-            playActionList = new List<ORGAnimationFormatNew.ActionNew>();
+            playActionList = new List<MELSARELAnimationFormatNew.ActionNew>();
             playActionHash = new List<int[]>();
 
             //获取到相应图片预览
@@ -234,7 +234,7 @@ namespace AvgMaker_Editor_WPF.Animation
         List<BitmapFrame> frameList;
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            lblTitle.Content = ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("OAF_BIANJIDONGTAITUPIAN");
+            lblTitle.Content = MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("OAF_BIANJIDONGTAITUPIAN");
             setOperation(false);
             this.frameDetailSet.Visibility = Visibility.Collapsed;
             this.bgmDetailSet.Visibility = Visibility.Collapsed;
@@ -277,7 +277,7 @@ namespace AvgMaker_Editor_WPF.Animation
                     {
                         try
                         {
-                            ORGAnimationFormatNew oafNew = new ORGAnimationFormatNew(fis.FullName);
+                            MELSARELAnimationFormatNew oafNew = new MELSARELAnimationFormatNew(fis.FullName);
                             OAFS.Add(oafNew);
                         }
                         catch { 
@@ -757,7 +757,7 @@ namespace AvgMaker_Editor_WPF.Animation
             // The new set is appended to OAFS, so its index is the old Count; this equals
             // currentOAFIndex, which was set to OAFS.Count before this call.
             int lastIndex = OAFS.Count; //保存最后一个插入的位置
-            OAFS.Add(new ORGAnimationFormatNew(addName, GlobalStaticVar.userInfo == null || GlobalStaticVar.userInfo.UserName == null ? "" : GlobalStaticVar.userInfo.UserName, 0, 0, 0, 0));
+            OAFS.Add(new MELSARELAnimationFormatNew(addName, GlobalStaticVar.userInfo == null || GlobalStaticVar.userInfo.UserName == null ? "" : GlobalStaticVar.userInfo.UserName, 0, 0, 0, 0));
             // A size entry is added alongside the set so that OAFS and GetMB keep the same count,
             // which InitTree requires.
             GetMB.Add("0B");
@@ -766,13 +766,13 @@ namespace AvgMaker_Editor_WPF.Animation
             layerList.Add("动画层1");
             // Every new set starts with one sub-animation holding one layer, written through
             // currentOAFIndex, which must equal lastIndex here.
-            OAFS[currentOAFIndex].Actions.Add(new ORGAnimationFormatNew.ActionNew("子动画1", new List<ORGAnimationFormatNew.FrameNew>(), 0, layerList, "", "")); //保存主动画oaf的格式
+            OAFS[currentOAFIndex].Actions.Add(new MELSARELAnimationFormatNew.ActionNew("子动画1", new List<MELSARELAnimationFormatNew.FrameNew>(), 0, layerList, "", "")); //保存主动画oaf的格式
 
             // The first sub-animation is filled with 360 empty frames, so its tree row shows
             // "360帧".
             for (int frameIndex = 0; frameIndex < 360; frameIndex++)
             {
-                OAFS[currentOAFIndex].Actions[0].Oaf2Frames.Add(new ORGAnimationFormatNew.FrameNew(new List<ORGAnimationFormatNew.FramePicNew>()));
+                OAFS[currentOAFIndex].Actions[0].Oaf2Frames.Add(new MELSARELAnimationFormatNew.FrameNew(new List<MELSARELAnimationFormatNew.FramePicNew>()));
             }
 
             // Each set has a folder named after it under Graphics\Oafs; it is created only when it

@@ -8,18 +8,18 @@ using AvgMaker_Editor_WPF.GlobalSetDataObject;
 using AvgMaker_Editor_WPF.InputHelper;
 using AvgMaker_Editor_WPF.Other;
 using AvgMaker_Editor_WPF.Other.TreeViewMenuBase;
-using ORG.AvgMaker.CommonUI;
-using ORG.AvgMaker.CommonUI.ClassAction;
-using ORG.AvgMaker.CommonUI.Other;
-using ORG.AvgMaker.CommonUI.PicControl;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.AvgMaker.DataStructure.CydeZa.Oaf;
-using ORG.AvgMaker.IO;
-using ORG.AvgMaker.IO.CommonInterface;
-using ORG.MessageBox;
-using ORG.MiniOSS;
-using ORG.User;
+using MELSAREL.AvgMaker.CommonUI;
+using MELSAREL.AvgMaker.CommonUI.ClassAction;
+using MELSAREL.AvgMaker.CommonUI.Other;
+using MELSAREL.AvgMaker.CommonUI.PicControl;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.Oaf;
+using MELSAREL.AvgMaker.IO;
+using MELSAREL.AvgMaker.IO.CommonInterface;
+using MELSAREL.MessageBox;
+using MELSAREL.MiniOSS;
+using MELSAREL.User;
 using BrineLin;
 using BrineLin.ScreenRecord;
 using System;
@@ -36,7 +36,7 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using RENVALOR;
 using WinForm = System.Windows.Forms;
-using MessageBox = ORG.MessageBox.MessageBoxEx;
+using MessageBox = MELSAREL.MessageBox.MessageBoxEx;
 
 namespace AvgMaker_Editor_WPF.Animation
 {
@@ -628,17 +628,17 @@ namespace AvgMaker_Editor_WPF.Animation
                     //导入画龙点睛配置,初始化，获得所有子动画大小
                     ulong picInfoSize;//大小
                                       //每段
-                    foreach (ORGAnimationFormatNew item in OAFS)
+                    foreach (MELSARELAnimationFormatNew item in OAFS)
                     {
                         // Paths are collected per animation, so one image shared by two animations
                         // counts once in each animation's total.
                         picInfoSize = 0;
                         getAllPicPaths.Clear();
-                        foreach (ORGAnimationFormatNew.ActionNew item1 in item.Actions)
+                        foreach (MELSARELAnimationFormatNew.ActionNew item1 in item.Actions)
                         {
-                            foreach (ORGAnimationFormatNew.FrameNew item2 in item1.Oaf2Frames)
+                            foreach (MELSARELAnimationFormatNew.FrameNew item2 in item1.Oaf2Frames)
                             {
-                                foreach (ORGAnimationFormatNew.FramePicNew item3 in item2.Oaf2FramesPic)
+                                foreach (MELSARELAnimationFormatNew.FramePicNew item3 in item2.Oaf2FramesPic)
                                 {
                                     // Missing files are skipped, and a path used by several frames
                                     // counts once, so repeated frames add no size.
@@ -663,11 +663,11 @@ namespace AvgMaker_Editor_WPF.Animation
                     ulong picInfoSize;
                     picInfoSize = 0;
                     getAllPicPaths.Clear();
-                    foreach (ORGAnimationFormatNew.ActionNew item1 in OAFS[currentOAFIndex].Actions)
+                    foreach (MELSARELAnimationFormatNew.ActionNew item1 in OAFS[currentOAFIndex].Actions)
                     {
-                        foreach (ORGAnimationFormatNew.FrameNew item2 in item1.Oaf2Frames)
+                        foreach (MELSARELAnimationFormatNew.FrameNew item2 in item1.Oaf2Frames)
                         {
-                            foreach (ORGAnimationFormatNew.FramePicNew item3 in item2.Oaf2FramesPic)
+                            foreach (MELSARELAnimationFormatNew.FramePicNew item3 in item2.Oaf2FramesPic)
                             {
                                 if (FileClass.FileExist(GlobalTempVar.ProjectPath + "\\Graphics\\Oafs\\" + item3.MaterialPath) && (!getAllPicPaths.Contains(GlobalTempVar.ProjectPath + "\\Graphics\\Oafs\\" + item3.MaterialPath)))
                                 {
@@ -738,7 +738,7 @@ namespace AvgMaker_Editor_WPF.Animation
             }
         }
 
-        private void OafImport_SetOAFDDelegateName(List<ORGAnimationFormatNew> oaf, string name)
+        private void OafImport_SetOAFDDelegateName(List<MELSARELAnimationFormatNew> oaf, string name)
         {
             // The import window hands back the whole animation list, so sizes and the tree are
             // rebuilt from scratch rather than patched.

@@ -1,15 +1,15 @@
-using ORG.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using ORG.AvgMaker.CommonUI;
+using MELSAREL.AvgMaker.CommonUI;
 
 namespace AvgMaker_Editor_WPF.Animation
 {
     /// <summary>
     /// SetFrameCount.xaml 的交互逻辑
     /// </summary>
-    public partial class SetFrameCount : ORG.AvgMaker.CommonUI.Root.BaseWindow
+    public partial class SetFrameCount : MELSAREL.AvgMaker.CommonUI.Root.BaseWindow
     {
         /// <summary>
         /// The count passed in is shown as-is; only the +/- buttons force it to at least 1.

@@ -1,20 +1,20 @@
 using AvgMaker_Editor_WPF.Root;
-using ORG.AvgMaker.DataStructure;
-using static ORG.AvgMaker.DataStructure.ORGAnimationFormatNew;
+using MELSAREL.AvgMaker.DataStructure;
+using static MELSAREL.AvgMaker.DataStructure.MELSARELAnimationFormatNew;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using ORG.AvgMaker.CommonUI;
-using ORG.AvgMaker.EventEdit.Base.DataConvert;
-using ORG.MessageBox;
+using MELSAREL.AvgMaker.CommonUI;
+using MELSAREL.AvgMaker.EventEdit.Base.DataConvert;
+using MELSAREL.MessageBox;
 
 namespace AvgMaker_Editor_WPF.Animation
 {
     /// <summary>
     /// SetTween.xaml 的交互逻辑
     /// </summary>
-    public partial class SetTween : ORG.AvgMaker.CommonUI.Root.BaseWindow
+    public partial class SetTween : MELSAREL.AvgMaker.CommonUI.Root.BaseWindow
     {
         int setLayer = 0;
         int setFrameBegion = 0;
@@ -95,7 +95,7 @@ namespace AvgMaker_Editor_WPF.Animation
                 // At least two frames are needed, so an equal start and end is refused as well.
                 if (nudFrameTo.Value <= nudFrameFrom.Value)
                 {
-                    Window ab = new MessageBoxEx(ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), "无法进行补间操作，请检查参数设置", MessageBoxIcon.Warning, MessageBoxButton.OK);
+                    Window ab = new MessageBoxEx(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), "无法进行补间操作，请检查参数设置", MessageBoxIcon.Warning, MessageBoxButton.OK);
 
                     ab.Topmost = true;
                     ab.ShowDialog();
@@ -221,7 +221,7 @@ namespace AvgMaker_Editor_WPF.Animation
             {
                 // Any exception, such as an index outside the frame list, ends the dialog with
                 // isOk still false.
-                Window ab = new MessageBoxEx(ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), "补间操作失败！", MessageBoxIcon.Warning, MessageBoxButton.OK);
+                Window ab = new MessageBoxEx(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), "补间操作失败！", MessageBoxIcon.Warning, MessageBoxButton.OK);
 
                 ab.Topmost = true;
                 ab.ShowDialog();

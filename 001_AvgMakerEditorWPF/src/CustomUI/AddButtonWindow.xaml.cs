@@ -1,6 +1,6 @@
 using AvgMaker_Editor_WPF.Root;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.CydeZa.CustomUI;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI;
 using System;
 using System.Linq;
 using System.Windows;

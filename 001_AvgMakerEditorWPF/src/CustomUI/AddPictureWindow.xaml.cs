@@ -1,8 +1,8 @@
 using AvgMaker_Editor_WPF.Root;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.CydeZa.CustomUI;
-using ORG.AvgMaker.DataStructure.CydeZa.ImageClass;
-using ORG.MessageBox;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.ImageClass;
+using MELSAREL.MessageBox;
 using System;
 using System.Windows;
 using System.Windows.Controls;

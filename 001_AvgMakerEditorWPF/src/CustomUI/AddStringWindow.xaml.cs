@@ -1,6 +1,6 @@
-using ORG.AvgMaker.CommonUI.ColorDialog;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.CydeZa.CustomUI;
+using MELSAREL.AvgMaker.CommonUI.ColorDialog;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI;
 using System;
 using System.Windows;
 using System.Windows.Input;
@@ -11,7 +11,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
     /// <summary>
     /// AddStringWindow.xaml 的交互逻辑
     /// </summary>
-    public partial class AddStringWindow : ORG.AvgMaker.CommonUI.Root.BaseWindow
+    public partial class AddStringWindow : MELSAREL.AvgMaker.CommonUI.Root.BaseWindow
     {
         /// <summary>
         /// 本次编辑的数据

@@ -1,7 +1,7 @@
-using ORG.AvgMaker.CommonUI.ColorDialog;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.AvgMaker.DataStructure.CydeZa.CustomUI;
+using MELSAREL.AvgMaker.CommonUI.ColorDialog;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI;
 using System;
 using System.Windows;
 using System.Windows.Input;
@@ -14,7 +14,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
     /// <summary>
     /// AddVarWindow.xaml 的交互逻辑
     /// </summary>
-    public partial class AddVarWindow : ORG.AvgMaker.CommonUI.Root.BaseWindow
+    public partial class AddVarWindow : MELSAREL.AvgMaker.CommonUI.Root.BaseWindow
     {
         /// <summary>
         /// 本次编辑的数据

@@ -1,9 +1,9 @@
 using BrineLin;
 using System;
 using System.Collections.Generic;
-using ORG.AvgMaker.CommonUI.Root;
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.AvgMaker.DataStructure.CydeZa.CustomUI;
+using MELSAREL.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI;
 using System.Windows;
 using System.Windows.Media.Imaging;
 

@@ -1,4 +1,4 @@
-using ORG.AvgMaker.DataStructure.CydeZa.CustomUI;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -16,7 +16,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
     /// <summary>
     /// EditWindow.xaml 的交互逻辑
     /// </summary>
-    public partial class EditWindow : ORG.AvgMaker.CommonUI.Root.BaseWindow
+    public partial class EditWindow : MELSAREL.AvgMaker.CommonUI.Root.BaseWindow
     {
         #region 自由变量
         /// <summary>
@@ -26,11 +26,11 @@ namespace AvgMaker_Editor_WPF.CustomUI
         private double zoomx = 1; //比例
         private double zoomy = 1; //比例
         public CustomUIData SourceData;
-        private ORG.AvgMaker.CommonUI.PicControl.SystemSetPic systemSetPic;
+        private MELSAREL.AvgMaker.CommonUI.PicControl.SystemSetPic systemSetPic;
         public int SearchEventIndex = 99999;
         private ObservableCollection<CustomEditData> _Data;
         public bool IsOK = false;
-        private List<ORG.AvgMaker.CommonUI.Root.BindItem> itemList = null;
+        private List<MELSAREL.AvgMaker.CommonUI.Root.BindItem> itemList = null;
         /// <summary>
         /// Offset of the scaled screen inside the canvas, which is also the width or height of each
         /// band.
@@ -63,7 +63,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
         /// <summary>
         /// 选择时间轴信息
         /// </summary>
-        public ORG.AvgMaker.DataStructure.EventBase SearchEvent = null;
+        public MELSAREL.AvgMaker.DataStructure.EventBase SearchEvent = null;
 
         public EditWindow(Window _window, CustomUIData data, int index = 0, int index2 = 0)
         {
@@ -103,21 +103,21 @@ namespace AvgMaker_Editor_WPF.CustomUI
             // Cleared first so that SelectionChanged events raised during the rebuild return early
             // instead of indexing a stale list.
             itemList = null;
-            systemSetPic = new ORG.AvgMaker.CommonUI.PicControl.SystemSetPic() { IsDialogParent = false };
+            systemSetPic = new MELSAREL.AvgMaker.CommonUI.PicControl.SystemSetPic() { IsDialogParent = false };
             // A canvas wider than the screen's aspect ratio is fitted by height, which leaves
             // bands on both sides. Otherwise it is fitted by width, with bands above and below.
             // Example: canvas 1000×500 and screen 1280×720 give 2.0 > 1.78, so zoomx = 500 / 720 ≈
             // 0.694, the picture is about 888.9 wide and d_x ≈ 55.6.
-            if (ShowCanvas.Width / ShowCanvas.Height > ((double)ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width / ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height))
+            if (ShowCanvas.Width / ShowCanvas.Height > ((double)MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width / MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height))
             {
                 // Only zoomx and d_x are written in this branch; zoomy and d_y keep the values
                 // from an earlier call.
-                zoomx = (float)ShowCanvas.Height / ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height;
-                d_x = (ShowCanvas.Width - ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width * zoomx) / 2;
+                zoomx = (float)ShowCanvas.Height / MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height;
+                d_x = (ShowCanvas.Width - MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width * zoomx) / 2;
                 // Clamped because Rect throws on a negative width, which the bands below would
                 // otherwise get.
                 d_x = d_x < 0 ? 0 : d_x;
-                systemSetPic.Width = ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width * zoomx;
+                systemSetPic.Width = MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width * zoomx;
                 systemSetPic.Height = ShowCanvas.Height;
                 Canvas.SetLeft(systemSetPic, d_x);
 
@@ -139,7 +139,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
                 // so both bands are the same size.
                 var rectangle2 = new System.Windows.Media.RectangleGeometry()
                 {
-                    Rect = new Rect(d_x + ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width * zoomx, 0, d_x, ShowCanvas.Height),
+                    Rect = new Rect(d_x + MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width * zoomx, 0, d_x, ShowCanvas.Height),
                 };
                 var path2 = new Path()
                 {
@@ -154,11 +154,11 @@ namespace AvgMaker_Editor_WPF.CustomUI
             {
                 // Example: canvas 700×600 and screen 1280×720 give zoomy = 700 / 1280 ≈ 0.547, a
                 // picture about 393.8 high and d_y ≈ 103.1.
-                zoomy = (float)ShowCanvas.Width / ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width;
-                d_y = (ShowCanvas.Height - ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height * zoomy) / 2;
+                zoomy = (float)ShowCanvas.Width / MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width;
+                d_y = (ShowCanvas.Height - MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height * zoomy) / 2;
                 d_y = d_y < 0 ? 0 : d_y;
                 systemSetPic.Width = ShowCanvas.Width;
-                systemSetPic.Height = ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height * zoomy;
+                systemSetPic.Height = MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height * zoomy;
                 Canvas.SetTop(systemSetPic, d_y);
 
                 var rectangle1 = new System.Windows.Media.RectangleGeometry()
@@ -175,7 +175,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
                 Panel.SetZIndex(path1, 1);
                 var rectangle2 = new System.Windows.Media.RectangleGeometry()
                 {
-                    Rect = new Rect(0, d_y + ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height * zoomy, ShowCanvas.Width, d_y),
+                    Rect = new Rect(0, d_y + MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height * zoomy, ShowCanvas.Width, d_y),
                 };
                 var path2 = new Path
                 {
@@ -219,7 +219,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
             // instances that the picture control raises events with.
             for (int i = 0; i < itemList.Count; i++)
             {
-                if (itemList[i] == (ORG.AvgMaker.CommonUI.Root.BindItem)sender)
+                if (itemList[i] == (MELSAREL.AvgMaker.CommonUI.Root.BindItem)sender)
                 {
                     listBox.SelectedIndex = i;
                     listBox.ScrollIntoView(listBox.SelectedItem);
@@ -237,7 +237,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
             int selectIndex = -1;
             for (int i = 0; i < itemList.Count; i++)
             {
-                if (itemList[i] == (ORG.AvgMaker.CommonUI.Root.BindItem)sender)
+                if (itemList[i] == (MELSAREL.AvgMaker.CommonUI.Root.BindItem)sender)
                 {
                     listBox.SelectedIndex = i;
                     selectIndex = i;
@@ -252,10 +252,10 @@ namespace AvgMaker_Editor_WPF.CustomUI
             {
                 // Both the displayed row and the model entry are updated here, so they agree
                 // without rebuilding the list.
-                _Data[selectIndex].X = ((int)((ORG.AvgMaker.CommonUI.Root.BindItem)sender).ImageLocation.X).ToString();
-                _Data[selectIndex].Y = ((int)((ORG.AvgMaker.CommonUI.Root.BindItem)sender).ImageLocation.Y).ToString();
-                SourceData.ControlList[selectIndex].X = (int)((ORG.AvgMaker.CommonUI.Root.BindItem)sender).ImageLocation.X;
-                SourceData.ControlList[selectIndex].Y = (int)((ORG.AvgMaker.CommonUI.Root.BindItem)sender).ImageLocation.Y;
+                _Data[selectIndex].X = ((int)((MELSAREL.AvgMaker.CommonUI.Root.BindItem)sender).ImageLocation.X).ToString();
+                _Data[selectIndex].Y = ((int)((MELSAREL.AvgMaker.CommonUI.Root.BindItem)sender).ImageLocation.Y).ToString();
+                SourceData.ControlList[selectIndex].X = (int)((MELSAREL.AvgMaker.CommonUI.Root.BindItem)sender).ImageLocation.X;
+                SourceData.ControlList[selectIndex].Y = (int)((MELSAREL.AvgMaker.CommonUI.Root.BindItem)sender).ImageLocation.Y;
             }
             svImage.ScrollToHorizontalOffset(svImage.HorizontalOffset);
             svImage.ScrollToVerticalOffset(svImage.VerticalOffset);
@@ -281,8 +281,8 @@ namespace AvgMaker_Editor_WPF.CustomUI
             RightBtnReturnCheckBox.IsChecked = SourceData.IsMouseExit;
             ESCReturnCheckBox.IsChecked = SourceData.IsKeyExit;
             // The count is appended only for a non-null, non-empty list, as in "...(3)".
-            MadeEventBtn.Content = (SourceData.LoadEvent == null || SourceData.LoadEvent.Count == 0) ? ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_GENERATINGEVENTS") : ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_GENERATINGEVENTS") + "(" + SourceData.LoadEvent.Count.ToString() + ")";
-            InitialEventBtn.Content = (SourceData.AfterEvent == null || SourceData.AfterEvent.Count == 0) ? ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_INITIALEVENTS") : ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_INITIALEVENTS") + "(" + SourceData.AfterEvent.Count.ToString() + ")";
+            MadeEventBtn.Content = (SourceData.LoadEvent == null || SourceData.LoadEvent.Count == 0) ? MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_GENERATINGEVENTS") : MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_GENERATINGEVENTS") + "(" + SourceData.LoadEvent.Count.ToString() + ")";
+            InitialEventBtn.Content = (SourceData.AfterEvent == null || SourceData.AfterEvent.Count == 0) ? MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_INITIALEVENTS") : MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_INITIALEVENTS") + "(" + SourceData.AfterEvent.Count.ToString() + ")";
             // Selects the first row so the copy, delete and edit commands have a target; the
             // constructor then applies its own index.
             if (listBox.Items.Count > 0)
@@ -296,7 +296,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
         /// This field is static and readonly, so the strings are looked up once, when the type is
         /// first used. They do not follow a later change of language.
         /// </summary>
-        private static readonly string[] TypeString = new string[] { ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_NUTTON"), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_STRING"), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_BIANLANG"), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_PICTURE"), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_TUOZUAITIAO") };
+        private static readonly string[] TypeString = new string[] { MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_NUTTON"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_STRING"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_BIANLANG"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_PICTURE"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_TUOZUAITIAO") };
 
         private string GetDescription(int index)
         {
@@ -305,10 +305,10 @@ namespace AvgMaker_Editor_WPF.CustomUI
             switch (SourceData.ControlList[index].Type)
             {
                 case CustomUIItem.controlType.Picture:
-                    ret = SourceData.ControlList[index].IsUserString ? ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("FLOAT_STRING") + "[" + GetStringStrEx(SourceData.ControlList[index].StringIndex) + "]" + ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_ZHIDINGTUPIAN") : RENVALOR.FileClass.GetStringByLength(SourceData.ControlList[index].ImagePath1, 16, true);
+                    ret = SourceData.ControlList[index].IsUserString ? MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("FLOAT_STRING") + "[" + GetStringStrEx(SourceData.ControlList[index].StringIndex) + "]" + MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_ZHIDINGTUPIAN") : RENVALOR.FileClass.GetStringByLength(SourceData.ControlList[index].ImagePath1, 16, true);
                     break;
                 case CustomUIItem.controlType.Botton:
-                    ret = SourceData.ControlList[index].IsUserIndex ? ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_BIANLANG") + "[" + GetVarStrEx(SourceData.ControlList[index].Index) + "]" + ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_ZHIDINGANNIU") : "[" + GetButtonStr(SourceData.ControlList[index].Index) + "]";
+                    ret = SourceData.ControlList[index].IsUserIndex ? MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_BIANLANG") + "[" + GetVarStrEx(SourceData.ControlList[index].Index) + "]" + MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_ZHIDINGANNIU") : "[" + GetButtonStr(SourceData.ControlList[index].Index) + "]";
                     break;
                 case CustomUIItem.controlType.Button:
                     ret = "[" + GetStringStr(SourceData.ControlList[index].Index) + "]";
@@ -319,7 +319,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
                 case CustomUIItem.controlType.VarBar:
                     // Shows the current and maximum variables after the prefix: Index 4 and MaxVar
                     // 9 give "[005]/010".
-                    ret = ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_VAR") + "[" + GetVarStrEx(SourceData.ControlList[index].Index) + "]/" + GetVarStrEx(SourceData.ControlList[index].MaxVar);
+                    ret = MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_VAR") + "[" + GetVarStrEx(SourceData.ControlList[index].Index) + "]/" + GetVarStrEx(SourceData.ControlList[index].MaxVar);
                     break;
             }
             return ret;
@@ -366,9 +366,9 @@ namespace AvgMaker_Editor_WPF.CustomUI
             {
                 SourceData.LoadEvent = executeEventWindow.SourceEventList;
                 if (executeEventWindow.SourceEventList != null)
-                    MadeEventBtn.Content = ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_GENERATINGEVENTS") + "(" + executeEventWindow.SourceEventList.Count.ToString() + ")";
+                    MadeEventBtn.Content = MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_GENERATINGEVENTS") + "(" + executeEventWindow.SourceEventList.Count.ToString() + ")";
                 else
-                    MadeEventBtn.Content = ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_GENERATINGEVENTS");
+                    MadeEventBtn.Content = MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_GENERATINGEVENTS");
             }
         }
 
@@ -382,9 +382,9 @@ namespace AvgMaker_Editor_WPF.CustomUI
             {
                 SourceData.AfterEvent = executeEventWindow.SourceEventList;
                 if (executeEventWindow.SourceEventList != null)
-                    InitialEventBtn.Content = ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_INITIALEVENTS") + "(" + executeEventWindow.SourceEventList.Count.ToString() + ")";
+                    InitialEventBtn.Content = MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_INITIALEVENTS") + "(" + executeEventWindow.SourceEventList.Count.ToString() + ")";
                 else
-                    InitialEventBtn.Content = ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_INITIALEVENTS");
+                    InitialEventBtn.Content = MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_INITIALEVENTS");
             }
         }
 
@@ -393,15 +393,15 @@ namespace AvgMaker_Editor_WPF.CustomUI
             itemList = null;
             // The mode is read from the button's caption, which is the only record of whether
             // original size is active.
-            if (SetSizeBtn.Content.ToString() == ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_ORIGINAL"))
+            if (SetSizeBtn.Content.ToString() == MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_ORIGINAL"))
             {
-                SetSizeBtn.Content = ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_AUTOSIZE");
+                SetSizeBtn.Content = MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_AUTOSIZE");
                 // Original mode draws the picture at the screen's own pixel size, with scroll
                 // bars.
-                systemSetPic = new ORG.AvgMaker.CommonUI.PicControl.SystemSetPic() { IsDialogParent = false, Width = ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width, Height = ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height };
+                systemSetPic = new MELSAREL.AvgMaker.CommonUI.PicControl.SystemSetPic() { IsDialogParent = false, Width = MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width, Height = MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height };
                 svImage.VerticalScrollBarVisibility = ScrollBarVisibility.Auto;
                 svImage.HorizontalScrollBarVisibility = ScrollBarVisibility.Auto;
-                if (ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width == 540 || ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width == 800)
+                if (MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width == 540 || MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width == 800)
                 {
                     // Assigning Width and Height locally replaces the XAML bindings to myBorder.
                     // The other branch sets the bindings again to return to fitted mode.
@@ -416,20 +416,20 @@ namespace AvgMaker_Editor_WPF.CustomUI
             }
             else
             {
-                SetSizeBtn.Content = ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_ORIGINAL");
+                SetSizeBtn.Content = MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_ORIGINAL");
                 this.ShowCanvas.Children.Clear();
-                systemSetPic = new ORG.AvgMaker.CommonUI.PicControl.SystemSetPic() { IsDialogParent = false };
+                systemSetPic = new MELSAREL.AvgMaker.CommonUI.PicControl.SystemSetPic() { IsDialogParent = false };
                 // Restores the bindings that original-size mode replaced with fixed values.
                 System.Windows.Data.BindingOperations.SetBinding(ShowCanvas, WidthProperty, new System.Windows.Data.Binding("ActualWidth") { ElementName = "myBorder" });
                 System.Windows.Data.BindingOperations.SetBinding(ShowCanvas, HeightProperty, new System.Windows.Data.Binding("ActualHeight") { ElementName = "myBorder" });
                 svImage.VerticalScrollBarVisibility = ScrollBarVisibility.Hidden;
                 svImage.HorizontalScrollBarVisibility = ScrollBarVisibility.Hidden;
-                if (ShowCanvas.Width / ShowCanvas.Height > ((double)ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width / ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height))
+                if (ShowCanvas.Width / ShowCanvas.Height > ((double)MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width / MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height))
                 {
-                    zoomx = (float)ShowCanvas.Height / ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height;
-                    d_x = (ShowCanvas.Width - ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width * zoomx) / 2;
+                    zoomx = (float)ShowCanvas.Height / MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height;
+                    d_x = (ShowCanvas.Width - MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width * zoomx) / 2;
                     d_x = d_x < 0 ? 0 : d_x;
-                    systemSetPic.Width = ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width * zoomx;
+                    systemSetPic.Width = MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width * zoomx;
                     systemSetPic.Height = ShowCanvas.Height;
                     Canvas.SetLeft(systemSetPic, d_x);
 
@@ -447,7 +447,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
                     Panel.SetZIndex(path1, 1);
                     var rectangle2 = new System.Windows.Media.RectangleGeometry()
                     {
-                        Rect = new Rect(d_x + ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width * zoomx, 0, d_x, ShowCanvas.Height),
+                        Rect = new Rect(d_x + MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width * zoomx, 0, d_x, ShowCanvas.Height),
                     };
                     var path2 = new Path
                     {
@@ -460,11 +460,11 @@ namespace AvgMaker_Editor_WPF.CustomUI
                 }
                 else
                 {
-                    zoomy = (float)ShowCanvas.Width / ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width;
-                    d_y = (ShowCanvas.Height - ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height * zoomy) / 2;
+                    zoomy = (float)ShowCanvas.Width / MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width;
+                    d_y = (ShowCanvas.Height - MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height * zoomy) / 2;
                     d_y = d_y < 0 ? 0 : d_y;
                     systemSetPic.Width = ShowCanvas.Width;
-                    systemSetPic.Height = ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height * zoomy;
+                    systemSetPic.Height = MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height * zoomy;
                     Canvas.SetTop(systemSetPic, d_y);
 
                     var rectangle1 = new System.Windows.Media.RectangleGeometry()
@@ -481,7 +481,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
                     Panel.SetZIndex(path1, 1);
                     var rectangle2 = new System.Windows.Media.RectangleGeometry()
                     {
-                        Rect = new Rect(0, d_y + ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height * zoomy, ShowCanvas.Width, d_y),
+                        Rect = new Rect(0, d_y + MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height * zoomy, ShowCanvas.Width, d_y),
                     };
                     var path2 = new Path
                     {
@@ -585,21 +585,21 @@ namespace AvgMaker_Editor_WPF.CustomUI
         {
             // Only an index at or beyond Count falls back to entry 0. The list must be non-empty
             // and the index non-negative.
-            index = index < ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.GameVar.Data.Count ? index : 0;
+            index = index < MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.GameVar.Data.Count ? index : 0;
             // A null entry yields just the number and the colon, as in "001:".
-            return string.Format("{0:D3}", index + 1) + ":" + ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.GameVar.Data[index]?.ToString();
+            return string.Format("{0:D3}", index + 1) + ":" + MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.GameVar.Data[index]?.ToString();
         }
 
         private string GetButtonStr(int index)
         {
-            index = index < ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.System.Buttons.Count ? index : 0;
-            return string.Format("{0:D3}", index + 1) + ":" + ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.System.Buttons[index]?.ToString();
+            index = index < MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.System.Buttons.Count ? index : 0;
+            return string.Format("{0:D3}", index + 1) + ":" + MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.System.Buttons[index]?.ToString();
         }
 
         private string GetStringStr(int index)
         {
-            index = index < ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.GameStr.Data.Count ? index : 0;
-            return string.Format("{0:D3}", index + 1) + ":" + ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.GameStr.Data[index]?.ToString();
+            index = index < MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.GameStr.Data.Count ? index : 0;
+            return string.Format("{0:D3}", index + 1) + ":" + MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.GameStr.Data[index]?.ToString();
         }
 
         private string GetStringStrEx(int index)
@@ -777,7 +777,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
         {
             int selectIndex = listBox.SelectedIndex;
             if (selectIndex < 0 || SourceData.ControlList.Count == 0) return;
-            bool? result = ORG.MessageBox.ORGMessageBox.Show(ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_TISHI"), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_REMOVEPROMPT"), ORG.MessageBox.DialogType.YesNo, ORG.MessageBox.ButtonType.Two, false, "", "", "");
+            bool? result = MELSAREL.MessageBox.MELSARELMessageBox.Show(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_TISHI"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_REMOVEPROMPT"), MELSAREL.MessageBox.DialogType.YesNo, MELSAREL.MessageBox.ButtonType.Two, false, "", "", "");
             if (result.Value)
             {
                 SourceData.ControlList.RemoveAt(selectIndex);
@@ -907,7 +907,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
 
         private void BaseWindow_Loaded(object sender, RoutedEventArgs e)
         {
-            this.LblTitle = ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUITITLE_EDIT");
+            this.LblTitle = MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUITITLE_EDIT");
             // In the constructor the canvas size is bound to myBorder's actual size, which has not
             // been laid out yet. Drawing again here uses the real size.
             InitCanvas();
@@ -925,7 +925,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
         {
             int selectIndex = listBox.SelectedIndex;
             if (SourceData.ControlList.Count == 0 || selectIndex == -1) return;
-            bool? result = ORG.MessageBox.ORGMessageBox.Show(ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_TISHI"), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_REMOVEPROMPT"), ORG.MessageBox.DialogType.YesNo, ORG.MessageBox.ButtonType.Two, false, "", "", "");
+            bool? result = MELSAREL.MessageBox.MELSARELMessageBox.Show(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_TISHI"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_REMOVEPROMPT"), MELSAREL.MessageBox.DialogType.YesNo, MELSAREL.MessageBox.ButtonType.Two, false, "", "", "");
             if (result.Value)
             {
                 SourceData.ControlList.RemoveAt(selectIndex);

@@ -6,12 +6,12 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using AvgMaker_Editor_WPF.Root;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.AvgMaker.DataStructure.CydeZa;
-using ORG.AvgMaker.DataStructure.CydeZa.CustomUI;
-using ORG.AvgMaker.CommonUI.PicControl;
-using ORG.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.DataStructure.CydeZa;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI;
+using MELSAREL.AvgMaker.CommonUI.PicControl;
+using MELSAREL.AvgMaker.CommonUI.Root;
 using BrineLin;
 using Point = System.Windows.Point;
 

@@ -1,13 +1,13 @@
 using AvgMaker_Editor_WPF.Root;
 using BrineLin;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.EventClass;
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.AvgMaker.DataStructure.CydeZa.CustomUI;
-using ORG.AvgMaker.CommonUI;
-using ORG.AvgMaker.CommonUI.PicControl;
-using ORG.AvgMaker.CommonUI.Root;
-using ORG.MessageBox;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.EventClass;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI;
+using MELSAREL.AvgMaker.CommonUI;
+using MELSAREL.AvgMaker.CommonUI.PicControl;
+using MELSAREL.AvgMaker.CommonUI.Root;
+using MELSAREL.MessageBox;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -500,13 +500,13 @@ namespace AvgMaker_Editor_WPF.CustomUI
                     this.InitListBox();
                     //默认选中对应ListBox项
                     this.listBox.SelectedIndex = index;
-                    ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("CUSTOMUI_DAORUCHENGGONG") + "！", 1, 3);
+                    MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("CUSTOMUI_DAORUCHENGGONG") + "！", 1, 3);
                 }
                 else
                 {
                     //导入失败，刚增加的UI删除
                     GlobalTempVar.Pdata.System.CUIList.RemoveAt(index);
-                    ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("CUSTOMUI_DAORUSHIBAI") + "！", 1, 3);
+                    MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("CUSTOMUI_DAORUSHIBAI") + "！", 1, 3);
                 }
             }
 
@@ -568,20 +568,20 @@ namespace AvgMaker_Editor_WPF.CustomUI
 
                     if (exClass.MakerUI(dialog.FileName, sourceData, otherBtnIndexs, otherPicName))
                     {
-                        ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("CUSTOMUI_DAOCHUCHENGGONG") + "！", 1, 3);
+                        MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("CUSTOMUI_DAOCHUCHENGGONG") + "！", 1, 3);
                     }
                 }
                 else
                 {
                     if (exClass.MakerUI(dialog.FileName, sourceData, new List<int>(), new List<string>()))
                     {
-                        ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("CUSTOMUI_DAOCHUCHENGGONG") + "！", 1, 3);
+                        MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("CUSTOMUI_DAOCHUCHENGGONG") + "！", 1, 3);
                     }
                 }
             }
         }
         //获取按钮的索引
-        public int GetButtonsIndex(ORG.AvgMaker.DataStructure.AvgButton avg)
+        public int GetButtonsIndex(MELSAREL.AvgMaker.DataStructure.AvgButton avg)
         {
             // The returned value is a position in the project's button list, or -1 when there is
             // no match or when avg is null.
@@ -908,7 +908,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
             int index = this.listBox.SelectedIndex;
             if (index >= 0)
             {
-                if (ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_TISHI"), LangClass.GetResourceByKey("CUSTOMUI_REMOVEGAOJIUI"), 1, 2).Value)
+                if (MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_TISHI"), LangClass.GetResourceByKey("CUSTOMUI_REMOVEGAOJIUI"), 1, 2).Value)
                 {
                     // Deleting replaces the screen with a blank Normal one instead of removing it,
                     // so the count and positions stay fixed.

@@ -11,7 +11,7 @@ namespace AvgMaker_Editor_WPF.Dialog
     /// <summary>
     ///AddFolder.xaml 的交互逻辑
     /// </summary>
-    public partial class AddFolder : ORG.AvgMaker.CommonUI.Root.BaseWindow
+    public partial class AddFolder : MELSAREL.AvgMaker.CommonUI.Root.BaseWindow
     {
         public bool isOk = false;
         public string selectPath = "";
@@ -25,7 +25,7 @@ namespace AvgMaker_Editor_WPF.Dialog
             this.selectPath = selectPath;
             if (isAdd)
             {
-                this.Title = ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_XINJIANWENJIANJIA");
+                this.Title = MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_XINJIANWENJIANJIA");
                 this.tbName.Text = "";
             }
             else
@@ -48,7 +48,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                     nameOri = nameOri.Remove(0, 1);
                     fileType = split[split.Length - 1];
                 }
-                this.Title = ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_CHONGMINGMING");
+                this.Title = MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_CHONGMINGMING");
                 this.tbName.Text = nameOri;
             }
         }
@@ -58,7 +58,7 @@ namespace AvgMaker_Editor_WPF.Dialog
             // An empty name is rejected before any disk change is made.
             if (tbName.Text == "")
             {
-                ORG.MessageBox.ORGMessageBox.Show(ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_KONGO"), 1, 3, false, "", "", "");
+                MELSAREL.MessageBox.MELSARELMessageBox.Show(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_KONGO"), 1, 3, false, "", "", "");
                 return;
             }
             if (isAdd)
@@ -72,7 +72,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                 }
                 else
                 {
-                    ORG.MessageBox.ORGMessageBox.Show(ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHONGXINMINGMING"), 1, 3, false, "", "", "");
+                    MELSAREL.MessageBox.MELSARELMessageBox.Show(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHONGXINMINGMING"), 1, 3, false, "", "", "");
                     return;
                 }
                 isOk = true;
@@ -92,7 +92,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                 // stays because only the base name was edited.
                 if (!FileClass.Rename(selectPath, folder + split[split.Length - 1].Replace(nameOri, tbName.Text)))
                 {
-                    ORG.MessageBox.ORGMessageBox.Show(ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHONGXINMINGMING"), 1, 3, false, "", "", "");
+                    MELSAREL.MessageBox.MELSARELMessageBox.Show(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHONGXINMINGMING"), 1, 3, false, "", "", "");
                     return;
                 }
                 // isOk is set only after the disk change succeeded; the caller reads it after the
@@ -121,11 +121,11 @@ namespace AvgMaker_Editor_WPF.Dialog
         {
             if (isAdd == true)
             {
-                LblTitle = ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_XINJIANWENJIANJIA");
+                LblTitle = MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_XINJIANWENJIANJIA");
             }
             else
             {
-                LblTitle = ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_CHONGMINGMING");
+                LblTitle = MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_CHONGMINGMING");
             }
         }
     }

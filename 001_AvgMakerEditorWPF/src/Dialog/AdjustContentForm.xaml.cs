@@ -6,11 +6,11 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media.Animation;
 using AvgMaker_Editor_WPF.Root;
-using ORG.AvgMaker.CommonUI;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.EventClass;
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.MessageBox;
+using MELSAREL.AvgMaker.CommonUI;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.EventClass;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.MessageBox;
 using RENVALOR;
 
 namespace AvgMaker_Editor_WPF.Dialog
@@ -78,7 +78,7 @@ namespace AvgMaker_Editor_WPF.Dialog
     /// <summary>
     ///AdjustContentForm.xaml 的交互逻辑
     /// </summary>
-    public partial class AdjustContentForm : ORG.AvgMaker.CommonUI.Root.BaseWindow
+    public partial class AdjustContentForm : MELSAREL.AvgMaker.CommonUI.Root.BaseWindow
     {
         string localJqname = "";
         EventBase mainEvent;
@@ -143,7 +143,7 @@ namespace AvgMaker_Editor_WPF.Dialog
         /// <param name="e"></param>
         private void btn_Sure_Click(object sender, RoutedEventArgs e)
         {
-            if (!ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_SHIFOBAOCUN"), 1, 2, false, "", "", "").Value)
+            if (!MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_SHIFOBAOCUN"), 1, 2, false, "", "", "").Value)
             {
                 return;
             }
@@ -173,7 +173,7 @@ namespace AvgMaker_Editor_WPF.Dialog
             }
             if (notNum)
             {
-                ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_DUIHUAKUANGZUOBIAOZHIBIXUWEIHEFASHUZI"), 1, 3, false, "", "", "");
+                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_DUIHUAKUANGZUOBIAOZHIBIXUWEIHEFASHUZI"), 1, 3, false, "", "", "");
                 return;
             }
             i = 0;
@@ -293,7 +293,7 @@ namespace AvgMaker_Editor_WPF.Dialog
             TempVar.MainForm.eventList.listHard.InitData(node.BaseList);
 
             ProjectClass.SetUnSaveText();
-            ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_XIUGAIWANCHENG"), 1, 3, false, "", "", "");
+            MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_XIUGAIWANCHENG"), 1, 3, false, "", "", "");
             this.Close();
         }
 

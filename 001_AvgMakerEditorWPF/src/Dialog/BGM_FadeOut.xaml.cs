@@ -1,5 +1,5 @@
-using ORG.AvgMaker.CommonUI;
-using ORG.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.CommonUI;
+using MELSAREL.AvgMaker.CommonUI.Root;
 using System.Windows;
 
 namespace AvgMaker_Editor_WPF.Dialog

@@ -8,19 +8,19 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using System.Windows.Media.Animation;
-using ORG.AvgMaker.CommonUI;
+using MELSAREL.AvgMaker.CommonUI;
 using System.Threading.Tasks;
 using AvgMaker_Editor_WPF.Root;
 using JalsaRia;
-using ORG.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure;
 using RENVALOR;
 using System.Linq;
 using System.Threading;
 using System.Runtime.Serialization.Json;
 using AvgMaker_Editor_WPF.UserControls;
-using ORG.User;
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.AvgMaker.DataStructure.CydeZa;
+using MELSAREL.User;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.DataStructure.CydeZa;
 using static AvgMaker_Editor_WPF.Root.PublishGameClass;
 
 namespace AvgMaker_Editor_WPF.Dialog
@@ -243,7 +243,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                         try
                         {
                             typeNameOne = LangClass.GetResourceByKey("TOOL_GAOJIUI");
-                            List<ORG.AvgMaker.DataStructure.CydeZa.CustomUI.CustomUIData> CUIList = GlobalTempVar.Pdata.System.CUIList;
+                            List<MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI.CustomUIData> CUIList = GlobalTempVar.Pdata.System.CUIList;
                             if (CUIList == null) continue;
                             //初始化事件
                             if (int.Parse(item.typeCodeTwo) == 2)
@@ -287,7 +287,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                     {
                         //浮动按钮
                         string fbtnName = "";
-                        List<ORG.AvgMaker.DataStructure.CydeZa.FloatButton.FloatButtonData> fbtnList = GlobalTempVar.Pdata.System.FBtnList;
+                        List<MELSAREL.AvgMaker.DataStructure.CydeZa.FloatButton.FloatButtonData> fbtnList = GlobalTempVar.Pdata.System.FBtnList;
                         if (fbtnList == null) continue;
                         if ((int.Parse(item.typeIndexOne) - 1 >= 0 && int.Parse(item.typeIndexOne) <= fbtnList.Count))
                             fbtnName = fbtnList[int.Parse(item.typeIndexOne) - 1].Name;

@@ -1,12 +1,12 @@
 using System.Windows;
-using ORG.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure;
 using AvgMaker_Editor_WPF.Root;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using System.Windows.Media;
-using ORG.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
 using System.Globalization;
-using static ORG.AvgMaker.DataStructure.ManualTransparentConfig;
+using static MELSAREL.AvgMaker.DataStructure.ManualTransparentConfig;
 
 namespace AvgMaker_Editor_WPF.Dialog
 {

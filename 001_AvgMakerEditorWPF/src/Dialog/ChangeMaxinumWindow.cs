@@ -1,8 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using ORG.AvgMaker.CommonUI;
-using ORG.AvgMaker.CommonUI.Root;
-using ORG.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.CommonUI;
+using MELSAREL.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.DataStructure;
 
 namespace AvgMaker_Editor_WPF.Dialog
 {

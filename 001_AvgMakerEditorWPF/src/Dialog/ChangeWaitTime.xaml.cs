@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using ORG.AvgMaker.CommonUI.Root;
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.DataStructure;
 using AvgMaker_Editor_WPF.Root;
 using AvgMaker_Editor_WPF.UserControls;
-using ORG.MessageBox;
+using MELSAREL.MessageBox;
 
 namespace AvgMaker_Editor_WPF.Dialog
 {
@@ -67,7 +67,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                 // dialog with Isok still false and nothing changed.
                 if (IsMove)
                 {
-                    if (!ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("QUEDINGJINAGSUOYOUDEYIDONGTUPIANSHIJDEYIDONG") + ui_wait.Value.ToString() + LangClass.GetResourceByKey("HARD_ZHEN") + "?", 1, 4, false, "", "", "").Value)
+                    if (!MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("QUEDINGJINAGSUOYOUDEYIDONGTUPIANSHIJDEYIDONG") + ui_wait.Value.ToString() + LangClass.GetResourceByKey("HARD_ZHEN") + "?", 1, 4, false, "", "", "").Value)
                     {
                         this.Close();
                         return;
@@ -79,7 +79,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                 }
                 else
                 {
-                    if (!ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("QUEDINGJIANGSUOSUOYOUDENGDAISHIJIANDESHIJANXIUGAIWEI") + ui_wait.Value.ToString() + LangClass.GetResourceByKey("HARD_ZHEN") + "?", 1, 4, false, "", "", "").Value)
+                    if (!MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("QUEDINGJIANGSUOSUOYOUDENGDAISHIJIANDESHIJANXIUGAIWEI") + ui_wait.Value.ToString() + LangClass.GetResourceByKey("HARD_ZHEN") + "?", 1, 4, false, "", "", "").Value)
                     {
                         this.Close();
                         return;
@@ -193,7 +193,7 @@ namespace AvgMaker_Editor_WPF.Dialog
 
             // count covers every node, not just the one shown; for example, 3 matches in two nodes
             // reports 3.
-            ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("YICHENGGONGXIUGAI") + count.ToString() + LangClass.GetResourceByKey("TIAOSHIJIAN"), 1, 3, false, "", "", "");
+            MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("YICHENGGONGXIUGAI") + count.ToString() + LangClass.GetResourceByKey("TIAOSHIJIAN"), 1, 3, false, "", "", "");
         }
     }
 }

@@ -1,6 +1,6 @@
 using System.Windows;
-using ORG.AvgMaker.CommonUI.Root;
-using ORG.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.DataStructure;
 
 namespace AvgMaker_Editor_WPF.Dialog
 {

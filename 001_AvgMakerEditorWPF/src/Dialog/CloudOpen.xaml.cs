@@ -11,13 +11,13 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
-using ORG.AvgMaker.CommonUI;
-using ORG.AvgMaker.CommonUI.Common;
-using ORG.AvgMaker.CommonUI.Root;
-using ORG.AvgMaker.DataStructure;
-using ORG.MessageBox;
-using ORG.User;
-using ORG.User.Cloud;
+using MELSAREL.AvgMaker.CommonUI;
+using MELSAREL.AvgMaker.CommonUI.Common;
+using MELSAREL.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.MessageBox;
+using MELSAREL.User;
+using MELSAREL.User.Cloud;
 using BrineLin;
 using RENVALOR;
 using JalsaRia;
@@ -136,7 +136,7 @@ namespace AvgMaker_Editor_WPF.Dialog
         {
             if (GlobalStaticVar.userInfo == null || GlobalStaticVar.userInfo.SessionId == null)
             {
-                ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("RELEASE_LIANJIECHONGDUAN"), 1, 3);
+                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("RELEASE_LIANJIECHONGDUAN"), 1, 3);
                 this.Close();
                 return;
             }
@@ -144,7 +144,7 @@ namespace AvgMaker_Editor_WPF.Dialog
             // covers the whole lifetime of this window.
             if (loadCountNum >= 3)
             {
-                ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_WANGLUOYICHANGOPEN"), 1, 3);
+                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_WANGLUOYICHANGOPEN"), 1, 3);
                 this.Close();
                 return;
             }
@@ -207,13 +207,13 @@ namespace AvgMaker_Editor_WPF.Dialog
         {
             if (GlobalStaticVar.userInfo == null || GlobalStaticVar.userInfo.SessionId == null)
             {
-                ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("RELEASE_LIANJIECHONGDUAN"), 1, 3);
+                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("RELEASE_LIANJIECHONGDUAN"), 1, 3);
                 this.Close();
                 return;
             }
             if (loadListNum >= 3)
             {
-                ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_WANGLUOYICHANGOPEN"), 1, 3);
+                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_WANGLUOYICHANGOPEN"), 1, 3);
                 this.Close();
                 return;
             }
@@ -487,7 +487,7 @@ namespace AvgMaker_Editor_WPF.Dialog
             ProjectItem2 pi = (ProjectItem2)lbProjectList.SelectedItem;
             if (GlobalStaticVar.userInfo == null)
             {
-                ORGMessageBox.Show(LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("RELEASE_TISHI"), LangClass.GetResourceByKey("RELEASE_LIANJIECHONGDUAN"), 2, 2);
+                MELSARELMessageBox.Show(LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("RELEASE_TISHI"), LangClass.GetResourceByKey("RELEASE_LIANJIECHONGDUAN"), 2, 2);
                 this.Close();
                 return;
             }
@@ -675,7 +675,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                 // search starts from the top.
                 if (!isSearched && searchIndex == 0)
                 {
-                    ORGMessageBox.Show(LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("RELEASE_TISHI"), LangClass.GetResourceByKey("DIALOG_MEIYOUZHAODAOGONGCHENG"), 2, 3);
+                    MELSARELMessageBox.Show(LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("RELEASE_TISHI"), LangClass.GetResourceByKey("DIALOG_MEIYOUZHAODAOGONGCHENG"), 2, 3);
                 }
                 else if (!isSearched && searchIndex != 0)
                 {
@@ -720,7 +720,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                     imgGifShow.Visibility = Visibility.Collapsed;
                     contentGrid.IsEnabled = true;
                     lbProject.SelectedIndex = getBeforeIndex;
-                    ORGMessageBox.Show(LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("RELEASE_TISHI"), "查找失败！", 2, 3);
+                    MELSARELMessageBox.Show(LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("RELEASE_TISHI"), "查找失败！", 2, 3);
                 }));
             }
         }
@@ -823,7 +823,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                       imgGifShow.Visibility = Visibility.Collapsed;
                       contentGrid.IsEnabled = true;
                       lbProject.SelectedIndex = getBeforeIndex;
-                      ORGMessageBox.Show(LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("RELEASE_TISHI"), "查找失败！", 2, 3);
+                      MELSARELMessageBox.Show(LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("RELEASE_TISHI"), "查找失败！", 2, 3);
                   }));
             }
         }

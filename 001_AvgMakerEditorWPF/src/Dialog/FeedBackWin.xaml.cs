@@ -4,12 +4,12 @@ using System.Windows.Controls;
 using System.Windows.Interop;
 using 
 
-ORG.AvgMaker.DataStructure.Constants;
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.MessageBox;
-using ORG.AvgMaker.CommonUI;
-using ORG.AvgMaker.CommonUI.Root;
-using ORG.AvgMaker.DataStructure;
+MELSAREL.AvgMaker.DataStructure.Constants;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.MessageBox;
+using MELSAREL.AvgMaker.CommonUI;
+using MELSAREL.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.DataStructure;
 using BrineLin;
 using JalsaRia;
 using System.Windows.Media;
@@ -90,11 +90,11 @@ namespace AvgMaker_Editor_WPF.Dialog
             System.Text.RegularExpressions.Regex reg = new System.Text.RegularExpressions.Regex(@"^[0-9]*$"); 
             if (tbContent.Text.ToString()=="" || tbContent.Text.ToString() == LangClass.GetResourceByKey("DIALOG_GANXIEJIANYI"))
             {
-                ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_FANKUIBUWEIKONG"), 1, 3, false, "", "", "");
+                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_FANKUIBUWEIKONG"), 1, 3, false, "", "", "");
                 return;
             }
             if (tbQQ.Text.Trim().ToString() == "" && tbTel.Text.Trim().ToString()=="") {
-                ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_LIUXIALIANXIFANGSHI"), 1, 3, false, "", "", "");
+                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_LIUXIALIANXIFANGSHI"), 1, 3, false, "", "", "");
                 return;
             }
 
@@ -102,13 +102,13 @@ namespace AvgMaker_Editor_WPF.Dialog
             {
                 if (!reg.IsMatch(tbQQ.Text.Trim().ToString()))
                 {
-                    ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_LIANXIFANGSHISHUZI"), 1, 3, false, "", "", "");
+                    MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_LIANXIFANGSHISHUZI"), 1, 3, false, "", "", "");
                     return;
                 }
                 // For example, "1234" (4 digits) is rejected and "12345" passes.
                 if (tbQQ.Text.Trim().ToString().Length < 5 || tbQQ.Text.Trim().ToString().Length > 20)
                 {
-                    ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_QUERENQQCHANGDU"), 1, 3, false, "", "", "");
+                    MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_QUERENQQCHANGDU"), 1, 3, false, "", "", "");
                     return;
                 }
             }
@@ -116,12 +116,12 @@ namespace AvgMaker_Editor_WPF.Dialog
             {
                 if (!reg.IsMatch(tbTel.Text.Trim().ToString()))
                 {
-                    ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_LIANXIFANGSHISHUZI"), 1, 3, false, "", "", "");
+                    MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_LIANXIFANGSHISHUZI"), 1, 3, false, "", "", "");
                     return;
                 }
                 if (tbTel.Text.Trim().ToString().Length < 5 || tbTel.Text.Trim().ToString().Length > 20)
                 {
-                    ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_QUERENMAILCHANGDU"), 1, 3, false, "", "", "");
+                    MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_QUERENMAILCHANGDU"), 1, 3, false, "", "", "");
                     return;
                 }
             }
@@ -129,19 +129,19 @@ namespace AvgMaker_Editor_WPF.Dialog
             // It is caught here after trimming.
             if (tbContent.Text.Trim().ToString() == "")
             {
-                ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_NEIRONGBUWEIKONG"), 1, 3, false, "", "", "");
+                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_NEIRONGBUWEIKONG"), 1, 3, false, "", "", "");
                 return;
             }
             // The title is sent as shown. If the user never edited it, the gray hint text is sent
             // as the title.
             if (WebClass.UpFeedBack(tbTitle.Text.Trim(), tbContent.Text.Trim(), tbQQ.Text.Trim(),tbTel.Text.Trim(),GlobalTempVar.ToolVersion,DateTime.Now, null))
             {
-                ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_XIEXIEFANKUI"), 1, 3, false, "", "", "");
+                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_XIEXIEFANKUI"), 1, 3, false, "", "", "");
             }
             else
             {
                 // On failure the dialog stays open, so the user's input is kept for a retry.
-                ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_WUANGLUOYICHANG"), 1, 3, false, "", "", "");
+                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_WUANGLUOYICHANG"), 1, 3, false, "", "", "");
                 return;
             }
             // The dialog closes only after a successful send.

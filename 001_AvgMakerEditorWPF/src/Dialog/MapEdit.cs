@@ -1,14 +1,14 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.EventEdit.Base;
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.AvgMaker.DataStructure.Constants;
-using ORG.MessageBox;
-using ORG.AvgMaker.CommonUI;
-using ORG.AvgMaker.CommonUI.Root;
-using ORG.AvgMaker.DataStructure.Manager;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.EventEdit.Base;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.DataStructure.Constants;
+using MELSAREL.MessageBox;
+using MELSAREL.AvgMaker.CommonUI;
+using MELSAREL.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.DataStructure.Manager;
 
 namespace AvgMaker_Editor_WPF.Dialog
 {

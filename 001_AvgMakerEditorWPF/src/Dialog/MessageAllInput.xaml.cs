@@ -1,14 +1,14 @@
 using AvgMaker_Editor_WPF.Dialog.MessageAllInputControl;
 using AvgMaker_Editor_WPF.Root;
 using AvgMaker_Editor_WPF.UserControls;
-using ORG.AvgMaker.CommonUI;
-using ORG.AvgMaker.CommonUI.Root;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.EventClass;
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.AvgMaker.DataStructure.CydeZa.GameSystemData;
-using ORG.MessageBox;
-using ORG.User;
+using MELSAREL.AvgMaker.CommonUI;
+using MELSAREL.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.EventClass;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.GameSystemData;
+using MELSAREL.MessageBox;
+using MELSAREL.User;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -1165,7 +1165,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                     }
                     catch
                     {
-                        ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
+                        MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
                             LangClass.GetResourceByKey("COMMON_TISHI"),
                             LangClass.GetResourceByKey("DIALOG_DAKAISHIBAI"), 1, 3, false, "", "", "");
                     }
@@ -1207,13 +1207,13 @@ namespace AvgMaker_Editor_WPF.Dialog
                     formatter.Serialize(stream, messageinputclass);
                     stream.Flush();
                     stream.Dispose();
-                    ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
+                    MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
                         LangClass.GetResourceByKey("COMMON_TISHI"),
                         LangClass.GetResourceByKey("RELEASE_BAOCUNCHENGGONG"), 1, 3, false, "", "", "");
                 }
                 catch (Exception ex)
                 {
-                    ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
+                    MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
                         LangClass.GetResourceByKey("COMMON_TISHI"),
                         LangClass.GetResourceByKey("DIALOG_BAOCUNSHIBAI"), 1, 3, false, "", "", "");
                 }

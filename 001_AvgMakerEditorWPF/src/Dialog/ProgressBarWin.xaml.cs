@@ -64,11 +64,11 @@ namespace AvgMaker_Editor_WPF.Dialog
             if (bl)
             {
                 RENVALOR.FileClass.CopyDir(SrcCommom + "\\BGM", Dir + "\\Audio\\BGM");
-                setBar(GetV(), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("SCREEN_DRAG_BGM"));
+                setBar(GetV(), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("SCREEN_DRAG_BGM"));
                 RENVALOR.FileClass.CopyDir(SrcCommom + "\\BGS", Dir + "\\Audio\\BGS");
-                setBar(GetV(), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_BEIJINGYINXIAO"));
+                setBar(GetV(), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_BEIJINGYINXIAO"));
                 RENVALOR.FileClass.CopyDir(SrcCommom + "\\SE", Dir + "\\Audio\\SE");
-                setBar(GetV(), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("SCREEN_DRAG_SE"));
+                setBar(GetV(), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("SCREEN_DRAG_SE"));
                 // size is used as the key into GetScreenHash. A ratio such as "16:9" becomes the
                 // folder segment "16_9", because ':' is not allowed in a Windows path segment.
                 string scale = GetScale(AvgMaker_Editor_WPF.Root.ProjectClass.GetScreenHash()[size].Scale);
@@ -76,20 +76,20 @@ namespace AvgMaker_Editor_WPF.Dialog
                 string src = root + "\\" + scale + "\\" + AvgMaker_Editor_WPF.Root.ProjectClass.GetScreenHash()[size].Width + "_" + AvgMaker_Editor_WPF.Root.ProjectClass.GetScreenHash()[size].Height + "\\Graphics";
 
                 RENVALOR.FileClass.CopyDir(src + "\\Background", Dir + "\\Graphics\\Background");
-                setBar(GetV(), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("SYSGAME_SYSTEMMENU_BACKIMG"));
+                setBar(GetV(), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("SYSGAME_SYSTEMMENU_BACKIMG"));
                 RENVALOR.FileClass.CopyDir(src + "\\Button", Dir + "\\Graphics\\Button");
-                setBar(GetV(), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("RESOURCESPANEL_MENUBTN_BTNBTN"));
+                setBar(GetV(), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("RESOURCESPANEL_MENUBTN_BTNBTN"));
                 RENVALOR.FileClass.CopyDir(src + "\\Half", Dir + "\\Graphics\\Half");
-                setBar(GetV(), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("HARD_LIHUI"));
+                setBar(GetV(), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("HARD_LIHUI"));
                 RENVALOR.FileClass.CopyDir(src + "\\Face", Dir + "\\Graphics\\Face");
-                setBar(GetV(), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("RESOURCESPANEL_MENUBTN_BTNFACE"));
+                setBar(GetV(), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("RESOURCESPANEL_MENUBTN_BTNFACE"));
                 RENVALOR.FileClass.CopyDir(src + "\\Mood", Dir + "\\Graphics\\Mood");
-                setBar(GetV(), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_BIAOQING"));
+                setBar(GetV(), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_BIAOQING"));
                 RENVALOR.FileClass.CopyDir(src + "\\Transitions", Dir + "\\Graphics\\Transitions");
-                setBar(GetV(), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_GUODUXIAOGUO"));
+                setBar(GetV(), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_GUODUXIAOGUO"));
                 RENVALOR.FileClass.CopyDir(src + "\\UI", Dir + "\\Graphics\\UI");
                 // Reuses the transitions message key for the UI folder.
-                setBar(GetV(), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_GUODUXIAOGUO"));
+                setBar(GetV(), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_GUODUXIAOGUO"));
             }
             else
             {
@@ -108,7 +108,7 @@ namespace AvgMaker_Editor_WPF.Dialog
             #region 原创附带
             // Runs in both branches, so every new project gets the voice samples.
             RENVALOR.FileClass.CopyDir(SrcCommom + "\\Voice", Dir + "\\Audio\\Voice");
-            setBar(GetV(), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("RESOURCESPANEL_MENUBTN_BTNVOICE"));
+            setBar(GetV(), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("RESOURCESPANEL_MENUBTN_BTNVOICE"));
             #endregion
             #region 关闭窗口
             // Closes the dialog only after every copy has finished.
@@ -144,7 +144,7 @@ namespace AvgMaker_Editor_WPF.Dialog
             // Invoke is synchronous, so the worker waits until the label shows the message before
             // the next copy starts.
             this.Dispatcher.Invoke(actionLblContentVal, System.Windows.Threading.DispatcherPriority.Send,
-                Label.ContentProperty, string.Format(ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_ZHENGDAORUSUCAI2") +"{0}", msg));
+                Label.ContentProperty, string.Format(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_ZHENGDAORUSUCAI2") +"{0}", msg));
             #endregion
 
             Action<DependencyProperty, double> actionPbProValue = (dp, value) =>

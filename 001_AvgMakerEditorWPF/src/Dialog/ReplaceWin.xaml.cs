@@ -3,17 +3,17 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Web.UI;
-using ORG.AvgMaker.CommonUI.Root;
-using ORG.MessageBox;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.AvgMaker.DataStructure.EventClass;
+using MELSAREL.AvgMaker.CommonUI.Root;
+using MELSAREL.MessageBox;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.DataStructure.EventClass;
 using AvgMaker_Editor_WPF.Root;
 using BrineLin;
 
 namespace AvgMaker_Editor_WPF.Dialog
 {
-    public partial class ReplaceWin : ORG.AvgMaker.CommonUI.Root.BaseWindow
+    public partial class ReplaceWin : MELSAREL.AvgMaker.CommonUI.Root.BaseWindow
     {
         /// <summary>
         /// 所有节点
@@ -293,7 +293,7 @@ namespace AvgMaker_Editor_WPF.Dialog
             // String.Replace would throw on an empty oldValue.
             if (oldKey == "")
             {
-                ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
+                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
                 LangClass.GetResourceByKey("COMMON_TISHI"),
                 LangClass.GetResourceByKey("DIALOG_TIHUANWEIKONG"), MsgBoxStyle.OkOnly, MsgBoxIcon.Information);
                 return;
@@ -565,7 +565,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                 }
             }
             // The count is shown even when it is 0.
-            ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
+            MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
                     LangClass.GetResourceByKey("COMMON_TISHI"),
                     string.Format(LangClass.GetResourceByKey("DIALOG_TIHUANWANGONG") + "{0}" + LangClass.GetResourceByKey("DIALOG_CHU"), i), MsgBoxStyle.OkOnly, MsgBoxIcon.Information);
             // The project is flagged unsaved only when at least one counted change happened.
@@ -586,7 +586,7 @@ namespace AvgMaker_Editor_WPF.Dialog
             string oldKey = txtContent.Text;
             if (oldKey == "")
             {
-                ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
+                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
                 LangClass.GetResourceByKey("COMMON_TISHI"),
                 LangClass.GetResourceByKey("DIALOG_TIHUANWEIKONG"), MsgBoxStyle.OkOnly, MsgBoxIcon.Information);
                 return;
@@ -760,7 +760,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                 if (!isAll && i > 0) break;
             }
             // No editor view is refreshed for interface scripts.
-            ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
+            MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
                                 LangClass.GetResourceByKey("COMMON_TISHI"),
                                 string.Format(LangClass.GetResourceByKey("DIALOG_TIHUANWANGONG") + "{0}" + LangClass.GetResourceByKey("DIALOG_CHU"), i), MsgBoxStyle.OkOnly, MsgBoxIcon.Information);
             if (i > 0)
@@ -779,7 +779,7 @@ namespace AvgMaker_Editor_WPF.Dialog
             string oldKey = txtContent.Text;
             if (oldKey == "")
             {
-                ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
+                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
                 LangClass.GetResourceByKey("COMMON_TISHI"),
                 LangClass.GetResourceByKey("DIALOG_TIHUANWEIKONG"), MsgBoxStyle.OkOnly, MsgBoxIcon.Information);
                 return;
@@ -1007,7 +1007,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                     UpdateEasyInit(nodes.BaseList);
                 }
             }
-            ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
+            MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
                                 LangClass.GetResourceByKey("COMMON_TISHI"),
                                 string.Format(LangClass.GetResourceByKey("DIALOG_TIHUANWANGONG") + "{0}" + LangClass.GetResourceByKey("DIALOG_CHU"), i), MsgBoxStyle.OkOnly, MsgBoxIcon.Information);
             if (i > 0)

@@ -1,4 +1,4 @@
-using ORG.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
 using System;
 using System.Collections.Generic;
 using System.Threading;

@@ -1,5 +1,5 @@
-using ORG.AvgMaker.CommonUI.LoadProgressBar;
-using ORG.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.CommonUI.LoadProgressBar;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -1,5 +1,5 @@
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,7 +17,7 @@ namespace AvgMaker_Editor_WPF.Dialog
     /// <summary>
     /// SearchResultWin.xaml 的交互逻辑
     /// </summary>
-    public partial class SearchResultWin : ORG.AvgMaker.CommonUI.Root.BaseWindow
+    public partial class SearchResultWin : MELSAREL.AvgMaker.CommonUI.Root.BaseWindow
     {
         public delegate void DelegateResult(int mIndex, int mId, int eIndex,int easyI, EventBase eC);
         public DelegateResult UpdateResult;

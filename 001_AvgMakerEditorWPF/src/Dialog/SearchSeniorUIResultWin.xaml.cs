@@ -1,5 +1,5 @@
-using ORG.AvgMaker.CommonUI.Root;
-using ORG.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.DataStructure;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;

@@ -1,9 +1,9 @@
 using AvgMaker_Editor_WPF.Root;
-using ORG.AvgMaker.CommonUI.Root;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.EventClass;
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.MessageBox;
+using MELSAREL.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.EventClass;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.MessageBox;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

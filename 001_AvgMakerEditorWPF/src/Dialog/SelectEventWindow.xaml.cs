@@ -1,5 +1,5 @@
 using System;
-using ORG.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.CommonUI.Root;
 
 namespace AvgMaker_Editor_WPF.Dialog
 {
@@ -15,7 +15,7 @@ namespace AvgMaker_Editor_WPF.Dialog
         /// Set by every button before DialogResult, so GetSetEvent returns it once ShowDialog has
         /// returned.
         /// </summary>
-        private ORG.AvgMaker.DataStructure.EventBase resultEvent;
+        private MELSAREL.AvgMaker.DataStructure.EventBase resultEvent;
 
         public SelectEventWindow()
         {
@@ -30,7 +30,7 @@ namespace AvgMaker_Editor_WPF.Dialog
         /// <summary>
         /// Returns null when nothing was chosen or the editor was cancelled.
         /// </summary>
-        public ORG.AvgMaker.DataStructure.EventBase GetSetEvent()
+        public MELSAREL.AvgMaker.DataStructure.EventBase GetSetEvent()
         {
             return this.resultEvent;
         }
@@ -63,7 +63,7 @@ namespace AvgMaker_Editor_WPF.Dialog
             EventEditorLoader editorLoader = EventEditorLoader.Instance;
             // The same arguments (true, 1, false) go to Edit for every edited command except the
             // condition.
-            ORG.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new ORG.AvgMaker.DataStructure.EventClass.EventStartBGM(), true, 1, false);
+            MELSAREL.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new MELSAREL.AvgMaker.DataStructure.EventClass.EventStartBGM(), true, 1, false);
             this.resultEvent = EventBase;
             if (EventBase != null)
             {
@@ -78,7 +78,7 @@ namespace AvgMaker_Editor_WPF.Dialog
         private void FadeMusicBtn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             EventEditorLoader editorLoader = EventEditorLoader.Instance;
-            ORG.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new ORG.AvgMaker.DataStructure.EventClass.EventFadeBGM(), true, 1, false);
+            MELSAREL.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new MELSAREL.AvgMaker.DataStructure.EventClass.EventFadeBGM(), true, 1, false);
             this.resultEvent = EventBase;
             if (EventBase != null)
             {
@@ -97,9 +97,9 @@ namespace AvgMaker_Editor_WPF.Dialog
         private void StartSoundBtn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             EventEditorLoader editorLoader = EventEditorLoader.Instance;
-            ORG.AvgMaker.DataStructure.EventClass.EventStartSE startSE = new ORG.AvgMaker.DataStructure.EventClass.EventStartSE();
+            MELSAREL.AvgMaker.DataStructure.EventClass.EventStartSE startSE = new MELSAREL.AvgMaker.DataStructure.EventClass.EventStartSE();
             startSE.Vol = 90;
-            ORG.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(startSE, true, 1, false);
+            MELSAREL.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(startSE, true, 1, false);
             this.resultEvent = EventBase;
             if (EventBase != null)
             {
@@ -117,7 +117,7 @@ namespace AvgMaker_Editor_WPF.Dialog
         /// </summary>
         private void StopSoundBtn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            ORG.AvgMaker.DataStructure.EventBase EventBase = new ORG.AvgMaker.DataStructure.EventClass.EventStopSE();
+            MELSAREL.AvgMaker.DataStructure.EventBase EventBase = new MELSAREL.AvgMaker.DataStructure.EventClass.EventStopSE();
             this.resultEvent = EventBase;
             if (EventBase != null)
             {
@@ -135,9 +135,9 @@ namespace AvgMaker_Editor_WPF.Dialog
         private void StartLoopSoundBtn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             EventEditorLoader editorLoader = EventEditorLoader.Instance;
-            ORG.AvgMaker.DataStructure.EventClass.EventStartBGS startBGS = new ORG.AvgMaker.DataStructure.EventClass.EventStartBGS();
+            MELSAREL.AvgMaker.DataStructure.EventClass.EventStartBGS startBGS = new MELSAREL.AvgMaker.DataStructure.EventClass.EventStartBGS();
             startBGS.Vol = 90;
-            ORG.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(startBGS, true, 1, false);
+            MELSAREL.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(startBGS, true, 1, false);
             this.resultEvent = EventBase;
             if (EventBase != null)
             {
@@ -152,7 +152,7 @@ namespace AvgMaker_Editor_WPF.Dialog
         private void FadeLoopSoundBtn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             EventEditorLoader editorLoader = EventEditorLoader.Instance;
-            ORG.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new ORG.AvgMaker.DataStructure.EventClass.EventFadeBGS(), true, 1, false);
+            MELSAREL.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new MELSAREL.AvgMaker.DataStructure.EventClass.EventFadeBGS(), true, 1, false);
             this.resultEvent = EventBase;
             if (EventBase != null)
             {
@@ -170,9 +170,9 @@ namespace AvgMaker_Editor_WPF.Dialog
         private void StartVoiceBtn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             EventEditorLoader editorLoader = EventEditorLoader.Instance;
-            ORG.AvgMaker.DataStructure.EventClass.EventStartVoice startVoice = new ORG.AvgMaker.DataStructure.EventClass.EventStartVoice();
+            MELSAREL.AvgMaker.DataStructure.EventClass.EventStartVoice startVoice = new MELSAREL.AvgMaker.DataStructure.EventClass.EventStartVoice();
             startVoice.Vol = 80;
-            ORG.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(startVoice, true, 1, false);
+            MELSAREL.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(startVoice, true, 1, false);
             this.resultEvent = EventBase;
             if (EventBase != null)
             {
@@ -189,7 +189,7 @@ namespace AvgMaker_Editor_WPF.Dialog
         /// </summary>
         private void StopVoiceBtn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            ORG.AvgMaker.DataStructure.EventBase EventBase = new ORG.AvgMaker.DataStructure.EventClass.EventStopVoice();
+            MELSAREL.AvgMaker.DataStructure.EventBase EventBase = new MELSAREL.AvgMaker.DataStructure.EventClass.EventStopVoice();
             this.resultEvent = EventBase;
             if (EventBase != null)
             {
@@ -204,7 +204,7 @@ namespace AvgMaker_Editor_WPF.Dialog
         private void InsertBGMBtn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             EventEditorLoader editorLoader = EventEditorLoader.Instance;
-            ORG.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new ORG.AvgMaker.DataStructure.EventClass.EventBGMAdd(), true, 1, false);
+            MELSAREL.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new MELSAREL.AvgMaker.DataStructure.EventClass.EventBGMAdd(), true, 1, false);
             this.resultEvent = EventBase;
             if (EventBase != null)
             {
@@ -219,7 +219,7 @@ namespace AvgMaker_Editor_WPF.Dialog
         private void InsertCGBtn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             EventEditorLoader editorLoader = EventEditorLoader.Instance;
-            ORG.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new ORG.AvgMaker.DataStructure.EventClass.EventCGAdd(), true, 1, false);
+            MELSAREL.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new MELSAREL.AvgMaker.DataStructure.EventClass.EventCGAdd(), true, 1, false);
             this.resultEvent = EventBase;
             if (EventBase != null)
             {
@@ -234,7 +234,7 @@ namespace AvgMaker_Editor_WPF.Dialog
         private void CommentBtn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             EventEditorLoader editorLoader = EventEditorLoader.Instance;
-            ORG.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new ORG.AvgMaker.DataStructure.EventClass.EventComment(), true, 1, false);
+            MELSAREL.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new MELSAREL.AvgMaker.DataStructure.EventClass.EventComment(), true, 1, false);
             this.resultEvent = EventBase;
             if (EventBase != null)
             {
@@ -249,7 +249,7 @@ namespace AvgMaker_Editor_WPF.Dialog
         private void OpenNetBtn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             EventEditorLoader editorLoader = EventEditorLoader.Instance;
-            ORG.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new ORG.AvgMaker.DataStructure.EventClass.EventOpenUrl(), true, 1, false);
+            MELSAREL.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new MELSAREL.AvgMaker.DataStructure.EventClass.EventOpenUrl(), true, 1, false);
             this.resultEvent = EventBase;
             if (EventBase != null)
             {
@@ -264,7 +264,7 @@ namespace AvgMaker_Editor_WPF.Dialog
         private void VarBtn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             EventEditorLoader editorLoader = EventEditorLoader.Instance;
-            ORG.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new ORG.AvgMaker.DataStructure.EventClass.EventVar(), true, 1, false);
+            MELSAREL.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new MELSAREL.AvgMaker.DataStructure.EventClass.EventVar(), true, 1, false);
             this.resultEvent = EventBase;
             if (EventBase != null)
             {
@@ -279,7 +279,7 @@ namespace AvgMaker_Editor_WPF.Dialog
         private void VarExBtn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             EventEditorLoader editorLoader = EventEditorLoader.Instance;
-            ORG.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new ORG.AvgMaker.DataStructure.EventClass.EventVarsEx(), true, 1, false);
+            MELSAREL.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new MELSAREL.AvgMaker.DataStructure.EventClass.EventVarsEx(), true, 1, false);
             this.resultEvent = EventBase;
             if (EventBase != null)
             {
@@ -297,7 +297,7 @@ namespace AvgMaker_Editor_WPF.Dialog
         private void IfBtn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             EventEditorLoader editorLoader = EventEditorLoader.Instance;
-            ORG.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new ORG.AvgMaker.DataStructure.EventClass.EventIF(), true, 0, false);
+            MELSAREL.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new MELSAREL.AvgMaker.DataStructure.EventClass.EventIF(), true, 0, false);
             this.resultEvent = EventBase;
             if (EventBase != null)
             {
@@ -315,7 +315,7 @@ namespace AvgMaker_Editor_WPF.Dialog
         /// </summary>
         private void LoopBtn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            ORG.AvgMaker.DataStructure.EventBase EventBase = new ORG.AvgMaker.DataStructure.EventClass.EventLoop();
+            MELSAREL.AvgMaker.DataStructure.EventBase EventBase = new MELSAREL.AvgMaker.DataStructure.EventClass.EventLoop();
             this.resultEvent = EventBase;
             this.DialogResult = true;
             if (AddEventHandler != null)
@@ -327,7 +327,7 @@ namespace AvgMaker_Editor_WPF.Dialog
         private void BreakLoopBtn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             EventEditorLoader editorLoader = EventEditorLoader.Instance;
-            ORG.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new ORG.AvgMaker.DataStructure.EventClass.EventLoopBreak(), true, 1, false);
+            MELSAREL.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new MELSAREL.AvgMaker.DataStructure.EventClass.EventLoopBreak(), true, 1, false);
             this.resultEvent = EventBase;
             if (EventBase != null)
             {
@@ -342,7 +342,7 @@ namespace AvgMaker_Editor_WPF.Dialog
         private void StringBtn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             EventEditorLoader editorLoader = EventEditorLoader.Instance;
-            ORG.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new ORG.AvgMaker.DataStructure.EventClass.EventString(), true, 1, false);
+            MELSAREL.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new MELSAREL.AvgMaker.DataStructure.EventClass.EventString(), true, 1, false);
             this.resultEvent = EventBase;
             if (EventBase != null)
             {
@@ -359,7 +359,7 @@ namespace AvgMaker_Editor_WPF.Dialog
         /// </summary>
         private void RefreshUIBtn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            ORG.AvgMaker.DataStructure.EventBase EventBase = new ORG.AvgMaker.DataStructure.EventClass.EventFreshUI();
+            MELSAREL.AvgMaker.DataStructure.EventBase EventBase = new MELSAREL.AvgMaker.DataStructure.EventClass.EventFreshUI();
             this.resultEvent = EventBase;
             if (EventBase != null)
             {
@@ -374,7 +374,7 @@ namespace AvgMaker_Editor_WPF.Dialog
         private void WaitBtn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             EventEditorLoader editorLoader = EventEditorLoader.Instance;
-            ORG.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new ORG.AvgMaker.DataStructure.EventClass.EventWait(), true, 1, false);
+            MELSAREL.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new MELSAREL.AvgMaker.DataStructure.EventClass.EventWait(), true, 1, false);
             this.resultEvent = EventBase;
             if (EventBase != null)
             {
@@ -389,7 +389,7 @@ namespace AvgMaker_Editor_WPF.Dialog
         private void CallGameSceneBtn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             EventEditorLoader editorLoader = EventEditorLoader.Instance;
-            ORG.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new ORG.AvgMaker.DataStructure.EventClass.EventCallMenu(), true, 1, false);
+            MELSAREL.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new MELSAREL.AvgMaker.DataStructure.EventClass.EventCallMenu(), true, 1, false);
             this.resultEvent = EventBase;
             if (EventBase != null)
             {
@@ -406,7 +406,7 @@ namespace AvgMaker_Editor_WPF.Dialog
         /// </summary>
         private void ReturnGameSceneBtn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            ORG.AvgMaker.DataStructure.EventBase EventBase = new ORG.AvgMaker.DataStructure.EventClass.EventReturnGameUI();
+            MELSAREL.AvgMaker.DataStructure.EventBase EventBase = new MELSAREL.AvgMaker.DataStructure.EventClass.EventReturnGameUI();
             this.resultEvent = EventBase;
             if (EventBase != null)
             {
@@ -425,7 +425,7 @@ namespace AvgMaker_Editor_WPF.Dialog
         private void ReturnTitleBtn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             EventEditorLoader editorLoader = EventEditorLoader.Instance;
-            ORG.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new ORG.AvgMaker.DataStructure.EventClass.EventBackTitle(), true, 1, false);
+            MELSAREL.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new MELSAREL.AvgMaker.DataStructure.EventClass.EventBackTitle(), true, 1, false);
             this.resultEvent = EventBase;
             if (EventBase != null)
             {
@@ -444,7 +444,7 @@ namespace AvgMaker_Editor_WPF.Dialog
         private void ForceSRBtn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             EventEditorLoader editorLoader = EventEditorLoader.Instance;
-            ORG.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new ORG.AvgMaker.DataStructure.EventClass.EventForcedSaveRead(), true, 1, false);
+            MELSAREL.AvgMaker.DataStructure.EventBase EventBase = editorLoader.Edit(new MELSAREL.AvgMaker.DataStructure.EventClass.EventForcedSaveRead(), true, 1, false);
             this.resultEvent = EventBase;
             if (EventBase != null)
             {

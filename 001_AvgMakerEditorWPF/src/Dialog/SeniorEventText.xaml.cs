@@ -3,13 +3,13 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using BrineLin;
-using ORG.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure;
 namespace AvgMaker_Editor_WPF.Dialog
 {
     /// <summary>
     /// 高级事件编辑
     /// </summary>
-    public partial class SeniorEventText : ORG.AvgMaker.CommonUI.Root.BaseWindow
+    public partial class SeniorEventText : MELSAREL.AvgMaker.CommonUI.Root.BaseWindow
     {
         /// <summary>
         /// Replaced by the list passed to the second constructor; the dialog binds and edits those
@@ -65,7 +65,7 @@ namespace AvgMaker_Editor_WPF.Dialog
 
         private void BaseWindow_Loaded(object sender, RoutedEventArgs e)
         {
-            this.LblTitle = ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_GAOJISHIJIANBIANJI");
+            this.LblTitle = MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_GAOJISHIJIANBIANJI");
             // Binding happens on Loaded, after the title is set, so the list shows only once the
             // window is displayed.
             Init();

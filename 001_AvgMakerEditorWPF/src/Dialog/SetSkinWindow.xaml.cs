@@ -1,7 +1,7 @@
-using ORG.AvgMaker.DataStructure.Action;
-using ORG.AvgMaker.DataStructure.CommonDefine;
-using ORG.AvgMaker.DataStructure.Effect;
-using ORG.User;
+using MELSAREL.AvgMaker.DataStructure.Action;
+using MELSAREL.AvgMaker.DataStructure.CommonDefine;
+using MELSAREL.AvgMaker.DataStructure.Effect;
+using MELSAREL.User;
 using AvgMaker_Editor_WPF;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,8 +1,8 @@
 using AvgMaker_Editor_WPF.Root;
 using AvgMaker_Editor_WPF.Root.PublishGameClass;
-using ORG.AvgMaker.CommonUI.UserControls;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.CommonUI.UserControls;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
 using BrineLin;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-using ORG.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.CommonUI.Root;
 using System.Windows;
 using System.Windows.Controls;
 

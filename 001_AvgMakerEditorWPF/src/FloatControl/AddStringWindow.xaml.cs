@@ -1,8 +1,8 @@
-using ORG.AvgMaker.CommonUI;
-using ORG.AvgMaker.CommonUI.ColorDialog;
-using ORG.AvgMaker.CommonUI.Root;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.CydeZa.FloatButton;
+using MELSAREL.AvgMaker.CommonUI;
+using MELSAREL.AvgMaker.CommonUI.ColorDialog;
+using MELSAREL.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.FloatButton;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,9 +1,9 @@
 using AvgMaker_Editor_WPF.Root;
-using ORG.AvgMaker.CommonUI;
-using ORG.AvgMaker.CommonUI.Root;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.AvgMaker.DataStructure.CydeZa.FloatButton;
+using MELSAREL.AvgMaker.CommonUI;
+using MELSAREL.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.FloatButton;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -70,7 +70,7 @@ namespace AvgMaker_Editor_WPF.FloatControl
             // non-empty returns array.
             if (string.IsNullOrEmpty( this.BackImageTextBtn.returns[0] ) == true ||string.IsNullOrEmpty(this.ScrollImageTextBtn.returns[0])==true )
             {
-                ORG.MessageBox.MessageBoxEx msg = new ORG.MessageBox.MessageBoxEx(LangClass.GetResourceByKey("COMMON_TISHI"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("CUSTOMUI_SHEZHISHUZHITIAOHUOGUNDONGTU"), ORG.MessageBox.ORGMessageBox.MessageboxWindowIconEnum.ORG_INFORMATION, ORG.MessageBox.ORGMessageBox.OrgMessageBoxButtons.OK);
+                MELSAREL.MessageBox.MessageBoxEx msg = new MELSAREL.MessageBox.MessageBoxEx(LangClass.GetResourceByKey("COMMON_TISHI"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("CUSTOMUI_SHEZHISHUZHITIAOHUOGUNDONGTU"), MELSAREL.MessageBox.MELSARELMessageBox.MessageboxWindowIconEnum.ORG_INFORMATION, MELSAREL.MessageBox.MELSARELMessageBox.OrgMessageBoxButtons.OK);
                 msg.ShowDialog();
                 return;
             }

@@ -1,10 +1,10 @@
 using AvgMaker_Editor_WPF.Root;
-using ORG.AvgMaker.CommonUI.PicControl;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.AvgMaker.DataStructure.CydeZa.FloatButton;
+using MELSAREL.AvgMaker.CommonUI.PicControl;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.FloatButton;
 using BrineLin;
-using ORG.MessageBox;
+using MELSAREL.MessageBox;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -17,7 +17,7 @@ using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 using System.Windows.Threading;
 using System.Windows.Input;
-using ORG.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.CommonUI.Root;
 
 namespace AvgMaker_Editor_WPF.FloatControl
 {
@@ -157,7 +157,7 @@ namespace AvgMaker_Editor_WPF.FloatControl
             // _DataList.
             if (listBox.Items.Count >= MaxItemCount)
             {
-                ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("RELEASE_TISHI"), LangClass.GetResourceByKey("FLOAT_ENOUTHITEMS"), MessageBoxButton.OK, MessageBoxImage.Information, false);
+                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("RELEASE_TISHI"), LangClass.GetResourceByKey("FLOAT_ENOUTHITEMS"), MessageBoxButton.OK, MessageBoxImage.Information, false);
                 return;
             }
             ItemEditWindow itemEditDialog = new ItemEditWindow();

@@ -9,11 +9,11 @@ using System.Text;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using System.Linq;
-using ORG.MessageBox;
-using ORG.AvgMaker.CommonUI.Root;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.AvgMaker.DataStructure.CydeZa.FloatButton;
+using MELSAREL.MessageBox;
+using MELSAREL.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.FloatButton;
 using AvgMaker_Editor_WPF.UserControls;
 using AvgMaker_Editor_WPF.ProjectWindow;
 using AvgMaker_Editor_WPF.Models;
@@ -453,7 +453,7 @@ namespace AvgMaker_Editor_WPF.FloatControl
             //判断是否列表完全为空
             if(listBox.Items.Count <= 0 && ShowCanvas.Children.Count <= 0)
             {
-                ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("FLOAT_SHIJIANLIEBIAOYUANSULIEBAIO"), ORGMessageBoxButtons.OK, ORGMessageBoxIcon.Warning);
+                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("FLOAT_SHIJIANLIEBIAOYUANSULIEBAIO"), MELSARELMessageBoxButtons.OK, MELSARELMessageBoxIcon.Warning);
                 return;
             }
 
@@ -569,7 +569,7 @@ namespace AvgMaker_Editor_WPF.FloatControl
             //空间限制
             if (listBox.Items.Count >= MaxItemCount)
             {
-                ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("RELEASE_TISHI"), LangClass.GetResourceByKey("FLOAT_ENOUTHBUTTONS"), ORGMessageBoxButtons.OK, ORGMessageBoxIcon.Warning);
+                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("RELEASE_TISHI"), LangClass.GetResourceByKey("FLOAT_ENOUTHBUTTONS"), MELSARELMessageBoxButtons.OK, MELSARELMessageBoxIcon.Warning);
                 return;
             }
             AddStringWindow aSw = new AddStringWindow();
@@ -598,7 +598,7 @@ namespace AvgMaker_Editor_WPF.FloatControl
             //空间限制
             if (listBox.Items.Count >= 15)
             {
-                ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("RELEASE_TISHI"), LangClass.GetResourceByKey("FLOAT_ENOUTHBUTTONS"), ORGMessageBoxButtons.OK, ORGMessageBoxIcon.Warning);
+                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("RELEASE_TISHI"), LangClass.GetResourceByKey("FLOAT_ENOUTHBUTTONS"), MELSARELMessageBoxButtons.OK, MELSARELMessageBoxIcon.Warning);
                 return;
             }
             // The cast to FloatButtonElementData picks that constructor overload for a null
@@ -628,7 +628,7 @@ namespace AvgMaker_Editor_WPF.FloatControl
             //空间限制
             if (listBox.Items.Count >= 15)
             {
-                ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("RELEASE_TISHI"), LangClass.GetResourceByKey("FLOAT_ENOUTHBUTTONS"), ORGMessageBoxButtons.OK, ORGMessageBoxIcon.Warning);
+                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("RELEASE_TISHI"), LangClass.GetResourceByKey("FLOAT_ENOUTHBUTTONS"), MELSARELMessageBoxButtons.OK, MELSARELMessageBoxIcon.Warning);
                 return;
             }
             AddVarBarWindow aVBw = new AddVarBarWindow((FloatButtonElementData)null);
@@ -863,7 +863,7 @@ namespace AvgMaker_Editor_WPF.FloatControl
             // Pasting counts against the same MaxItemCount as adding.
             if (listBox.Items.Count >= MaxItemCount)
             {
-                ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("RELEASE_TISHI"), LangClass.GetResourceByKey("FLOAT_ENOUTHBUTTONS"), ORGMessageBoxButtons.OK, ORGMessageBoxIcon.Warning);
+                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("RELEASE_TISHI"), LangClass.GetResourceByKey("FLOAT_ENOUTHBUTTONS"), MELSARELMessageBoxButtons.OK, MELSARELMessageBoxIcon.Warning);
                 return;
             }
             //在越界情况下强制转换到正确位置

@@ -1,5 +1,5 @@
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.CydeZa.MallClass;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.MallClass;
 using System;
 using System.ComponentModel;
 using System.Windows.Media;

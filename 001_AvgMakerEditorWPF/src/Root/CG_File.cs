@@ -1,4 +1,4 @@
-using ORG.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,15 +1,15 @@
 using System;
 using System.Collections.Generic;
-using ORG.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure;
 using System.IO;
-using ORG.AvgMaker.DataStructure.EventClass;
+using MELSAREL.AvgMaker.DataStructure.EventClass;
 using BrineLin;
 using System.Linq;
-using ORG.AvgMaker.CommonUI.Special;
+using MELSAREL.AvgMaker.CommonUI.Special;
 using BrineLin.DataStructure;
-using ORG.AvgMaker.DataStructure.CydeZa.Oaf;
-using ORG.AvgMaker.EventEdit.Base;
-using ORG.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.Oaf;
+using MELSAREL.AvgMaker.EventEdit.Base;
+using MELSAREL.AvgMaker.CommonUI.Root;
 using BrineLin.Manage;
 
 namespace AvgMaker_Editor_WPF.Root
@@ -120,7 +120,7 @@ namespace AvgMaker_Editor_WPF.Root
                             //当图片不存在时，序列化TAG文件字段缓存
                             if (bi == null)
                             {
-                                ORGAnimationFormatNew oaf = new ORGAnimationFormatNew(GlobalObject.GlobalTempVar.ProjectPath + @"\Graphics\" + tmpE.PicPath);
+                                MELSARELAnimationFormatNew oaf = new MELSARELAnimationFormatNew(GlobalObject.GlobalTempVar.ProjectPath + @"\Graphics\" + tmpE.PicPath);
                                 // Parameter 14 holds the shown action list separated by "|". Only
                                 // the first character of each part is compared with the action
                                 // index, so indexes 0 to 9 can match.
@@ -143,7 +143,7 @@ namespace AvgMaker_Editor_WPF.Root
                                                     // blocks until the last frame of the action has been
                                                     // produced.
                                                     System.Windows.Application.Current.Dispatcher.Invoke(new Action(() => {
-                                                      var gifControl= new ORG.AvgMaker.CommonUI.PicControl.GifControl();
+                                                      var gifControl= new MELSAREL.AvgMaker.CommonUI.PicControl.GifControl();
                                                         var bindItem = gifControl.GetBgmItem(oaf);
                                                         int lastFrame=     oaf.Actions[j].Oaf2Frames.Count-1;
                                                         bitmap=  gifControl.GetPicError(oaf.Actions[j].Oaf2Frames[lastFrame].Oaf2FramesPic, oaf.Oaf2Width, oaf.Oaf2Height, bindItem);

@@ -1,15 +1,15 @@
 using AvgMaker_Editor;
 using AvgMaker_Editor_WPF.UserControls;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.EventClass;
-using ORG.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.EventClass;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
 using BrineLin;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
-using ORG.resDll;
-using ORG;
+using MELSAREL.resDll;
+using MELSAREL;
 
 namespace AvgMaker_Editor_WPF.Root
 {

@@ -4,9 +4,9 @@ using System.Linq;
 using System.Drawing;
 using System.Windows;
 using System.Windows.Controls;
-using ORG.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure;
 using BrineLin;
-using ORG.AvgMaker.DataStructure.EventClass;
+using MELSAREL.AvgMaker.DataStructure.EventClass;
 
 namespace AvgMaker_Editor_WPF.Root
 {

@@ -8,9 +8,9 @@ namespace AvgMaker_Editor_WPF.Root
 
         private static int StartOrder { get; set; }
 
-        private static System.Collections.Generic.IDictionary<int, System.Collections.Generic.List<ORG.AvgMaker.DataStructure.EventBase>> EventList { get; set; }
+        private static System.Collections.Generic.IDictionary<int, System.Collections.Generic.List<MELSAREL.AvgMaker.DataStructure.EventBase>> EventList { get; set; }
 
-        private static System.Collections.Generic.IDictionary<int, ORG.AvgMaker.DataStructure.MapNode> SingleMap { get; set; }
+        private static System.Collections.Generic.IDictionary<int, MELSAREL.AvgMaker.DataStructure.MapNode> SingleMap { get; set; }
 
         private static System.Collections.Generic.List<System.Collections.Generic.List<int>> AllMapIDList { get; set; }
 
@@ -36,9 +36,9 @@ namespace AvgMaker_Editor_WPF.Root
 
         private static System.Collections.Generic.IDictionary<int, int> MapChangedOrder { get; set; }
 
-        private static ORG.AvgMaker.DataStructure.MapNode InitialMapNode { get; set; }
+        private static MELSAREL.AvgMaker.DataStructure.MapNode InitialMapNode { get; set; }
 
-        private static ORG.AvgMaker.DataStructure.MapNode resultMapNode { get; set; }
+        private static MELSAREL.AvgMaker.DataStructure.MapNode resultMapNode { get; set; }
 
         private static bool stop { get; set; }
 
@@ -48,8 +48,8 @@ namespace AvgMaker_Editor_WPF.Root
         /// </summary>
         public static void Init()
         {
-            EventList = new System.Collections.Generic.Dictionary<int, System.Collections.Generic.List<ORG.AvgMaker.DataStructure.EventBase>>();
-            SingleMap = new System.Collections.Generic.Dictionary<int, ORG.AvgMaker.DataStructure.MapNode>();
+            EventList = new System.Collections.Generic.Dictionary<int, System.Collections.Generic.List<MELSAREL.AvgMaker.DataStructure.EventBase>>();
+            SingleMap = new System.Collections.Generic.Dictionary<int, MELSAREL.AvgMaker.DataStructure.MapNode>();
             AllMapIDList = new System.Collections.Generic.List<System.Collections.Generic.List<int>>();
             MapName = new System.Collections.Generic.Dictionary<int, string>();
             MapModeIsHard = new System.Collections.Generic.Dictionary<int, bool>();
@@ -69,13 +69,13 @@ namespace AvgMaker_Editor_WPF.Root
         /// AddRecord call then copies the recorded change into this snapshot by hand. Init must run
         /// first, because AllMapIDList is created there.
         /// </summary>
-        public static void InitInitialMap(ORG.AvgMaker.DataStructure.MapNode mapNode, System.Collections.Generic.List<int> allMapID, int selectedMapID)
+        public static void InitInitialMap(MELSAREL.AvgMaker.DataStructure.MapNode mapNode, System.Collections.Generic.List<int> allMapID, int selectedMapID)
         {
-            InitialMapNode = mapNode.Clone() as ORG.AvgMaker.DataStructure.MapNode;
+            InitialMapNode = mapNode.Clone() as MELSAREL.AvgMaker.DataStructure.MapNode;
             AllMapIDList.Add(allMapID);
         }
 
-        private static ORG.AvgMaker.DataStructure.MapNode GetMapNodeByMapID(ORG.AvgMaker.DataStructure.MapNode mapNode, int MapID)
+        private static MELSAREL.AvgMaker.DataStructure.MapNode GetMapNodeByMapID(MELSAREL.AvgMaker.DataStructure.MapNode mapNode, int MapID)
         {
             // Once a match is found among a node's children, stop is set. From then on every call,
             // including the remaining recursive calls, returns the cached resultMapNode without
@@ -98,7 +98,7 @@ namespace AvgMaker_Editor_WPF.Root
             }
             else
             {
-                ORG.AvgMaker.DataStructure.MapNode result = null;
+                MELSAREL.AvgMaker.DataStructure.MapNode result = null;
 
                 for (int i = 0; i < mapNode.ChildNodes.Count; i++)
                 {
@@ -124,7 +124,7 @@ namespace AvgMaker_Editor_WPF.Root
         /// own subtree. For example, a root with two children, one of which has three children,
         /// gives (1 + 3) + (1 + 0) = 5.
         /// </summary>
-        private static int GetTreeCount(ORG.AvgMaker.DataStructure.MapNode mapNode)
+        private static int GetTreeCount(MELSAREL.AvgMaker.DataStructure.MapNode mapNode)
         {
             int result = 0;
             for (int i = 0; i < mapNode.ChildNodes.Count; i++)
@@ -142,7 +142,7 @@ namespace AvgMaker_Editor_WPF.Root
             return result;
         }
 
-        private static System.Collections.Generic.List<ORG.AvgMaker.DataStructure.EventBase> GetChangedEventList(System.Collections.Generic.List<ORG.AvgMaker.DataStructure.EventBase> treeList, System.Collections.Generic.List<ORG.AvgMaker.DataStructure.EventBase> recordList, int selectedIndex)
+        private static System.Collections.Generic.List<MELSAREL.AvgMaker.DataStructure.EventBase> GetChangedEventList(System.Collections.Generic.List<MELSAREL.AvgMaker.DataStructure.EventBase> treeList, System.Collections.Generic.List<MELSAREL.AvgMaker.DataStructure.EventBase> recordList, int selectedIndex)
         {
             return null;
         }
@@ -153,7 +153,7 @@ namespace AvgMaker_Editor_WPF.Root
         /// </summary>
         private static int GetOrderInChildByMapID(int mapID)
         {
-            ORG.AvgMaker.DataStructure.MapNode mapNode = GetMapNodeByMapID(InitialMapNode, mapID);
+            MELSAREL.AvgMaker.DataStructure.MapNode mapNode = GetMapNodeByMapID(InitialMapNode, mapID);
             if (mapNode != null)
             {
                 return GetChildOrder(mapNode.ParentId, mapNode.Id);
@@ -168,7 +168,7 @@ namespace AvgMaker_Editor_WPF.Root
         /// </summary>
         private static int GetChildOrder(int parentMapID, int childMapID)
         {
-            ORG.AvgMaker.DataStructure.MapNode mapNode = GetMapNodeByMapID(InitialMapNode, parentMapID);
+            MELSAREL.AvgMaker.DataStructure.MapNode mapNode = GetMapNodeByMapID(InitialMapNode, parentMapID);
             int Result = (-1);
 
             if (mapNode == null)
@@ -188,7 +188,7 @@ namespace AvgMaker_Editor_WPF.Root
             return Result;
         }
 
-        public static ORG.AvgMaker.DataStructure.EventBase GetChangedEvent()
+        public static MELSAREL.AvgMaker.DataStructure.EventBase GetChangedEvent()
         {
             return null;
         }
@@ -198,7 +198,7 @@ namespace AvgMaker_Editor_WPF.Root
         /// exist in the snapshot; if it does not, nothing is recorded and Index and Order stay as
         /// they were. Every table is keyed by step number, starting at StartOrder.
         /// </summary>
-        public static void AddRecord(int mapNodeID, System.Collections.Generic.List<int> changedEventIndex, System.Collections.Generic.List<ORG.AvgMaker.DataStructure.EventBase> deletedEventList, int selectedIndex, OperateType operateType, ObjectType objectType, MapOperateType mapOperateType = MapOperateType.None, int sourceIndex = 0, int destIndex = 0)
+        public static void AddRecord(int mapNodeID, System.Collections.Generic.List<int> changedEventIndex, System.Collections.Generic.List<MELSAREL.AvgMaker.DataStructure.EventBase> deletedEventList, int selectedIndex, OperateType operateType, ObjectType objectType, MapOperateType mapOperateType = MapOperateType.None, int sourceIndex = 0, int destIndex = 0)
         {
             // Index below Order means some steps were undone. A new step replaces the redo tail,
             // so keys Index to Order-1 are removed from these tables and Order falls back to
@@ -222,8 +222,8 @@ namespace AvgMaker_Editor_WPF.Root
                 Order = Index;
             }
 
-            System.Collections.Generic.List<ORG.AvgMaker.DataStructure.EventBase> changedEvent = new System.Collections.Generic.List<ORG.AvgMaker.DataStructure.EventBase>();
-            ORG.AvgMaker.DataStructure.MapNode clonedMapNode = GetMapNodeByMapID(InitialMapNode, mapNodeID);
+            System.Collections.Generic.List<MELSAREL.AvgMaker.DataStructure.EventBase> changedEvent = new System.Collections.Generic.List<MELSAREL.AvgMaker.DataStructure.EventBase>();
+            MELSAREL.AvgMaker.DataStructure.MapNode clonedMapNode = GetMapNodeByMapID(InitialMapNode, mapNodeID);
 
             if (clonedMapNode == null)
             {
@@ -232,9 +232,9 @@ namespace AvgMaker_Editor_WPF.Root
 
             // curEvents comes from the node selected in the story control. The change is read from
             // the live tree, while the snapshot holds the state before the step.
-            ORG.AvgMaker.DataStructure.MapNode mapNode = TempVar.MainForm.storyControl.GetSelectedMapNode();
-            System.Collections.Generic.List<ORG.AvgMaker.DataStructure.EventBase> oriEvents = clonedMapNode.BaseList;
-            System.Collections.Generic.List<ORG.AvgMaker.DataStructure.EventBase> curEvents = mapNode.BaseList;
+            MELSAREL.AvgMaker.DataStructure.MapNode mapNode = TempVar.MainForm.storyControl.GetSelectedMapNode();
+            System.Collections.Generic.List<MELSAREL.AvgMaker.DataStructure.EventBase> oriEvents = clonedMapNode.BaseList;
+            System.Collections.Generic.List<MELSAREL.AvgMaker.DataStructure.EventBase> curEvents = mapNode.BaseList;
             // Written before the switch and not removed when the redo tail is cut. If a step
             // number is reused, this Add throws.
             EventSelectedIndex.Add(Order, selectedIndex);
@@ -248,12 +248,12 @@ namespace AvgMaker_Editor_WPF.Root
                             EventListIndexes.Add(Order, changedEventIndex);
                             for (int i = 0; i < changedEventIndex.Count; i++)
                             {
-                                clonedMapNode.BaseList[changedEventIndex[i]] = (ORG.AvgMaker.DataStructure.EventBase)((curEvents[changedEventIndex[i]]).Clone());
+                                clonedMapNode.BaseList[changedEventIndex[i]] = (MELSAREL.AvgMaker.DataStructure.EventBase)((curEvents[changedEventIndex[i]]).Clone());
                                 // The record keeps references to the live events, while the
                                 // snapshot gets clones. Later edits to those live events therefore
                                 // show up in this record.
                                 changedEvent.Add(curEvents[changedEventIndex[i]]);
-                                oriEvents[changedEventIndex[i]] = (ORG.AvgMaker.DataStructure.EventBase)curEvents[changedEventIndex[i]].Clone();
+                                oriEvents[changedEventIndex[i]] = (MELSAREL.AvgMaker.DataStructure.EventBase)curEvents[changedEventIndex[i]].Clone();
                             }
 
                             EventList.Add(Order, changedEvent);
@@ -289,12 +289,12 @@ namespace AvgMaker_Editor_WPF.Root
                                     Index++;
                                     break;
                                 case MapOperateType.ChangeOrder:
-                                    ORG.AvgMaker.DataStructure.MapNode changeOrderMapNode = GetMapNodeByMapID(InitialMapNode, clonedMapNode.ParentId);
+                                    MELSAREL.AvgMaker.DataStructure.MapNode changeOrderMapNode = GetMapNodeByMapID(InitialMapNode, clonedMapNode.ParentId);
 
                                     // Inserts a deep copy at destIndex before removing the
                                     // original reference. destIndex therefore counts positions in
                                     // the list that still holds the moved node.
-                                    changeOrderMapNode.ChildNodes.Insert(destIndex, (ORG.AvgMaker.DataStructure.MapNode)ProjectClass.DeepCopy(clonedMapNode));
+                                    changeOrderMapNode.ChildNodes.Insert(destIndex, (MELSAREL.AvgMaker.DataStructure.MapNode)ProjectClass.DeepCopy(clonedMapNode));
                                     changeOrderMapNode.ChildNodes.Remove(clonedMapNode);
                                     ObjectTypeRecord.Add(Order, ObjectType.MapNode);
                                     MapOperateTypeRecord.Add(Order, mapOperateType);
@@ -317,12 +317,12 @@ namespace AvgMaker_Editor_WPF.Root
                     switch (objectType)
                     {
                         case ObjectType.EventList:
-                            System.Collections.Generic.List<ORG.AvgMaker.DataStructure.EventBase> addedEvent = new System.Collections.Generic.List<ORG.AvgMaker.DataStructure.EventBase>();
+                            System.Collections.Generic.List<MELSAREL.AvgMaker.DataStructure.EventBase> addedEvent = new System.Collections.Generic.List<MELSAREL.AvgMaker.DataStructure.EventBase>();
                             for (int i = 0; i < changedEventIndex.Count; i++)
                             {
                                 addedEvent.Add(curEvents[changedEventIndex[i]]);
-                                oriEvents.Add((ORG.AvgMaker.DataStructure.EventBase)curEvents[changedEventIndex[i]].Clone());
-                                clonedMapNode.BaseList.Insert(changedEventIndex[i], (ORG.AvgMaker.DataStructure.EventBase)curEvents[changedEventIndex[i]].Clone());
+                                oriEvents.Add((MELSAREL.AvgMaker.DataStructure.EventBase)curEvents[changedEventIndex[i]].Clone());
+                                clonedMapNode.BaseList.Insert(changedEventIndex[i], (MELSAREL.AvgMaker.DataStructure.EventBase)curEvents[changedEventIndex[i]].Clone());
                             }
 
                             EventListIndexes.Add(Order, changedEventIndex);
@@ -335,15 +335,15 @@ namespace AvgMaker_Editor_WPF.Root
                             // The new node is looked up through EventNewClass by the parent id. A
                             // deep copy goes both into the snapshot and into SingleMap, so neither
                             // shares objects with the live tree.
-                            ORG.AvgMaker.DataStructure.MapNode addedMapNode = EventNewClass.GetMapNodeByMapID(mapNode.ParentId);
-                            ORG.AvgMaker.DataStructure.MapNode parentMapNode = GetMapNodeByMapID(InitialMapNode, mapNode.ParentId);
+                            MELSAREL.AvgMaker.DataStructure.MapNode addedMapNode = EventNewClass.GetMapNodeByMapID(mapNode.ParentId);
+                            MELSAREL.AvgMaker.DataStructure.MapNode parentMapNode = GetMapNodeByMapID(InitialMapNode, mapNode.ParentId);
                             if (parentMapNode != null)
                             {
-                                parentMapNode.ChildNodes.Add((ORG.AvgMaker.DataStructure.MapNode)ProjectClass.DeepCopy(addedMapNode));
+                                parentMapNode.ChildNodes.Add((MELSAREL.AvgMaker.DataStructure.MapNode)ProjectClass.DeepCopy(addedMapNode));
                             }
 
                             ObjectTypeRecord.Add(Order, ObjectType.MapNode);
-                            SingleMap.Add(Order, (ORG.AvgMaker.DataStructure.MapNode)ProjectClass.DeepCopy(addedMapNode));
+                            SingleMap.Add(Order, (MELSAREL.AvgMaker.DataStructure.MapNode)ProjectClass.DeepCopy(addedMapNode));
                             Order++;
                             Index++;
                             break;
@@ -367,7 +367,7 @@ namespace AvgMaker_Editor_WPF.Root
                             // the lookup is used without a null check.
                             GetMapNodeByMapID(InitialMapNode, clonedMapNode.ParentId).ChildNodes.Remove(clonedMapNode);
                             ObjectTypeRecord.Add(Order, ObjectType.MapNode);
-                            SingleMap.Add(Order, (ORG.AvgMaker.DataStructure.MapNode)ProjectClass.DeepCopy(clonedMapNode));
+                            SingleMap.Add(Order, (MELSAREL.AvgMaker.DataStructure.MapNode)ProjectClass.DeepCopy(clonedMapNode));
                             break;
                     }
 
@@ -406,7 +406,7 @@ namespace AvgMaker_Editor_WPF.Root
         {
             if (reform)
             {
-                ORG.AvgMaker.DataStructure.MapNode mapNode = GetMapNodeByMapID(InitialMapNode, MapSelectedID[Order]);
+                MELSAREL.AvgMaker.DataStructure.MapNode mapNode = GetMapNodeByMapID(InitialMapNode, MapSelectedID[Order]);
                 if (mapNode == null)
                 {
                     return;
@@ -424,12 +424,12 @@ namespace AvgMaker_Editor_WPF.Root
                                     // Inserts in list order, so the positions are expected to be
                                     // ascending and to refer to the list after each earlier
                                     // insert.
-                                    mapNode.BaseList.Insert(list[i], (ORG.AvgMaker.DataStructure.EventBase)ProjectClass.DeepCopy(EventList[Order][i]));
+                                    mapNode.BaseList.Insert(list[i], (MELSAREL.AvgMaker.DataStructure.EventBase)ProjectClass.DeepCopy(EventList[Order][i]));
                                 }
 
                                 break;
                             case ObjectType.MapNode:
-                                GetMapNodeByMapID(InitialMapNode, SingleMap[Order].ParentId).ChildNodes.Insert((MapChangedOrder[Order]), (ORG.AvgMaker.DataStructure.MapNode)ProjectClass.DeepCopy(SingleMap[Order]));
+                                GetMapNodeByMapID(InitialMapNode, SingleMap[Order].ParentId).ChildNodes.Insert((MapChangedOrder[Order]), (MELSAREL.AvgMaker.DataStructure.MapNode)ProjectClass.DeepCopy(SingleMap[Order]));
                                 break;
                         }
 
@@ -447,7 +447,7 @@ namespace AvgMaker_Editor_WPF.Root
                                 }
                                 break;
                             case ObjectType.MapNode:
-                                ORG.AvgMaker.DataStructure.MapNode changeOrderMapNode = GetMapNodeByMapID(InitialMapNode, SingleMap[Order].ParentId);
+                                MELSAREL.AvgMaker.DataStructure.MapNode changeOrderMapNode = GetMapNodeByMapID(InitialMapNode, SingleMap[Order].ParentId);
                                 if (changeOrderMapNode != null)
                                 {
                                     changeOrderMapNode.ChildNodes.Remove(changeOrderMapNode);
@@ -457,10 +457,10 @@ namespace AvgMaker_Editor_WPF.Root
 
                         break;
                     case OperateType.Update:
-                        System.Collections.Generic.List<ORG.AvgMaker.DataStructure.EventBase> eventList = EventList[(Index - StartOrder)];
+                        System.Collections.Generic.List<MELSAREL.AvgMaker.DataStructure.EventBase> eventList = EventList[(Index - StartOrder)];
                         System.Collections.Generic.List<int> indexes = EventListIndexes[(Index - StartOrder)];
                         int curID = MapSelectedID[Order];
-                        ORG.AvgMaker.DataStructure.MapNode curMapNode = GetMapNodeByMapID(InitialMapNode, curID);
+                        MELSAREL.AvgMaker.DataStructure.MapNode curMapNode = GetMapNodeByMapID(InitialMapNode, curID);
                         switch (ObjectTypeRecord[Index - StartOrder])
                         {
                             case ObjectType.EventList:
@@ -468,7 +468,7 @@ namespace AvgMaker_Editor_WPF.Root
                                 {
                                     if (curMapNode != null)
                                     {
-                                        curMapNode.BaseList[indexes[i]] = (ORG.AvgMaker.DataStructure.EventBase)ProjectClass.DeepCopy(eventList[i]);
+                                        curMapNode.BaseList[indexes[i]] = (MELSAREL.AvgMaker.DataStructure.EventBase)ProjectClass.DeepCopy(eventList[i]);
                                     }
                                 }
 
@@ -516,7 +516,7 @@ namespace AvgMaker_Editor_WPF.Root
                     switch (ObjectTypeRecord[Index - StartOrder])
                     {
                         case ObjectType.EventList:
-                            ORG.AvgMaker.DataStructure.MapNode mapNode = GetMapNodeByMapID(InitialMapNode, MapSelectedID[Order]);
+                            MELSAREL.AvgMaker.DataStructure.MapNode mapNode = GetMapNodeByMapID(InitialMapNode, MapSelectedID[Order]);
                             System.Collections.Generic.List<int> list = EventListIndexes[Order];
                             for (int i = 0; i < list.Count; i++)
                             {
@@ -536,9 +536,9 @@ namespace AvgMaker_Editor_WPF.Root
                     switch (ObjectTypeRecord[Index - StartOrder])
                     {
                         case ObjectType.EventList:
-                            ORG.AvgMaker.DataStructure.MapNode mapNode = GetMapNodeByMapID(InitialMapNode, MapSelectedID[Index]);
+                            MELSAREL.AvgMaker.DataStructure.MapNode mapNode = GetMapNodeByMapID(InitialMapNode, MapSelectedID[Index]);
                             System.Collections.Generic.List<int> list = EventListIndexes[Index];
-                            System.Collections.Generic.List<ORG.AvgMaker.DataStructure.EventBase> eventList = EventList[Index];
+                            System.Collections.Generic.List<MELSAREL.AvgMaker.DataStructure.EventBase> eventList = EventList[Index];
                             for (int i = 0; i < list.Count; i++)
                             {
                                 // Restores the deleted events at their recorded positions, in the
@@ -548,12 +548,12 @@ namespace AvgMaker_Editor_WPF.Root
 
                             break;
                         case ObjectType.MapNode:
-                            ORG.AvgMaker.DataStructure.MapNode singleMapNode = SingleMap[Order];
-                            ORG.AvgMaker.DataStructure.MapNode changeOrderMapNode = GetMapNodeByMapID(InitialMapNode, MapParentID[Order]);
+                            MELSAREL.AvgMaker.DataStructure.MapNode singleMapNode = SingleMap[Order];
+                            MELSAREL.AvgMaker.DataStructure.MapNode changeOrderMapNode = GetMapNodeByMapID(InitialMapNode, MapParentID[Order]);
                             if (changeOrderMapNode != null)
                             {
 
-                                changeOrderMapNode.ChildNodes.Insert(MapChangedOrder[Order], (ORG.AvgMaker.DataStructure.MapNode)ProjectClass.DeepCopy(singleMapNode));
+                                changeOrderMapNode.ChildNodes.Insert(MapChangedOrder[Order], (MELSAREL.AvgMaker.DataStructure.MapNode)ProjectClass.DeepCopy(singleMapNode));
 
                             }
                             break;
@@ -561,10 +561,10 @@ namespace AvgMaker_Editor_WPF.Root
 
                     break;
                 case OperateType.Update:
-                    System.Collections.Generic.List<ORG.AvgMaker.DataStructure.EventBase> eventList1 = EventList[Index - StartOrder];
+                    System.Collections.Generic.List<MELSAREL.AvgMaker.DataStructure.EventBase> eventList1 = EventList[Index - StartOrder];
                     System.Collections.Generic.List<int> indexes = EventListIndexes[Index - StartOrder];
                     int curID = MapSelectedID[Order];
-                    ORG.AvgMaker.DataStructure.MapNode curMapNode = GetMapNodeByMapID(InitialMapNode, curID);
+                    MELSAREL.AvgMaker.DataStructure.MapNode curMapNode = GetMapNodeByMapID(InitialMapNode, curID);
 
                     // When the recorded node is missing from the snapshot, the whole Update undo
                     // is skipped.
@@ -578,7 +578,7 @@ namespace AvgMaker_Editor_WPF.Root
                         case ObjectType.EventList:
                             for (int i = 0; i < indexes.Count; i++)
                             {
-                                curMapNode.BaseList[indexes[i]] = (ORG.AvgMaker.DataStructure.EventBase)ProjectClass.DeepCopy(eventList1[i]);
+                                curMapNode.BaseList[indexes[i]] = (MELSAREL.AvgMaker.DataStructure.EventBase)ProjectClass.DeepCopy(eventList1[i]);
                             }
 
                             break;

@@ -1,18 +1,18 @@
 using AvgMaker_Editor_WPF.Dialog.ReleaseGameWinControl;
 using ICSharpCode.SharpZipLib.Zip;
-using ORG.AvgMaker.CommonUI;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.AvgMaker.DataStructure.CydeZa.CustomUI;
-using ORG.AvgMaker.DataStructure.CydeZa.FloatButton;
-using ORG.AvgMaker.DataStructure.CydeZa.GameSystemData;
-using ORG.AvgMaker.EventEdit.Base;
-using ORG.AvgMaker.EventEdit.TextEvent;
+using MELSAREL.AvgMaker.CommonUI;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.FloatButton;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.GameSystemData;
+using MELSAREL.AvgMaker.EventEdit.Base;
+using MELSAREL.AvgMaker.EventEdit.TextEvent;
 using RENVALOR;
 using RENVALOR.AsyncTask;
-using ORG.MessageBox;
-using ORG.User;
-using ORG.User.Windows;
+using MELSAREL.MessageBox;
+using MELSAREL.User;
+using MELSAREL.User.Windows;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -1214,7 +1214,7 @@ namespace AvgMaker_Editor_WPF.Root
             // the user to bind now.
             if (value == -1)
             {
-                ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("RELEASE_BANGDINGJIAOYANSHIBAI"), 1, 3, false);
+                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("RELEASE_BANGDINGJIAOYANSHIBAI"), 1, 3, false);
                 return false;
             }
             else if (value == 0)
@@ -1231,7 +1231,7 @@ namespace AvgMaker_Editor_WPF.Root
                 }
                 else
                 {
-                    ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("RELEASE_BANGDINGSHIBAI"), 1, 3, false);
+                    MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("RELEASE_BANGDINGSHIBAI"), 1, 3, false);
                     return false;
                 }
             }
@@ -1661,7 +1661,7 @@ namespace AvgMaker_Editor_WPF.Root
             if (hash["code"].ToString() == "5")
             {
                 string co = hash["msg"].ToString();
-                ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), co, 1, 3);
+                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), co, 1, 3);
                 return true;
             }
             else
@@ -1826,7 +1826,7 @@ namespace AvgMaker_Editor_WPF.Root
         {
             int type = 0;
             // Square screens count as landscape.
-            if (ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width >= ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height)
+            if (MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width >= MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height)
             {
                 type = 0;
             }

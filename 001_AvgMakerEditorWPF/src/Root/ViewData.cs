@@ -1,5 +1,5 @@
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.EventClass;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.EventClass;
 using System;
 using System.Collections.Generic;
 

@@ -1,9 +1,9 @@
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.EventClass;
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.AvgMaker.EventEdit.Base;
-using ORG.AvgMaker.EventEdit.Base.CoreClass;
-using ORG.User;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.EventClass;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.EventEdit.Base;
+using MELSAREL.AvgMaker.EventEdit.Base.CoreClass;
+using MELSAREL.User;
 using BrineLin;
 using System;
 using System.Collections;
@@ -17,11 +17,11 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
-using ORG;
+using MELSAREL;
 using AvgMaker_Editor_WPF.Dialog;
 using System.ComponentModel;
 using AvgMaker_Editor_WPF.Root;
-using ORG.AvgMaker.EventEdit.Base.Dialogs;
+using MELSAREL.AvgMaker.EventEdit.Base.Dialogs;
 using System.Diagnostics;
 
 namespace AvgMaker_Editor_WPF.UserControls
@@ -470,10 +470,10 @@ namespace AvgMaker_Editor_WPF.UserControls
         private int GetFavourIndex()
         {
             int index = -1;
-            List<ORG.AvgMaker.DataStructure.CydeZa.CustomUI.CustomUIData> cList = GlobalTempVar.Pdata.System.CUIList;
+            List<MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI.CustomUIData> cList = GlobalTempVar.Pdata.System.CUIList;
             for (int cI = 0; cI < cList.Count; cI++)
             {
-                if (cList[cI].Type == ORG.AvgMaker.DataStructure.CydeZa.CustomUI.CustomUIData.customUIType.自定义收藏夹)
+                if (cList[cI].Type == MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI.CustomUIData.customUIType.自定义收藏夹)
                 {
                     index = cI;
                     break;
@@ -488,10 +488,10 @@ namespace AvgMaker_Editor_WPF.UserControls
         private int GetAttIndex()
         {
             int index = -1;
-            List<ORG.AvgMaker.DataStructure.CydeZa.CustomUI.CustomUIData> cList = GlobalTempVar.Pdata.System.CUIList;
+            List<MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI.CustomUIData> cList = GlobalTempVar.Pdata.System.CUIList;
             for (int cI = 0; cI < cList.Count; cI++)
             {
-                if (cList[cI].Type == ORG.AvgMaker.DataStructure.CydeZa.CustomUI.CustomUIData.customUIType.自定义成就夹)
+                if (cList[cI].Type == MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI.CustomUIData.customUIType.自定义成就夹)
                 {
                     index = cI;
                     break;
@@ -1664,14 +1664,14 @@ namespace AvgMaker_Editor_WPF.UserControls
             }
             if (code == EventID.CustomUI)
             {
-                List<ORG.AvgMaker.DataStructure.CydeZa.CustomUI.CustomUIData> cList = GlobalTempVar.Pdata.System.CUIList;
+                List<MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI.CustomUIData> cList = GlobalTempVar.Pdata.System.CUIList;
                 for (int cI = 0; cI < cList.Count; cI++)
                 {
-                    if (cList[cI].Type == ORG.AvgMaker.DataStructure.CydeZa.CustomUI.CustomUIData.customUIType.自定义收藏夹 && stype == cI)
+                    if (cList[cI].Type == MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI.CustomUIData.customUIType.自定义收藏夹 && stype == cI)
                     {
                         return 59;
                     }
-                    if (cList[cI].Type == ORG.AvgMaker.DataStructure.CydeZa.CustomUI.CustomUIData.customUIType.自定义成就夹 && stype == cI)
+                    if (cList[cI].Type == MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI.CustomUIData.customUIType.自定义成就夹 && stype == cI)
                     {
                         return 60;
                     }
@@ -2865,7 +2865,7 @@ namespace AvgMaker_Editor_WPF.UserControls
                 else if (tempPE.Code == EventID.DiffVit)
                 {
                     EventVitLock diEL = tempPE as EventVitLock;
-                    string r = ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("HARD_DANGQINATILIZHI");
+                    string r = MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("HARD_DANGQINATILIZHI");
                     string v = string.Format("{1}{0}", diEL.VitValue.ToString(), r);
                     tempEasyItem.Text = v;
                 }
@@ -2995,7 +2995,7 @@ namespace AvgMaker_Editor_WPF.UserControls
 
                     // The first comma field of a button choice is its index in the project's
                     // button list.
-                    ORG.AvgMaker.DataStructure.AvgButton ee = GlobalTempVar.Pdata.System.Buttons[Convert.ToInt32(tempList[i].Split(',')[0])];
+                    MELSAREL.AvgMaker.DataStructure.AvgButton ee = GlobalTempVar.Pdata.System.Buttons[Convert.ToInt32(tempList[i].Split(',')[0])];
                     eic.Index = i;
                     eic.Indent = getEvents.Indent + 1;
                     eic.Name = ee.Name;
@@ -3978,11 +3978,11 @@ namespace AvgMaker_Editor_WPF.UserControls
                     EasyItem easyItem = this.EasyList[easyList.SelectedIndex];
                     if (EventNewClass.IsDif(easyItem.EventList[1]) || easyItem.EventList[1].Code == EventID.DiffItem || easyItem.EventList[1].Code == EventID.DiffVit)
                     {
-                        EditItem.Header = ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("CONTEXTMENU_STANDARDEDIT");
+                        EditItem.Header = MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CONTEXTMENU_STANDARDEDIT");
                     }
                     else
                     {
-                        EditItem.Header = ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("CONTEXTMENU_EDIT");
+                        EditItem.Header = MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CONTEXTMENU_EDIT");
                     }
                 }
                 if (!this.IsLoaded)

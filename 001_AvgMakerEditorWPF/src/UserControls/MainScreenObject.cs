@@ -1,15 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.CommonUI.Message;
-using ORG.AvgMaker.DataStructure.CydeZa;
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.AvgMaker.DataStructure.EventClass;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.CommonUI.Message;
+using MELSAREL.AvgMaker.DataStructure.CydeZa;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.DataStructure.EventClass;
 using System.Windows.Media.Imaging;
-using ORG.AvgMaker.DataStructure.CydeZa.FloatButton;
-using DSE = ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.FloatButton;
+using DSE = MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.CommonUI.Root;
 using System.Windows.Media;
 using System.Windows;
 using BrineLin;
@@ -656,7 +656,7 @@ namespace AvgMaker_Editor_WPF.UserControls
             {
                 // Each element starts with a built-in placeholder picture, which stays when its
                 // type gives no image of its own.
-                BindItem iBindItem = new BindItem(ORG.AvgMaker.CommonUI.Root.BindType.Image, new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/StaticResource/Bitmap/string_pic.jpg")), new System.Windows.Point(FBCIf.X + fbedata.X, FBCIf.Y + fbedata.Y));
+                BindItem iBindItem = new BindItem(MELSAREL.AvgMaker.CommonUI.Root.BindType.Image, new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/StaticResource/Bitmap/string_pic.jpg")), new System.Windows.Point(FBCIf.X + fbedata.X, FBCIf.Y + fbedata.Y));
                 string txt = "";
                 System.Windows.Size ss;
                 switch (fbedata.Type)
@@ -880,7 +880,7 @@ namespace AvgMaker_Editor_WPF.UserControls
                 SD.FontName = defname;
                 if (exfontname != SD.FontName)
                 {
-                    Window win = new ORG.MessageBox.MessageBoxEx(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("CUSTOMUI_PROMPT"), LangClass.GetResourceByKey("DIALOG_DANGQIANGONGCHENGZITI") + "\n【" + exfontname + "】\n" + LangClass.GetResourceByKey("DIALOG_JIANCEWEIANZHUANGZITIQINGANZHUANG") + LangClass.GetResourceByKey("DIALOG_LINSHISHEZHIMORENZITI") + "【" + defname + "】");
+                    Window win = new MELSAREL.MessageBox.MessageBoxEx(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("CUSTOMUI_PROMPT"), LangClass.GetResourceByKey("DIALOG_DANGQIANGONGCHENGZITI") + "\n【" + exfontname + "】\n" + LangClass.GetResourceByKey("DIALOG_JIANCEWEIANZHUANGZITIQINGANZHUANG") + LangClass.GetResourceByKey("DIALOG_LINSHISHEZHIMORENZITI") + "【" + defname + "】");
                     // Topmost keeps the prompt above the editor windows so it is not hidden while
                     // it blocks.
                     win.Topmost = true;

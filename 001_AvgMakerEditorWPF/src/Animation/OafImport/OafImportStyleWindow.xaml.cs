@@ -1,8 +1,8 @@
 using AvgMaker_Editor_WPF.Animation.OafImport;
 using AvgMaker_Editor_WPF.Root;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.AvgMaker.DataStructure.CydeZa.Oaf;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.Oaf;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -14,11 +14,11 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 using WpfAnimatedGif;
-using static ORG.AvgMaker.DataStructure.ORGAnimationFormatNew;
+using static MELSAREL.AvgMaker.DataStructure.MELSARELAnimationFormatNew;
 using BrineLin;
 using AvgMaker_Editor_WPF.Animation;
 using RENVALOR;
-using ORG.MessageBox;
+using MELSAREL.MessageBox;
 
 namespace AvgMaker_Editor_WPF.Animation.OafImport
 {
@@ -32,11 +32,11 @@ namespace AvgMaker_Editor_WPF.Animation.OafImport
         /// Raised with the full animation list and the chosen name once the preview window
         /// confirms.
         /// </summary>
-        public delegate void SetOAFDelegate(List<ORGAnimationFormatNew> oaf, string NodeName);
+        public delegate void SetOAFDelegate(List<MELSARELAnimationFormatNew> oaf, string NodeName);
         public event SetOAFDelegate SetOAFDDelegateName;
         private int currentOAFIndex = 0;//当前动态图索引
         private int currentActionIndex = 0;//当前事件索引
-        public List<ORGAnimationFormatNew> OAFS = new List<ORGAnimationFormatNew>();//动态图
+        public List<MELSARELAnimationFormatNew> OAFS = new List<MELSARELAnimationFormatNew>();//动态图
         private List<string> addPicPaths = new List<string>();//图片路径
         /// <summary>
         /// Timing style picked by the button tags 1, 2 or 3; 0 means none chosen, and opening is
@@ -53,7 +53,7 @@ namespace AvgMaker_Editor_WPF.Animation.OafImport
         /// </summary>
         /// <param name="OAFIndex"></param>
         /// <param name="ActionIndex"></param>
-        public OafImportStyleWindow(int OAFIndex, int ActionIndex, List<ORGAnimationFormatNew> oRGAnimationFormats, OAFBindItem oAFBindItem)
+        public OafImportStyleWindow(int OAFIndex, int ActionIndex, List<MELSARELAnimationFormatNew> oRGAnimationFormats, OAFBindItem oAFBindItem)
         {
             currentOAFIndex = OAFIndex;
             currentActionIndex = ActionIndex;
@@ -164,7 +164,7 @@ namespace AvgMaker_Editor_WPF.Animation.OafImport
                 {
                     if (!File.Exists(url))
                     {
-                        ORG.MessageBox.ORGMessageBox.Show(ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("OAF_QINGXUANZHEMOREN"), MessageBoxIcon.Warning, MessageBoxButton.OK);
+                        MELSAREL.MessageBox.MELSARELMessageBox.Show(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("OAF_QINGXUANZHEMOREN"), MessageBoxIcon.Warning, MessageBoxButton.OK);
 
                         return;
                     }
@@ -253,7 +253,7 @@ namespace AvgMaker_Editor_WPF.Animation.OafImport
 
             //动态图
             OAFS[currentOAFIndex].Actions[currentActionIndex].Oaf2Frames = mOaf2Frames;
-            List<ORGAnimationFormatNew.ActionNew> actionNews = new List<ORGAnimationFormatNew.ActionNew>();
+            List<MELSARELAnimationFormatNew.ActionNew> actionNews = new List<MELSARELAnimationFormatNew.ActionNew>();
             actionNews.Add(OAFS[currentOAFIndex].Actions[currentActionIndex]);
 
             oafShowActive = new OafShowActiveWindow(actionNews,frames,_oAFBindItem, paths);
@@ -371,7 +371,7 @@ namespace AvgMaker_Editor_WPF.Animation.OafImport
 
             //动态图
             OAFS[currentOAFIndex].Actions[currentActionIndex].Oaf2Frames = mOaf2Frames;
-            List<ORGAnimationFormatNew.ActionNew> actionNews = new List<ORGAnimationFormatNew.ActionNew>();
+            List<MELSARELAnimationFormatNew.ActionNew> actionNews = new List<MELSARELAnimationFormatNew.ActionNew>();
             actionNews.Add(OAFS[currentOAFIndex].Actions[currentActionIndex]);
             oafShowActive.ShowInitOaf(actionNews,_oAFBindItem);
             // Adds the handler again on each regeneration, so a later confirm runs it once per

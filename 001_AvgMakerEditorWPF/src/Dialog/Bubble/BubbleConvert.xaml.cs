@@ -1,4 +1,4 @@
-using ORG.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.CommonUI.Root;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -94,7 +94,7 @@ namespace AvgMaker_Editor_WPF.Dialog.Bubble
             {
                 // Entry k of this list is the label for layer k+3. This matches the SelectIndexs
                 // offset.
-                lev.Add(ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("BUBBLE_TUCENG") + i);
+                lev.Add(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("BUBBLE_TUCENG") + i);
             }
             return lev;
         }
@@ -104,7 +104,7 @@ namespace AvgMaker_Editor_WPF.Dialog.Bubble
         /// </summary>
         private void BaseWindow_Loaded(object sender, RoutedEventArgs e)
         {
-            LblTitle = ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("BUBBLE_YIJIANZHUANHUAN");
+            LblTitle = MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("BUBBLE_YIJIANZHUANHUAN");
             this.BindData();
         }
         private void BindData()
@@ -150,14 +150,14 @@ namespace AvgMaker_Editor_WPF.Dialog.Bubble
             try
             {
                 // Project data is copied to Backup\DATA_bkp under the project path.
-                string bakDir = ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Project_path + @"\Backup\" + "DATA_bkp\\";
+                string bakDir = MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Project_path + @"\Backup\" + "DATA_bkp\\";
                 if(!Directory.Exists(bakDir))
                 {
                     RENVALOR.FileClass.BuildDir(bakDir);
                 }
-                RENVALOR.FileClass.CopyDir(ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Project_path + @"\" + "data",bakDir);//备份数据
-                ORG.MessageBox.ORGMessageBox.Show(ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
-                ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_TISHI"), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("BUBBLE_BEIFENTISHI") + "\n" + ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("BUBBLE_BEIFENTISHI2"), 1, 3, false, "", "", "");
+                RENVALOR.FileClass.CopyDir(MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Project_path + @"\" + "data",bakDir);//备份数据
+                MELSAREL.MessageBox.MELSARELMessageBox.Show(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
+                MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_TISHI"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("BUBBLE_BEIFENTISHI") + "\n" + MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("BUBBLE_BEIFENTISHI2"), 1, 3, false, "", "", "");
             }
             catch (Exception)
             {
@@ -237,8 +237,8 @@ namespace AvgMaker_Editor_WPF.Dialog.Bubble
             // dialog open with nothing changed.
             if (CheckValue())
             {
-                bool? isOk = ORG.MessageBox.ORGMessageBox.Show(ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
-                ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_TISHI"), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("BUBBLE_QIPAOBIANHAOXIANGTONGQUEREN"), 1, 4, false, "", "", "");
+                bool? isOk = MELSAREL.MessageBox.MELSARELMessageBox.Show(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
+                MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_TISHI"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("BUBBLE_QIPAOBIANHAOXIANGTONGQUEREN"), 1, 4, false, "", "", "");
                 if (isOk == true)
                 {
                 }
@@ -247,12 +247,12 @@ namespace AvgMaker_Editor_WPF.Dialog.Bubble
                     return;
                 }
             }
-            bool? isOk2 = ORG.MessageBox.ORGMessageBox.Show(ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
-             ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_TISHI"), ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("BUBBLE_WILEGENGHAODESHIYNGXINQIP") + "\n" + ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("BUBBLE_WILEGENGHAODESHIYNGXINQIP2"), 1, 4, false, "", "", "");
+            bool? isOk2 = MELSAREL.MessageBox.MELSARELMessageBox.Show(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
+             MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_TISHI"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("BUBBLE_WILEGENGHAODESHIYNGXINQIP") + "\n" + MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("BUBBLE_WILEGENGHAODESHIYNGXINQIP2"), 1, 4, false, "", "", "");
             if (isOk2.Value)
             {
                 // The default UI images are copied before the bubbles are converted.
-                GetDefaultBitmap(ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.ProjectPath);
+                GetDefaultBitmap(MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.ProjectPath);
             }
 
 

@@ -1,6 +1,6 @@
-using ORG.AvgMaker.CommonUI.Root;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -53,10 +53,10 @@ namespace AvgMaker_Editor_WPF.Dialog.Bubble
         List<StoryDetailView> GetLevelPic(int level)
         {
             List<StoryDetailView> datas = new List<StoryDetailView>();
-            List<ORG.AvgMaker.DataStructure.CydeZa.MapInfo> list = GlobalTempVar.Pdata.Story_tree.List;
+            List<MELSAREL.AvgMaker.DataStructure.CydeZa.MapInfo> list = GlobalTempVar.Pdata.Story_tree.List;
             for (int i = 0; i < list.Count; i++)
             {
-                ORG.AvgMaker.DataStructure.CydeZa.MapInfo mapInfo = list[i];
+                MELSAREL.AvgMaker.DataStructure.CydeZa.MapInfo mapInfo = list[i];
                 StoryDetailView story = new StoryDetailView();
                 story.Story = mapInfo.Name;
                 if (mapInfo != null && mapInfo.List != null && mapInfo.List.Count > 0)
@@ -67,9 +67,9 @@ namespace AvgMaker_Editor_WPF.Dialog.Bubble
                     {
                         // The cast relies on Code identifying the event type; static and animated
                         // portraits are both checked against the same slot.
-                        if (mapInfo.List[c].Code == ORG.AvgMaker.DataStructure.EventClass.EventKeys.EventPicShow)
+                        if (mapInfo.List[c].Code == MELSAREL.AvgMaker.DataStructure.EventClass.EventKeys.EventPicShow)
                         {
-                            ORG.AvgMaker.DataStructure.EventClass.EventPicShow es = (ORG.AvgMaker.DataStructure.EventClass.EventPicShow)mapInfo.List[c];
+                            MELSAREL.AvgMaker.DataStructure.EventClass.EventPicShow es = (MELSAREL.AvgMaker.DataStructure.EventClass.EventPicShow)mapInfo.List[c];
                             if (es.PicId == level)
                             {
                                 string name= RENVALOR.FileClass.GetFileName(es.PicPath);
@@ -84,9 +84,9 @@ namespace AvgMaker_Editor_WPF.Dialog.Bubble
                             }
                         }
 
-                        if (mapInfo.List[c].Code == ORG.AvgMaker.DataStructure.EventClass.EventKeys.EventGifPicShow)
+                        if (mapInfo.List[c].Code == MELSAREL.AvgMaker.DataStructure.EventClass.EventKeys.EventGifPicShow)
                         {
-                            ORG.AvgMaker.DataStructure.EventClass.EventGifPicShow es = (ORG.AvgMaker.DataStructure.EventClass.EventGifPicShow)mapInfo.List[c];
+                            MELSAREL.AvgMaker.DataStructure.EventClass.EventGifPicShow es = (MELSAREL.AvgMaker.DataStructure.EventClass.EventGifPicShow)mapInfo.List[c];
                             if (es.PicId == level)
                             {
                                 string name = RENVALOR.FileClass.GetFileName(es.PicPath);

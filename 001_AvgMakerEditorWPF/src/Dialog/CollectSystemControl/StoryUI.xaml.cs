@@ -15,19 +15,19 @@ using AvgMaker_Editor_WPF.Root;
 
 using BrineLin;
 
-using ORG.MessageBox;
-using ORG.User;
+using MELSAREL.MessageBox;
+using MELSAREL.User;
 
 using RENVALOR;
 
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.AvgMaker.CommonUI.PicControl;
-using ORG.AvgMaker.CommonUI.Root;
-using ORG.AvgMaker.CommonUI;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.CydeZa;
-using ORG.AvgMaker.DataStructure.CydeZa.GameSystemData;
-using ORG.AvgMaker.DataStructure.CydeZa.GameSystemData.StoryData;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.CommonUI.PicControl;
+using MELSAREL.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.CommonUI;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.CydeZa;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.GameSystemData;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.GameSystemData.StoryData;
 
 using RENVALOR.OfficeEndType;
 
@@ -36,7 +36,7 @@ namespace AvgMaker_Editor_WPF.Dialog.CollectSystemControl
     /// <summary>
     /// StoryUI.xaml 的交互逻辑
     /// </summary>
-    public partial class StoryUI : ORG.AvgMaker.CommonUI.Root.BaseWindow
+    public partial class StoryUI : MELSAREL.AvgMaker.CommonUI.Root.BaseWindow
     {
         public StoryAppreciateModel dataStory;//编辑对象
         private StoryAppreciateModel beforeData;//备份对象
@@ -79,13 +79,13 @@ namespace AvgMaker_Editor_WPF.Dialog.CollectSystemControl
             // Scale is taken from height only, so the screen always fills the 360-pixel-high
             // preview. For example, a 1280x720 screen gives zoom 0.5, a scaled width of 640 and
             // d_x 0. A 540x960 screen gives zoom 0.375, a scaled width of 202.5 and d_x 218.75.
-            zoom =(float) gridImg.Height / ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height;
-            d_x = (gridImg.Width - ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width*zoom) / 2;
+            zoom =(float) gridImg.Height / MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height;
+            d_x = (gridImg.Width - MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width*zoom) / 2;
             // A screen wider than the preview at this zoom would give a negative offset. It is
             // clamped so the preview starts at the left edge.
             d_x = d_x < 0 ? 0 : d_x;
 
-            d_y = (gridImg.Height - ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height*zoom) / 2;
+            d_y = (gridImg.Height - MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height*zoom) / 2;
             d_y = d_y < 0 ? 0 : d_y;
             //预览
             if (setPic == null)
@@ -95,10 +95,10 @@ namespace AvgMaker_Editor_WPF.Dialog.CollectSystemControl
                 setPic.Name = "setPic";
                 // For these two widths the preview control gets only the scaled screen width and
                 // is shifted right by d_x. Every other width fills the whole preview grid.
-                if(ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width==540 ||
-                    ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width == 800)
+                if(MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width==540 ||
+                    MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width == 800)
                 {
-                    setPic.Width = ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width* zoom;
+                    setPic.Width = MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width* zoom;
                     setPic.Height = gridImg.Height;
                     Canvas.SetLeft(setPic, d_x);
                 }
@@ -132,7 +132,7 @@ namespace AvgMaker_Editor_WPF.Dialog.CollectSystemControl
             RectangleGeometry geo = new RectangleGeometry();
             // The right strip starts where the scaled screen ends. The width is truncated to int,
             // so the strip can start up to one pixel early.
-            geo.Rect = new Rect(d_x+(int)(ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width*zoom), 0, d_x, gridImg.Height);
+            geo.Rect = new Rect(d_x+(int)(MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width*zoom), 0, d_x, gridImg.Height);
             Path path = new Path();
             path.Fill = new SolidColorBrush(Color.FromArgb(150, 255, 150, 60));
             path.Data = geo;

@@ -1,14 +1,14 @@
 using AvgMaker_Editor_WPF.Root;
 using ICSharpCode.SharpZipLib.Zip;
 using Newtonsoft.Json;
-using ORG.AvgMaker.CommonUI;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.AvgMaker.DataStructure.Object;
-using ORG.AvgMaker.DataStructure.CydeZa;
-using ORG.AvgMaker.EventEdit.Base;
-using ORG.MessageBox;
-using ORG.User;
+using MELSAREL.AvgMaker.CommonUI;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.DataStructure.Object;
+using MELSAREL.AvgMaker.DataStructure.CydeZa;
+using MELSAREL.AvgMaker.EventEdit.Base;
+using MELSAREL.MessageBox;
+using MELSAREL.User;
 using BrineLin;
 using System;
 using System.Collections;
@@ -517,10 +517,10 @@ namespace AvgMaker_Editor_WPF.Dialog.MessageAllInputControl
                 int index = ((OrangeMiniItem)dgTextIn.SelectedItem).Id;
 
                 string lastName = "";
-                ORG.AvgMaker.DataStructure.CydeZa.GameSystemData.PersonSetting person = null;
+                MELSAREL.AvgMaker.DataStructure.CydeZa.GameSystemData.PersonSetting person = null;
                 if (e.AddedItems.Count > 0)
                 {
-                    person = (ORG.AvgMaker.DataStructure.CydeZa.GameSystemData.PersonSetting)e.AddedItems[0];
+                    person = (MELSAREL.AvgMaker.DataStructure.CydeZa.GameSystemData.PersonSetting)e.AddedItems[0];
                 }
                 if (person==null)
                 {

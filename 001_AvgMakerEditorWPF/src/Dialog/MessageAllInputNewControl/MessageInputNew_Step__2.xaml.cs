@@ -1,10 +1,10 @@
 using System;
 
-using ORG.AvgMaker.CommonUI;
-using ORG.AvgMaker.CommonUI.Message;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.User;
+using MELSAREL.AvgMaker.CommonUI;
+using MELSAREL.AvgMaker.CommonUI.Message;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.User;
 using BrineLin;
 
 

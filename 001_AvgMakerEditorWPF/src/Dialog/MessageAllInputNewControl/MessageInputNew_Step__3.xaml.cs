@@ -1,10 +1,10 @@
 using System.Windows;
 using System.Windows.Input;
-using ORG.AvgMaker.CommonUI;
+using MELSAREL.AvgMaker.CommonUI;
 using System.Collections.ObjectModel;
-using ORG.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure;
 using BrineLin;
-using ORG.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
 
 namespace AvgMaker_Editor_WPF.Dialog.MessageAllInputNewControl
 {
@@ -17,7 +17,7 @@ namespace AvgMaker_Editor_WPF.Dialog.MessageAllInputNewControl
 
         public ObservableCollection<string> Names { get; set; } = new ObservableCollection<string>();
 
-        public ORG.AvgMaker.CommonUI.PicControl.ImageControl PreviewPic;
+        public MELSAREL.AvgMaker.CommonUI.PicControl.ImageControl PreviewPic;
 
         public MessageInputNew_Step_3()
         {
@@ -48,7 +48,7 @@ namespace AvgMaker_Editor_WPF.Dialog.MessageAllInputNewControl
         /// </summary>
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            PreviewPic = new ORG.AvgMaker.CommonUI.PicControl.ImageControl
+            PreviewPic = new MELSAREL.AvgMaker.CommonUI.PicControl.ImageControl
             {
                 Width = PicGrid.ActualWidth,
                 Height = PicGrid.RowDefinitions[1].ActualHeight,
@@ -127,7 +127,7 @@ namespace AvgMaker_Editor_WPF.Dialog.MessageAllInputNewControl
                 // After the picture dialog is confirmed, the path is stored and the list label
                 // shows whether a picture is set. Selecting the same index again reloads the
                 // preview.
-                var picDialog = new ORG.AvgMaker.CommonUI.TextButtonDialog.PictruesDialog("Half", NameList[index].ImagePath, true, false, false);
+                var picDialog = new MELSAREL.AvgMaker.CommonUI.TextButtonDialog.PictruesDialog("Half", NameList[index].ImagePath, true, false, false);
                 picDialog.ShowDialog();
                 if (picDialog.ok)
                 {

@@ -1,4 +1,4 @@
-using ORG.AvgMaker.CommonUI.TextButtonDialog;
+using MELSAREL.AvgMaker.CommonUI.TextButtonDialog;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;

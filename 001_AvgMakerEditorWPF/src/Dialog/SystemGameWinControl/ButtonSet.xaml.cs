@@ -1,23 +1,23 @@
-using ORG.AvgMaker.CommonUI;
-using ORG.AvgMaker.CommonUI.PicControl;
+using MELSAREL.AvgMaker.CommonUI;
+using MELSAREL.AvgMaker.CommonUI.PicControl;
 using System;
 using System.Collections;
 using System.Windows;
 using System.Windows.Controls;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.CydeZa.GameSystemData;
-using ORG.AvgMaker.DataStructure.CydeZa.GameSystemData.MessageData;
-using ORG.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.GameSystemData;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.GameSystemData.MessageData;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
 using System.Collections.Generic;
-using ORG.AvgMaker.DataStructure.CydeZa;
-using ORG.MessageBox;
+using MELSAREL.AvgMaker.DataStructure.CydeZa;
+using MELSAREL.MessageBox;
 
 namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
 {
     /// <summary>
     /// ButtonSet.xaml 的交互逻辑
     /// </summary>
-    public partial class ButtonSet : ORG.AvgMaker.CommonUI.Root.BaseWindow
+    public partial class ButtonSet : MELSAREL.AvgMaker.CommonUI.Root.BaseWindow
     {
         private UCPicDrawContainer parentContainer;
 

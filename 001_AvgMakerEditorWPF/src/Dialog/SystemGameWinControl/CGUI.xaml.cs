@@ -12,31 +12,31 @@ using System.IO;
 using AvgMaker_Editor_WPF.Root;
 
 using AvgMaker_Editor_WPF.Dialog.SystemGameWinControl;
-using ORG.AvgMaker.CommonUI.Root;
-using ORG.AvgMaker.CommonUI;
-using ORG.AvgMaker.DataStructure.CydeZa.GameSystemData;
-using ORG.AvgMaker.DataStructure.CydeZa.GameSystemData.CGData;
-using ORG.AvgMaker.DataStructure.CydeZa;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.AvgMaker.DataStructure.FileDataClass.ProjectNewDataClass;
-using ORG.AvgMaker.DataStructure.Setting_Hash;
-using static ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar;
+using MELSAREL.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.CommonUI;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.GameSystemData;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.GameSystemData.CGData;
+using MELSAREL.AvgMaker.DataStructure.CydeZa;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.DataStructure.FileDataClass.ProjectNewDataClass;
+using MELSAREL.AvgMaker.DataStructure.Setting_Hash;
+using static MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar;
 using BrineLin;
-using ORG.AvgMaker.CommonUI.PicControl;
+using MELSAREL.AvgMaker.CommonUI.PicControl;
 using RENVALOR;
-using ORG.User;
+using MELSAREL.User;
 
 namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
 {
     /// <summary>
     /// CGUI.xaml 的互動邏輯
     /// </summary>
-    public partial class CGUI : ORG.AvgMaker.CommonUI.Root.BaseWindow
+    public partial class CGUI : MELSAREL.AvgMaker.CommonUI.Root.BaseWindow
     {
         public CGAppreciate dataCg;
         CGAppreciate beforeData;
-        public delegate ORG.AvgMaker.DataStructure.CydeZa.SystemData GetSystem();
+        public delegate MELSAREL.AvgMaker.DataStructure.CydeZa.SystemData GetSystem();
         bool isInit;
         public bool IsOK = false;
         List<BindItem> bindList;//不包含圖片
@@ -62,7 +62,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             // Zoom fits the game screen height into the preview height. With a 400 px high preview
             // and a 720 px high screen, zoom is 400 / 720 ≈ 0.556, and every preview size is
             // scaled by it.
-            zoom = (float)gridImg.Height / ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height;
+            zoom = (float)gridImg.Height / MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height;
 
 
 
@@ -70,9 +70,9 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             // d_x is the side margin left once the scaled screen is centred. With a 600 px wide
             // preview, a 1280 px wide screen and zoom 0.556, the scaled width is about 711, which
             // gives a negative value clamped to 0, so a wider screen is not centred.
-            d_x = (gridImg.Width - (ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width) * zoom) / 2;
+            d_x = (gridImg.Width - (MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width) * zoom) / 2;
             d_x = d_x < 0 ? 0 : d_x;
-            d_y = (gridImg.Height - (ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height) * zoom) / 2;
+            d_y = (gridImg.Height - (MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height) * zoom) / 2;
             d_y = d_y < 0 ? 0 : d_y;
             if (setPic == null)
             {
@@ -83,7 +83,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                 // shifted by d_x; other widths fill the whole preview.
                 if (GlobalTempVar.Pdata.Screen_hash.Width == 540 || GlobalTempVar.Pdata.Screen_hash.Width == 800)
                 {
-                    setPic.Width = ((float)ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width) * zoom;
+                    setPic.Width = ((float)MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width) * zoom;
                     setPic.Height = gridImg.Height;
                     Canvas.SetLeft(setPic, d_x);
                 }
@@ -113,7 +113,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             RectangleGeometry rgR = new RectangleGeometry();
             // The right band starts right after the scaled screen width, truncated to whole pixels
             // so it does not overlap the screen area.
-            rgR.Rect = new Rect(d_x + (int)(ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width * zoom), 0, d_x, gridImg.Height);
+            rgR.Rect = new Rect(d_x + (int)(MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width * zoom), 0, d_x, gridImg.Height);
             System.Windows.Shapes.Path pathR = new System.Windows.Shapes.Path();
             pathR.Fill = new SolidColorBrush(Color.FromArgb(150, 255, 150, 60));
             pathR.Data = rgR;
@@ -380,7 +380,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
         #region GUI编辑事件
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            this.LblTitle = ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("SYSGAME_CGJIANSHANGJIEMIANSHEZHI");// "CG鉴赏界面设置";
+            this.LblTitle = MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("SYSGAME_CGJIANSHANGJIEMIANSHEZHI");// "CG鉴赏界面设置";
             this.Init();
         }
 

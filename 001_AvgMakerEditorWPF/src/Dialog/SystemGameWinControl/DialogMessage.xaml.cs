@@ -7,15 +7,15 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using ORG.AvgMaker.CommonUI;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.CommonUI.Root;
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.AvgMaker.CommonUI.PicControl;
+using MELSAREL.AvgMaker.CommonUI;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.CommonUI.PicControl;
 using RENVALOR;
-using ORG.AvgMaker.DataStructure.CydeZa;
-using ORG.AvgMaker.DataStructure.CydeZa.GameSystemData;
-using ORG.AvgMaker.DataStructure.CydeZa.GameSystemData.MessageData;
+using MELSAREL.AvgMaker.DataStructure.CydeZa;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.GameSystemData;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.GameSystemData.MessageData;
 using BrineLin;
 using System.Windows.Media.Animation;
 
@@ -201,7 +201,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                 FontColor = GlobalTempVar.Pdata.System.FontColor_MSG
             };
 
-            if (ORG.User.GlobalStaticVar.UserTR.SafeLineRatio != 0)
+            if (MELSAREL.User.GlobalStaticVar.UserTR.SafeLineRatio != 0)
             {
                 //安全线
                 BindItem safeLine = Root.MainClass.GetSafeLineBindItem();

@@ -1,10 +1,10 @@
-using ORG.AvgMaker.CommonUI;
-using ORG.AvgMaker.CommonUI.PicControl;
-using ORG.AvgMaker.CommonUI.Root;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.AvgMaker.DataStructure.CydeZa;
-using ORG.AvgMaker.DataStructure.CydeZa.GameSystemData;
+using MELSAREL.AvgMaker.CommonUI;
+using MELSAREL.AvgMaker.CommonUI.PicControl;
+using MELSAREL.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.DataStructure.CydeZa;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.GameSystemData;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -184,7 +184,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                 Canvas.SetZIndex(setPic, 0);
             }
             //绘制与系统安全框！
-            if (ORG.User.GlobalStaticVar.UserTR.SafeLineRatio != 0)
+            if (MELSAREL.User.GlobalStaticVar.UserTR.SafeLineRatio != 0)
             {
                 BindItem res = MainClass.GetSafeLineBindItem();
                 bindList.Add(res);

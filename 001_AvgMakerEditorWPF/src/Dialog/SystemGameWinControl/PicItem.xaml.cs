@@ -1,5 +1,5 @@
 using BrineLin;
-using ORG.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,8 +10,8 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using AvgMaker_Editor_WPF.Root;
-using ORG.AvgMaker.CommonUI;
-using ORG.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.CommonUI;
+using MELSAREL.AvgMaker.CommonUI.Root;
 
 
 

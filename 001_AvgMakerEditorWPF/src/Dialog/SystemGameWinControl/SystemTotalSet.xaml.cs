@@ -1,5 +1,5 @@
 using BrineLin;
-using ORG.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -8,9 +8,9 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
-using ORG.AvgMaker.CommonUI.ColorDialog;
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.MessageBox;
+using MELSAREL.AvgMaker.CommonUI.ColorDialog;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.MessageBox;
 using RENVALOR;
 using System.Collections;
 using AvgMaker_Editor_WPF.Animation;
@@ -145,21 +145,21 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                     break;
                 }
             }
-            List<ORG.User.ItemEx> list = new List<ORG.User.ItemEx>
+            List<MELSAREL.User.ItemEx> list = new List<MELSAREL.User.ItemEx>
             {
-                new ORG.User.ItemEx(LangClass.GetResourceByKey("SYSGAME_TOTALSET_GAMEMENUITEM1"), 10001)
+                new MELSAREL.User.ItemEx(LangClass.GetResourceByKey("SYSGAME_TOTALSET_GAMEMENUITEM1"), 10001)
             };
             // The UI list entries and their separator are offered only when at least one story
             // entry is marked IsHard; otherwise the combo holds just the 10001 item.
             if (GlobalObject.GlobalTempVar.Pdata.System.CUIList != null &&
                 b)
             {
-                list.Add(new ORG.User.ItemEx(LangClass.GetResourceByKey("SYSGAME_TOTALSET_GAMEMENUITEM2"), -1));
+                list.Add(new MELSAREL.User.ItemEx(LangClass.GetResourceByKey("SYSGAME_TOTALSET_GAMEMENUITEM2"), -1));
                 for (int i = 0; i < GlobalObject.GlobalTempVar.Pdata.System.CUIList.Count; i++)
                 {
                     // Labels are numbered from 1 with four digits, so list index 0 shows as
                     // "[0001]" while its Tag stays 0.
-                    list.Add(new ORG.User.ItemEx("[" + string.Format("{0:D4}", i + 1) + "]" +
+                    list.Add(new MELSAREL.User.ItemEx("[" + string.Format("{0:D4}", i + 1) + "]" +
                                              GlobalObject.GlobalTempVar.Pdata.System.CUIList[i].Name, i));
                 }
             }
@@ -237,7 +237,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             }
             // SelectedItem is read without a null check, so this relies on the combo always
             // holding a selection once Init has run.
-            int iIndex = Convert.ToInt32(((ORG.User.ItemEx)cboMenu.SelectedItem).Tag.ToString());
+            int iIndex = Convert.ToInt32(((MELSAREL.User.ItemEx)cboMenu.SelectedItem).Tag.ToString());
             // A negative Tag means the separator was picked; it is stored as 10001, the same value
             // as the first item, so the separator never becomes a saved menu index.
             if (iIndex < 0)
@@ -374,7 +374,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             {
                 bool b = false;
                 bool loadResult = false;
-                ORG.AvgMaker.CommonUI.Root.UIClass ui = new ORG.AvgMaker.CommonUI.Root.UIClass();
+                MELSAREL.AvgMaker.CommonUI.Root.UIClass ui = new MELSAREL.AvgMaker.CommonUI.Root.UIClass();
                 LogClass.AddLog(LogClass.OperationType.SET, "ImportUI", "ImportUI" );
   
                 Microsoft.Win32.OpenFileDialog o = new Microsoft.Win32.OpenFileDialog
@@ -384,7 +384,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                 };
                 if ((bool)o.ShowDialog() && !string.IsNullOrEmpty(o.FileName))
                 {
-                    ORG.AvgMaker.CommonUI.Root.UIClass ui1 = new ORG.AvgMaker.CommonUI.Root.UIClass();
+                    MELSAREL.AvgMaker.CommonUI.Root.UIClass ui1 = new MELSAREL.AvgMaker.CommonUI.Root.UIClass();
 
                     // Before importing, the current UI is packed into a time-stamped .oui file and
                     // its Button, UI, System and Other graphics folders are copied beside it, down
@@ -444,12 +444,12 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
 
                         if (loadResult)
                         {
-                            ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_DAORUUI") + "\n" + LangClass.GetResourceByKey("DIALOG_UIZIDONGBEIFEN") + "\n\n" + LangClass.GetResourceByKey("DIALOG_LUJING") + GlobalObject.GlobalTempVar.Pdata.Project_path + "\\橙光UI备份", 1, 3, false);
+                            MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_DAORUUI") + "\n" + LangClass.GetResourceByKey("DIALOG_UIZIDONGBEIFEN") + "\n\n" + LangClass.GetResourceByKey("DIALOG_LUJING") + GlobalObject.GlobalTempVar.Pdata.Project_path + "\\橙光UI备份", 1, 3, false);
 
                         }
                         else
                         {
-                            ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_DAORUUI"), 1, 3, false);
+                            MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_DAORUUI"), 1, 3, false);
                         }
 
                         ProjectClass.SetUnSaveText();
@@ -486,7 +486,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             }
             catch (Exception exception)
             {
-                ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_DAORUUISHIBAI") + "\n" + exception.Message, 1, 3, false);
+                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_DAORUUISHIBAI") + "\n" + exception.Message, 1, 3, false);
             }
         }
 
@@ -558,7 +558,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
 
         private void btnOpenOafMaker_Click(object sender, RoutedEventArgs e)
         {
-            ORG.MessageBox.ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_TISHI"), "Open OafMaker", 1, 3, false);
+            MELSAREL.MessageBox.MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_TISHI"), "Open OafMaker", 1, 3, false);
 
         }
 

@@ -14,15 +14,15 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using ORG.AvgMaker.CommonUI;
-using ORG.AvgMaker.CommonUI.ColorDialog;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.EventEditLogic;
-using ORG.MessageBox;
+using MELSAREL.AvgMaker.CommonUI;
+using MELSAREL.AvgMaker.CommonUI.ColorDialog;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.EventEditLogic;
+using MELSAREL.MessageBox;
 using BrineLin;
 using System.Drawing.Imaging;
 using System.Drawing.Text;
-using ORG.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.CommonUI.Root;
 using System.Windows.Interop;
 using TitleTool;
 using RENVALOR;
@@ -32,9 +32,9 @@ using Color = System.Windows.Media.Color;
 using FontFamily = System.Drawing.FontFamily;
 using ComboBox = System.Windows.Controls.ComboBox;
 using CheckBox = System.Windows.Controls.CheckBox;
-using GameSystemData = ORG.AvgMaker.DataStructure.CydeZa.GameSystemData;
-using SystemData = ORG.AvgMaker.DataStructure.CydeZa.SystemData;
-using MapInfo = ORG.AvgMaker.DataStructure.CydeZa.MapInfo;
+using GameSystemData = MELSAREL.AvgMaker.DataStructure.CydeZa.GameSystemData;
+using SystemData = MELSAREL.AvgMaker.DataStructure.CydeZa.SystemData;
+using MapInfo = MELSAREL.AvgMaker.DataStructure.CydeZa.MapInfo;
 
 namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
 {
@@ -477,14 +477,14 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             this.newName += ".jpg";
             if (ImageClass.SaveImage(save, this.newName))
             {
-                ORG.MessageBox.ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_TISHI"), LangClass.GetResourceByKey("RELEASE_BAOCUNCHENGGONG"), 1, 3);
+                MELSAREL.MessageBox.MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_TISHI"), LangClass.GetResourceByKey("RELEASE_BAOCUNCHENGGONG"), 1, 3);
                 this.isOk = true;
                 // isOk and newName are set only after a successful save; after a failure the
                 // dialog stays open.
                 this.Close();
                 return;
             }
-            ORG.MessageBox.ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("RELEASE_TISHI"), LangClass.GetResourceByKey("DIALOG_BAOCUNSHIBAICHONGSHI"), 1, 3);
+            MELSAREL.MessageBox.MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("RELEASE_TISHI"), LangClass.GetResourceByKey("DIALOG_BAOCUNSHIBAICHONGSHI"), 1, 3);
         }
         #endregion
         #region 字体
@@ -617,7 +617,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                     "\n" + LangClass.GetResourceByKey("DIALOG_YUFANGZHENGWEIHUOBAN") +
                     "\n" + LangClass.GetResourceByKey("DIALOG_QINGWUYONGZUOQITAYONGTU") +
                     "\n\n" + LangClass.GetResourceByKey("DIALOG_XIAZAIWANCHENGCHONGQIGONGJU");
-                if (ORG.MessageBox.ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("RELEASE_TISHI"), msg, 1, 2).Value)
+                if (MELSAREL.MessageBox.MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("RELEASE_TISHI"), msg, 1, 2).Value)
                 {
                     foreach (string s in errorfont)
                     {

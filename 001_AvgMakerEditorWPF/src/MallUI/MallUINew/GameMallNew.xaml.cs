@@ -1,12 +1,12 @@
 using AvgMaker_Editor_WPF.Root;
-using ORG.AvgMaker.CommonUI;
-using ORG.AvgMaker.CommonUI.PicControl;
-using ORG.AvgMaker.CommonUI.Root;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.AvgMaker.DataStructure.CydeZa;
-using ORG.AvgMaker.DataStructure.CydeZa.GameSystemData;
-using ORG.AvgMaker.DataStructure.CydeZa.MallNewClass;
+using MELSAREL.AvgMaker.CommonUI;
+using MELSAREL.AvgMaker.CommonUI.PicControl;
+using MELSAREL.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.DataStructure.CydeZa;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.GameSystemData;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.MallNewClass;
 using BrineLin;
 using System;
 using System.Collections.Generic;
@@ -15,7 +15,7 @@ using System.Windows;
 using System.Windows.Controls;
 using JalsaRia;
 using static BrineLin.CommonClass;
-using static ORG.AvgMaker.DataStructure.GlobalObject.GlobalTempVar;
+using static MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar;
 
 namespace AvgMaker_Editor_WPF.MallUI.MallUINew {
     /// <summary>
@@ -367,7 +367,7 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew {
                 // keep showing the old data.
                 if (appGameMall.GoodList.Count < nudCount.Value) {
                     //版式的商品数量少于本地商品数量，提示无法套用
-                    ORG.MessageBox.MessageBoxEx msg = new ORG.MessageBox.MessageBoxEx("", "应用提示", "本地商品数量大于版式商品数量，无法导入");
+                    MELSAREL.MessageBox.MessageBoxEx msg = new MELSAREL.MessageBox.MessageBoxEx("", "应用提示", "本地商品数量大于版式商品数量，无法导入");
                     msg.ShowDialog();
                 }
                 else {

@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using ORG.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.CommonUI.Root;
 
 namespace AvgMaker_Editor_WPF.MallUI.MallUINew
 {
@@ -12,8 +12,8 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew
     /// </summary>
     public partial class GoodFormatPreview : BaseWindow
     {
-        private ORG.AvgMaker.DataStructure.CydeZa.MallNewClass.GameMallNewModel appGameMall;
-        private ORG.AvgMaker.DataStructure.CydeZa.MallNewClass.FormatModel mallNewModel;
+        private MELSAREL.AvgMaker.DataStructure.CydeZa.MallNewClass.GameMallNewModel appGameMall;
+        private MELSAREL.AvgMaker.DataStructure.CydeZa.MallNewClass.FormatModel mallNewModel;
         private int showType;
 
         private int goodCount = 6;
@@ -22,7 +22,7 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew
         /// 构造
         /// </summary>
         /// <param name="gameMallNewModel">预览内容对象</param>
-        public GoodFormatPreview(ORG.AvgMaker.DataStructure.CydeZa.MallNewClass.FormatModel gameMallNewModel, int count, int type)
+        public GoodFormatPreview(MELSAREL.AvgMaker.DataStructure.CydeZa.MallNewClass.FormatModel gameMallNewModel, int count, int type)
         {
             InitializeComponent();
 
@@ -32,7 +32,7 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew
             // and Loaded still reads mallNewModel afterwards.
             if (gameMallNewModel == null || gameMallNewModel.MallNewModel == null)
             {
-                ORG.MessageBox.ORGMessageBox.Show("", "无法预览", "获取预览图失败");
+                MELSAREL.MessageBox.MELSARELMessageBox.Show("", "无法预览", "获取预览图失败");
                 this.Close();
             }
             else
@@ -52,7 +52,7 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew
         private void BaseWindow_Loaded(object sender, RoutedEventArgs e)
         {
             #region 初始化自身
-            this.LblTitle = ORG.AvgMaker.DataStructure.LangClass.GetResourceByKey("MALLNEW_XUANZHONGBANSHIYULAN");
+            this.LblTitle = MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("MALLNEW_XUANZHONGBANSHIYULAN");
 
             lbName.Content = mallNewModel.Goods_name;
             // Truncation must follow setting the content, and runs only once, so later resizing

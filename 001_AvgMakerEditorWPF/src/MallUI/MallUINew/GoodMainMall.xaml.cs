@@ -7,15 +7,15 @@ using System.Windows.Input;
 using AvgMaker_Editor_WPF.Dialog;
 using AvgMaker_Editor_WPF.Root;
 using BrineLin;
-using ORG.AvgMaker.CommonUI;
-using ORG.AvgMaker.CommonUI.Root;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.GlobalObject;
-using ORG.AvgMaker.DataStructure.CydeZa.GameSystemData;
-using ORG.AvgMaker.DataStructure.CydeZa.MallNewClass;
+using MELSAREL.AvgMaker.CommonUI;
+using MELSAREL.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.GameSystemData;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.MallNewClass;
 using System.Windows.Media.Imaging;
-using ORG.AvgMaker.CommonUI.PicControl;
-using ORG.MessageBox;
+using MELSAREL.AvgMaker.CommonUI.PicControl;
+using MELSAREL.MessageBox;
 
 namespace AvgMaker_Editor_WPF.MallUI.MallUINew
 {
@@ -518,7 +518,7 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew
                     // Leaving free layout overwrites per-good positions. If the user declines, the
                     // selection goes back to tab 0, which raises this handler again in free mode.
                     if (
-                       ORGMessageBox.Show(LangClass.GetResourceByKey("MALLNEW_CHENGGUANGXITONG"), LangClass.GetResourceByKey("MALLNEW_TISHI"),
+                       MELSARELMessageBox.Show(LangClass.GetResourceByKey("MALLNEW_CHENGGUANGXITONG"), LangClass.GetResourceByKey("MALLNEW_TISHI"),
                            LangClass.GetResourceByKey("MALLNEW_QUXIAOZIYOUBUJUNINSHEZHIDEZUOBIAOJIANGHUIDIUSHISHIFOUJIXU")) == false)
                     {
                         tcLayout.SelectedIndex = 0;

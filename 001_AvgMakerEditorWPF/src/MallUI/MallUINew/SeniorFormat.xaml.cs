@@ -2,14 +2,14 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using AvgMaker_Editor_WPF.Root;
-using ORG.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.CommonUI.Root;
 using System.Windows.Forms;
-using ORG.AvgMaker.DataStructure.CydeZa.MallNewClass;
-using ORG.AvgMaker.DataStructure.CydeZa;
-using ORG.AvgMaker.DataStructure;
-using ORG.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.MallNewClass;
+using MELSAREL.AvgMaker.DataStructure.CydeZa;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
 using RENVALOR;
-using ORG.AvgMaker.CommonUI;
+using MELSAREL.AvgMaker.CommonUI;
 
 namespace AvgMaker_Editor_WPF.MallUI.MallUINew
 {
@@ -106,7 +106,7 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew
                     // The global copy is separate from gameMallModelData, so later edits in the
                     // dialog do not alter what was imported into GlobalTempVar.
                     GlobalTempVar.GameMallNew = (GameMallNewModel)ProjectClass.DeepCopy(tempGameMallNewModel);
-                    ORG.MessageBox.ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("MALLNEW_DAORUCHENGGONG"), -1, ORG.MessageBox.ORGMessageBox.OrgMessageBoxButtons.OK);
+                    MELSAREL.MessageBox.MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("MALLNEW_DAORUCHENGGONG"), -1, MELSAREL.MessageBox.MELSARELMessageBox.OrgMessageBoxButtons.OK);
                     if (ucMainMall != null)
                     {
                         ucMainMall.UpData(gameMallModelData);
@@ -114,7 +114,7 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew
                 }
                 else if (tempGameMallNewModel == null)
                 {
-                    ORG.MessageBox.ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("MALLNEW_DAORUSHIBAI"), -1, ORG.MessageBox.ORGMessageBox.OrgMessageBoxButtons.OK);
+                    MELSAREL.MessageBox.MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("MALLNEW_DAORUSHIBAI"), -1, MELSAREL.MessageBox.MELSARELMessageBox.OrgMessageBoxButtons.OK);
                 }
                 gameMallModelData.Version = 3;
             }           
@@ -135,11 +135,11 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew
                 // dialog.
                 if (gameMallClass.OutMallNew(dialog.FileName, gameMallModelData))
                 {
-                    ORG.MessageBox.ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("MALLNEW_DAOCHUCHENGGONG"), -1, ORG.MessageBox.ORGMessageBox.OrgMessageBoxButtons.OK);
+                    MELSAREL.MessageBox.MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("MALLNEW_DAOCHUCHENGGONG"), -1, MELSAREL.MessageBox.MELSARELMessageBox.OrgMessageBoxButtons.OK);
                 }
                 else
                 {
-                     ORG.MessageBox.ORGMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("MALLNEW_DAOCHUSHIBAI"), -1, ORG.MessageBox.ORGMessageBox.OrgMessageBoxButtons.OK);
+                     MELSAREL.MessageBox.MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("MALLNEW_DAOCHUSHIBAI"), -1, MELSAREL.MessageBox.MELSARELMessageBox.OrgMessageBoxButtons.OK);
                 }
             }     
         }

@@ -1,8 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using ORG.AvgMaker.CommonUI.Root;
-using ORG.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.CommonUI.Root;
+using MELSAREL.AvgMaker.DataStructure.GlobalObject;
 
 namespace AvgMaker_Editor_WPF.MallUI.MallUINew
 {
@@ -11,13 +11,13 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew
     /// </summary>
     public partial class SeniorFormatPreview : BaseWindow
     {
-        private ORG.AvgMaker.DataStructure.CydeZa.MallNewClass.GameMallNewModel appGameMall;
+        private MELSAREL.AvgMaker.DataStructure.CydeZa.MallNewClass.GameMallNewModel appGameMall;
         bool isDetailPre = false;
         /// <summary>
         /// 构造
         /// </summary>
         /// <param name="gameMallNewModel">预览内容对象</param>
-        public SeniorFormatPreview(ORG.AvgMaker.DataStructure.CydeZa.MallNewClass.GameMallNewModel gameMallNewModel, bool isDetailPreview)
+        public SeniorFormatPreview(MELSAREL.AvgMaker.DataStructure.CydeZa.MallNewClass.GameMallNewModel gameMallNewModel, bool isDetailPreview)
         {
             InitializeComponent();
 

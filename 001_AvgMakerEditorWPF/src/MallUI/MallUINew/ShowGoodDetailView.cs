@@ -1,6 +1,6 @@
-using ORG.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure;
 using System;
-using ORG.AvgMaker.DataStructure.CydeZa.MallNewClass;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.MallNewClass;
 using System.ComponentModel;
 using System.Windows.Media.Imaging;
 

@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace ORG.AvgMaker.EventEdit.Language
+namespace MELSAREL.AvgMaker.EventEdit.Language
 {
     public class StatementTipInfo : INotifyPropertyChanged
     {

@@ -1,4 +1,4 @@
-namespace ORG.AvgMaker.EventEdit.PicShow
+namespace MELSAREL.AvgMaker.EventEdit.PicShow
 {
     public enum PicType 
     {
