@@ -126,6 +126,7 @@ namespace Material.Logic
             HttpWebRequest Myrq = WebRequest.Create(url) as HttpWebRequest;
             Myrq.Method = "POST";
             Myrq.ContentType = "application/x-www-form-urlencoded";
+            Myrq.ContentLength = 0; // the empty body, declared (Mono does not send it by itself; servers answer 411 without it)
             Byte[] data = new Byte[512];
             HttpWebResponse myrp = (HttpWebResponse)Myrq.GetResponse();
             // The early completion event is raised only when a Downloaded handler exists; with

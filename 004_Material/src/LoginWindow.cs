@@ -17,7 +17,7 @@ namespace Material
 {
     public partial class LoginWindow : Form
     {
-        public static string BASE_CG = "http://cg.66rpg.com/";
+        public static string BASE_CG = JalsaRia.WebClass.BASE_CG; // the editor's setting (Setting.xml WebConfig/BaseCg)
         public static int uid;
         public static string session;
         public static string user;

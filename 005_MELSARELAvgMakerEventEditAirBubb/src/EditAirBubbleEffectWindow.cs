@@ -13,7 +13,7 @@ namespace MELSAREL.AvgMaker.EventEdit.AirBubbleEffect
     /// Interaction logic for EditAirBubbleEffectWindow.xaml
     /// </summary>
     [Serializable]
-    [EditorWindowAttribute("MELSAREL.AvgMaker.EventEdit.AirBubbleEffect", InfoAttribute.ModeType.ComplexMode, EventID.AirBubbleEffect)]
+    [EditorWindowAttribute("MELSAREL.AvgMaker.EventEdit.AirBubbleEffect", InfoAttribute.ModeType.Hard, EventID.AirBubbleEffect)]
     public partial class EditAirBubbleEffectWindow : EditorWindowBase, IEdit
     {
         public EditAirBubbleEffectWindow()
@@ -29,6 +29,12 @@ namespace MELSAREL.AvgMaker.EventEdit.AirBubbleEffect
         private const double hOn = 290;
         private const double wOff = 152;
         private const double hOff = 120;
+
+        // The captions of CheckControl's on and off buttons, and the description of the event
+        // that turns the effect off (the on event is described as "折叠背景").
+        private const string x_CheckOn = "开";
+        private const string x_CheckOff = "关";
+        private const string x_OpenE = "展开背景";
 
         /// <summary>
         /// Indexes 1 to 3 are read, so a non-null array must have at least four entries; index 0 is

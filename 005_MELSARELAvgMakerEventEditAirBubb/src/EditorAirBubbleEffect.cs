@@ -10,7 +10,7 @@ using BrineLin;
 
 namespace MELSAREL.AvgMaker.EventEdit.AirBubbleEffect
 {
-    [InfoAttribute("MELSAREL.AvgMaker.EventEdit.AirBubbleEffect", InfoAttribute.ModeType.ComplexMode, 0 ,1,2,-1,-1,-1)]
+    [InfoAttribute("MELSAREL.AvgMaker.EventEdit.AirBubbleEffect", InfoAttribute.ModeType.Hard, 0 ,1,2,-1,-1,-1)]
     public class EditorAirBubbleEffect : EditorBase
     {
         public EditorAirBubbleEffect() : base() { }

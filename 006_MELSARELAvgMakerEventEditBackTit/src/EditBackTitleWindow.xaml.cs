@@ -15,7 +15,7 @@ namespace MELSAREL.AvgMaker.EventEdit.BackTitle
     /// <summary>
     /// EditBackTitleWindow.xaml 的交互逻辑
     /// </summary>
-    [EditorWindow("MELSAREL.AvgMaker.EventEdit.BackTitle", InfoAttribute.ModeType.Page, EventID.BackTitleSetting)]
+    [EditorWindow("MELSAREL.AvgMaker.EventEdit.BackTitle", InfoAttribute.ModeType.Both, EventID.BackTitleSetting)]
     public partial class EditBackTitleWindow : EditorWindowBase, IEdit
     {
         /// <summary>

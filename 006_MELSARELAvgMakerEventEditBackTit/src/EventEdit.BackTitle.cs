@@ -13,7 +13,7 @@ using LangClass = MELSAREL.AvgMaker.DataStructure.LangClass;
 
 namespace MELSAREL.AvgMaker.EventEdit.BackTitle
 {
-    [Info("MELSAREL.AvgMaker.EventEdit.BackTitle", InfoAttribute.ModeType.EasyEdit, 1, 3, 2, 3, 2, 1)]
+    [Info("MELSAREL.AvgMaker.EventEdit.BackTitle", InfoAttribute.ModeType.Both, 1, 3, 2, 3, 2, 1)]
     internal class EditorBackTitle : EditorBase
     {
         /// <summary>

@@ -18,7 +18,7 @@ namespace MELSAREL.AvgMaker.EventEdit.CGAdd
     /// <summary>
     /// EditCGAddWindow.xaml 的交互逻辑
     /// </summary>
-    [MELSAREL.AvgMaker.EventEdit.Base.CoreClass.EditorWindow("MELSAREL.AvgMaker.EventEdit.CGAdd", InfoAttribute.ModeType.hardModding, EventID.CG_ADD)]
+    [MELSAREL.AvgMaker.EventEdit.Base.CoreClass.EditorWindow("MELSAREL.AvgMaker.EventEdit.CGAdd", InfoAttribute.ModeType.Both, EventID.CG_ADD)]
     public partial class EditCGAddWindow : EditorWindowBase, IEdit
     {
         /// <summary>

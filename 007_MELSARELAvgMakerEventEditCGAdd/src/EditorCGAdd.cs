@@ -12,7 +12,7 @@ namespace MELSAREL.AvgMaker.EventEdit.CGAdd
     using MELSAREL.MessageBox;
     using BrineLin;
 
-    [Info("MELSAREL.AvgMaker.EventEdit.CGAdd", InfoAttribute.ModeType.hardModding, 2, 1, 1, 3, 1, 1)]
+    [Info("MELSAREL.AvgMaker.EventEdit.CGAdd", InfoAttribute.ModeType.Both, 2, 1, 1, 3, 1, 1)]
     internal class EditorCGAdd : EditorBase
     {
         /// <summary>

@@ -4,10 +4,11 @@ using MELSAREL.AvgMaker.DataStructure;
 using MELSAREL.AvgMaker.DataStructure.EventClass;
 using MELSAREL.AvgMaker.EventEdit.Base.CoreClass;
 using MELSAREL.MessageBox;
+using GlobalObject = MELSAREL.AvgMaker.DataStructure.GlobalObject;
 
 namespace MELSAREL.AvgMaker.EventEdit.ForcedSaveRead
 {
-    [EditorWindowAttribute("MELSAREL.AvgMaker.EventEdit.ForcedSaveRead", InfoAttribute.ModeType.EVDOUBLE, EventID.FORCEDSAVEREAD)]
+    [EditorWindowAttribute("MELSAREL.AvgMaker.EventEdit.ForcedSaveRead", InfoAttribute.ModeType.Hard, EventID.FORCEDSAVEREAD)]
     public partial class EditForcedSaveReadWindow : EditorWindowBase, IEdit
     {
         private EventForcedSaveRead _eventForcedSaveRead;

@@ -9,7 +9,7 @@ using BrineLin;
 
 namespace MELSAREL.AvgMaker.EventEdit.ForcedSaveRead
 {
-    [InfoAttribute("MELSAREL.AvgMaker.EventEdit.ForcedSaveRead", InfoAttribute.ModeType.EVDOUBLE, 1, 3, 1)]
+    [InfoAttribute("MELSAREL.AvgMaker.EventEdit.ForcedSaveRead", InfoAttribute.ModeType.Hard, 1, 3, 1)]
     class EditorForcedSaveRead : EditorBase
     {
         private EditButton _displayControl;

@@ -10,7 +10,7 @@ using EventLoopBreak = MELSAREL.AvgMaker.DataStructure.EventClass.EventLoopBreak
 
 namespace MELSAREL.AvgMaker.EventEdit.LoopBreak
 {
-	[EditorWindow("MELSAREL.AvgMaker.EventEdit.LoopBreak", InfoAttribute.ModeType.EventEdit, EventID.LoopBreak)]
+	[EditorWindow("MELSAREL.AvgMaker.EventEdit.LoopBreak", InfoAttribute.ModeType.Hard, EventID.LoopBreak)]
 	public partial class EditLoopBreakWindow : EditorWindowBase, IEdit
 	{
 		private int _max;

@@ -9,7 +9,7 @@ using BrineLin;
 
 namespace MELSAREL.AvgMaker.EventEdit.LoopBreak
 {
-	[InfoAttribute("MELSAREL.AvgMaker.EventEdit.LoopBreak", InfoAttribute.ModeType.EventEdit, 1, 2, 0, -1, -1, -1)]
+	[InfoAttribute("MELSAREL.AvgMaker.EventEdit.LoopBreak", InfoAttribute.ModeType.Hard, 1, 2, 0, -1, -1, -1)]
 	internal class EditorLoopBreak : EditorBase
 	{
 		private EditButton _displayControl;

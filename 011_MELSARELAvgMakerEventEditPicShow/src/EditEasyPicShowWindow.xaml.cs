@@ -1,6 +1,6 @@
 using MELSAREL.AvgMaker.DataStructure;
 using MELSAREL.AvgMaker.DataStructure.EventClass;
-using MELSAREL.AvgMaker.DataStructure.EventListEasy;
+using MELSAREL.User;
 using MELSAREL.AvgMaker.DataStructure.GlobalObject;
 using MELSAREL.AvgMaker.EventEdit.Base;
 using MELSAREL.AvgMaker.EventEdit.Base.CoreClass;

@@ -11,12 +11,13 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Controls.Primitives;
 using BrineLin;
+using GlobalObject = MELSAREL.AvgMaker.DataStructure.GlobalObject;
 namespace MELSAREL.AvgMaker.EventEdit.PicShow
 {
     /// <summary>
     /// EditPicShowWindow.xaml 的交互逻辑
     /// </summary>
-    [EditorWindow("MELSAREL.AvgMaker.EventEdit.PicShow", InfoAttribute.ModeType.TopRight, EventID.PicShow)]
+    [EditorWindow("MELSAREL.AvgMaker.EventEdit.PicShow", InfoAttribute.ModeType.Hard, EventID.PicShow)]
     public partial class EditPicShowWindow : EditorWindowBase, IEdit
     {
         /// <summary>

@@ -12,7 +12,7 @@ using System.Windows.Markup;
 
 namespace MELSAREL.AvgMaker.EventEdit.Wait
 {
-    [EditorWindow("MELSAREL.AvgMaker.EventEdit.Wait", InfoAttribute.ModeType.EventAndUI, EventID.引動等待)]
+    [EditorWindow("MELSAREL.AvgMaker.EventEdit.Wait", InfoAttribute.ModeType.Hard, EventID.引動等待)]
     public partial class EditWaitWindow : EditorWindowBase, IEdit
     {
         private EventWait _mainEvent;

@@ -20,7 +20,7 @@ namespace MELSAREL.AvgMaker.EventEdit.Wait
     /// <summary>
     /// Registers this editor with the host; the numeric arguments are passed through as given.
     /// </summary>
-    [Info("MELSAREL.AvgMaker.EventEdit.Wait", InfoAttribute.ModeType.EventAndUI, 2, 0, 0, 2, 0, 1)]
+    [Info("MELSAREL.AvgMaker.EventEdit.Wait", InfoAttribute.ModeType.Both, 2, 0, 0, 2, 0, 1)]
     internal class EditorWait : EditorBase
     {
         public override UserControl DisplayControl

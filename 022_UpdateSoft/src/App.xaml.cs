@@ -11,7 +11,7 @@ namespace UpdateSoft
                 try
                 {
                     string[] args = e.Args[0].Split('|'); //固件版本,主工具名, 工具Processid , 更新网站 , 错误上报网站，最新固件版本
-                    if (args != null && args.Length >= 3)
+                    if (args != null && args.Length >= 6)
                     {
                         GlobalCache.CurrentToolVersion = args[0];
                         GlobalCache.MainToolName = args[1];
@@ -19,6 +19,7 @@ namespace UpdateSoft
                         GlobalCache.WebSiteUrl = args[3];
                         GlobalCache.CGSiteUrl = args[4];
                         GlobalCache.NewToolVersion = args[5];
+                        new MainWindow().Show();
                     }
                 }
                 catch (System.Exception ex)

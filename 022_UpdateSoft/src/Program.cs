@@ -11,6 +11,22 @@ namespace UpdateSoft
 {
     public class RegistryHelper
     {
+        /// <summary>
+        /// 注册表值名：安装路径 / 更新程序路径
+        /// </summary>
+        public static string ToolRegistryName = "ORGInstallPath";
+        public static string UpdateToolRegName = "ORGUpdateToolPath";
+        /// <summary>
+        /// 下载目录（编辑器在 安装路径+"temp" 里找更新包），压缩包中更新程序的名字
+        /// </summary>
+        public static string TempName = "temp";
+        public static string UpdateDirName = "Update";
+        /// <summary>
+        /// 删除旧版本时保留的文件
+        /// </summary>
+        public static string AutoToolName = "AutoUpdate.exe";
+        public static string CGVersion = "CGVersion.ini";
+
         private string REGISTRY_ADDRESS = "";
         private RegistryKey rk;
         /// <summary>

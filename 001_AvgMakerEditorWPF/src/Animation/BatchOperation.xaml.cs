@@ -435,7 +435,7 @@ namespace AvgMaker_Editor_WPF.Animation
             {
                 MELSARELMessageBox.Show(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
                     MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"),
-                    "动画层数最大不能超过：" + GetMaxLayerCount().ToString(), MessageImageType.High, MessageButtonType.OK);
+                    "动画层数最大不能超过：" + GetMaxLayerCount().ToString(), MELSARELMessageBoxIcon.Warning, MELSARELMessageBoxButtons.OK);
                 this.nudLayerStart.Value = GetMaxLayerCount();
                 return;
             }
@@ -450,7 +450,7 @@ namespace AvgMaker_Editor_WPF.Animation
                 this.nudLayerStop.Value = GetMaxLayerCount();
                 MELSARELMessageBox.Show(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
                     MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"),
-                    "动画层数最大不能超过：" + GetMaxLayerCount().ToString(), MessageImageType.High, MessageButtonType.OK);
+                    "动画层数最大不能超过：" + GetMaxLayerCount().ToString(), MELSARELMessageBoxIcon.Warning, MELSARELMessageBoxButtons.OK);
                 return;
             }
             GetNeedPic();
@@ -464,7 +464,7 @@ namespace AvgMaker_Editor_WPF.Animation
                 this.nudFrameStart.Value = GetMaxFrameCount();
                 MELSARELMessageBox.Show(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
                     MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"),
-                    "最大帧数不能超过：" + GetMaxFrameCount().ToString(), MessageImageType.High, MessageButtonType.OK);
+                    "最大帧数不能超过：" + GetMaxFrameCount().ToString(), MELSARELMessageBoxIcon.Warning, MELSARELMessageBoxButtons.OK);
                 return;
             }
             GetNeedPic();
@@ -478,7 +478,7 @@ namespace AvgMaker_Editor_WPF.Animation
                 this.nudFrameStop.Value = GetMaxFrameCount();
                 MELSARELMessageBox.Show(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
                     MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"),
-                    "最大帧数不能超过：" + GetMaxFrameCount().ToString(), MessageImageType.High, MessageButtonType.OK);
+                    "最大帧数不能超过：" + GetMaxFrameCount().ToString(), MELSARELMessageBoxIcon.Warning, MELSARELMessageBoxButtons.OK);
                 return;
             }
             GetNeedPic();
@@ -946,7 +946,7 @@ namespace AvgMaker_Editor_WPF.Animation
             {
                 Window _tempwindow = (Window)new MessageBoxEx(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
                     MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"),
-                    "无法进行批量操作，请检查参数设置", MessageImageType.High, MessageButtonType.OK, false, "", "", "", false, false);
+                    "无法进行批量操作，请检查参数设置", MELSARELMessageBoxIcon.Warning, MELSARELMessageBoxButtons.OK, false, "", "", "", false, false);
                 _tempwindow.Topmost = true;
                 _tempwindow.ShowDialog();
                 return;

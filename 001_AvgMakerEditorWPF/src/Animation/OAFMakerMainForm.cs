@@ -182,7 +182,7 @@ namespace AvgMaker_Editor_WPF.Animation
                 // and reverts to the stored name.
                 if (tempTextBox.Text.Trim().Length > 15)   //重命名长度不得大于15，重命名输出默认且重命名框消失
                 {
-                    MessageBoxEx m = new MessageBoxEx(LangClass.GetResourceByKey("NEW_XINJIANGONGCHENG"), LangClass.GetResourceByKey("COMMON_LIUDINGTISHI"), LangClass.GetResourceByKey("OAF_ZUIDUOLIUZI"), MELSARELMessageBoxButtons.确定, MELSARELMessageBoxIcon.信息, false);
+                    MessageBoxEx m = new MessageBoxEx(LangClass.GetResourceByKey("NEW_XINJIANGONGCHENG"), LangClass.GetResourceByKey("COMMON_LIUDINGTISHI"), LangClass.GetResourceByKey("OAF_ZUIDUOLIUZI"), MELSARELMessageBoxButtons.OK, MELSARELMessageBoxIcon.Information, false);
                     m.ShowDialog();
                     ReNameErrorReturn();
                     return;
@@ -202,7 +202,7 @@ namespace AvgMaker_Editor_WPF.Animation
                     // name under Graphics\Oafs.
                     if (System.Text.RegularExpressions.Regex.IsMatch(tempTextBox.Text, @"[@$\/:*?""<>|]"))
                     {
-                        MessageBoxEx m2 = new MessageBoxEx(LangClass.GetResourceByKey("NEW_XINJIANGONGCHENG"), LangClass.GetResourceByKey("COMMON_LIUDINGTISHI"), LangClass.GetResourceByKey("OAF_BUNENGHANYOUZIFU") + " " + @"@$\/:*?""<>|", MELSARELMessageBoxButtons.确定, MELSARELMessageBoxIcon.信息, false);
+                        MessageBoxEx m2 = new MessageBoxEx(LangClass.GetResourceByKey("NEW_XINJIANGONGCHENG"), LangClass.GetResourceByKey("COMMON_LIUDINGTISHI"), LangClass.GetResourceByKey("OAF_BUNENGHANYOUZIFU") + " " + @"@$\/:*?""<>|", MELSARELMessageBoxButtons.OK, MELSARELMessageBoxIcon.Information, false);
                         m2.ShowDialog();
                         ReNameErrorReturn();
                         return;
@@ -223,7 +223,7 @@ namespace AvgMaker_Editor_WPF.Animation
                     }
                     if (!CheckActionName(tempTextBox.Text.Trim()))
                     {
-                        MessageBoxEx m = new MessageBoxEx(LangClass.GetResourceByKey("NEW_XINJIANGONGCHENG"), LangClass.GetResourceByKey("COMMON_LIUDINGTISHI"), LangClass.GetResourceByKey("OAF_YIJINGBEISHIYONG"), MELSARELMessageBoxButtons.确定, MELSARELMessageBoxIcon.信息, false);
+                        MessageBoxEx m = new MessageBoxEx(LangClass.GetResourceByKey("NEW_XINJIANGONGCHENG"), LangClass.GetResourceByKey("COMMON_LIUDINGTISHI"), LangClass.GetResourceByKey("OAF_YIJINGBEISHIYONG"), MELSARELMessageBoxButtons.OK, MELSARELMessageBoxIcon.Information, false);
                         m.ShowDialog();
                         ReNameErrorReturn();
                         return;
@@ -243,7 +243,7 @@ namespace AvgMaker_Editor_WPF.Animation
                     }
                     if (!CheckName(tempTextBox.Text.Trim()))
                     {
-                        MessageBoxEx m = new MessageBoxEx(LangClass.GetResourceByKey("NEW_XINJIANGONGCHENG"), LangClass.GetResourceByKey("COMMON_LIUDINGTISHI"), LangClass.GetResourceByKey("OAF_YIJINGBEISHIYONG"), MELSARELMessageBoxButtons.确定, MELSARELMessageBoxIcon.信息, false);
+                        MessageBoxEx m = new MessageBoxEx(LangClass.GetResourceByKey("NEW_XINJIANGONGCHENG"), LangClass.GetResourceByKey("COMMON_LIUDINGTISHI"), LangClass.GetResourceByKey("OAF_YIJINGBEISHIYONG"), MELSARELMessageBoxButtons.OK, MELSARELMessageBoxIcon.Information, false);
                         m.ShowDialog();
                         ReNameErrorReturn();
                         return;
@@ -304,7 +304,7 @@ namespace AvgMaker_Editor_WPF.Animation
             }
             catch (Exception ee)
             {
-                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("OAF_CHONGMINGMINGSHIBAI"), MELSARELMessageBoxButtons.确定, MELSARELMessageBoxIcon.信息);
+                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("OAF_CHONGMINGMINGSHIBAI"), MELSARELMessageBoxButtons.OK, MELSARELMessageBoxIcon.Information);
             }
 
         }
@@ -634,7 +634,7 @@ namespace AvgMaker_Editor_WPF.Animation
                 // shows a notice and leaves the data unchanged.
                 if (OAFS[currentOAFIndex].Actions.Count <= 1) //动画层低于1时，保持删除前的数据，当前树节点重新选中回到第一个子节点【保留一个动画层】
                 {
-                    Window box = new MessageBoxEx(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("OAF_ZHISHAOBAOLIUYIGE") + "！", MELSARELMessageBoxButtons.确定, MELSARELMessageBoxIcon.信息, false)
+                    Window box = new MessageBoxEx(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("OAF_ZHISHAOBAOLIUYIGE") + "！", MELSARELMessageBoxButtons.OK, MELSARELMessageBoxIcon.Information, false)
                     {
                         Topmost = true
                     };
@@ -664,7 +664,7 @@ namespace AvgMaker_Editor_WPF.Animation
             {
                 var m = MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
                     LangClass.GetResourceByKey("COMMON_TISHI"), LangClass.GetResourceByKey("OAF_QUEDINGSHANCHULIHUI"),
-                   MELSARELMessageBoxButtons.确定, MELSARELMessageBoxIcon.询问);
+                   MELSARELMessageBoxButtons.OK, MELSARELMessageBoxIcon.Question);
                 if (m.Value)
                 {
                     // Animations are located by their position under ParentOAFNode. That position

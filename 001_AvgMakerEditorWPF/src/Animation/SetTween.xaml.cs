@@ -95,7 +95,7 @@ namespace AvgMaker_Editor_WPF.Animation
                 // At least two frames are needed, so an equal start and end is refused as well.
                 if (nudFrameTo.Value <= nudFrameFrom.Value)
                 {
-                    Window ab = new MessageBoxEx(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), "无法进行补间操作，请检查参数设置", MessageBoxIcon.Warning, MessageBoxButton.OK);
+                    Window ab = new MessageBoxEx(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), "无法进行补间操作，请检查参数设置", MELSARELMessageBoxIcon.Warning, MELSARELMessageBoxButtons.OK);
 
                     ab.Topmost = true;
                     ab.ShowDialog();
@@ -221,7 +221,7 @@ namespace AvgMaker_Editor_WPF.Animation
             {
                 // Any exception, such as an index outside the frame list, ends the dialog with
                 // isOk still false.
-                Window ab = new MessageBoxEx(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), "补间操作失败！", MessageBoxIcon.Warning, MessageBoxButton.OK);
+                Window ab = new MessageBoxEx(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), "补间操作失败！", MELSARELMessageBoxIcon.Warning, MELSARELMessageBoxButtons.OK);
 
                 ab.Topmost = true;
                 ab.ShowDialog();

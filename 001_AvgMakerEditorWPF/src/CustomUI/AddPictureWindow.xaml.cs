@@ -158,7 +158,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
                 // string mode an empty file path is allowed through.
                 if (PathAsImageRadioBtn.IsChecked == true)
                 {
-                    MessageBoxEx box = new MessageBoxEx(LangClass.GetResourceByKey("COMMON_TISHI"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("APP_ZHIDINGTUPIAN"), MessageBoxType.OK);
+                    MessageBoxEx box = new MessageBoxEx(LangClass.GetResourceByKey("COMMON_TISHI"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("APP_ZHIDINGTUPIAN"), MELSARELMessageBoxButtons.OK);
                     box.ShowDialog();
                     return;
                 }

@@ -24,7 +24,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
         public AddVarBarWindow()
         {
             InitializeComponent();
-            SourceData = new CustomUIItem(CustomUIItem.controlType.VarBarControl);
+            SourceData = new CustomUIItem(CustomUIItem.controlType.VarBar);
             InitControl();
         }
         /// <summary>
@@ -83,7 +83,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
                 MessageBoxEx msg = new MessageBoxEx(LangClass.GetResourceByKey("COMMON_TISHI"),
                                                     LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"),
                                                     LangClass.GetResourceByKey("CUSTOMUI_SHEZHISHUZHITIAOHUOGUNDONGTU"),
-                                                    MessageBoxEx.MessageBoxExButtons.OK);
+                                                    MELSARELMessageBoxButtons.OK);
                 msg.ShowDialog();
                 return;
             }

@@ -22,7 +22,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
     List<BindItem> array = new List<BindItem>();
     for (int j = 0; j < items.Count; j++)
     {
-        if (items[j].Type == CustomUIItem.controlType.image) 
+        if (items[j].Type == CustomUIItem.controlType.Picture) 
         {
 			BindItem bindItem;
             // A user-string image shows a fixed placeholder bitmap from the application resources
@@ -35,13 +35,13 @@ namespace AvgMaker_Editor_WPF.CustomUI
             // point and the flag argument: a variable-placed element is drawn at (0,0) with that
             // flag false, and any other element at its stored X and Y.
             if (isCanClickMove && !items[j].IsUserVar)
-                bindItem = new BindItem(BindType.Img, bitmapImage,
+                bindItem = new BindItem(BindType.Image, bitmapImage,
                     new Point(items[j].IsUserVar ? 0 : items[j].X, items[j].IsUserVar ? 0 : items[j].Y),
                     null, null, null, null, !items[j].IsUserVar, false, 0, 0, 0)
                     { CanClick = true, IsCanMove = true };
 
             else
-                bindItem = new BindItem(BindType.Img, bitmapImage,
+                bindItem = new BindItem(BindType.Image, bitmapImage,
                     new Point(items[j].IsUserVar ? 0 : items[j].X, items[j].IsUserVar ? 0 : items[j].Y),
                     null, null, null, null, !items[j].IsUserVar, false, 0, 0, 0)
                     { CanClick = false, IsCanMove = false };
@@ -49,7 +49,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
 
             array.Add(bindItem);
         }
-        else if (items[j].Type == CustomUIItem.controlType.text)
+        else if (items[j].Type == CustomUIItem.controlType.String)
         {
 			BindItem bindItem;
             int str_index;
@@ -82,7 +82,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
                 array.Add(bindItem);
             
         }
-        else if (items[j].Type == CustomUIItem.controlType.number)
+        else if (items[j].Type == CustomUIItem.controlType.Var)
         {
 			BindItem bindItem;
             int var_index;
@@ -119,25 +119,25 @@ namespace AvgMaker_Editor_WPF.CustomUI
 
             array.Add(bindItem);
         }
-        else if (items[j].Type == CustomUIItem.controlType.picture)
+        else if (items[j].Type == CustomUIItem.controlType.VarBar)
         {
 			BindItem bindItem;
             BitmapImage bitmapImage3 = ImageClass.LoadBitmapSource(GlobalTempVar.ProjectPath + "\\Graphics\\Other\\" + items[j].ImagePath1);
             if (isCanClickMove && !items[j].IsUserVar)
-                bindItem = new BindItem(BindType.Img, bitmapImage3,
+                bindItem = new BindItem(BindType.Image, bitmapImage3,
                     new Point(items[j].IsUserVar ? 0 : items[j].X, items[j].IsUserVar ? 0 : items[j].Y),
                     null, null, null, null, !items[j].IsUserVar, false, 0, 0, 0)
                     { CanClick = true, IsCanMove = true };
 
             else
-                bindItem = new BindItem(BindType.Img, bitmapImage3,
+                bindItem = new BindItem(BindType.Image, bitmapImage3,
                     new Point(items[j].IsUserVar ? 0 : items[j].X, items[j].IsUserVar ? 0 : items[j].Y),
                     null, null, null, null, !items[j].IsUserVar, false, 0, 0, 0)
                     { CanClick = false, IsCanMove = false };
 
             array.Add(bindItem);
         }
-        else if (items[j].Type == CustomUIItem.controlType.sprite)
+        else if (items[j].Type == CustomUIItem.controlType.Button)
         {
 			BindItem bindItem;
             int sprite_index;
@@ -153,13 +153,13 @@ namespace AvgMaker_Editor_WPF.CustomUI
             BitmapImage bitmapImage2 = items[j].IsUserIndex ? new BitmapImage(new Uri("pack://application:,,,/StaticResource/Bitmap/var_pic.jpg"))
                 : ImageClass.LoadBitmapSource(GlobalTempVar.ProjectPath + "\\Graphics\\Button\\" + GlobalTempVar.Pdata.System.Buttons[sprite_index].NoneImage.name);
             if (isCanClickMove && !items[j].IsUserVar)
-                bindItem = new BindItem(BindType.Img, bitmapImage2,
+                bindItem = new BindItem(BindType.Image, bitmapImage2,
                     new Point(items[j].IsUserVar ? 0 : items[j].X, items[j].IsUserVar ? 0 : items[j].Y),
                     null, null, null, null, !items[j].IsUserVar, false, 0, 0, 0)
                     { CanClick = true, IsCanMove = true };
 
             else
-                bindItem = new BindItem(BindType.Img, bitmapImage2,
+                bindItem = new BindItem(BindType.Image, bitmapImage2,
                     new Point(items[j].IsUserVar ? 0 : items[j].X, items[j].IsUserVar ? 0 : items[j].Y),
                     null, null, null, null, !items[j].IsUserVar, false, 0, 0, 0)
                     { CanClick = false, IsCanMove = false };

@@ -83,7 +83,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
             listBox.ScrollIntoView(listBox.SelectedItem);
             listBox.Focus();
             // A nonzero index2 opens the editor for the selected control straight away. Only
-            // Botton controls are handled there.
+            // Button controls are handled there.
             if (index2 != 0)
                 Command_Edit_Executed(index2);
             this.SourceInitialized += (sender, e) =>
@@ -307,10 +307,10 @@ namespace AvgMaker_Editor_WPF.CustomUI
                 case CustomUIItem.controlType.Picture:
                     ret = SourceData.ControlList[index].IsUserString ? MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("FLOAT_STRING") + "[" + GetStringStrEx(SourceData.ControlList[index].StringIndex) + "]" + MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_ZHIDINGTUPIAN") : RENVALOR.FileClass.GetStringByLength(SourceData.ControlList[index].ImagePath1, 16, true);
                     break;
-                case CustomUIItem.controlType.Botton:
+                case CustomUIItem.controlType.Button:
                     ret = SourceData.ControlList[index].IsUserIndex ? MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_BIANLANG") + "[" + GetVarStrEx(SourceData.ControlList[index].Index) + "]" + MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_ZHIDINGANNIU") : "[" + GetButtonStr(SourceData.ControlList[index].Index) + "]";
                     break;
-                case CustomUIItem.controlType.Button:
+                case CustomUIItem.controlType.String:
                     ret = "[" + GetStringStr(SourceData.ControlList[index].Index) + "]";
                     break;
                 case CustomUIItem.controlType.Var:
@@ -777,7 +777,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
         {
             int selectIndex = listBox.SelectedIndex;
             if (selectIndex < 0 || SourceData.ControlList.Count == 0) return;
-            bool? result = MELSAREL.MessageBox.MELSARELMessageBox.Show(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_TISHI"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_REMOVEPROMPT"), MELSAREL.MessageBox.DialogType.YesNo, MELSAREL.MessageBox.ButtonType.Two, false, "", "", "");
+            bool? result = MELSAREL.MessageBox.MELSARELMessageBox.Show(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_TISHI"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_REMOVEPROMPT"), MELSAREL.MessageBox.MELSARELMessageBoxIcon.Question, MELSAREL.MessageBox.MELSARELMessageBoxButtons.YesNo, false, "", "", "");
             if (result.Value)
             {
                 SourceData.ControlList.RemoveAt(selectIndex);
@@ -801,7 +801,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
             // cancelled.
             switch (SourceData.ControlList[selectIndex].Type)
             {
-                case CustomUIItem.controlType.Botton:
+                case CustomUIItem.controlType.Button:
                     AddButtonWindow addButtonWindow = new AddButtonWindow(SourceData.ControlList[selectIndex]);
                     if (addButtonWindow.ShowDialog() == true)
                     {
@@ -828,7 +828,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
                         _Data[selectIndex].Y = GetXOrY(SourceData.ControlList[selectIndex].IsUserVar, addPictureWindow.SourceData.Y.ToString());
                     }
                     break;
-                case CustomUIItem.controlType.Button:
+                case CustomUIItem.controlType.String:
                     AddStringWindow addStringWindow = new AddStringWindow(SourceData.ControlList[selectIndex]);
                     if (addStringWindow.ShowDialog() == true)
                     {
@@ -859,7 +859,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
 
             switch (SourceData.ControlList[index].Type)
             {
-                case CustomUIItem.controlType.Botton:
+                case CustomUIItem.controlType.Button:
                     AddButtonWindow addButtonWindow = new AddButtonWindow(SourceData.ControlList[index]);
                     addButtonWindow.Show();
                     SourceData.ControlList[index] = addButtonWindow.SourceData;
@@ -925,7 +925,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
         {
             int selectIndex = listBox.SelectedIndex;
             if (SourceData.ControlList.Count == 0 || selectIndex == -1) return;
-            bool? result = MELSAREL.MessageBox.MELSARELMessageBox.Show(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_TISHI"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_REMOVEPROMPT"), MELSAREL.MessageBox.DialogType.YesNo, MELSAREL.MessageBox.ButtonType.Two, false, "", "", "");
+            bool? result = MELSAREL.MessageBox.MELSARELMessageBox.Show(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_TISHI"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_REMOVEPROMPT"), MELSAREL.MessageBox.MELSARELMessageBoxIcon.Question, MELSAREL.MessageBox.MELSARELMessageBoxButtons.YesNo, false, "", "", "");
             if (result.Value)
             {
                 SourceData.ControlList.RemoveAt(selectIndex);

@@ -177,7 +177,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
                                 }
                             }
                         }
-                        else if (controlItem.Type == CustomUIItem.controlType.Number)
+                        else if (controlItem.Type == CustomUIItem.controlType.Var)
                         {
                             // A Hashtable indexer returns null for a missing key, so this test
                             // covers both an absent key and a key stored as null. In the second
@@ -196,7 +196,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
                                 }
                             }
                         }
-                        else if (controlItem.Type == CustomUIItem.controlType.Text)
+                        else if (controlItem.Type == CustomUIItem.controlType.String)
                         {
                             if (item.StrHash[controlItem.Index] == null)
                             {
@@ -210,7 +210,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
                                 }
                             }
                         }
-                        else if (controlItem.Type == CustomUIItem.controlType.String)
+                        else if (controlItem.Type == CustomUIItem.controlType.Picture)
                         {
                             if (controlItem.IsUserString)
                             {
@@ -227,7 +227,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
                                 }
                             }
                         }
-                        else if (controlItem.Type == CustomUIItem.controlType.Pointer)
+                        else if (controlItem.Type == CustomUIItem.controlType.VarBar)
                         {
                             // A pointer needs two variables, its maximum and its current value,
                             // and both are seeded with "0".
@@ -353,26 +353,26 @@ namespace AvgMaker_Editor_WPF.CustomUI
                 // the rest are still previewed.
                 try
                 {
-                    if (items[k].Type == CustomUIItem.controlType.String)
+                    if (items[k].Type == CustomUIItem.controlType.Picture)
                     {
 
                         // With IsUserString the file name is the current test value of the string,
                         // so a blank test value points at the folder itself.
                         BitmapImage bI = items[k].IsUserString ? ImageClass.LoadBitmapSource(GlobalTempVar.ProjectPath + @"\Graphics\Other\" + GetVarValue(2, items[k].Index)) : ImageClass.LoadBitmapSource(GlobalTempVar.ProjectPath + @"\Graphics\Other\" + items[k].ImagePath1);
-                        // For String and Text controls, variable-driven coordinates are not
+                        // For Picture and String controls, variable-driven coordinates are not
                         // resolved here; they are placed at 0,0.
-                        BindItem bindStringItem = new BindItem(BindType.StaticPicBind, bI, new Point(items[k].IsUserVar ? 0 : items[k].X, items[k].IsUserVar ? 0 : items[k].Y));
+                        BindItem bindStringItem = new BindItem(BindType.Image, bI, new Point(items[k].IsUserVar ? 0 : items[k].X, items[k].IsUserVar ? 0 : items[k].Y));
 
                         result.Add(bindStringItem);
                     }
-                    else if (items[k].Type == CustomUIItem.controlType.Text)
+                    else if (items[k].Type == CustomUIItem.controlType.String)
                     {
                         string textValue = GetVarValue(2, items[k].Index);
-                        BindItem bindStringItem = new BindItem(BindType.ValueBind, textValue, new Point(items[k].IsUserVar ? 0 : items[k].X, items[k].IsUserVar ? 0 : items[k].Y));
+                        BindItem bindStringItem = new BindItem(BindType.Text, textValue, new Point(items[k].IsUserVar ? 0 : items[k].X, items[k].IsUserVar ? 0 : items[k].Y));
                         bindStringItem.FontColor = items[k].Color;
                         result.Add(bindStringItem);
                     }
-                    else if (items[k].Type == CustomUIItem.controlType.Number)
+                    else if (items[k].Type == CustomUIItem.controlType.Var)
                     {
                         int testX = 0;
                         int testY = 0;
@@ -396,13 +396,13 @@ namespace AvgMaker_Editor_WPF.CustomUI
                         }
                         if (bindNumberItem == null)
                         {
-                            bindNumberItem = new BindItem(BindType.ValueBind, numberValue, new Point(x, y));
+                            bindNumberItem = new BindItem(BindType.Text, numberValue, new Point(x, y));
                             bindNumberItem.FontColor = items[k].Color;
                         }
 
                         result.Add(bindNumberItem);
                     }
-                    else if (items[k].Type == CustomUIItem.controlType.Pointer)
+                    else if (items[k].Type == CustomUIItem.controlType.VarBar)
                     {
                         int testX = 0;
                         int testY = 0;
@@ -417,12 +417,12 @@ namespace AvgMaker_Editor_WPF.CustomUI
                         // the second is layered after the first. A missing file is just left out.
                         if (bI1 != null)
                         {
-                            BindItem bPointerItem = new BindItem(BindType.StaticPicBind, bI1, new Point(x, y));
+                            BindItem bPointerItem = new BindItem(BindType.Image, bI1, new Point(x, y));
                             result.Add(bPointerItem);
                         }
                         if (bI2 != null)
                         {
-                            BindItem bPointerItem = new BindItem(BindType.StaticPicBind, bI2, new Point(x, y));
+                            BindItem bPointerItem = new BindItem(BindType.Image, bI2, new Point(x, y));
                             result.Add(bPointerItem);
                         }
                     }
@@ -452,7 +452,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
                             int testY = 0;
                             int.TryParse(GetVarValue(1, items[k].X), out testX);
                             int.TryParse(GetVarValue(1, items[k].Y), out testY);
-                            BindItem bindButtonitem = new BindItem(BindType.StaticPicBind, bI, new Point(items[k].IsUserVar ? Convert.ToInt32(testX) : items[k].X, items[k].IsUserVar ? Convert.ToInt32(testY) : items[k].Y));
+                            BindItem bindButtonitem = new BindItem(BindType.Image, bI, new Point(items[k].IsUserVar ? Convert.ToInt32(testX) : items[k].X, items[k].IsUserVar ? Convert.ToInt32(testY) : items[k].Y));
                             result.Add(bindButtonitem);
                         }
                     }
@@ -523,7 +523,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
                         graphics.Dispose();
                         newbitmap.Dispose();
                         bitmap.Dispose();
-                        btI = new BindItem(BindType.StaticPicBind, bI, setPosition);
+                        btI = new BindItem(BindType.Image, bI, setPosition);
                     }
                 }
             }

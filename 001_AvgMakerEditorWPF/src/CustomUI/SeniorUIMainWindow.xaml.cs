@@ -609,7 +609,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
                 {
                     return true;
                 }
-                else if (item.Type == CustomUIItem.controlType.VolumeControl && item.IsUserIndex)
+                else if (item.Type == CustomUIItem.controlType.Var && item.IsUserIndex)
                 {
                     return true;
                 }

@@ -447,7 +447,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                     MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI.CustomUIData custom = MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.System.CUIList[i];
                     for (int ii = 0; ii < custom.ControlList.Count; ii++)
                     {
-                        if (custom.ControlList[ii].Type == MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI.CustomUIItem.controlType.AvgButton)
+                        if (custom.ControlList[ii].Type == MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI.CustomUIItem.controlType.Button)
                         {
                             // Custom controls whose button comes from a variable are skipped,
                             // because their index field does not name this button.

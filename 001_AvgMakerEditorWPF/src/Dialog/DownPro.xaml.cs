@@ -146,7 +146,7 @@ namespace AvgMaker_Editor_WPF.Dialog
 				{
 					MessageBoxEx msg = new MessageBoxEx(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
 						LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("COMMON_DAKAISHIBAI") + "\n\n" + LangClass.GetResourceByKey("DIALOG_XIAZAISHIBAIHUOWEIFABU"),
-						IconType.INFOMATION, DialogType.OK);
+						MELSARELMessageBoxIcon.Information, MELSARELMessageBoxButtons.OK);
 					msg.ShowDialog();
 					Close();
 				});
@@ -507,8 +507,8 @@ namespace AvgMaker_Editor_WPF.Dialog
 						{
 
 							Window msg = new MessageBoxEx(LangClass.GetResourceByKey("DIALOG_DAKAITISHI"), LangClass.GetResourceByKey("COMMON_DAKAISHIBAI"),
-								LangClass.GetResourceByKey("DIALOG_HUOQUBIAOSHICUOWU") + "\n\n" + LangClass.GetResourceByKey("DIALOG_GUANBICHONGXINDAKAI"), IconType.ERROR,
-								DialogType.None);
+								LangClass.GetResourceByKey("DIALOG_HUOQUBIAOSHICUOWU") + "\n\n" + LangClass.GetResourceByKey("DIALOG_GUANBICHONGXINDAKAI"), MELSARELMessageBoxIcon.Error,
+								MELSARELMessageBoxButtons.None);
 							msg.Owner = this;
 							msg.ShowDialog();
 						});
@@ -536,8 +536,8 @@ namespace AvgMaker_Editor_WPF.Dialog
 						{
 
 							Window msg = new MessageBoxEx(LangClass.GetResourceByKey("DIALOG_DAKAITISHI"), LangClass.GetResourceByKey("DIALOG_QINGCHONGSHI"),
-								LangClass.GetResourceByKey("COMMON_DAKAISHIBAI") + "\n\n" + LangClass.GetResourceByKey("DIALOG_XIAZAISNSHIBAI"), IconType.ERROR,
-								DialogType.None);
+								LangClass.GetResourceByKey("COMMON_DAKAISHIBAI") + "\n\n" + LangClass.GetResourceByKey("DIALOG_XIAZAISNSHIBAI"), MELSARELMessageBoxIcon.Error,
+								MELSARELMessageBoxButtons.None);
 							msg.Owner = this;
 							msg.ShowDialog();
 						});
@@ -549,8 +549,8 @@ namespace AvgMaker_Editor_WPF.Dialog
 					{
 
 						Window msg = new MessageBoxEx(LangClass.GetResourceByKey("DIALOG_DAKAITISHI"), LangClass.GetResourceByKey("COMMON_DAKAISHIBAI"),
-							LangClass.GetResourceByKey("DIALOG_YOUXIBANBENJIU") + "\n\n" + LangClass.GetResourceByKey("DIALOG_WUFAZHAOHUIGONGCHENGSHUJU"), IconType.ERROR,
-							DialogType.None);
+							LangClass.GetResourceByKey("DIALOG_YOUXIBANBENJIU") + "\n\n" + LangClass.GetResourceByKey("DIALOG_WUFAZHAOHUIGONGCHENGSHUJU"), MELSARELMessageBoxIcon.Error,
+							MELSARELMessageBoxButtons.None);
 						msg.Owner = this;
 						msg.ShowDialog();
 					});
@@ -561,8 +561,8 @@ namespace AvgMaker_Editor_WPF.Dialog
 				Dispatcher.Invoke(() =>
 				{
 					MessageBoxEx msg = new MessageBoxEx(LangClass.GetResourceByKey("DIALOG_DAKAITISHI"), LangClass.GetResourceByKey("COMMON_DAKAISHIBAI"),
-						LangClass.GetResourceByKey("DIALOG_YOUXIBANBENJIU") + "\n\n" + LangClass.GetResourceByKey("DIALOG_WUFAZHAOHUIGONGCHENGSHUJU"), IconType.ERROR,
-						DialogType.None);
+						LangClass.GetResourceByKey("DIALOG_YOUXIBANBENJIU") + "\n\n" + LangClass.GetResourceByKey("DIALOG_WUFAZHAOHUIGONGCHENGSHUJU"), MELSARELMessageBoxIcon.Error,
+						MELSARELMessageBoxButtons.None);
 					msg.ShowDialog();
 				});
 			}
@@ -586,8 +586,8 @@ namespace AvgMaker_Editor_WPF.Dialog
 					Dispatcher.Invoke(() =>
 					{
 						Window msg = new MessageBoxEx(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"),
-							LangClass.GetResourceByKey("FILEEMPTYTIP")/*"状态文件为空，无法继续下载工程，请重新下载！"*/, IconType.INFOMATION,
-							DialogType.OK);
+							LangClass.GetResourceByKey("FILEEMPTYTIP")/*"状态文件为空，无法继续下载工程，请重新下载！"*/, MELSARELMessageBoxIcon.Information,
+							MELSARELMessageBoxButtons.OK);
 						msg.Owner = TempVar.MainForm;
 						msg.Topmost = true;
 						msg.ShowDialog();
@@ -664,7 +664,7 @@ namespace AvgMaker_Editor_WPF.Dialog
 				Dispatcher.Invoke(() =>
 				{
 					Window msg = new MessageBoxEx(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"),
-						LangClass.GetResourceByKey("LOADDATAEXCEPTIONALLY"), IconType.INFOMATION, DialogType.OK);
+						LangClass.GetResourceByKey("LOADDATAEXCEPTIONALLY"), MELSARELMessageBoxIcon.Information, MELSARELMessageBoxButtons.OK);
 					msg.Owner = TempVar.MainForm;
 					msg.Topmost = true;
 					msg.ShowDialog();

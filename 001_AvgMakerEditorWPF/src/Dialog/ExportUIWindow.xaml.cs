@@ -317,15 +317,15 @@ namespace AvgMaker_Editor_WPF.Dialog
 		{
 			foreach (CustomUIItem control in uiData.ControlList)
 			{
-				if (control.Type == CustomUIItem.controlType.PIC && control.IsUserIndex)
+				if (control.Type == CustomUIItem.controlType.Button && control.IsUserIndex)
 				{
 					return true;
 				}
-				if (control.Type == CustomUIItem.controlType.TEXT && control.IsUserString)
+				if (control.Type == CustomUIItem.controlType.Picture && control.IsUserString)
 				{
 					return true;
 				}
-				if (control.Type == CustomUIItem.controlType.SLIDER && control.IsUserIndex)
+				if (control.Type == CustomUIItem.controlType.Var && control.IsUserIndex)
 				{
 					return true;
 				}

@@ -295,7 +295,7 @@ namespace AvgMaker_Editor_WPF.Dialog
             {
                 MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
                 LangClass.GetResourceByKey("COMMON_TISHI"),
-                LangClass.GetResourceByKey("DIALOG_TIHUANWEIKONG"), MsgBoxStyle.OkOnly, MsgBoxIcon.Information);
+                LangClass.GetResourceByKey("DIALOG_TIHUANWEIKONG"), MELSARELMessageBoxButtons.OK, MELSARELMessageBoxIcon.Information);
                 return;
             }
             //替换字符串
@@ -567,7 +567,7 @@ namespace AvgMaker_Editor_WPF.Dialog
             // The count is shown even when it is 0.
             MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
                     LangClass.GetResourceByKey("COMMON_TISHI"),
-                    string.Format(LangClass.GetResourceByKey("DIALOG_TIHUANWANGONG") + "{0}" + LangClass.GetResourceByKey("DIALOG_CHU"), i), MsgBoxStyle.OkOnly, MsgBoxIcon.Information);
+                    string.Format(LangClass.GetResourceByKey("DIALOG_TIHUANWANGONG") + "{0}" + LangClass.GetResourceByKey("DIALOG_CHU"), i), MELSARELMessageBoxButtons.OK, MELSARELMessageBoxIcon.Information);
             // The project is flagged unsaved only when at least one counted change happened.
             if (i > 0)
             {
@@ -588,7 +588,7 @@ namespace AvgMaker_Editor_WPF.Dialog
             {
                 MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
                 LangClass.GetResourceByKey("COMMON_TISHI"),
-                LangClass.GetResourceByKey("DIALOG_TIHUANWEIKONG"), MsgBoxStyle.OkOnly, MsgBoxIcon.Information);
+                LangClass.GetResourceByKey("DIALOG_TIHUANWEIKONG"), MELSARELMessageBoxButtons.OK, MELSARELMessageBoxIcon.Information);
                 return;
             }
             //替换字符串
@@ -762,7 +762,7 @@ namespace AvgMaker_Editor_WPF.Dialog
             // No editor view is refreshed for interface scripts.
             MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
                                 LangClass.GetResourceByKey("COMMON_TISHI"),
-                                string.Format(LangClass.GetResourceByKey("DIALOG_TIHUANWANGONG") + "{0}" + LangClass.GetResourceByKey("DIALOG_CHU"), i), MsgBoxStyle.OkOnly, MsgBoxIcon.Information);
+                                string.Format(LangClass.GetResourceByKey("DIALOG_TIHUANWANGONG") + "{0}" + LangClass.GetResourceByKey("DIALOG_CHU"), i), MELSARELMessageBoxButtons.OK, MELSARELMessageBoxIcon.Information);
             if (i > 0)
             {
                 ProjectClass.SetUnSaveText();
@@ -781,7 +781,7 @@ namespace AvgMaker_Editor_WPF.Dialog
             {
                 MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
                 LangClass.GetResourceByKey("COMMON_TISHI"),
-                LangClass.GetResourceByKey("DIALOG_TIHUANWEIKONG"), MsgBoxStyle.OkOnly, MsgBoxIcon.Information);
+                LangClass.GetResourceByKey("DIALOG_TIHUANWEIKONG"), MELSARELMessageBoxButtons.OK, MELSARELMessageBoxIcon.Information);
                 return;
             }
             //替换字符串
@@ -1009,7 +1009,7 @@ namespace AvgMaker_Editor_WPF.Dialog
             }
             MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"),
                                 LangClass.GetResourceByKey("COMMON_TISHI"),
-                                string.Format(LangClass.GetResourceByKey("DIALOG_TIHUANWANGONG") + "{0}" + LangClass.GetResourceByKey("DIALOG_CHU"), i), MsgBoxStyle.OkOnly, MsgBoxIcon.Information);
+                                string.Format(LangClass.GetResourceByKey("DIALOG_TIHUANWANGONG") + "{0}" + LangClass.GetResourceByKey("DIALOG_CHU"), i), MELSARELMessageBoxButtons.OK, MELSARELMessageBoxIcon.Information);
             if (i > 0)
             {
                 ProjectClass.SetUnSaveText();

@@ -1486,7 +1486,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                 item.ItemIndex = index;
                 item.IndexStr = indexStr;
             }
-            else if (customUI.Type == CydeZa.CustomUI.CustomUIItem.controlType.BarMutiControl)
+            else if (customUI.Type == CydeZa.CustomUI.CustomUIItem.controlType.VarBar)
             {
                 item.EventContent = content;
                 item.AdvancedUI = (indexStr + 1).ToString("000 : ") + UIName;
@@ -1496,7 +1496,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                 item.ItemIndex = index;
                 item.IndexStr = indexStr;
             }
-            else if (customUI.Type == CydeZa.CustomUI.CustomUIItem.controlType.ImageProgree)
+            else if (customUI.Type == CydeZa.CustomUI.CustomUIItem.controlType.Picture)
             {
                 item.AdvancedUI = (indexStr + 1).ToString("000 : ") + UIName;
                 item.EventType = "组件-图片";
@@ -1506,7 +1506,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                 item.ItemIndex = index;
                 item.IndexStr = indexStr;
             }
-            else if (customUI.Type == CydeZa.CustomUI.CustomUIItem.controlType.Label)
+            else if (customUI.Type == CydeZa.CustomUI.CustomUIItem.controlType.String)
             {
                 item.AdvancedUI = (indexStr + 1).ToString("000 : ") + UIName;
                 item.EventType = "组件-字符串";
@@ -1516,7 +1516,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                 item.ItemIndex = index;
                 item.IndexStr = indexStr;
             }
-            else if (customUI.Type == CydeZa.CustomUI.CustomUIItem.controlType.VarControl)
+            else if (customUI.Type == CydeZa.CustomUI.CustomUIItem.controlType.Var)
             {
                 item.AdvancedUI = (indexStr + 1).ToString("000 : ") + UIName;
                 item.EventType = "组件-数值";
@@ -1541,7 +1541,7 @@ namespace AvgMaker_Editor_WPF.Dialog
             string information = string.Empty;
             switch (SourceData.Type)
             {
-                case CydeZa.CustomUI.CustomUIItem.controlType.ImageProgree:
+                case CydeZa.CustomUI.CustomUIItem.controlType.Picture:
                     {
                         if (SourceData.IsUserString)
                             information = LangClass.GetResourceByKey("CUSTOMUI_VAR") + "[" +
@@ -1562,7 +1562,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                             information = SourceData.IsUserIndex ? LangClass.GetResourceByKey("CUSTOMUI_BIANLANG") + "[" + GetVarStrEx(SourceData.Index) + "]" + LangClass.GetResourceByKey("CUSTOMUI_ZHIDINGANNIU") : "[" + GetButtonStr(SourceData.Index) + "]";
                         break;
                     }
-                case CydeZa.CustomUI.CustomUIItem.controlType.Label:
+                case CydeZa.CustomUI.CustomUIItem.controlType.String:
                     {
                         if (SourceData.IsUserVar)
                             information = LangClass.GetResourceByKey("CUSTOMUI_VAR") + "[" + GetVarStr(SourceData.X) + "]\n" + LangClass.GetResourceByKey("CUSTOMUI_VAR") + "Y:[" + GetVarStr(SourceData.Y) + "]";
@@ -1570,7 +1570,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                             information = "[" + GetStringStr(SourceData.Index) + "]";
                         break;
                     }
-                case CydeZa.CustomUI.CustomUIItem.controlType.VarControl:
+                case CydeZa.CustomUI.CustomUIItem.controlType.Var:
                     {
                         if (SourceData.IsUserVar)
                             information = LangClass.GetResourceByKey("CUSTOMUI_VAR") + "[" + GetVarStr(SourceData.X) + "]\n" + LangClass.GetResourceByKey("CUSTOMUI_VAR") + "Y:[" + GetVarStr(SourceData.Y) + "]";
@@ -1578,7 +1578,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                             information = "[" + GetVarStr(SourceData.Index) + "]";
                         break;
                     }
-                case CydeZa.CustomUI.CustomUIItem.controlType.BarMutiControl:
+                case CydeZa.CustomUI.CustomUIItem.controlType.VarBar:
                     {
                         if (SourceData.IsUserVar)
                             information = LangClass.GetResourceByKey("CUSTOMUI_VAR") + "[" + GetVarStr(SourceData.X) + "]\n" + LangClass.GetResourceByKey("CUSTOMUI_VAR") + "Y:[" + GetVarStr(SourceData.Y) + "]";

@@ -193,7 +193,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                 ucGameMall.Update(gameMallNewModel);
                 return;
             }
-            if (MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_TISHI"), LangClass.GetResourceByKey("MALLNEW_SHIFOUZHUANHUAN3.0") + "?", MessageBoxButton.OK, MessageBoxImage.Question, false, "", "", "").Value)
+            if (MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_TISHI"), LangClass.GetResourceByKey("MALLNEW_SHIFOUZHUANHUAN3.0") + "?", MELSARELMessageBoxButtons.OK, MELSARELMessageBoxIcon.Question, false, "", "", "").Value)
             {
                 isJudege = true;
 
@@ -415,19 +415,19 @@ namespace AvgMaker_Editor_WPF.Dialog
             int length = Encoding.Default.GetByteCount(projectName);
             if (length == 0)
             {
-                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_TISHI"), LangClass.GetResourceByKey("DIALOG_YOUXIBIAOTIKONGCHONGSHE"), MessageBoxButton.OK, MessageBoxImage.Warning, false, "", "", "");
+                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_TISHI"), LangClass.GetResourceByKey("DIALOG_YOUXIBIAOTIKONGCHONGSHE"), MELSARELMessageBoxButtons.OK, MELSARELMessageBoxIcon.Warning, false, "", "", "");
                 return false;
             }
             if (length >= 30)
             {
-                MessageBoxEx ms = new MessageBoxEx(LangClass.GetResourceByKey("SYSGAME_ANNIUSHEZHI"), LangClass.GetResourceByKey("COMMON_LIUDINGTISHI"), "作品标题" + LangClass.GetResourceByKey("SYSGAME_TOTALSET_TITLETIPS"), MessageBoxButton.OK, MessageBoxImage.Warning, false, "", "", "", false, false);
+                MessageBoxEx ms = new MessageBoxEx(LangClass.GetResourceByKey("SYSGAME_ANNIUSHEZHI"), LangClass.GetResourceByKey("COMMON_LIUDINGTISHI"), "作品标题" + LangClass.GetResourceByKey("SYSGAME_TOTALSET_TITLETIPS"), MELSARELMessageBoxButtons.OK, MELSARELMessageBoxIcon.Warning, false, "", "", "", false, false);
 
                 ms.ShowDialog();
                 return false;
             }
             if (!AvgMaker_Editor_WPF.Root.ProjectClass.CheckName(projectName))
             {
-                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_TISHI"), LangClass.GetResourceByKey("DIALOG_SHURUYOUXIAOBIAOTI") + "\n\n" + LangClass.GetResourceByKey("DIALOG_BUNENGBAOHANZIFU") + " @ $ \\ / : * ? \" < > |", MessageBoxButton.OK, MessageBoxImage.Warning, false, "", "", "");
+                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_TISHI"), LangClass.GetResourceByKey("DIALOG_SHURUYOUXIAOBIAOTI") + "\n\n" + LangClass.GetResourceByKey("DIALOG_BUNENGBAOHANZIFU") + " @ $ \\ / : * ? \" < > |", MELSARELMessageBoxButtons.OK, MELSARELMessageBoxIcon.Warning, false, "", "", "");
                 return false;
             }
             // SetProName must be assigned by the opener before the name can change. It is called

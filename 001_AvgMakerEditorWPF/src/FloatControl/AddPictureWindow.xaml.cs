@@ -63,7 +63,7 @@ namespace AvgMaker_Editor_WPF.FloatControl
                 this.PathAsImageRadioBtn.IsChecked = true;
                 this.PathAsImageTextButton.IsEnabled = true;
                 this.StrAsImageTextButton.IsEnabled = false;
-                this.SourceData = new FloatButtonElementData( FloatButtonElementData.controlType.Pictrue );
+                this.SourceData = new FloatButtonElementData( FloatButtonElementData.controlType.picture_type );
             }
 
         }
@@ -79,7 +79,7 @@ namespace AvgMaker_Editor_WPF.FloatControl
             SourceData.Y = (int)this.YValueUpDown.Value;
             //判断当前是那一种类型
             SourceData.IsStrImage = this.StrAsImageRadioBtn.IsChecked.Value;
-            SourceData.Type = FloatButtonElementData.controlType.Pictrue;
+            SourceData.Type = FloatButtonElementData.controlType.picture_type;
             if (this.StrAsImageRadioBtn.IsChecked.Value == true)
             {
                 //当类型是字符类型时

@@ -29,7 +29,7 @@ namespace AvgMaker_Editor_WPF.FloatControl
             InitializeComponent();
             // Color starts as default(Color), so a new element with no colour pick is saved as
             // "0,0,0", matching the black grid background.
-            SourceData = new FloatButtonElementData(FloatButtonElementData.controlType.String);
+            SourceData = new FloatButtonElementData(FloatButtonElementData.controlType.string_type);
         }
         /// <summary>
         /// 列项数据
@@ -62,7 +62,7 @@ namespace AvgMaker_Editor_WPF.FloatControl
             }
             else
             {
-                this.SourceData = new FloatButtonElementData(FloatButtonElementData.controlType.String);
+                this.SourceData = new FloatButtonElementData(FloatButtonElementData.controlType.string_type);
             }
             #endregion
         }
@@ -102,7 +102,7 @@ namespace AvgMaker_Editor_WPF.FloatControl
                 //设置坐标
                 this.SourceData.X = (int)this.XValueUpDown.Value;
                 this.SourceData.Y = (int)this.YValueUpDown.Value;
-                this.SourceData.Type = FloatButtonElementData.controlType.String;
+                this.SourceData.Type = FloatButtonElementData.controlType.string_type;
                 if (this.StringTextButton.returns != null && this.StringTextButton.returns.Length > 0)
                 {
                     // Throws FormatException if returns[0] is not an integer; the index is left

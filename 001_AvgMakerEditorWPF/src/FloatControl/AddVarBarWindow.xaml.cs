@@ -21,7 +21,7 @@ namespace AvgMaker_Editor_WPF.FloatControl
         public AddVarBarWindow()
         {
             InitializeComponent();
-            this.SourceData = new FloatButtonElementData(FloatButtonElementData.controlType.VarBar);
+            this.SourceData = new FloatButtonElementData(FloatButtonElementData.controlType.varBar_type);
             this.InitControl();
         }
 
@@ -36,7 +36,7 @@ namespace AvgMaker_Editor_WPF.FloatControl
             else
             {
                 //初始化当前的选项
-                this.SourceData = new FloatButtonElementData(FloatButtonElementData.controlType.VarBar);
+                this.SourceData = new FloatButtonElementData(FloatButtonElementData.controlType.varBar_type);
             }
             this.InitControl();
         }
@@ -70,7 +70,7 @@ namespace AvgMaker_Editor_WPF.FloatControl
             // non-empty returns array.
             if (string.IsNullOrEmpty( this.BackImageTextBtn.returns[0] ) == true ||string.IsNullOrEmpty(this.ScrollImageTextBtn.returns[0])==true )
             {
-                MELSAREL.MessageBox.MessageBoxEx msg = new MELSAREL.MessageBox.MessageBoxEx(LangClass.GetResourceByKey("COMMON_TISHI"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("CUSTOMUI_SHEZHISHUZHITIAOHUOGUNDONGTU"), MELSAREL.MessageBox.MELSARELMessageBox.MessageboxWindowIconEnum.ORG_INFORMATION, MELSAREL.MessageBox.MELSARELMessageBox.OrgMessageBoxButtons.OK);
+                MELSAREL.MessageBox.MessageBoxEx msg = new MELSAREL.MessageBox.MessageBoxEx(LangClass.GetResourceByKey("COMMON_TISHI"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("CUSTOMUI_SHEZHISHUZHITIAOHUOGUNDONGTU"), MELSAREL.MessageBox.MELSARELMessageBoxIcon.Information, MELSAREL.MessageBox.MELSARELMessageBoxButtons.OK);
                 msg.ShowDialog();
                 return;
             }

@@ -157,7 +157,7 @@ namespace AvgMaker_Editor_WPF.FloatControl
             // _DataList.
             if (listBox.Items.Count >= MaxItemCount)
             {
-                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("RELEASE_TISHI"), LangClass.GetResourceByKey("FLOAT_ENOUTHITEMS"), MessageBoxButton.OK, MessageBoxImage.Information, false);
+                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("RELEASE_TISHI"), LangClass.GetResourceByKey("FLOAT_ENOUTHITEMS"), MELSARELMessageBoxButtons.OK, MELSARELMessageBoxIcon.Information, false);
                 return;
             }
             ItemEditWindow itemEditDialog = new ItemEditWindow();
@@ -190,12 +190,12 @@ namespace AvgMaker_Editor_WPF.FloatControl
             string temp = string.Empty;
             switch (elementData.Type)
             {
-                case FloatButtonElementData.controlType.Image:
+                case FloatButtonElementData.controlType.picture_type:
                     {
                         temp = elementData.IsStrImage ? "字符串[" + (Convert.ToInt32(elementData.IndexOfStr) + 1).ToString() + "]指定的图片" : elementData.Image;
                     }
                     break;
-                case FloatButtonElementData.controlType.StringContent:
+                case FloatButtonElementData.controlType.string_type:
                     {
                         System.Text.StringBuilder str_index = new System.Text.StringBuilder();
                         // Indices are shown 1-based with a three-digit pad. StrIndex 2 gives
@@ -218,7 +218,7 @@ namespace AvgMaker_Editor_WPF.FloatControl
                         }
                     }
                     break;
-                case FloatButtonElementData.controlType.Variable:
+                case FloatButtonElementData.controlType.variable_type:
                     {
                         System.Text.StringBuilder var_index = new System.Text.StringBuilder();
                         if (Convert.ToInt32(elementData.VarIndex) + 1 >= 10)
@@ -237,7 +237,7 @@ namespace AvgMaker_Editor_WPF.FloatControl
                         }
                     }
                     break;
-                case FloatButtonElementData.controlType.Custom_Var:
+                case FloatButtonElementData.controlType.varBar_type:
                     // Both indices are padded with D3 and shown 1-based, so VarIndex 0 and
                     // StrIndex 4 give "[001]/005".
                     temp = LangClass.GetResourceByKey("CUSTOMUI_VAR") + "[" + string.Format("{0:D3}", elementData.VarIndex + 1) + "]/" + string.Format("{0:D3}", elementData.StrIndex + 1); ;
@@ -275,7 +275,7 @@ namespace AvgMaker_Editor_WPF.FloatControl
                 canvas.Height = GlobalTempVar.Pdata.Screen_hash.Height;
                 for (int j = 0; j < floatButton[i].ElementList.Count; j++)
                 {
-                    if (floatButton[i].ElementList[j].Type == FloatButtonElementData.controlType.Variable || floatButton[i].ElementList[j].Type == FloatButtonElementData.controlType.StringContent)
+                    if (floatButton[i].ElementList[j].Type == FloatButtonElementData.controlType.variable_type || floatButton[i].ElementList[j].Type == FloatButtonElementData.controlType.string_type)
                     {
                         // Text elements are rendered to an image at their measured text size so
                         // they can be placed like picture elements.
@@ -293,7 +293,7 @@ namespace AvgMaker_Editor_WPF.FloatControl
                         strImage.Tag = i;
                         canvas.Children.Add(strImage);
                     }
-                    if (floatButton[i].ElementList[j].Type == FloatButtonElementData.controlType.Image)// 载入图片按钮
+                    if (floatButton[i].ElementList[j].Type == FloatButtonElementData.controlType.picture_type)// 载入图片按钮
                     {
                         MyImage pic = new MyImage(zoom);
                         if (floatButton[i].ElementList[j].IsStrImage)
@@ -315,7 +315,7 @@ namespace AvgMaker_Editor_WPF.FloatControl
                         pic.Tag = i;
                         canvas.Children.Add(pic);
                     }
-                    if (floatButton[i].ElementList[j].Type == FloatButtonElementData.controlType.Custom_Var)// 载入自订义按钮
+                    if (floatButton[i].ElementList[j].Type == FloatButtonElementData.controlType.varBar_type)// 载入自订义按钮
                     {
                         MyImage pic = new MyImage(zoom);
                         pic.MySource = ImageClass.LoadBitmapSource(FloatUtils.GetImageAllPath("Other", floatButton[i].ElementList[j].Image));

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 
 namespace AvgMaker_Editor_WPF.FloatControl {
-    using MELSAREL.AvgMaker.DataStructure.CydeZa.Common;
     using MELSAREL.AvgMaker.CommonUI.Root;
     using System.Windows.Controls;
     using MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI;
@@ -85,13 +84,13 @@ namespace AvgMaker_Editor_WPF.FloatControl {
         /// </summary>
         bool IsUseIndex(CustomUIData uiData) {
             foreach (var controlItem in uiData.ControlList) {
-                if (controlItem.Type == CustomUIItem.controlType.AvgButton && controlItem.IsUserIndex)
-                    return true;
-
-                if (controlItem.Type == CustomUIItem.controlType.AvgText && controlItem.IsUserString)
-                    return true;
-
                 if (controlItem.Type == CustomUIItem.controlType.Button && controlItem.IsUserIndex)
+                    return true;
+
+                if (controlItem.Type == CustomUIItem.controlType.Picture && controlItem.IsUserString)
+                    return true;
+
+                if (controlItem.Type == CustomUIItem.controlType.Var && controlItem.IsUserIndex)
                     return true;
             }
 

@@ -145,7 +145,7 @@ namespace AvgMaker_Editor_WPF.MallUI
 		}
 		private ImageSource GetImgSource(GoodsTypeEnum enumType)
 		{
-			bool flag = enumType == GoodsTypeEnum.剧情;
+			bool flag = enumType == GoodsTypeEnum.USEMAPLOCK;
 			ImageSource result;
 			if (flag)
 			{
@@ -153,14 +153,14 @@ namespace AvgMaker_Editor_WPF.MallUI
 			}
 			else
 			{
-				bool flag2 = enumType == GoodsTypeEnum.数值;
+				bool flag2 = enumType == GoodsTypeEnum.PROPERTY;
 				if (flag2)
 				{
 					result = new BitmapImage(new Uri("pack://application:,,,/StaticResource/Bitmap/goodsVar.png"));
 				}
 				else
 				{
-					bool flag3 = enumType == GoodsTypeEnum.大礼包;
+					bool flag3 = enumType == GoodsTypeEnum.NITLOCK;
 					if (flag3)
 					{
 						result = new BitmapImage(new Uri("pack://application:,,,/StaticResource/Bitmap/goodsPack.png"));
@@ -176,7 +176,7 @@ namespace AvgMaker_Editor_WPF.MallUI
 		}
 		private string GetTypeStr(GoodsTypeEnum enumType)
 		{
-			bool flag = enumType == GoodsTypeEnum.剧情;
+			bool flag = enumType == GoodsTypeEnum.USEMAPLOCK;
 			string result;
 			if (flag)
 			{
@@ -184,14 +184,14 @@ namespace AvgMaker_Editor_WPF.MallUI
 			}
 			else
 			{
-				bool flag2 = enumType == GoodsTypeEnum.数值;
+				bool flag2 = enumType == GoodsTypeEnum.PROPERTY;
 				if (flag2)
 				{
 					result = LangClass.GetResourceByKey("ORG_AvgMaker_CommonUI_TabItemFlowerControl_SHUZHI");
 				}
 				else
 				{
-					bool flag3 = enumType == GoodsTypeEnum.大礼包;
+					bool flag3 = enumType == GoodsTypeEnum.NITLOCK;
 					if (flag3)
 					{
 						result = LangClass.GetResourceByKey("MALL_DALIBAO");

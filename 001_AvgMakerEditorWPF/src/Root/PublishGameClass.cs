@@ -371,7 +371,7 @@ namespace AvgMaker_Editor_WPF.Root
                     foreach (CustomUIItem cuiItem in uiData.ControlList)
                     {
                         controlsCount++;
-                        if (cuiItem.Type == CustomUIItem.controlType.ctButton)
+                        if (cuiItem.Type == CustomUIItem.controlType.Button)
                         {
                             CheckEventCommand(cuiItem.EventList, 3, null, uiData, controlsCount);
                         }

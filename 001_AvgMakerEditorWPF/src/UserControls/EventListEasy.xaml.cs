@@ -473,7 +473,7 @@ namespace AvgMaker_Editor_WPF.UserControls
             List<MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI.CustomUIData> cList = GlobalTempVar.Pdata.System.CUIList;
             for (int cI = 0; cI < cList.Count; cI++)
             {
-                if (cList[cI].Type == MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI.CustomUIData.customUIType.自定义收藏夹)
+                if (cList[cI].Type == MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI.CustomUIData.customUIType.Favorability)
                 {
                     index = cI;
                     break;
@@ -491,7 +491,7 @@ namespace AvgMaker_Editor_WPF.UserControls
             List<MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI.CustomUIData> cList = GlobalTempVar.Pdata.System.CUIList;
             for (int cI = 0; cI < cList.Count; cI++)
             {
-                if (cList[cI].Type == MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI.CustomUIData.customUIType.自定义成就夹)
+                if (cList[cI].Type == MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI.CustomUIData.customUIType.Attitude)
                 {
                     index = cI;
                     break;
@@ -1667,11 +1667,11 @@ namespace AvgMaker_Editor_WPF.UserControls
                 List<MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI.CustomUIData> cList = GlobalTempVar.Pdata.System.CUIList;
                 for (int cI = 0; cI < cList.Count; cI++)
                 {
-                    if (cList[cI].Type == MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI.CustomUIData.customUIType.自定义收藏夹 && stype == cI)
+                    if (cList[cI].Type == MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI.CustomUIData.customUIType.Favorability && stype == cI)
                     {
                         return 59;
                     }
-                    if (cList[cI].Type == MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI.CustomUIData.customUIType.自定义成就夹 && stype == cI)
+                    if (cList[cI].Type == MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI.CustomUIData.customUIType.Attitude && stype == cI)
                     {
                         return 60;
                     }

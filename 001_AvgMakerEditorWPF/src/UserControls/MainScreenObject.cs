@@ -661,14 +661,14 @@ namespace AvgMaker_Editor_WPF.UserControls
                 System.Windows.Size ss;
                 switch (fbedata.Type)
                 {
-                    case FloatButtonElementData.controlType.IMAGE:
+                    case FloatButtonElementData.controlType.picture_type:
                         // A string-image element keeps the placeholder instead of loading a file.
                         if (!fbedata.IsStrImage)
                         {
                             iBindItem.ImageContent = ImageClass.LoadBitmapSource(GlobalTempVar.Pdata.Project_path + "\\Graphics\\Other\\" + fbedata.Image);
                         }
                         break;
-                    case FloatButtonElementData.controlType.Text:
+                    case FloatButtonElementData.controlType.string_type:
                         // The label shows the one-based string number with three digits and its
                         // text, e.g. StrIndex 4 gives "[T005:" plus string 4 plus "]"; an index
                         // past the string table leaves the text part empty.
@@ -678,14 +678,14 @@ namespace AvgMaker_Editor_WPF.UserControls
                         ss = ImageClass.GetTextSize(txt, GlobalTempVar.Pdata.System.FontName, GlobalTempVar.Pdata.System.FontSize);
                         iBindItem.ImageContent = ImageClass.DrawTextToViewport(txt, GlobalTempVar.Pdata.System.FontName, GlobalTempVar.Pdata.System.FontSize, GameMessageString.StringToColorNew(fbedata.FontColor), 0, 0, new System.Windows.Rect(0, 0, ss.Width, ss.Height), null);
                         break;
-                    case FloatButtonElementData.controlType.Variate:
+                    case FloatButtonElementData.controlType.variable_type:
                         // Variables show only their one-based number, e.g. VarIndex 0 gives
                         // "[V001]", since the value is not known in the editor.
                         txt = "[V" + string.Format("{0:D3}", Convert.ToInt32(fbedata.VarIndex) + 1) + "]";
                         ss = ImageClass.GetTextSize(txt, GlobalTempVar.Pdata.System.FontName, GlobalTempVar.Pdata.System.FontSize);
                         iBindItem.ImageContent = ImageClass.DrawTextToViewport(txt, GlobalTempVar.Pdata.System.FontName, GlobalTempVar.Pdata.System.FontSize, GameMessageString.StringToColorNew(fbedata.FontColor), 0, 0, new System.Windows.Rect(0, 0, ss.Width, ss.Height), null);
                         break;
-                    case FloatButtonElementData.controlType.SaveLoadSkin:
+                    case FloatButtonElementData.controlType.varBar_type:
                         // A save/load skin with no image name keeps the placeholder.
                         if (!string.IsNullOrEmpty(fbedata.Image))
                         {

@@ -11,6 +11,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Point = System.Windows.Point;
 using Size = System.Windows.Size;
+using GlobalObject = MELSAREL.AvgMaker.DataStructure.GlobalObject;
 
 namespace MELSAREL.AvgMaker.EventEdit.AirBubbleEffect.CustomerControls
 {
@@ -166,7 +167,7 @@ namespace MELSAREL.AvgMaker.EventEdit.AirBubbleEffect.CustomerControls
                 {
                     // The first file whose name contains the constant is used, and the search ends
                     // there.
-                    if (RENVALOR.FileClass.GetFileName(item).Contains(IDConstString.UI_101_JPG))
+                    if (RENVALOR.FileClass.GetFileName(item).Contains(StaticString.UI_101_JPG))
                     {
                         mainEidtEvent.DialogPath = StaticString.UI_101_JPG;
                         this.defaultPath = GlobalObject.GlobalTempVar.ProjectPath + "image\\gui\\" + mainEidtEvent.DialogPath;
@@ -188,7 +189,7 @@ namespace MELSAREL.AvgMaker.EventEdit.AirBubbleEffect.CustomerControls
                       || RENVALOR.FileClass.GetEndFile(item) == "JPEG"
                       || RENVALOR.FileClass.GetEndFile(item) == "BMP"
                       || RENVALOR.FileClass.GetEndFile(item) == "GIF"
-                      || RENVALOR.FileClass.GetEndFile(item).Contains(IDConstString.UI_101_JPG))
+                      || RENVALOR.FileClass.GetEndFile(item).Contains(StaticString.UI_101_JPG))
                     {
                         mainEidtEvent.DialogPath = StaticString.UI_101_JPG;
                         this.defaultPath = GlobalObject.GlobalTempVar.ProjectPath + "image\\gui\\" + mainEidtEvent.DialogPath;

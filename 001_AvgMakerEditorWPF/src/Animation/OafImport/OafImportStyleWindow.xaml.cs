@@ -164,7 +164,7 @@ namespace AvgMaker_Editor_WPF.Animation.OafImport
                 {
                     if (!File.Exists(url))
                     {
-                        MELSAREL.MessageBox.MELSARELMessageBox.Show(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("OAF_QINGXUANZHEMOREN"), MessageBoxIcon.Warning, MessageBoxButton.OK);
+                        MELSAREL.MessageBox.MELSARELMessageBox.Show(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("OAF_QINGXUANZHEMOREN"), MELSARELMessageBoxIcon.Warning, MELSARELMessageBoxButtons.OK);
 
                         return;
                     }

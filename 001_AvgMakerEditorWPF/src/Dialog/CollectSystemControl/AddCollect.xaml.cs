@@ -60,7 +60,7 @@ namespace AvgMaker_Editor_WPF.Dialog.CollectSystemControl
                 appCollectAppreciate.CollectButton = new AvgButtonIndex(tmpX, tmpCollectX, tmpY);
                 if (rbCG.IsChecked == true)
                 {
-                    appCollectAppreciate.CollectType = CollectTypeEnum.CG;
+                    appCollectAppreciate.CollectType = CollectTypeEnum.CG_Pic;
                     // CG passes 23, while BGM and Story pass 24. GetAvgButton ignores its
                     // argument, so all three get the same pair of buttons.
                     CGAppreciate model = new CGAppreciate(GetAvgButton(23));
@@ -68,7 +68,7 @@ namespace AvgMaker_Editor_WPF.Dialog.CollectSystemControl
                 }
                 if (rbBGM.IsChecked == true)
                 {
-                    appCollectAppreciate.CollectType = CollectTypeEnum.BGM;
+                    appCollectAppreciate.CollectType = CollectTypeEnum.Music;
                     BGMAppreciate model = new BGMAppreciate(GetAvgButton(24));
                     appCollectAppreciate.CollectBase = model;
                 }
@@ -96,17 +96,17 @@ namespace AvgMaker_Editor_WPF.Dialog.CollectSystemControl
                 if (this.csmModel.IsRow)
                 {
                     int tmpReturn1 = 0;
-                    // Entries of type 定位按钮 take no part in the grid, so they are left out when
+                    // Entries of type 快捷选项 take no part in the grid, so they are left out when
                     // finding the furthest button.
-                    List<CollectAppreciateModel> list1 = csmModel.CamList.Where(t => t.CollectType != CollectTypeEnum.定位按钮).ToList();
+                    List<CollectAppreciateModel> list1 = csmModel.CamList.Where(t => t.CollectType != CollectTypeEnum.快捷选项).ToList();
                     if (list1 != null && list1.Count > 0)
                     {
-                        y = csmModel.CamList.Where(t => t.CollectType != CollectTypeEnum.定位按钮).Max(t => t.CollectButton.Y);
+                        y = csmModel.CamList.Where(t => t.CollectType != CollectTypeEnum.快捷选项).Max(t => t.CollectButton.Y);
                         tmpReturn1 = list1.Max(t => t.CollectButton.X);
                     }
                     else
                     {
-                        // Only 定位按钮 entries exist, so the first real button starts at Y 0. In row
+                        // Only 快捷选项 entries exist, so the first real button starts at Y 0. In row
                         // layout X still gets Spacing added.
                         y = 0;
                     }
@@ -115,10 +115,10 @@ namespace AvgMaker_Editor_WPF.Dialog.CollectSystemControl
                 else
                 {
                     int tmpReturn2 = 0;
-                    List<CollectAppreciateModel> list2 = csmModel.CamList.Where(t => t.CollectType != CollectTypeEnum.定位按钮).ToList();
+                    List<CollectAppreciateModel> list2 = csmModel.CamList.Where(t => t.CollectType != CollectTypeEnum.快捷选项).ToList();
                     if (list2 != null && list2.Count > 0)
                     {
-                        y = csmModel.CamList.Where(t => t.CollectType != CollectTypeEnum.定位按钮).Max(t => t.CollectButton.Y) + csmModel.Spacing;
+                        y = csmModel.CamList.Where(t => t.CollectType != CollectTypeEnum.快捷选项).Max(t => t.CollectButton.Y) + csmModel.Spacing;
                         tmpReturn2 = list2.Max(t => t.CollectButton.X);
                     }
                     else

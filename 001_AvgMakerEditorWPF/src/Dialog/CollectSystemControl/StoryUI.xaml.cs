@@ -155,7 +155,7 @@ namespace AvgMaker_Editor_WPF.Dialog.CollectSystemControl
             bindMsgList = new List<BindItem>();
             bindMsgAddBtnList = new List<BindItem>();
             txtBtnBackPic.SetText(@"UI\" + dataStory.BackPic.name, true);
-            BindItem back = new BindItem(BindType.TEXTBUTTON, @"UI\" + dataStory.BackPic.name, new Point(0, 0), txtBtnBackPic, null, null, "", false, false, 0, 0);
+            BindItem back = new BindItem(BindType.Image, @"UI\" + dataStory.BackPic.name, new Point(0, 0), txtBtnBackPic, null, null, "", false, false, 0, 0);
             // The close-button binding is added only when the entry-button index is inside the
             // system button list.
             if (dataStory.ButtonEx.Index >= 0 && dataStory.ButtonEx.Index < GetSystemData().Buttons.Count)
@@ -165,7 +165,7 @@ namespace AvgMaker_Editor_WPF.Dialog.CollectSystemControl
                 txtBtnBackBtn.SetText(dataStory.ButtonEx.Index >= GetSystemData().Buttons.Count ? "" : btn.Name, false, dataStory.ButtonEx.Index);
 
                 txtBtnClose.SetText(dataStory.CloseButtonEx.Index >= GetSystemData().Buttons.Count ? "" : GetSystemData().Buttons[dataStory.CloseButtonEx.Index].Name, false, dataStory.CloseButtonEx.Index);
-                BindItem close = new BindItem(BindType.TEXTBUTTON, @"Button\" + GetSystemData().Buttons[dataStory.CloseButtonEx.Index].NoneImage.name, new Point(dataStory.CloseButtonEx.X, dataStory.CloseButtonEx.Y), txtBtnClose, new object[] { nudCloseX, nudCloseY }, null, dataStory.CloseButtonEx, true, false, 0, 0);
+                BindItem close = new BindItem(BindType.Image, @"Button\" + GetSystemData().Buttons[dataStory.CloseButtonEx.Index].NoneImage.name, new Point(dataStory.CloseButtonEx.X, dataStory.CloseButtonEx.Y), txtBtnClose, new object[] { nudCloseX, nudCloseY }, null, dataStory.CloseButtonEx, true, false, 0, 0);
                 close.IsCanMove = true;
                 close.CanClick = true;
                 bindList.Add(close);
@@ -179,12 +179,12 @@ namespace AvgMaker_Editor_WPF.Dialog.CollectSystemControl
                 bitmap = ImageClass.LoadBitmapSource(GlobalTempVar.ProjectPath + @"\Graphics\System\" + dataStory.NoPic.name);
 
             // A failed load becomes an empty BitmapImage, so the bind item never holds null.
-            BindItem pic = new BindItem(BindType.BITMAP, bitmap == null ? new BitmapImage() : bitmap,
+            BindItem pic = new BindItem(BindType.Image, bitmap == null ? new BitmapImage() : bitmap,
                 new Point(dataStory.P_x, dataStory.P_y), txtBtnNonePic, new object[] { nudPicX, nudPicY }, cbShowPic, "zoomPic", true, false, 0, 0);
             pic.IsCanMove = true;
             pic.CanClick = true;
 
-            BindItem info = new BindItem(BindType.BITMAPTEXT, LangClass.GetResourceByKey("DIALOG_CHENGGUANGCESHIWENZI"), new Point(dataStory.X, dataStory.Y), "msg", new object[] { nudMsgX, nudMsgY }, cbShowInfo, "text", true);
+            BindItem info = new BindItem(BindType.Text, LangClass.GetResourceByKey("DIALOG_CHENGGUANGCESHIWENZI"), new Point(dataStory.X, dataStory.Y), "msg", new object[] { nudMsgX, nudMsgY }, cbShowInfo, "text", true);
             info.CanClick = true;
             info.IsCanMove = true;
             bindList.Add(info);
@@ -192,7 +192,7 @@ namespace AvgMaker_Editor_WPF.Dialog.CollectSystemControl
             // The entry grid lists must be filled before setPic.Init receives bindMsgAddBtnList.
             InitBackBtn();
 
-            BindItem vp = new BindItem(BindType.BITMAPTEXT, "", new Point(dataStory.Viewport.X, dataStory.Viewport.Y), null, new object[] { nudoX, nudoY }, null, dataStory.Viewport, true, true, 0, 0);
+            BindItem vp = new BindItem(BindType.Text, "", new Point(dataStory.Viewport.X, dataStory.Viewport.Y), null, new object[] { nudoX, nudoY }, null, dataStory.Viewport, true, true, 0, 0);
             vp.Width = dataStory.Viewport.Width;
             vp.Height = dataStory.Viewport.Height;
             vp.BindControlsWH = new object[] { nudWidth, nudHeight };
@@ -285,13 +285,13 @@ namespace AvgMaker_Editor_WPF.Dialog.CollectSystemControl
                     // Each button item is added to bindBtnList and each name item to bindMsgList
                     // in the same step. This keeps the two lists the same length and in matching
                     // order, which SetPost relies on.
-                    BindItem btnitem = new BindItem(BindType.TEXTBUTTON, @"Button\" + GetSystemData().Buttons[dataStory.ButtonEx.Index].NoneImage.name, p, txtBtnBackBtn, null, null,"");
+                    BindItem btnitem = new BindItem(BindType.Image, @"Button\" + GetSystemData().Buttons[dataStory.ButtonEx.Index].NoneImage.name, p, txtBtnBackBtn, null, null,"");
                     bindBtnList.Add(btnitem);
                     bindMsgAddBtnList.Add(btnitem);
 
                     // The name position N_x/N_y is passed together with the button's own point p,
                     // so every entry shows its name at the same N_x/N_y offset from its button.
-                    BindItem btnName = new BindItem(BindType.BITMAPTEXT, dataStory.NoName, new Point(dataStory.N_x, dataStory.N_y), txtNoneName, new object[] { nudBtnNameX, nudBtnNameY }, null, "buttonName", true, false, (int)p.X, (int)p.Y, 3);
+                    BindItem btnName = new BindItem(BindType.Text, dataStory.NoName, new Point(dataStory.N_x, dataStory.N_y), txtNoneName, new object[] { nudBtnNameX, nudBtnNameY }, null, "buttonName", true, false, (int)p.X, (int)p.Y, 3);
                     btnName.IsCanMove = true;
                     btnName.CanClick = true;
                     bindMsgList.Add(btnName);

@@ -321,7 +321,7 @@ namespace AvgMaker_Editor_WPF.Dialog.MessageAllInputControl
         {
             // Rows are removed only after the user confirms. The counts are refreshed after the
             // removal.
-            var dialog = new MessageBoxEx(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_QUEDINGSHANCHU"), MessageBoxType.Confirm, 2);
+            var dialog = new MessageBoxEx(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_QUEDINGSHANCHU"), MELSARELMessageBoxIcon.Question, MELSARELMessageBoxButtons.YesNo);
             dialog.ShowDialog();
             if (dialog.IsOk)
             {

@@ -170,10 +170,10 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                  //背景图片，系统图片设置为空时，随机挑选部分背景作为展示
                  SystemSetPic.GetRandomPic(GlobalTempVar.ProjectPath + @"\Graphics\Background\") :
                  ImageClass.LoadBitmapSource(GlobalTempVar.ProjectPath + @"\Graphics\System\" + this.dataBgm.NoPic.name);
-            BindItem noPic = new BindItem(BindType.Bitmap, noImgPic == null ? new BitmapImage() : noImgPic, new Point(this.dataBgm.P_x, this.dataBgm.P_y), this.txtBtnNonePic, new object[] { nudPicX, nudPicY }, cbShowPic, "zoomPic", true);
+            BindItem noPic = new BindItem(BindType.Image, noImgPic == null ? new BitmapImage() : noImgPic, new Point(this.dataBgm.P_x, this.dataBgm.P_y), this.txtBtnNonePic, new object[] { nudPicX, nudPicY }, cbShowPic, "zoomPic", true);
             noPic.IsCanMove = true;
             noPic.CanClick = true;
-            BindItem font = new BindItem(BindType.Font, LangClass.GetResourceByKey("DIALOG_CHENGGUANGCESHIWENZI"), new Point(this.dataBgm.X, this.dataBgm.Y), "msg", new object[] { nudMsgX, nudMsgY }, cbShowInfo, "text", true);
+            BindItem font = new BindItem(BindType.Text, LangClass.GetResourceByKey("DIALOG_CHENGGUANGCESHIWENZI"), new Point(this.dataBgm.X, this.dataBgm.Y), "msg", new object[] { nudMsgX, nudMsgY }, cbShowInfo, "text", true);
             font.CanClick = true;
             font.IsCanMove = true;
             font.FontColor = GlobalTempVar.Pdata.System.FontColor_UI;
@@ -183,7 +183,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
 
             // The viewport binding holds the Viewport object itself, so dragging or resizing it in
             // the preview writes straight into dataBgm.Viewport.
-            BindItem vp = new BindItem(BindType.Font, "", new Point(this.dataBgm.Viewport.X, this.dataBgm.Viewport.Y), null, new object[] { nudoX, nudoY }, null, this.dataBgm.Viewport, true, true);
+            BindItem vp = new BindItem(BindType.Text, "", new Point(this.dataBgm.Viewport.X, this.dataBgm.Viewport.Y), null, new object[] { nudoX, nudoY }, null, this.dataBgm.Viewport, true, true);
             vp.Width = this.dataBgm.Viewport.Width;
             vp.Height = this.dataBgm.Viewport.Height;
             vp.BindControlsWH = new object[] { nudWidth, nudHeight };
@@ -285,7 +285,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
 
                     // The label's own position is N_x,N_y, taken relative to its button's top-left
                     // corner, which is passed as the offset.
-                    BindItem font = new BindItem(BindType.Font, this.dataBgm.NoName, new Point(dataBgm.N_x, dataBgm.N_y), this.txtNoneName, new object[] { nudBtnNameX, nudBtnNameY }, null, "buttonName", true,false,(int)p.X,(int)p.Y,3);
+                    BindItem font = new BindItem(BindType.Text, this.dataBgm.NoName, new Point(dataBgm.N_x, dataBgm.N_y), this.txtNoneName, new object[] { nudBtnNameX, nudBtnNameY }, null, "buttonName", true,false,(int)p.X,(int)p.Y,3);
                     font.IsCanMove = true;
                     font.CanClick = true;
                     font.FontColor = GlobalTempVar.Pdata.System.FontColor_UI;

@@ -86,14 +86,14 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             GetShowCountCG();
 
             //背景
-            BindItem b1 = new BindItem(BindType.IMAGE, "UI\\" + dataCG.BackPic.name, new Point(0, 0));
+            BindItem b1 = new BindItem(BindType.Image, "UI\\" + dataCG.BackPic.name, new Point(0, 0));
             b1.ZIndex = -4;
             //关闭按钮
             BindItem bindClose;
             // The close button is drawn only when its index names an existing system button.
             if (dataCG.CloseButtonEx.Index >= 0 && dataCG.CloseButtonEx.Index < GetSystemData().Buttons.Count)
             {
-                BindItem bindBackButton = new BindItem(BindType.IMAGE, "Button\\" + GetSystemData().Buttons[dataCG.CloseButtonEx.Index].NoneImage.name, 
+                BindItem bindBackButton = new BindItem(BindType.Image, "Button\\" + GetSystemData().Buttons[dataCG.CloseButtonEx.Index].NoneImage.name, 
                     new Point(dataCG.CloseButtonEx.X, dataCG.CloseButtonEx.Y));
                 bindBackButton.IsCanMove = false;
                 bindBackButton.ZIndex = -3;
@@ -102,7 +102,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             InitBackCGBtn(dlcCG.SelectedIndex);
 
             //视区范围
-            bindClose = new BindItem(BindType.TEXT, "", new Point(dataCG.Viewport.X, dataCG.Viewport.Y));
+            bindClose = new BindItem(BindType.Text, "", new Point(dataCG.Viewport.X, dataCG.Viewport.Y));
             bindClose.Width = dataCG.Viewport.Width;
             bindClose.Height = dataCG.Viewport.Height;
             bindClose.IsCanMove = false;
@@ -148,11 +148,11 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                 }
                 if (dataCG.BackButtonEx.Index >= 0 && dataCG.BackButtonEx.Index < GetSystemData().Buttons.Count)
                 {
-                    BindItem bindBackButton = new BindItem(BindType.IMAGE, "Button\\" + (GetSystemData().Buttons[dataCG.BackButtonEx.Index].NoneImage == null ? "" : GetSystemData().Buttons[dataCG.BackButtonEx.Index].NoneImage.name), s);
+                    BindItem bindBackButton = new BindItem(BindType.Image, "Button\\" + (GetSystemData().Buttons[dataCG.BackButtonEx.Index].NoneImage == null ? "" : GetSystemData().Buttons[dataCG.BackButtonEx.Index].NoneImage.name), s);
                     bindBackButton.ZIndex = -3;
                     bindCGPicAddBtnList.Add(bindBackButton);
                     //缩略图
-                    BindItem bindCGPic = new BindItem(BindType.IMAGE, "Background\\" + (dataCG.CGs[i].CGpath == null ? "" : dataCG.CGs[i].CGpath.name), p, txtBtnCGPic, null, null, i);
+                    BindItem bindCGPic = new BindItem(BindType.Image, "Background\\" + (dataCG.CGs[i].CGpath == null ? "" : dataCG.CGs[i].CGpath.name), p, txtBtnCGPic, null, null, i);
                     bindCGPic.PicShowZoom = (float)dataCG.Zoom;
                     bindBackButton.ZIndex = -2;
                     bindCGPicAddBtnList.Add(bindCGPic);
@@ -167,7 +167,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                             Point pM = new Point(dataCG.X, dataCG.Y);
                             // The key carries the entry index, so each caption item has its own
                             // name.
-                            BindItem bindCGMessage = new BindItem(BindType.TEXT, (string.IsNullOrEmpty(dataCG.CGs[i].Message) ? "" : dataCG.CGs[i].Message), pM, txtCgMessage, null, null, "CGMessage" + i.ToString());
+                            BindItem bindCGMessage = new BindItem(BindType.Text, (string.IsNullOrEmpty(dataCG.CGs[i].Message) ? "" : dataCG.CGs[i].Message), pM, txtCgMessage, null, null, "CGMessage" + i.ToString());
                             bindCGMessage.ZIndex = -2;
                             bindCGMessage.FontColor = GlobalTempVar.Pdata.System.FontColor_UI;
                             bindCGList.Add(bindCGMessage);
@@ -207,11 +207,11 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                 }
                 if (dataBGM.ButtonEx.Index >= 0 && dataBGM.ButtonEx.Index < GetSystemData().Buttons.Count)
                 {
-                    BindItem bindButton = new BindItem(BindType.IMAGE, "Button\\" + (GetSystemData().Buttons[dataBGM.ButtonEx.Index].NoneImage == null ? "" : GetSystemData().Buttons[dataBGM.ButtonEx.Index].NoneImage.name), s);
+                    BindItem bindButton = new BindItem(BindType.Image, "Button\\" + (GetSystemData().Buttons[dataBGM.ButtonEx.Index].NoneImage == null ? "" : GetSystemData().Buttons[dataBGM.ButtonEx.Index].NoneImage.name), s);
                     bindButton.ZIndex = -3;
                     bindBGMPicAddBtnList.Add(bindButton);
                     //缩略图文字
-                    BindItem bindCGMessage = new BindItem(BindType.TEXT, (string.IsNullOrEmpty(dataBGM.BGMs[i].Name) ? "" : dataBGM.BGMs[i].Name), new Point(p.X, p.Y), txtBGMName, null, null, "BGMName" + i.ToString());
+                    BindItem bindCGMessage = new BindItem(BindType.Text, (string.IsNullOrEmpty(dataBGM.BGMs[i].Name) ? "" : dataBGM.BGMs[i].Name), new Point(p.X, p.Y), txtBGMName, null, null, "BGMName" + i.ToString());
                     bindCGMessage.ZIndex = -2;
                     bindCGMessage.FontColor = GlobalTempVar.Pdata.System.FontColor_UI;
                     bindBGMPicAddBtnList.Add(bindCGMessage);
@@ -221,7 +221,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                         Point pP = new Point(dataBGM.P_x, dataBGM.P_y);
                         // The picture item is tagged with the entry index, the same index
                         // GetBGMIndex supplies to ChangeImgSource.
-                        BindItem bindPictureMessage = new BindItem(BindType.IMAGE, "Background\\" + (dataBGM.BGMs[i].BgmPath == null ? "" : dataBGM.BGMs[i].BgmPath.name), pP, txtBtnBGMPic, null, null, i);
+                        BindItem bindPictureMessage = new BindItem(BindType.Image, "Background\\" + (dataBGM.BGMs[i].BgmPath == null ? "" : dataBGM.BGMs[i].BgmPath.name), pP, txtBtnBGMPic, null, null, i);
                         bindPictureMessage.ZIndex = -1;
                         bindBGMList.Add(bindPictureMessage);
                     }
@@ -230,7 +230,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                         if (selectIndex == i)
                         {
                             Point pB = new Point(dataBGM.X, dataBGM.Y);
-                            BindItem bindBGMMessage = new BindItem(BindType.TEXT, (string.IsNullOrEmpty(dataBGM.BGMs[i].Message) ? "" : dataBGM.BGMs[i].Message), pB, txtBGMMessage, null, null, "BGMMessage" + i.ToString());
+                            BindItem bindBGMMessage = new BindItem(BindType.Text, (string.IsNullOrEmpty(dataBGM.BGMs[i].Message) ? "" : dataBGM.BGMs[i].Message), pB, txtBGMMessage, null, null, "BGMMessage" + i.ToString());
                             bindBGMMessage.ZIndex = -2;
                             bindBGMMessage.FontColor = GlobalTempVar.Pdata.System.FontColor_UI;
                             bindBGMList.Add(bindBGMMessage);
@@ -379,13 +379,13 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                 bindBGMList.Clear();
                 dlcBGM.InitList(dataBGM.BGMs);
                 //背景
-                BindItem b1 = new BindItem(BindType.IMAGE, "UI\\" + dataBGM.BackPic.name, new Point(0, 0));
+                BindItem b1 = new BindItem(BindType.Image, "UI\\" + dataBGM.BackPic.name, new Point(0, 0));
                 b1.ZIndex = -4;
                 //关闭按钮
                 BindItem bindClose;
                 if (dataBGM.CloseButtonEx.Index >= 0 && dataBGM.CloseButtonEx.Index < GetSystemData().Buttons.Count)
                 {
-                    BindItem bindBackButton = new BindItem(BindType.IMAGE, "Button\\" + GetSystemData().Buttons[dataBGM.CloseButtonEx.Index].NoneImage.name,
+                    BindItem bindBackButton = new BindItem(BindType.Image, "Button\\" + GetSystemData().Buttons[dataBGM.CloseButtonEx.Index].NoneImage.name,
                         new Point(dataBGM.CloseButtonEx.X, dataBGM.CloseButtonEx.Y), null, null, null, null);
                     bindBackButton.ZIndex = -3;
                     bindBGMList.Add(bindBackButton);
@@ -394,7 +394,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                 // treated as the first entry.
                 InitBackBGMBtn(dlcBGM.SelectedIndex);
                 //视区范围
-                bindClose = new BindItem(BindType.TEXT, "", new Point(dataBGM.Viewport.X, dataBGM.Viewport.Y));
+                bindClose = new BindItem(BindType.Text, "", new Point(dataBGM.Viewport.X, dataBGM.Viewport.Y));
                 bindClose.Width = dataBGM.Viewport.Width;
                 bindClose.Height = dataBGM.Viewport.Height;
                 bindClose.IsCanMove = false;

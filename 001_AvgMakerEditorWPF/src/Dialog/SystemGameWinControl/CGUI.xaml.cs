@@ -132,7 +132,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             bindPicList = new List<BindItem>();
             bindPicAddBtnList = new List<BindItem>();
             txtBtnBackPic.SetText("UI\\" + this.dataCg.BackPic.name, true, -1);
-            BindItem bindItemBc = new BindItem(BindType.IMAGE, "UI\\" + this.dataCg.BackPic.name, new Point(0, 0), this.txtBtnBackPic, null, null, "", false, false, 0, 0, 0);
+            BindItem bindItemBc = new BindItem(BindType.Image, "UI\\" + this.dataCg.BackPic.name, new Point(0, 0), this.txtBtnBackPic, null, null, "", false, false, 0, 0, 0);
             // The close button is only bound inside this check on the back button's index; its own
             // CloseButtonEx.Index is not range-checked before it is used.
             if (this.dataCg.BackButtonEx.Index >= 0 && this.dataCg.BackButtonEx.Index < this.GetSystemData().Buttons.Count)
@@ -142,7 +142,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                 this.txtBtnBackBtn.SetText(this.dataCg.BackButtonEx.Index);
 
                 this.txtBtnClose.SetText(this.dataCg.CloseButtonEx.Index);
-                BindItem bindItemClose = new BindItem(BindType.IMAGE, "Button\\" + GetSystemData().Buttons[this.dataCg.CloseButtonEx.Index].NoneImage.name, new Point(dataCg.CloseButtonEx.X, dataCg.CloseButtonEx.Y), this.txtBtnClose, new object[] { this.nudCloseX, this.nudCloseY }, null, this.dataCg.CloseButtonEx, true, false, 0, 0, 0);
+                BindItem bindItemClose = new BindItem(BindType.Image, "Button\\" + GetSystemData().Buttons[this.dataCg.CloseButtonEx.Index].NoneImage.name, new Point(dataCg.CloseButtonEx.X, dataCg.CloseButtonEx.Y), this.txtBtnClose, new object[] { this.nudCloseX, this.nudCloseY }, null, this.dataCg.CloseButtonEx, true, false, 0, 0, 0);
                 bindItemClose.CanClick = true;
                 bindItemClose.IsCanMove = true;
                 bindItemClose.ZIndex = 0;
@@ -152,13 +152,13 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             InitBackBtn();
 
             //"移动字体框"  位置|拉伸
-            BindItem bindItemLoc = new BindItem(BindType.TEXT, "", new Point(this.dataCg.Viewport.X, this.dataCg.Viewport.Y), null, new object[] { this.nudoX, this.nudoY }, null, this.dataCg.Viewport, true, true, 0, 0, 0);
+            BindItem bindItemLoc = new BindItem(BindType.Text, "", new Point(this.dataCg.Viewport.X, this.dataCg.Viewport.Y), null, new object[] { this.nudoX, this.nudoY }, null, this.dataCg.Viewport, true, true, 0, 0, 0);
             bindItemLoc.Width = this.dataCg.Viewport.Width;
             bindItemLoc.Height = this.dataCg.Viewport.Height;
             bindItemLoc.BindControlsWH = new object[] { this.nudWidth, this.nudHeight };
 
             //"测试文字"  仅移动
-            BindItem bindItemMsg = new BindItem(BindType.TEXT, LangClass.GetResourceByKey("DIALOG_CHENGGUANGCESHIWENZI"), new Point(this.dataCg.X, this.dataCg.Y), "msg", new object[] { this.nudMsgX, this.nudMsgY }, chbShowMsg, "text", true, false, 0, 0, 0);
+            BindItem bindItemMsg = new BindItem(BindType.Text, LangClass.GetResourceByKey("DIALOG_CHENGGUANGCESHIWENZI"), new Point(this.dataCg.X, this.dataCg.Y), "msg", new object[] { this.nudMsgX, this.nudMsgY }, chbShowMsg, "text", true, false, 0, 0, 0);
             bindItemMsg.CanClick = true;
             bindItemMsg.IsCanMove = true;
             bindItemMsg.ZIndex = 0;
@@ -240,7 +240,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                 if (this.dataCg.BackButtonEx.Index >= 0 && this.dataCg.BackButtonEx.Index < this.GetSystemData().Buttons.Count)
                 {
                     //添加Btn
-                    BindItem btnBackBtn = new BindItem(BindType.IMAGE, "Button\\" + this.GetSystemData().Buttons[this.dataCg.BackButtonEx.Index].NoneImage.name, startLocBtn, this.txtBtnBackBtn, null, null, "", false, false, 0, 0, 0);
+                    BindItem btnBackBtn = new BindItem(BindType.Image, "Button\\" + this.GetSystemData().Buttons[this.dataCg.BackButtonEx.Index].NoneImage.name, startLocBtn, this.txtBtnBackBtn, null, null, "", false, false, 0, 0, 0);
                     this.bindBtnList.Add(btnBackBtn);
                     //添加“设置”Btn
                     bindPicAddBtnList.Add(btnBackBtn);
@@ -252,7 +252,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                         // The picture position is stored once as Cg_x and Cg_y and offset per cell
                         // by startLocBtn, so dragging any one picture moves the offset for every
                         // cell.
-                        BindItem btnBackPic = new BindItem(BindType.ANIM, src, new Point(this.dataCg.Cg_x, this.dataCg.Cg_y), this.txtBtnNonePic, new object[] { this.nudPicX, this.nudPicY }, null, "zoomPic", true, false, (int)startLocBtn.X, (int)startLocBtn.Y, 3);
+                        BindItem btnBackPic = new BindItem(BindType.Image, src, new Point(this.dataCg.Cg_x, this.dataCg.Cg_y), this.txtBtnNonePic, new object[] { this.nudPicX, this.nudPicY }, null, "zoomPic", true, false, (int)startLocBtn.X, (int)startLocBtn.Y, 3);
                         btnBackPic.PicShowZoom = (float)dataCg.Zoom;
                         btnBackPic.BindControlsZoom = this.nudZoom;
                         btnBackPic.CanClick = true;

@@ -160,7 +160,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                 // With an empty list nothing is drawn and setPic stays null.
                 return;
             }
-            new BindItem(BindType.PicPath, "UI\\" + appCollectSystem.BackPic.name, new Point(0, 0),
+            new BindItem(BindType.Image, "UI\\" + appCollectSystem.BackPic.name, new Point(0, 0),
                     txtBackPic, null, null, "", false, false);
             // Portrait screens 540 wide get their background cropped to at most 540x960 from the
             // top-left, then scaled to 540x960. It is passed as image content instead of a path.
@@ -176,7 +176,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                             new CroppedBitmap(bitmapImage, new Int32Rect(0, 0,
                             bitmapImage.PixelWidth > 540 ? 540 : bitmapImage.PixelWidth,
                             bitmapImage.PixelHeight > 960 ? 960 : bitmapImage.PixelHeight)), 540, 960);
-                        bindList.Add(new BindItem(BindType.PicContent, bitmapImage,
+                        bindList.Add(new BindItem(BindType.Image, bitmapImage,
                     new Point(0, 0), txtBackPic, null, null, "", false, false));
                     }
                 }
@@ -184,20 +184,20 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                 {
                     // All other screens pass the background by path, together with the centring
                     // offsets.
-                    bindList.Add(new BindItem(BindType.PicPath, "UI\\" + appCollectSystem.BackPic.name, new Point(0, 0),
+                    bindList.Add(new BindItem(BindType.Image, "UI\\" + appCollectSystem.BackPic.name, new Point(0, 0),
                    txtBackPic, null, null, "", false, false, (int)d_x, (int)d_y));
                 }
                     
             }
             else
             {
-                bindList.Add(new BindItem(BindType.PicPath, "UI\\" + appCollectSystem.BackPic.name, new Point(0, 0),
+                bindList.Add(new BindItem(BindType.Image, "UI\\" + appCollectSystem.BackPic.name, new Point(0, 0),
                    txtBackPic, null, null, "", false, false, (int)d_x, (int)d_y));
             }
             
             // The back button is bound to the free X/Y boxes. ZIndex 80 is the marker the handlers
             // below use to tell it apart from the item buttons and leave it out of group moves.
-            var backButton = new BindItem(BindType.PicPath, "Button\\" + GetSystemData().Buttons[appCollectSystem.BackButton.Index].NoneImage.name,
+            var backButton = new BindItem(BindType.Image, "Button\\" + GetSystemData().Buttons[appCollectSystem.BackButton.Index].NoneImage.name,
                    new Point(appCollectSystem.BackButton.X, appCollectSystem.BackButton.Y),
                    txtBackButton, new object[] { nudFreeX, nudFreeY }, null, appCollectSystem.BackButton, true, false);
             backButton.ZIndex = 80;
@@ -211,7 +211,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             {
                 if (appCollectSystem.CamList[i].CollectType != CollectTypeEnum.快捷选项)
                 {
-                    var newItem = new BindItem(BindType.PicPath, "Button\\" + GetSystemData().Buttons[appCollectSystem.CamList[i].CollectButton.Index].NoneImage.name,
+                    var newItem = new BindItem(BindType.Image, "Button\\" + GetSystemData().Buttons[appCollectSystem.CamList[i].CollectButton.Index].NoneImage.name,
                    new Point(appCollectSystem.CamList[i].CollectButton.X, appCollectSystem.CamList[i].CollectButton.Y),
                    null, new object[] { nudStartX, nudStartY }, null, appCollectSystem.CamList[i].CollectButton, true, false);
                     // GroupId 1 lets SystemSetPic drag all item buttons together while
@@ -649,7 +649,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             if (!isReSet)
             {
                 MessageBoxEx box = new MessageBoxEx(LangClass.GetResourceByKey("SYSGAME_ANNIUSHEZHI"), LangClass.GetResourceByKey("COMMON_LIUDINGTISHI"), LangClass.GetResourceByKey("DIALOG_ZUOBIAOXIAOSHI"),
-                MessageBoxButtonEx.OKCancel, MessageBoxIconEx.Warning);
+                MELSARELMessageBoxButtons.OKCancel, MELSARELMessageBoxIcon.Warning);
                 box.ShowDialog();
                 if (!box.IsOk)
                 {

@@ -161,7 +161,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             // Preview items are placed relative to the box picture's top on screen: contY minus
             // the picture height minus TalkWin.Y. The box is measured upward from the bottom of
             // the screen.
-            BindItem nameBitem = new BindItem(BindType.文本框, "UI\\" + data.NameWinS.BackPic.name, new System.Windows.Point(data.NameWinS.X, data.NameWinS.Y), txtBtnName,
+            BindItem nameBitem = new BindItem(BindType.Image, "UI\\" + data.NameWinS.BackPic.name, new System.Windows.Point(data.NameWinS.X, data.NameWinS.Y), txtBtnName,
                 new object[] { dialogSet.nudDNameX, dialogSet.nudDNameY }, null, "NameBorder", true, false, data.TalkWin.X, contY - GetTalkPicHeight() - data.TalkWin.Y)
             {
                 ZIndex = 18,
@@ -170,7 +170,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                 GroupId = 21
             };
             bindList.Add(nameBitem);
-            BindItem nameStr = new BindItem(BindType.文本, LangClass.GetResourceByKey("DIALOG_XINGMING"), new System.Windows.Point(data.NameWinS.P_x, data.NameWinS.P_y), null,
+            BindItem nameStr = new BindItem(BindType.Text, LangClass.GetResourceByKey("DIALOG_XINGMING"), new System.Windows.Point(data.NameWinS.P_x, data.NameWinS.P_y), null,
                     new object[] { dialogSet.nudWNameX, dialogSet.nudWNameY }, null, "NameStr", true, false, data.NameWinS.X + data.TalkWin.X, contY - GetTalkPicHeight() + data.NameWinS.Y - data.TalkWin.Y)
             {
                 ZIndex = 20,
@@ -182,7 +182,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             bindList.Add(nameStr);
 
             GetTalkTextView();
-            BindItem dialog = new BindItem(BindType.文本, "", new System.Windows.Point(data.TalkWin.P_x1, data.TalkWin.P_y1), null,
+            BindItem dialog = new BindItem(BindType.Text, "", new System.Windows.Point(data.TalkWin.P_x1, data.TalkWin.P_y1), null,
             new object[] { dialogSet.nudWDialogX, dialogSet.nudWDialogY }, null, "ViewPort", true, true, data.TalkWin.X, contY - GetTalkPicHeight() - data.TalkWin.Y, 2)
             {
                 BindControlsWH = new object[] { dialogSet.nudWRectW, dialogSet.nudWRectH },
@@ -193,7 +193,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                 CanClick = true,
                 IsCanMove = true
             };
-            BindItem dialogstr = new BindItem(BindType.文本, LangClass.GetResourceByKey("DIALOG_DUIHUANEIRONG"), new System.Windows.Point(5, 5), null,
+            BindItem dialogstr = new BindItem(BindType.Text, LangClass.GetResourceByKey("DIALOG_DUIHUANEIRONG"), new System.Windows.Point(5, 5), null,
                 new object[] { dialogSet.nudWDialogX, dialogSet.nudWDialogY }, null, "ViewPortStr", true, true, 0, 0, 2)
             {
                 BindControlsWH = new object[] { dialogSet.nudWRectW, dialogSet.nudWRectH },
@@ -306,7 +306,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             {
                 txtBtnSelect.SetText(GetAvgButton(data.SelectPic) == null ? "" : GetAvgButton(data.SelectPic).Name, false, data.SelectPic);
                 txtBtnTalk.SetText("UI\\" + data.TalkWin.BackPic.name, true);
-                BindItem talk = new BindItem(BindType.文本框, "UI\\" + data.TalkWin.BackPic.name, new Point(data.TalkWin.X, -data.TalkWin.Y), txtBtnTalk,
+                BindItem talk = new BindItem(BindType.Image, "UI\\" + data.TalkWin.BackPic.name, new Point(data.TalkWin.X, -data.TalkWin.Y), txtBtnTalk,
                     new object[] { this.dialogSet.nudDDialogX, this.dialogSet.nudDDialogY }, null, "DialogTalk", true, false, 0, (contY - GetTalkPicHeight()))
                 {
                     ZIndex = 0,
@@ -328,7 +328,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                         if (!String.IsNullOrEmpty(data.TalkWin.FacePic.name))
                         {
                             BitmapImage facebo = BrineLin.ImageClass.LoadBitmapSource(GlobalTempVar.ProjectPath + "\\Graphics\\" + "\\UI\\\\" + data.TalkWin.FacePic.name);
-                            borderItem = new BindItem(BindType.图片框, facebo, new Point(data.TalkWin.F_x, data.TalkWin.F_y), txtBtnFace, new object[] { this.dialogSet.nudDFaceX, this.dialogSet.nudDFaceY },
+                            borderItem = new BindItem(BindType.Image, facebo, new Point(data.TalkWin.F_x, data.TalkWin.F_y), txtBtnFace, new object[] { this.dialogSet.nudDFaceX, this.dialogSet.nudDFaceY },
                                 null, "FaceBorder", true, false, data.TalkWin.X, (contY - GetTalkPicHeight() - data.TalkWin.Y))
                             {
                                 ZIndex = 10,
@@ -340,7 +340,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                             // The face is decoded at the frame's pixel size so it exactly fills
                             // the frame.
                             BitmapImage facebi = GetFaceImage(facebo.PixelWidth, facebo.PixelHeight);
-                            tempFaceItem = new BindItem(BindType.图片框, facebi, new Point(data.TalkWin.F_x, data.TalkWin.F_y), null, null, null,
+                            tempFaceItem = new BindItem(BindType.Image, facebi, new Point(data.TalkWin.F_x, data.TalkWin.F_y), null, null, null,
                                         "Face", true, false, data.TalkWin.X, (contY - GetTalkPicHeight() - data.TalkWin.Y))
                             {
                                 ZIndex = 11,
@@ -354,7 +354,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                     case 2:
                         rbOut.IsChecked = true;
                         BitmapImage faceoutbi = GetFaceImage();
-                        tempFaceItem = new BindItem(BindType.图片框, faceoutbi, new Point(0, 0), null, null, null,
+                        tempFaceItem = new BindItem(BindType.Image, faceoutbi, new Point(0, 0), null, null, null,
                             "Face", true, false, data.TalkWin.X, (contY - GetTalkPicHeight() - faceoutbi.PixelHeight - data.TalkWin.Y))
                         {
                             IsCanMove = false,
@@ -550,7 +550,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                     BitmapImage bi = BrineLin.ImageClass.LoadBitmapSource(GlobalTempVar.ProjectPath + "\\Graphics\\" + "\\UI\\\\" + data.TalkWin.FacePic.name);
                     int x = data.TalkWin.F_x;
                     int y = data.TalkWin.F_y;
-                    borderItem = new BindItem(BindType.文本框, "UI\\" + data.TalkWin.FacePic.name, new Point(x, y), txtBtnFace, new object[] { this.dialogSet.nudDFaceX, this.dialogSet.nudDFaceY }, null, "FaceBorder",
+                    borderItem = new BindItem(BindType.Image, "UI\\" + data.TalkWin.FacePic.name, new Point(x, y), txtBtnFace, new object[] { this.dialogSet.nudDFaceX, this.dialogSet.nudDFaceY }, null, "FaceBorder",
                         true, false, data.TalkWin.X, (contY - GetTalkPicHeight()))
                     {
                         ZIndex = 13,
@@ -616,7 +616,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             {
                 BitmapImage biborder = BrineLin.ImageClass.LoadBitmapSource(GlobalTempVar.ProjectPath + "\\Graphics\\" + "\\UI\\\\" + data.TalkWin.FacePic.name);
                 biface = GetFaceImage(biborder.PixelWidth, biborder.PixelHeight);
-                tempFaceItem = new BindItem(BindType.图片框, biface, new Point(x, y), null, new object[] { this.dialogSet.nudDFaceX, this.dialogSet.nudDFaceY }, null,
+                tempFaceItem = new BindItem(BindType.Image, biface, new Point(x, y), null, new object[] { this.dialogSet.nudDFaceX, this.dialogSet.nudDFaceY }, null,
                     "Face", false, false, data.TalkWin.X, (contY - GetTalkPicHeight()))
                 {
                     CanClick = true,
@@ -627,7 +627,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             else
             {
                 biface = GetFaceImage();
-                tempFaceItem = new BindItem(BindType.图片框, biface, new Point(0, 0), null, null, null,
+                tempFaceItem = new BindItem(BindType.Image, biface, new Point(0, 0), null, null, null,
                 "Face", false, false, data.TalkWin.X, (contY - GetTalkPicHeight() - biface.PixelHeight - data.TalkWin.Y));
             }
             tempFaceItem.ZIndex = 12;

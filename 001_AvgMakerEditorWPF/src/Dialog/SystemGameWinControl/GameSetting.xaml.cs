@@ -95,7 +95,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             d_y = (this.canvasPre.Height - GlobalTempVar.Pdata.Screen_hash.Height * zoom) / 2f;
             d_y = d_y < 0 ? 0 : d_y;
             txtBtnBackPic.SetText("UI\\" + settingData.BackPic.name);
-            BindItem item = new BindItem(BindType.TextButton, "UI\\" + settingData.BackPic.name, new Point(0, 0), this.txtBtnBackPic, null, null, "", false);
+            BindItem item = new BindItem(BindType.Image, "UI\\" + settingData.BackPic.name, new Point(0, 0), this.txtBtnBackPic, null, null, "", false);
             bindList.Add(item);
             for (int i = 0; i < dataBtnHash.Count; i++)
             {
@@ -127,7 +127,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                 InitCBCheck();
                 // BindData is the AvgButtonIndex itself, not a copy. setPic_OnChangeLocation
                 // therefore writes drag results straight into settingData through it.
-                BindItem ibi = new BindItem(BindType.TextButton, "Button\\" + b.NoneImage.name, new Point(ind.X, ind.Y), (TextButton)btnHash[i], new object[] { nudX, nudY }, (CheckBox)chbHash[i], ind, true);
+                BindItem ibi = new BindItem(BindType.Image, "Button\\" + b.NoneImage.name, new Point(ind.X, ind.Y), (TextButton)btnHash[i], new object[] { nudX, nudY }, (CheckBox)chbHash[i], ind, true);
                 ibi.CanClick = true;
                 ibi.IsCanMove = true;
                 bindList.Add(ibi);
@@ -143,17 +143,17 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             // The three volume bars share the BarMove image and the txtBtnBarMove control. They
             // are told apart only by the string keys "bgm", "se" and "voice", which must match the
             // switch in setPic_OnChangeLocation.
-            BindItem itemMusic = new BindItem(BindType.TextButton, "UI\\" + settingData.BarMove.name, new Point(settingData.X_BGM, settingData.Y_BGM), this.txtBtnBarMove, new object[] { nudX, nudY }, chbMusic, "bgm", true);
+            BindItem itemMusic = new BindItem(BindType.Image, "UI\\" + settingData.BarMove.name, new Point(settingData.X_BGM, settingData.Y_BGM), this.txtBtnBarMove, new object[] { nudX, nudY }, chbMusic, "bgm", true);
             itemMusic.CanClick = true;
             itemMusic.IsCanMove = true;
             itemMusic.IsVisible = settingData.IsBGM;
             bindList.Add(itemMusic);
-            BindItem itemSE = new BindItem(BindType.TextButton, "UI\\" + settingData.BarMove.name, new Point(settingData.X_SE, settingData.Y_SE), this.txtBtnBarMove, new object[] { nudX, nudY }, chbSE, "se", true);
+            BindItem itemSE = new BindItem(BindType.Image, "UI\\" + settingData.BarMove.name, new Point(settingData.X_SE, settingData.Y_SE), this.txtBtnBarMove, new object[] { nudX, nudY }, chbSE, "se", true);
             itemSE.CanClick = true;
             itemSE.IsCanMove = true;
             itemSE.IsVisible = settingData.IsSE;
             bindList.Add(itemSE);
-            BindItem itemVoice = new BindItem(BindType.TextButton, "UI\\" + settingData.BarMove.name, new Point(settingData.X_Voice, settingData.Y_Voice), this.txtBtnBarMove, new object[] { nudX, nudY }, chbVoice, "voice", true);
+            BindItem itemVoice = new BindItem(BindType.Image, "UI\\" + settingData.BarMove.name, new Point(settingData.X_Voice, settingData.Y_Voice), this.txtBtnBarMove, new object[] { nudX, nudY }, chbVoice, "voice", true);
             itemVoice.CanClick = true;
             itemVoice.IsCanMove = true;
             itemVoice.IsVisible = settingData.IsVoice;

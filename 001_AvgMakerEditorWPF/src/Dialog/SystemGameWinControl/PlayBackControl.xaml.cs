@@ -125,7 +125,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
 			backImg.ZIndex = 50;
 
 			//限制范围
-			BindItem backLimit = new BindItem(BindType.Rect, "",
+			BindItem backLimit = new BindItem(BindType.Text, "",
 				new Point(data.Viewport.X, data.Viewport.Y), null, new object[] { XOrientionUpDown, YOrientionUpDown }, null, data.Viewport, true);
 			backLimit.BindControlsWH = new object[] { LimitWidthUpDown, LimitHeightUpDown };
 			backLimit.Width = data.Viewport.Width;
@@ -151,7 +151,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
 			// 文字
 			sizeText = ImageClass.GetTextSize(LangClass.GetResourceByKey("DIALOG_WENZIXIANZHIQUYU"), GlobalTempVar.Pdata.System.FontName,
 				GlobalTempVar.Pdata.System.FontSize);
-			bindText = new BindItem(BindType.Rect, LangClass.GetResourceByKey("DIALOG_WENZIXIANZHIQUYU"), GetTextPoint(), null,
+			bindText = new BindItem(BindType.Text, LangClass.GetResourceByKey("DIALOG_WENZIXIANZHIQUYU"), GetTextPoint(), null,
 			null, null, "text", false, false, 0, 0, 1);
 			List<BindItem> texts = new List<BindItem>();
 			bindText.ZIndex = 70;

@@ -137,7 +137,7 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew {
 
             // The mall background is passed separately to SystemSetPic.Init as the base layer, and
             // it is never added to allList.
-            mallBackBind = new BindItem(BindType.pic, "UI\\" + appGameMall.MallBack.name, new System.Windows.Point() { X = 0, Y = 0 }, tbBack, null, null, "", false, false) { ZIndex = 1 };
+            mallBackBind = new BindItem(BindType.Image, "UI\\" + appGameMall.MallBack.name, new System.Windows.Point() { X = 0, Y = 0 }, tbBack, null, null, "", false, false) { ZIndex = 1 };
 
             #region 显示顶层装饰背景图
             //显示顶层装饰背景图            
@@ -146,7 +146,7 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew {
                 // Decorate, good area and good tiles share the hidden nudTempX and nudTempY as
                 // their XY controls. Their positions reach the model only through
                 // SystemSetPic_OnChangeLocation.
-                BindItem decBind = new BindItem(BindType.pic, "Oafs\\" + appGameMall.DecorateBack.name, new System.Windows.Point() { X = appGameMall.Decorate_X, Y = appGameMall.Decorate_Y }, tbDecorate, new object[] { nudTempX, nudTempY }, null, "Decorate", true, false);
+                BindItem decBind = new BindItem(BindType.Image, "Oafs\\" + appGameMall.DecorateBack.name, new System.Windows.Point() { X = appGameMall.Decorate_X, Y = appGameMall.Decorate_Y }, tbDecorate, new object[] { nudTempX, nudTempY }, null, "Decorate", true, false);
                 decBind.IsCanMove = true;
                 decBind.CanClick = true;
                 // ZIndex sets the layering: background 1, decorate 2, good area 3, good tiles 4,
@@ -155,7 +155,7 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew {
                 allList.Add(decBind);
             }
             else {
-                BindItem decBind = new BindItem(BindType.pic, "UI\\" + appGameMall.DecorateBack.name, new System.Windows.Point() { X = appGameMall.Decorate_X, Y = appGameMall.Decorate_Y }, tbDecorate, new object[] { nudTempX, nudTempY }, null, "Decorate", true, false);
+                BindItem decBind = new BindItem(BindType.Image, "UI\\" + appGameMall.DecorateBack.name, new System.Windows.Point() { X = appGameMall.Decorate_X, Y = appGameMall.Decorate_Y }, tbDecorate, new object[] { nudTempX, nudTempY }, null, "Decorate", true, false);
                 decBind.IsCanMove = true;
                 decBind.CanClick = true;
                 decBind.ZIndex = 2;
@@ -178,7 +178,7 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew {
 
             #region 显示向前的按钮
             AvgButton appPreTb = Pdata.System.Buttons[appGameMall.PrePic.Index >= Pdata.System.Buttons.Count ? 0 : appGameMall.PrePic.Index];
-            BindItem prePicBind = new BindItem(BindType.pic, "Button\\" + appPreTb.NoneImage.name, new System.Windows.Point() { X = appGameMall.PrePic.X, Y = appGameMall.PrePic.Y }, this.PrePicTextBtn, new object[] { PrePicXNumUpDown, PrePicYNumUpDown }, null, "PrePicBtn", true, false);
+            BindItem prePicBind = new BindItem(BindType.Image, "Button\\" + appPreTb.NoneImage.name, new System.Windows.Point() { X = appGameMall.PrePic.X, Y = appGameMall.PrePic.Y }, this.PrePicTextBtn, new object[] { PrePicXNumUpDown, PrePicYNumUpDown }, null, "PrePicBtn", true, false);
             prePicBind.CanClick = true;
             prePicBind.IsCanMove = true;
             prePicBind.ZIndex = 12;
@@ -187,7 +187,7 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew {
 
             #region 显示向下的按钮
             AvgButton appNextTb = Pdata.System.Buttons[appGameMall.NextPic.Index >= Pdata.System.Buttons.Count ? 0 : appGameMall.NextPic.Index];
-            BindItem nextPicBind = new BindItem(BindType.pic, "Button\\" + appNextTb.NoneImage.name, new System.Windows.Point() { X = appGameMall.NextPic.X, Y = appGameMall.NextPic.Y }, this.NextPicTextBtn, new object[] { NextPicXNumUpDown, NextPicYNumUpDown }, null, "NextPicBtn", true, false);
+            BindItem nextPicBind = new BindItem(BindType.Image, "Button\\" + appNextTb.NoneImage.name, new System.Windows.Point() { X = appGameMall.NextPic.X, Y = appGameMall.NextPic.Y }, this.NextPicTextBtn, new object[] { NextPicXNumUpDown, NextPicYNumUpDown }, null, "NextPicBtn", true, false);
             nextPicBind.CanClick = true;
             nextPicBind.IsCanMove = true;
             nextPicBind.ZIndex = 12;
@@ -198,7 +198,7 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew {
             // Page count assumes six goods per page, rounded up: 13 goods give ceil(13 / 6) = 3,
             // shown as "1 / 3". With no goods, upCount is 0 and the label reads "1 / 0".
             int pageNumber = (int)Math.Ceiling((double)upCount / 6);
-            BindItem pageBind = new BindItem(BindType.text, "1 / " + pageNumber, new System.Windows.Point() { X = appGameMall.PageX, Y = appGameMall.PageY }, "page", new object[] { PageXNumUpDown, PageYNumUpDown }, null, "page", true, false) {
+            BindItem pageBind = new BindItem(BindType.Text, "1 / " + pageNumber, new System.Windows.Point() { X = appGameMall.PageX, Y = appGameMall.PageY }, "page", new object[] { PageXNumUpDown, PageYNumUpDown }, null, "page", true, false) {
                 CanClick = true,
                 IsCanMove = true,
                 FontName = appGameMall.PageFont.Font_name,
@@ -211,14 +211,14 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew {
 
             #region 显示鲜花数目
             //显示鲜花数目
-            BindItem flowerCountBind = new BindItem(BindType.bitmap, gameMallNewClass.GetFlowerBitmap(appGameMall.FlowerFont, GlobalTempVar.ProjectPath + @"\Graphics\UI\" + appGameMall.FlowerPic.name, 1, true, "剩余鲜花："), new System.Windows.Point() { X = appGameMall.FlowerOwn_X, Y = appGameMall.FlowerOwn_Y }, null, null, null, "SupFlower", true, false) {
+            BindItem flowerCountBind = new BindItem(BindType.Image, gameMallNewClass.GetFlowerBitmap(appGameMall.FlowerFont, GlobalTempVar.ProjectPath + @"\Graphics\UI\" + appGameMall.FlowerPic.name, 1, true, "剩余鲜花："), new System.Windows.Point() { X = appGameMall.FlowerOwn_X, Y = appGameMall.FlowerOwn_Y }, null, null, null, "SupFlower", true, false) {
                 ZIndex = 11
             };
             allList.Add(flowerCountBind);
             #endregion
 
             #region 显示背景图片
-            BindItem goodAreaBackBind = new BindItem(BindType.pic, "UI\\" + appGameMall.GoodAreaBack.name, new System.Windows.Point() { X = appGameMall.GoodAreaBack_X, Y = appGameMall.GoodAreaBack_Y }, null, new object[] { nudTempX, nudTempY }, null, "GoodAreaBack", true, false) {
+            BindItem goodAreaBackBind = new BindItem(BindType.Image, "UI\\" + appGameMall.GoodAreaBack.name, new System.Windows.Point() { X = appGameMall.GoodAreaBack_X, Y = appGameMall.GoodAreaBack_Y }, null, new object[] { nudTempX, nudTempY }, null, "GoodAreaBack", true, false) {
                 Width = appGameMall.GoodAreaBack_W,
                 Height = appGameMall.GoodAreaBack_H,
                 IsCanMove = true,
@@ -238,7 +238,7 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew {
             //显示商品页的具体内容
             int judgeCount = appGameMall.GoodList.Count > 6 ? 6 : appGameMall.GoodList.Count;
             for (int i = 0; i < judgeCount; i++) {
-                BindItem goodWinFloorBind = new BindItem(BindType.bitmap, gameMallNewClass.CombineBitmap(appGameMall.GoodList[i], appGameMall), new System.Windows.Point() { X = appGameMall.GoodList[i].GoodBack_X, Y = appGameMall.GoodList[i].GoodBack_Y }, null, new object[] { nudTempX, nudTempY }, null, "GoodWinFloor" + i, true, false) {
+                BindItem goodWinFloorBind = new BindItem(BindType.Image, gameMallNewClass.CombineBitmap(appGameMall.GoodList[i], appGameMall), new System.Windows.Point() { X = appGameMall.GoodList[i].GoodBack_X, Y = appGameMall.GoodList[i].GoodBack_Y }, null, new object[] { nudTempX, nudTempY }, null, "GoodWinFloor" + i, true, false) {
                     Width = appGameMall.GoodList[i].GoodBack_W,
                     Height = appGameMall.GoodList[i].GoodBack_H,
                     IsCanMove = true,

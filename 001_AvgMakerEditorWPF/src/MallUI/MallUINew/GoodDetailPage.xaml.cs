@@ -165,7 +165,7 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew
 
             // The price font is shared by the total-price block and the buy-count text.
             FontProperty gPFt = gameMallNewModelData.GoodList[0].GoodPriceFont;
-            BindItem GoodPrice = new BindItem(BindType.Bitmap
+            BindItem GoodPrice = new BindItem(BindType.Image
                 , gameMallNewClass.GetFlowerBitmap(gameMallNewModelData.GoodList[0].GoodPriceFont
                 , GlobalTempVar.ProjectPath + "\\Graphics\\UI\\" + gameMallNewModelData.FlowerPic.name
                 , 25, true, "总价："),

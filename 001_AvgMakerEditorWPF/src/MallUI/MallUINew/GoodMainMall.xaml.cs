@@ -179,7 +179,7 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew
 
             //页码绑定
             int pageCount = (int)Math.Ceiling(gameMallModelData.GoodList.Count / 6.00);
-            BindItem pageBind = new BindItem(BindType.Content, "1 / " + pageCount, new Point(gameMallModelData.PageX, gameMallModelData.PageY),
+            BindItem pageBind = new BindItem(BindType.Text, "1 / " + pageCount, new Point(gameMallModelData.PageX, gameMallModelData.PageY),
                 null, null, null, "page", true) {
                     CanClick = false,
                     IsCanMove = false,
@@ -195,7 +195,7 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew
 
             // The remaining-currency display is drawn as a bitmap of the currency picture plus
             // text. The BindData key "SupFlower" is what SetPic_OnChangeLocation switches on.
-            BindItem supFlowerBind = new BindItem(BindType.Bitmap, gameMallNewClass.GetFlowerBitmap(gameMallModelData.FlowerFont,
+            BindItem supFlowerBind = new BindItem(BindType.Image, gameMallNewClass.GetFlowerBitmap(gameMallModelData.FlowerFont,
                 GlobalTempVar.ProjectPath + @"\Graphics\UI\" + gameMallModelData.FlowerPic.name, 1, true, "剩余鲜花："),
                 new Point(gameMallModelData.FlowerOwn_X, gameMallModelData.FlowerOwn_Y), null, new object[] { nudX, nudY }, null,
                 "SupFlower") {
@@ -337,7 +337,7 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew
                 nudX.Value = gameMallModelData.GoodList[i].GoodIntroView.Y;
                 nudLimitWidth.Value = gameMallModelData.GoodList[i].GoodIntroView.Width;
                 nudLimitHeight.Value = gameMallModelData.GoodList[i].GoodIntroView.Height;
-                BindItem goodIntroBind = new BindItem(BindType.Content, "",
+                BindItem goodIntroBind = new BindItem(BindType.Text, "",
                     new Point(gameMallModelData.GoodList[i].GoodIntroView.X, gameMallModelData.GoodList[i].GoodIntroView.Y),
                     null, new object[] { nudX, nudY }, cbIsShowGoodDescrib, gameMallModelData.GoodList[i].GoodIntroView) {
                         // The description area is tied to the free-layout or common-layout size
@@ -423,7 +423,7 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew
 
                 //名称
                 nudX.Value = gameMallModelData.GoodList[i].GoodName_X; nudX.Value = gameMallModelData.GoodList[i].GoodName_Y;
-                BindItem goodNameBind = new BindItem(BindType.Content, gameMallModelData.GoodList[i].GoodName,
+                BindItem goodNameBind = new BindItem(BindType.Text, gameMallModelData.GoodList[i].GoodName,
                     new Point(gameMallModelData.GoodList[i].GoodName_X, gameMallModelData.GoodList[i].GoodName_Y),
                     null, new object[] { nudX, nudY }, cbIsShowGoodName, "GoodName" + gameMallModelData.GoodList[i].GoodId,
                     gameMallModelData.GoodList[i].GoodFont.Font_Size,
@@ -441,7 +441,7 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew
                 // The price is shown as a bitmap built from the currency picture and the price.
                 // Its canvas position is Flower_X/Y, while GoodPrice_X/Y only follows it by the
                 // same offset.
-                BindItem goodPriceBind = new BindItem(BindType.Bitmap, gameMallNewClass.GetFlowerBitmap(gameMallModelData.GoodList[i].GoodPriceFont,
+                BindItem goodPriceBind = new BindItem(BindType.Image, gameMallNewClass.GetFlowerBitmap(gameMallModelData.GoodList[i].GoodPriceFont,
                     GlobalTempVar.ProjectPath + @"\Graphics\UI\" + gameMallModelData.FlowerPic.name,
                     gameMallModelData.GoodList[i].GoodPrice, false),
                     new Point(gameMallModelData.GoodList[i].Flower_X, gameMallModelData.GoodList[i].Flower_Y),
@@ -451,7 +451,7 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew
                 goodPriceList.Add(goodPriceBind);
 
                 //描叙
-                BindItem goodIntroFontBind = new BindItem(BindType.Content, gameMallModelData.GoodList[i].GoodIntro,
+                BindItem goodIntroFontBind = new BindItem(BindType.Text, gameMallModelData.GoodList[i].GoodIntro,
                     new Point(0, 0), null, null,
                     cbIsShowGoodDescrib, "GoodIntro" + gameMallModelData.GoodList[i].GoodId,
                     gameMallModelData.GoodList[i].GoodIntroFont.Font_Size,

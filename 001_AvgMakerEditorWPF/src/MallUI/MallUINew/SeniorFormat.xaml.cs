@@ -106,7 +106,7 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew
                     // The global copy is separate from gameMallModelData, so later edits in the
                     // dialog do not alter what was imported into GlobalTempVar.
                     GlobalTempVar.GameMallNew = (GameMallNewModel)ProjectClass.DeepCopy(tempGameMallNewModel);
-                    MELSAREL.MessageBox.MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("MALLNEW_DAORUCHENGGONG"), -1, MELSAREL.MessageBox.MELSARELMessageBox.OrgMessageBoxButtons.OK);
+                    MELSAREL.MessageBox.MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("MALLNEW_DAORUCHENGGONG"), MELSAREL.MessageBox.MELSARELMessageBoxIcon.None, MELSAREL.MessageBox.MELSARELMessageBoxButtons.OK);
                     if (ucMainMall != null)
                     {
                         ucMainMall.UpData(gameMallModelData);
@@ -114,7 +114,7 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew
                 }
                 else if (tempGameMallNewModel == null)
                 {
-                    MELSAREL.MessageBox.MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("MALLNEW_DAORUSHIBAI"), -1, MELSAREL.MessageBox.MELSARELMessageBox.OrgMessageBoxButtons.OK);
+                    MELSAREL.MessageBox.MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("MALLNEW_DAORUSHIBAI"), MELSAREL.MessageBox.MELSARELMessageBoxIcon.None, MELSAREL.MessageBox.MELSARELMessageBoxButtons.OK);
                 }
                 gameMallModelData.Version = 3;
             }           
@@ -135,11 +135,11 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew
                 // dialog.
                 if (gameMallClass.OutMallNew(dialog.FileName, gameMallModelData))
                 {
-                    MELSAREL.MessageBox.MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("MALLNEW_DAOCHUCHENGGONG"), -1, MELSAREL.MessageBox.MELSARELMessageBox.OrgMessageBoxButtons.OK);
+                    MELSAREL.MessageBox.MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("MALLNEW_DAOCHUCHENGGONG"), MELSAREL.MessageBox.MELSARELMessageBoxIcon.None, MELSAREL.MessageBox.MELSARELMessageBoxButtons.OK);
                 }
                 else
                 {
-                     MELSAREL.MessageBox.MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("MALLNEW_DAOCHUSHIBAI"), -1, MELSAREL.MessageBox.MELSARELMessageBox.OrgMessageBoxButtons.OK);
+                     MELSAREL.MessageBox.MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("MALLNEW_DAOCHUSHIBAI"), MELSAREL.MessageBox.MELSARELMessageBoxIcon.None, MELSAREL.MessageBox.MELSARELMessageBoxButtons.OK);
                 }
             }     
         }

@@ -30,16 +30,16 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew {
         /// <summary>
         /// Any enum value without a case yields an empty label.
         /// </summary>
-        private String GetTypeStr(GoodTypeEnum enumType) {
+        private String GetTypeStr(GoodsTypeEnum enumType) {
             String tagS = "";
             switch (enumType) {
-                case GoodTypeEnum.PLOT_TEXT:
+                case GoodsTypeEnum.USEMAPLOCK:
                     tagS = LangClass.GetResourceByKey("TREE_JVQING");
                     break;
-                case GoodTypeEnum.DATA:
+                case GoodsTypeEnum.PROPERTY:
                     tagS = LangClass.GetResourceByKey("ORG_AvgMaker_CommonUI_TabItemFlowerControl_SHUZHI");
                     break;
-                case GoodTypeEnum.GIFTS:
+                case GoodsTypeEnum.NITLOCK:
                     tagS = LangClass.GetResourceByKey("MALL_DALIBAO");
                     break;
             }
@@ -49,18 +49,18 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew {
         /// <summary>
         /// Any enum value without a case yields null, so the view shows no icon.
         /// </summary>
-        private BitmapImage GetGoodImage(GoodTypeEnum enumType) {
+        private BitmapImage GetGoodImage(GoodsTypeEnum enumType) {
             BitmapImage bi = null;
             switch (enumType) {
-                case GoodTypeEnum.PLOT_TEXT:
+                case GoodsTypeEnum.USEMAPLOCK:
                     // Pack URIs resolve inside the application assembly, so each icon file must be
                     // built as a resource there.
                     bi = new BitmapImage(new Uri("pack://application:,,,/StaticResource/Bitmap/剧情-白.png"));
                     break;
-                case GoodTypeEnum.DATA:
+                case GoodsTypeEnum.PROPERTY:
                     bi = new BitmapImage(new Uri("pack://application:,,,/StaticResource/Bitmap/数据-白.png"));
                     break;
-                case GoodTypeEnum.GIFTS:
+                case GoodsTypeEnum.NITLOCK:
                     bi = new BitmapImage(new Uri("pack://application:,,,/StaticResource/Bitmap/礼包-白.png"));
                     break;
             }

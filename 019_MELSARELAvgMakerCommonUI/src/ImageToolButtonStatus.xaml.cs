@@ -1,11 +1,11 @@
-namespace AvgMaker_Editor_WPF.UserControls.CommonControls
+namespace MELSAREL.AvgMaker.CommonUI
 {
     /// <summary>
-    /// ImageToolButton.xaml 的交互逻辑
+    /// ImageToolButtonStatus.xaml 的交互逻辑
     /// </summary>
-    public partial class ImageToolButton : System.Windows.Controls.Button
+    public partial class ImageToolButtonStatus : System.Windows.Controls.Button
     {
-        public ImageToolButton()
+        public ImageToolButtonStatus()
         {
             InitializeComponent();
         }

@@ -4,18 +4,18 @@ using MELSAREL.AvgMaker.CommonUI;
 using MELSAREL.AvgMaker.CommonUI.Root;
 using MELSAREL.AvgMaker.DataStructure;
 
-namespace AvgMaker_Editor_WPF.Dialog
+namespace MELSAREL.AvgMaker.CommonUI.Root
 {
     /// <summary>
-    /// ChangeMaxinumWindow.xaml 的交互逻辑
+    /// ChangeMaxWindow.xaml 的交互逻辑
     /// </summary>
-    public partial class ChangeMaxinumWindow : BaseWindow
+    public partial class ChangeMaxWindow : BaseWindow
     {
         /// <summary>
         /// Stays 0 unless OK is clicked, so read it only when DialogResult is true.
         /// </summary>
         public int ChangedCount = 0;
-        public ChangeMaxinumWindow(int currentCount)
+        public ChangeMaxWindow(int currentCount)
         {
             InitializeComponent();
             // Clamp the start value into the spinner's range; with MaxValue 100, a current count
