@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Media;
 using MELSAREL.AvgMaker.CommonUI.TextButtonDialog;
+using MELSAREL.AvgMaker.DataStructure.CydeZa.Oaf;
 using MELSAREL.AvgMaker.DataStructure.GlobalObject;
 
 namespace MELSAREL.AvgMaker.CommonUI
@@ -31,7 +32,8 @@ namespace MELSAREL.AvgMaker.CommonUI
         public string FileIn;
         /// <summary>True when the chosen file is an animation (*.oaf2).</summary>
         public bool Oaf2;
-        public object Oaf2Info;
+        /// <summary>The details of the chosen animation (kept for the mall's decoration).</summary>
+        public OafDetailInfo Oaf2Info;
         /// <summary>The selected value of a font button (objs[0] is the font name).</summary>
         public object[] objs;
 

@@ -78,6 +78,14 @@ namespace BrineLin
             return System.Drawing.Color.FromArgb(rgb[0], rgb[1], rgb[2]);
         }
 
+        /// <summary>
+        /// 颜色转"r,g,b"；rgb为false时后加透明度"r,g,b,a"
+        /// </summary>
+        public static string ColorToString(this System.Drawing.Color color, bool rgb)
+        {
+            return color.R + "," + color.G + "," + color.B + (rgb ? "" : "," + color.A);
+        }
+
         public static System.Windows.Media.Color StringToColorNew(string color)
         {
             return StringToColorNew(color, 255);

@@ -25,6 +25,7 @@ namespace AvgMaker.Tests
             Assert.Equal(@"Hi,  left\n!", all);
             Assert.Equal(@"Hi, \V[3] left\n\T[2]!", easy);
             Assert.Equal(System.Drawing.Color.FromArgb(255, 128, 0), "255,128,0".StringToColor());
+            Assert.Equal("255,128,0", System.Drawing.Color.FromArgb(255, 128, 0).ColorToString(true));
             Assert.Equal(System.Drawing.Color.FromArgb(0, 0, 0), "red".StringToColor());
         }
 

@@ -81,8 +81,9 @@ namespace AvgMaker_Editor_WPF.Root
         #region 打开、新建、保存、关闭
         /// <summary>
         /// Prepares the opening of a project (its avgEditor.avgmakerONew file or its folder): the
-        /// steps in workActionList read its data, then its malls and endings. A folder without
-        /// project data leaves no project open (GlobalTempVar.Pdata is null).
+        /// step in workActionList closes the open project and reads the data, malls and endings of
+        /// this one. A folder without project data leaves no project open (GlobalTempVar.Pdata is
+        /// null).
         /// </summary>
         /// <param name="isCloud">the project was just downloaded: its data counts as not yet saved</param>
         public static void OpenProject(string fileName, bool isCloud)
@@ -101,17 +102,9 @@ namespace AvgMaker_Editor_WPF.Root
                 data.Project_path = path;
                 GlobalTempVar.ProjectPath = path;
                 GlobalTempVar.Pdata = data;
-            });
-            showTextList.Add(LangClass.GetResourceByKey("ORG_AvgMaker_CommonUI_LoadProgressWindow_JIAZAIWANCHENG"));
-            workActionList.Add(() =>
-            {
-                if (GlobalTempVar.Pdata == null)
-                {
-                    return;
-                }
-                GlobalTempVar.GameMall = (GameMallModel)ReadObjectFile(path + "\\Data\\Mall.bin");
-                GlobalTempVar.GameMallNew = (GameMallNewModel)ReadObjectFile(path + "\\Data\\MallNew.bin");
-                GlobalTempVar.EndSetting = (EndSettingModel)ReadObjectFile(path + "\\Data\\End.bin") ?? new EndSettingModel();
+                GlobalTempVar.GameMall = (GameMallModel)ReadObjectFile(Path.Combine(path, "Data", "Mall.bin"));
+                GlobalTempVar.GameMallNew = (GameMallNewModel)ReadObjectFile(Path.Combine(path, "Data", "MallNew.bin"));
+                GlobalTempVar.EndSetting = (EndSettingModel)ReadObjectFile(Path.Combine(path, "Data", "End.bin")) ?? new EndSettingModel();
                 if (isCloud)
                 {
                     SetUnSaveText();
@@ -121,7 +114,7 @@ namespace AvgMaker_Editor_WPF.Root
                     UpdateTitle?.Invoke();
                 }
             });
-            showTextList.Add(LangClass.GetResourceByKey("ORG_AvgMaker_CommonUI_LoadProgressWindow_JIAZAIWANCHENG"));
+            showTextList.Add(LangClass.GetResourceByKey("DIALOG_ZHENGCHUSHIZIYUAN"));
         }
 
         /// <summary>
@@ -140,9 +133,9 @@ namespace AvgMaker_Editor_WPF.Root
             data.Story_tree.List.Add(new MapInfo { Id = 1, Name = LangClass.GetResourceByKey("TREE_JVQING") + 1, ParentId = 0 });
             data.System.StartMapId = 1;
             data.Project_path = dir;
-            FileClass.BuildDir(dir + "\\Data");
-            FileClass.BuildDir(dir + "\\Font");
-            File.WriteAllText(dir + "\\" + ProjectFileName, Environment.NewLine);
+            FileClass.BuildDir(Path.Combine(dir, "Data"));
+            FileClass.BuildDir(Path.Combine(dir, "Font"));
+            File.WriteAllText(Path.Combine(dir, ProjectFileName), Environment.NewLine);
             GlobalTempVar.ProjectPath = dir;
             GlobalTempVar.Pdata = data;
             GlobalTempVar.EndSetting = new EndSettingModel();
@@ -154,16 +147,16 @@ namespace AvgMaker_Editor_WPF.Root
         /// </summary>
         public static void SaveProject()
         {
-            string dir = GlobalTempVar.ProjectPath + "\\Data";
+            string dir = Path.Combine(GlobalTempVar.ProjectPath, "Data");
             FileClass.BuildDir(dir);
-            using (Stream stream = new FileStream(dir + "\\StoryNew.data", FileMode.Create, FileAccess.Write, FileShare.None))
+            using (Stream stream = new FileStream(Path.Combine(dir, "StoryNew.data"), FileMode.Create, FileAccess.Write, FileShare.None))
             {
                 new BinaryFormatter().Serialize(stream, GlobalTempVar.Pdata);
             }
-            GlobalTempVar.Pdata.WriteGameData(dir + "\\Game.bin");
-            WriteObjectFile(dir + "\\Mall.bin", GlobalTempVar.GameMall);
-            WriteObjectFile(dir + "\\MallNew.bin", GlobalTempVar.GameMallNew);
-            WriteObjectFile(dir + "\\End.bin", GlobalTempVar.EndSetting);
+            GlobalTempVar.Pdata.WriteGameData(Path.Combine(dir, "Game.bin"));
+            WriteObjectFile(Path.Combine(dir, "Mall.bin"), GlobalTempVar.GameMall);
+            WriteObjectFile(Path.Combine(dir, "MallNew.bin"), GlobalTempVar.GameMallNew);
+            WriteObjectFile(Path.Combine(dir, "End.bin"), GlobalTempVar.EndSetting);
             IsUnSave = false;
             UpdateTitle?.Invoke();
         }
@@ -220,7 +213,7 @@ namespace AvgMaker_Editor_WPF.Root
         /// </summary>
         private static MainProject ReadProjectData(string path)
         {
-            string file = path + "\\Data\\StoryNew.data";
+            string file = Path.Combine(path, "Data", "StoryNew.data");
             if (!File.Exists(file))
             {
                 return DataCompatibility.DataCom(path + "\\", false);

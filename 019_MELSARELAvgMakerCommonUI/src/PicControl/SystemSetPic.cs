@@ -989,6 +989,25 @@ namespace MELSAREL.AvgMaker.CommonUI.PicControl
             this.ShowSelection();
         }
 
+        /// <summary>
+        /// Shows picture in the items whose picture was chosen with the button; without a
+        /// picture, the button's choice (as the other ChangeImgSource).
+        /// </summary>
+        public void ChangeImgSource(TextButton textButton, BitmapSource picture, string projectPath)
+        {
+            if (picture == null)
+            {
+                this.ChangeImgSource(textButton, (List<AvgButton>)null, projectPath);
+                return;
+            }
+            foreach (BindItem item in this.items.Where(i => i.BindControlsSoure == textButton))
+            {
+                item.ImageContent = picture;
+                this.Draw(item);
+            }
+            this.ShowSelection();
+        }
+
         public void ChangeAllImgSource(TextButton textButton, List<AvgButton> buttons = null)
         {
             this.ChangeImgSource(textButton, buttons, "", null, false, true);

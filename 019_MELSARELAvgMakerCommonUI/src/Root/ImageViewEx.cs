@@ -39,7 +39,7 @@ namespace MELSAREL.AvgMaker.CommonUI.Root
     [Serializable]
     public class ImageViewEx : ItemContainer
     {
-        public Image Image;
+        public Bitmap Image;
         public Image EffectImage;
         public double PercentX = 100;
         public double PercentY = 100;

@@ -135,7 +135,7 @@ namespace MELSAREL.AvgMaker.CommonUI.Root
                         {
                             continue;
                         }
-                        string target = Path.GetFullPath(Path.Combine(graphics, file.Name.Substring("Graphics/".Length).Replace('/', '\\')));
+                        string target = Path.GetFullPath(Path.Combine(graphics, file.Name.Substring("Graphics/".Length).Replace('/', Path.DirectorySeparatorChar)));
                         if (!target.StartsWith(Path.GetFullPath(graphics), StringComparison.OrdinalIgnoreCase))
                         {
                             continue;
