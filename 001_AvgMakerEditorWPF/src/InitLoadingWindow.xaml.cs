@@ -21,6 +21,7 @@ using RENVALOR;
 using JalsaRia;
 using System.Windows.Interop;
 using AvgMaker_Editor_WPF.Root;
+using UpdateSoft;
 
 namespace AvgMaker_Editor_WPF
 {
@@ -350,7 +351,7 @@ namespace AvgMaker_Editor_WPF
 			{
 				strDirectory += Path.DirectorySeparatorChar;
 			}
-			ICSharpCode.SharpZipLib.Checksums.Crc32 crc = new ICSharpCode.SharpZipLib.Checksums.Crc32();
+			ICSharpCode.SharpZipLib.Checksum.Crc32 crc = new ICSharpCode.SharpZipLib.Checksum.Crc32();
 
 			foreach (string fileOrDir in Directory.GetFileSystemEntries(strDirectory))
 			{

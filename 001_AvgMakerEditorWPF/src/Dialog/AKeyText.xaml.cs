@@ -17,6 +17,7 @@ using MELSAREL.User;
 using MELSAREL.MessageBox;
 using System.Drawing;
 using System.Windows.Media.Imaging;
+using CydeZa = MELSAREL.AvgMaker.DataStructure.CydeZa;
 
 namespace AvgMaker_Editor_WPF.Dialog
 {

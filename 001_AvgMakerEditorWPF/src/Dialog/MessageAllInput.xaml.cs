@@ -22,6 +22,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using Forms = System.Windows.Forms;
+using SymbolClass = AvgMaker_Editor_WPF.Dialog.MessageAllInputControl.MessageInput_Forbubble;
 
 namespace AvgMaker_Editor_WPF.Dialog
 {
@@ -1101,7 +1102,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                     }
 
                     var backlist =
-                        ((List<PersonSetting>) DrawBubbleIamge.DeepCopy(rolelist));
+                        ((List<PersonSetting>) ProjectClass.DeepCopy(rolelist));
                     //打开人物设置窗口
                     var wind =
                         new SendAirBubbleSetPerson(

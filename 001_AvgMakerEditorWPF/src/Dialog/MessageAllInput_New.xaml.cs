@@ -10,7 +10,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Linq;
 using System.IO;
-using AvgMaker_Editor_WPF.ExceptionLog;
 using MELSAREL.AvgMaker.CommonUI.Root;
 using MELSAREL.AvgMaker.DataStructure;
 using MELSAREL.AvgMaker.DataStructure.GlobalObject;
@@ -18,9 +17,10 @@ using MELSAREL.AvgMaker.DataStructure.EventClass;
 using AvgMaker_Editor_WPF.Root;
 using MELSAREL.MessageBox;
 using AvgMaker_Editor_WPF.UserControls;
-using MELSAREL.MiniOSS;
+using BrineLin;
 using Microsoft.Win32;
 using MELSAREL.User;
+using GlobalObject = MELSAREL.AvgMaker.DataStructure.GlobalObject;
 
 namespace AvgMaker_Editor_WPF.Dialog
 {

@@ -9,7 +9,8 @@ using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Media;
 using AvgMaker_Editor_WPF.CustomUI;
-using SearchWin;
+using static AvgMaker_Editor_WPF.Dialog.SearchWin;
+using GlobalObject = MELSAREL.AvgMaker.DataStructure.GlobalObject;
 
 namespace AvgMaker_Editor_WPF.Dialog
 {

@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
+using CydeZa = MELSAREL.AvgMaker.DataStructure.CydeZa;
 
 namespace AvgMaker_Editor_WPF.Dialog
 {

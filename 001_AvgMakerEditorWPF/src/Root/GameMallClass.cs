@@ -13,6 +13,7 @@ using Newtonsoft.Json;
 using BrineLin;
 using GoodsDetailModel = MELSAREL.AvgMaker.DataStructure.CydeZa.MallClass.GoodsDetailModel;
 using GoodsPropertyModel = MELSAREL.AvgMaker.DataStructure.CydeZa.MallClass.GoodsPropertyModel;
+using GameSystemData = MELSAREL.AvgMaker.DataStructure.CydeZa.GameSystemData;
 
 namespace AvgMaker_Editor_WPF.Root
 {

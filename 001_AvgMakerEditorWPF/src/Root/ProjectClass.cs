@@ -62,7 +62,7 @@ namespace AvgMaker_Editor_WPF.Root
         /// <summary>
         /// Whether the open project has changes that are not saved.
         /// </summary>
-        public static bool IsUnSave { get; private set; }
+        public static bool IsUnSave;
 
         /// <summary>
         /// Kept as object so that the class loads without WPF.
@@ -118,8 +118,9 @@ namespace AvgMaker_Editor_WPF.Root
         }
 
         /// <summary>
-        /// Creates a project in the folder dir with the screen size GetScreenHash()[size] and one
-        /// scene, saves it and leaves it open. The pictures and sounds are copied by ProgressBarWin.
+        /// Creates a project in the folder dir with the screen size GetScreenHash()[size], one scene
+        /// and empty resource folders, saves it and leaves it open. ProgressBarWin copies the
+        /// editor's sample pictures and sounds into it.
         /// </summary>
         public static void NewProject(string dir, int size)
         {
@@ -133,8 +134,11 @@ namespace AvgMaker_Editor_WPF.Root
             data.Story_tree.List.Add(new MapInfo { Id = 1, Name = LangClass.GetResourceByKey("TREE_JVQING") + 1, ParentId = 0 });
             data.System.StartMapId = 1;
             data.Project_path = dir;
-            FileClass.BuildDir(Path.Combine(dir, "Data"));
-            FileClass.BuildDir(Path.Combine(dir, "Font"));
+            foreach (string folder in new[] { "Data", "Font", "Audio\\BGM", "Audio\\BGS", "Audio\\SE", "Audio\\Voice", "Graphics\\Background", "Graphics\\Button",
+                "Graphics\\Half", "Graphics\\Face", "Graphics\\Mood", "Graphics\\Transitions", "Graphics\\UI" })
+            {
+                FileClass.BuildDir(Path.Combine(dir, folder.Replace('\\', Path.DirectorySeparatorChar)));
+            }
             File.WriteAllText(Path.Combine(dir, ProjectFileName), Environment.NewLine);
             GlobalTempVar.ProjectPath = dir;
             GlobalTempVar.Pdata = data;

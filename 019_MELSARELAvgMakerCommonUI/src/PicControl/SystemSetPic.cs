@@ -724,7 +724,9 @@ namespace MELSAREL.AvgMaker.CommonUI.PicControl
 
         /// <summary>
         /// The talk window's boxes: a move of the talk window (relative to which the other items
-        /// are placed) carries those items with it.
+        /// are placed) carries those items with it; talkWindow, the talk window's place, is read
+        /// from its item. isTextArea (the text area's boxes) needs
+        /// nothing more: the text area's contents follow it anyway.
         /// </summary>
         public void ChangeXYByNudDialog(NumericUpDown box, Point talkWindow, bool isX, bool isRaise, bool isTextArea)
         {

@@ -11,6 +11,10 @@ namespace MELSAREL.AvgMaker.CommonUI.Root
     /// its place (ImageLocation, measured from an offset point such as the window it belongs to),
     /// the number boxes that show its X/Y, size and zoom, the button that chose its picture, the
     /// check box that shows or hides it, and the data it stands for (BindData).
+    /// The constructor takes, after the place: the control that chose its picture or holds its
+    /// text, its X/Y boxes, its check box, its BindData, whether it can be dragged, whether its
+    /// size can be dragged, and the offset point. The last number the callers give (the kind of
+    /// window the offset belongs to) is not used by the preview.
     /// </summary>
     public class BindItem
     {

@@ -15,6 +15,7 @@ using MELSAREL.AvgMaker.DataStructure.CydeZa.GameSystemData.CGData;
 using MELSAREL.AvgMaker.DataStructure.CydeZa.GameSystemData.StoryData;
 using MELSAREL.AvgMaker.DataStructure.CydeZa.CollectClass;
 using MELSAREL.MessageBox;
+using GlobalObject = MELSAREL.AvgMaker.DataStructure.GlobalObject;
 
 namespace AvgMaker_Editor_WPF.Dialog.CollectSystemControl
 {

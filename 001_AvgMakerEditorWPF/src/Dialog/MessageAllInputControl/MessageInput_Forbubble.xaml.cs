@@ -4,7 +4,6 @@ using Newtonsoft.Json;
 using MELSAREL.AvgMaker.CommonUI;
 using MELSAREL.AvgMaker.DataStructure;
 using MELSAREL.AvgMaker.DataStructure.GlobalObject;
-using MELSAREL.AvgMaker.DataStructure.Object;
 using MELSAREL.AvgMaker.DataStructure.CydeZa;
 using MELSAREL.AvgMaker.EventEdit.Base;
 using MELSAREL.MessageBox;
@@ -30,6 +29,7 @@ using Clipboard = System.Windows.Clipboard;
 using DataFormats = System.Windows.DataFormats;
 using MessageBox = System.Windows.MessageBox;
 using UserControl = System.Windows.Controls.UserControl;
+using SymbolClass = AvgMaker_Editor_WPF.Dialog.MessageAllInputControl.MessageInput_Forbubble;
 
 namespace AvgMaker_Editor_WPF.Dialog.MessageAllInputControl
 {

@@ -19,6 +19,21 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
     /// </summary>
     public partial class ButtonSet : MELSAREL.AvgMaker.CommonUI.Root.BaseWindow
     {
+        /// <summary>
+        /// While false, closing the window only hides it, so that it can be shown again.
+        /// </summary>
+        public bool IsRealClose = true;
+
+        protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
+        {
+            if (!IsRealClose)
+            {
+                e.Cancel = true;
+                Visibility = Visibility.Hidden;
+            }
+            base.OnClosing(e);
+        }
+
         private UCPicDrawContainer parentContainer;
 
         public UCPicDrawContainer ParentContainer

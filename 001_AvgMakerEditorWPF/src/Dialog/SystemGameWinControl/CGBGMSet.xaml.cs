@@ -17,6 +17,9 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using CGData = MELSAREL.AvgMaker.DataStructure.CydeZa.GameSystemData.CGData;
+using BGMData = MELSAREL.AvgMaker.DataStructure.CydeZa.GameSystemData.BGMData;
+using User = MELSAREL.User;
 
 namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
 {

@@ -17,6 +17,21 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
     public partial class DialogSet : BaseWindow
     {
         /// <summary>
+        /// While false, closing the window only hides it, so that it can be shown again.
+        /// </summary>
+        public bool IsRealClose = true;
+
+        protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
+        {
+            if (!IsRealClose)
+            {
+                e.Cancel = true;
+                Visibility = Visibility.Hidden;
+            }
+            base.OnClosing(e);
+        }
+
+        /// <summary>
         /// Parameterless constructor: caps the talk window position and size at the project screen
         /// size, e.g. an 800x600 screen limits X and W to 800 and Y and H to 600. The name and face
         /// controls keep their default limits.

@@ -12,6 +12,7 @@ using System.Windows.Media.Imaging;
 using AvgMaker_Editor_WPF.Root;
 using MELSAREL.AvgMaker.CommonUI;
 using MELSAREL.AvgMaker.CommonUI.Root;
+using GlobalObject = MELSAREL.AvgMaker.DataStructure.GlobalObject;
 
 
 

@@ -16,6 +16,8 @@ using System.Collections;
 using AvgMaker_Editor_WPF.Animation;
 using JalsaRia;
 using AvgMaker_Editor_WPF.Root;
+using GlobalObject = MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using CydeZa = MELSAREL.AvgMaker.DataStructure.CydeZa;
 
 namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
 {

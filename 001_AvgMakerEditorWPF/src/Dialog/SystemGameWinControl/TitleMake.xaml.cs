@@ -35,6 +35,7 @@ using CheckBox = System.Windows.Controls.CheckBox;
 using GameSystemData = MELSAREL.AvgMaker.DataStructure.CydeZa.GameSystemData;
 using SystemData = MELSAREL.AvgMaker.DataStructure.CydeZa.SystemData;
 using MapInfo = MELSAREL.AvgMaker.DataStructure.CydeZa.MapInfo;
+using GlobalObject = MELSAREL.AvgMaker.DataStructure.GlobalObject;
 
 namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
 {
