@@ -54,6 +54,7 @@ namespace AvgMaker_Editor_WPF
             };
             GlobalTempVar.PlayMusic = PlayMusic;
             GlobalTempVar.UpdataData = model => GlobalTempVar.UpdataDeepCopyEvent?.Invoke(ProjectClass.DeepCopy(model));
+            GlobalTempVar.GameMallConvert = GameMallNewClass.MallToMallNew;
             BindCommands();
             SetTitle(null);
 
@@ -298,6 +299,10 @@ namespace AvgMaker_Editor_WPF
                 MaterialUIClass.SaveSetGameName += SetUnSaveGameName;
                 MaterialUIClass.OpenMateriaLib();
             });
+            CommandBindings.Add(new CommandBinding(ApplicationCommands.Undo, (sender, e) => MakeClass_New.Undo(), (sender, e) => e.CanExecute = GlobalTempVar.Pdata != null && MakeClass_New.IsOpenUndo()));
+            CommandBindings.Add(new CommandBinding(ApplicationCommands.Redo, (sender, e) => MakeClass_New.Redo(), (sender, e) => e.CanExecute = GlobalTempVar.Pdata != null && MakeClass_New.IsOpenRedo()));
+            BindTextToolCommands();
+            BindPublishCommands();
         }
 
         /// <param name="needsProject">the command can only run while a project is open</param>

@@ -1,4 +1,3 @@
-using MELSAREL.AvgMaker.DataStructure.Str;
 
 namespace AvgMaker_Editor_WPF
 {

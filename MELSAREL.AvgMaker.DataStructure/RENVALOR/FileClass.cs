@@ -28,7 +28,7 @@ namespace RENVALOR
         /// <summary>
         /// 复制文件夹下的全部内容到目标文件夹（覆盖同名文件）
         /// </summary>
-        public static void CopyDir(string srcPath, string aimPath)
+        public static void CopyDir(this string srcPath, string aimPath)
         {
             BuildDir(aimPath);
             foreach (string file in Directory.GetFiles(srcPath))

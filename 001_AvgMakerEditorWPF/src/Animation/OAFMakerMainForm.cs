@@ -1,9 +1,7 @@
 using AvgMaker_Editor_WPF.Root;
-using GarsaTixCom;
 using MELSAREL.AvgMaker.CommonUI;
 using MELSAREL.AvgMaker.DataStructure;
 using MELSAREL.AvgMaker.DataStructure.GlobalObject;
-using MELSAREL.AvgMaker.DataStructure.CydeZa.oac;
 using MELSAREL.AvgMaker.DataStructure.CydeZa.Oaf;
 using MELSAREL.MessageBox;
 using System;

@@ -13,33 +13,20 @@ using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using System.IO;
 using AvgMaker_Editor_WPF.Dialog;
-using MELSAREL.AvgMaker.DataStructure.Tool;
-using AvgMaker_Editor_WPF.Animation.OafMaker;
 using MELSAREL.AvgMaker.DataStructure;
 using MELSAREL.User;
 using JalsaRia;
 using System.Windows.Media.Effects;
 using System.Windows.Documents;
 using System.Windows.Controls.Primitives;
-using AvgMaker_Editor_WPF.Dialog.ActorDressup;
 using MELSAREL.AvgMaker.DataStructure.GlobalObject;
 using BrineLin;
 using ag = MELSAREL.AvgMaker.DataStructure.CydeZa.Oaf;
-using MELSAREL.AvgMaker.DataStructure.HandleToken;
-using MELSAREL.AvgMaker.DataStructure.JsonProtoObject;
 using Newtonsoft.Json;
-using ZipExtractor;
-using MELSAREL.AvgMaker.DataStructure.GlobalObject.HandleClass;
-using MELSAREL.AvgMaker.DataStructure.Converter;
-using MELSAREL.AvgMaker.CommonLib.Lang;
 using MELSAREL.MessageBox;
 using MELSAREL.AvgMaker.CommonUI.PicControl;
-using AvgMaker_Editor_WPF.WebHandle;
-using AvgMaker_Editor_WPF.My;
 using System.Runtime.InteropServices;
-using AvgMaker_Editor_WPF.Dialog.BoardMaker;
-using MELSAREL.AvgMaker.DataStructure.JsonProtoObject.JsonMap;
-using MELSAREL.AvgMaker.DataStructure.JsonProtoObject.ProtoMap;
+using ShowDropData = AvgMaker_Editor_WPF.Root.ShowData;
 
 namespace AvgMaker_Editor_WPF.Animation
 {

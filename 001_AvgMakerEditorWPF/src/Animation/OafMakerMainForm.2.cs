@@ -1,27 +1,12 @@
 using AvgMaker_Editor_WPF.Animation.OafImport;
-using AvgMaker_Editor_WPF.Animation.OafImportBase;
-using AvgMaker_Editor_WPF.Animation.OafMod.ProjectB;
-using AvgMaker_Editor_WPF.Animation.OafModel;
-using AvgMaker_Editor_WPF.BaseClass;
-using AvgMaker_Editor_WPF.Class;
-using AvgMaker_Editor_WPF.GlobalSetDataObject;
-using AvgMaker_Editor_WPF.InputHelper;
-using AvgMaker_Editor_WPF.Other;
-using AvgMaker_Editor_WPF.Other.TreeViewMenuBase;
 using MELSAREL.AvgMaker.CommonUI;
-using MELSAREL.AvgMaker.CommonUI.ClassAction;
-using MELSAREL.AvgMaker.CommonUI.Other;
 using MELSAREL.AvgMaker.CommonUI.PicControl;
 using MELSAREL.AvgMaker.DataStructure;
 using MELSAREL.AvgMaker.DataStructure.GlobalObject;
 using MELSAREL.AvgMaker.DataStructure.CydeZa.Oaf;
-using MELSAREL.AvgMaker.IO;
-using MELSAREL.AvgMaker.IO.CommonInterface;
 using MELSAREL.MessageBox;
-using MELSAREL.MiniOSS;
 using MELSAREL.User;
 using BrineLin;
-using BrineLin.ScreenRecord;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -771,10 +756,6 @@ namespace AvgMaker_Editor_WPF.Animation
             // triggers a scroll after the expand.
             ScrollViewer t = (new TreeViewAutomationPeer(listTree).GetPattern(PatternInterface.Scroll) as ScrollViewerAutomationPeer).Owner as ScrollViewer;
             t.ScrollToVerticalOffset(t.VerticalOffset + 1d);
-        }
-        private void listTree_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
-        {
-
         }
         #endregion
     }

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using MELSAREL.AvgMaker.CommonUI;
-using MELSAREL.AvgMaker.EventEdit.Base.DataConvert;
 using MELSAREL.MessageBox;
 
 namespace AvgMaker_Editor_WPF.Animation

@@ -6,7 +6,6 @@ using System.Windows.Media.Imaging;
 using System.Windows.Media;
 using MELSAREL.AvgMaker.DataStructure.GlobalObject;
 using System.Globalization;
-using static MELSAREL.AvgMaker.DataStructure.ManualTransparentConfig;
 
 namespace AvgMaker_Editor_WPF.Dialog
 {

@@ -12,7 +12,6 @@ using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using MELSAREL.AvgMaker.CommonUI;
-using MELSAREL.AvgMaker.CommonUI.Common;
 using MELSAREL.AvgMaker.CommonUI.Root;
 using MELSAREL.AvgMaker.DataStructure;
 using MELSAREL.MessageBox;
@@ -150,7 +149,7 @@ namespace AvgMaker_Editor_WPF.Dialog
             }
             string url = WebClass.BASE_CG + "/interapi/project/v1/list/get_projectlist_count?sessionid=" + GlobalStaticVar.userInfo.SessionId + "&source=0&sign=";
             int outint;
-            string strJson = WebClass.RequestURL(WebString.GetFinalInterface(url), out outint);
+            string strJson = WebClass.RequestURL(Utils.GetFinalInterface(url), out outint);
             Hashtable ht = Utils.JsonToHash(strJson);
             if (ht["ret"] != null && ht["ret"].ToString() == "1")
             {

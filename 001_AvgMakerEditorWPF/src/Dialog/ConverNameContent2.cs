@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Data;
 using MELSAREL.AvgMaker.DataStructure;
-using AvgMaker_Editor_WPF.Root.TempleteMode;
 using AvgMaker_Editor_WPF.Root;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;

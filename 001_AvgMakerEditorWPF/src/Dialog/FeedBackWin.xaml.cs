@@ -2,9 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
-using 
-
-MELSAREL.AvgMaker.DataStructure.Constants;
 using MELSAREL.AvgMaker.DataStructure.GlobalObject;
 using MELSAREL.MessageBox;
 using MELSAREL.AvgMaker.CommonUI;

@@ -15,7 +15,7 @@ namespace AvgMaker_Editor_WPF.Dialog
     public partial class MapEdit : BaseWindow
     {
         /// <summary>
-        /// The map is edited in place through DataContext bindings. Changes to MapName reach
+        /// The map is edited in place through DataContext bindings. Changes to its name (Text) reach
         /// mapNode on every keystroke, even if the dialog is cancelled.
         /// </summary>
         private MapNode mapNode;

@@ -1,6 +1,3 @@
-using MELSAREL.AvgMaker.DataStructure.Action;
-using MELSAREL.AvgMaker.DataStructure.CommonDefine;
-using MELSAREL.AvgMaker.DataStructure.Effect;
 using MELSAREL.User;
 using AvgMaker_Editor_WPF;
 using System.Windows;
@@ -25,8 +22,8 @@ namespace AvgMaker_Editor_WPF.Dialog
 
             if (newskin.IsChecked.Value)
             {
-                ((App)Application.Current).AppSkin("\\StaticResource\\Style\\Test-style.xaml", RECOURCE_TYPE.SKIN);
-                GlobalStaticVar.UserTR.SkinPath = "\\StaticResource\\Style\\Test-style.xaml";
+                ((App)Application.Current).AppSkin("\\StaticResource\\Style\\Skinone.xaml", RECOURCE_TYPE.SKIN);
+                GlobalStaticVar.UserTR.SkinPath = "\\StaticResource\\Style\\Skinone.xaml";
             }
             else {
                 ((App)Application.Current).AppSkin("\\StaticResource\\Style\\common-style.xaml",RECOURCE_TYPE.SKIN);

@@ -1,6 +1,5 @@
 using AvgMaker_Editor_WPF.Root;
-using AvgMaker_Editor_WPF.Root.PublishGameClass;
-using MELSAREL.AvgMaker.CommonUI.UserControls;
+using static AvgMaker_Editor_WPF.Root.PublishGameClass;
 using MELSAREL.AvgMaker.DataStructure;
 using MELSAREL.AvgMaker.DataStructure.GlobalObject;
 using BrineLin;

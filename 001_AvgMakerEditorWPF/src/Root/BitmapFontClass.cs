@@ -1,7 +1,6 @@
 using MELSAREL.AvgMaker.CommonUI.Root;
 using MELSAREL.AvgMaker.DataStructure;
 using MELSAREL.AvgMaker.DataStructure.EventClass;
-using MELSAREL.AvgMaker.DataStructure.EventClass.ActionEvent;
 using MELSAREL.AvgMaker.DataStructure.GlobalObject;
 using MELSAREL.AvgMaker.DataStructure.CydeZa;
 using MELSAREL.AvgMaker.DataStructure.CydeZa.CustomUI;
@@ -16,6 +15,8 @@ using System.Drawing.Imaging;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
+using CGData = MELSAREL.AvgMaker.DataStructure.CydeZa.GameSystemData.CGData;
+using BGMData = MELSAREL.AvgMaker.DataStructure.CydeZa.GameSystemData.BGMData;
 
 namespace AvgMaker_Editor_WPF.Root
 {

@@ -289,7 +289,7 @@ namespace AvgMaker_Editor_WPF.Root
     /// <summary>
     /// 事件编辑器中需要使用的静态方法集中于此
     /// </summary>
-    public class EventClass
+    public class EventOldClass
     {
         /// <summary>
         /// 脚本文件开始注释

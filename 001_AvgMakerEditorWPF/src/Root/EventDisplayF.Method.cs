@@ -11,6 +11,8 @@ using MELSAREL.AvgMaker.DataStructure.CydeZa.Oaf;
 using MELSAREL.AvgMaker.EventEdit.Base;
 using MELSAREL.AvgMaker.CommonUI.Root;
 using BrineLin.Manage;
+using EventClass = MELSAREL.AvgMaker.DataStructure.EventClass;
+using GlobalObject = MELSAREL.AvgMaker.DataStructure.GlobalObject;
 
 namespace AvgMaker_Editor_WPF.Root
 {

@@ -5,7 +5,6 @@ using MELSAREL.AvgMaker.DataStructure;
 using MELSAREL.AvgMaker.DataStructure.DefaultId;
 using MELSAREL.AvgMaker.DataStructure.EventClass;
 using MELSAREL.AvgMaker.DataStructure.GlobalObject;
-using MELSAREL.AvgMaker.DataStructure.System;
 using MELSAREL.AvgMaker.EventEdit;
 using MELSAREL.AvgMaker.EventEdit.EventEditFrame;
 using MELSAREL.MessageBox;

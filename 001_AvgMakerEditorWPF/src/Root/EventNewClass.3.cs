@@ -5,7 +5,7 @@ using System.Windows.Interop;
 using AvgMaker_Editor_WPF.UserControls;
 using MELSAREL.AvgMaker.CommonUI.Root;
 using MELSAREL.AvgMaker.DataStructure;
-using static MELSAREL.AvgMaker.DataStructure.EventClass;
+using MELSAREL.AvgMaker.DataStructure.EventClass;
 
 namespace AvgMaker_Editor_WPF.Root
 {
@@ -576,7 +576,7 @@ namespace AvgMaker_Editor_WPF.Root
 
             int PicEnd = index;
             // Collects the pictures that are in effect up to and including the event at index.
-            List<string> PicList = GetSelectPicList(map, PicEnd);
+            System.Collections.Hashtable[] PicList = GetSelectPicList(map, PicEnd);
             ret = MakeDataImgHard(PicList, true, _maxW, _maxH, null);
             return ret;
         }

@@ -1,5 +1,4 @@
 using AvgMaker_Editor_WPF;
-using AvgMaker_Editor_WPF.Root.Attribute;
 using AvgMaker_Editor_WPF.Root.Configs;
 using AvgMaker_Editor_WPF.Root.Const;
 using AvgMaker_Editor_WPF.Root.Navigate;
@@ -9,7 +8,7 @@ using AvgMaker_Editor_WPF.Root.TempHelpers;
 using MELSAREL.AvgMaker.DataStructure;
 using MELSAREL.AvgMaker.DataStructure.Event.Model;
 using MELSAREL.AvgMaker.DataStructure.EventClass;
-using MELSAREL.AvgMaker.DataStructure.FileName;
+using static AvgMaker_Editor_WPF.FileName;
 using MELSAREL.AvgMaker.DataStructure.Interface;
 using MELSAREL.AvgMaker.DataStructure.Project;
 using MELSAREL.AvgMaker.DataStructure.Project.Prj;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MELSAREL.AvgMaker.DataStructure;
+using EventClass = MELSAREL.AvgMaker.DataStructure.EventClass;
 
 namespace AvgMaker_Editor_WPF.Root
 {

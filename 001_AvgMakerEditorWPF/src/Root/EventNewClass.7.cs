@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using MELSAREL.AvgMaker.DataStructure;
 using BrineLin;
 using MELSAREL.AvgMaker.DataStructure.EventClass;
+using GlobalObject = MELSAREL.AvgMaker.DataStructure.GlobalObject;
 
 namespace AvgMaker_Editor_WPF.Root
 {

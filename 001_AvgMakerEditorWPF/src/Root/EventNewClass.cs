@@ -5,6 +5,8 @@ using System.Linq;
 using System.Drawing;
 using MELSAREL.AvgMaker.DataStructure;
 using AvgMaker_Editor_WPF.UserControls;
+using EventClass = MELSAREL.AvgMaker.DataStructure.EventClass;
+using GlobalObject = MELSAREL.AvgMaker.DataStructure.GlobalObject;
 
 namespace AvgMaker_Editor_WPF.Root
 {

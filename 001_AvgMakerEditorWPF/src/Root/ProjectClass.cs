@@ -365,7 +365,7 @@ namespace AvgMaker_Editor_WPF.Root
         /// The picture of a system screen: its background (Graphics\folder\picName) with the
         /// buttons on it, zoomed.
         /// </summary>
-        public static ImageSource GetSysBitmapImage(string picName, AvgButtonIndex[] buttons, double zoom, string folder)
+        public static BitmapImage GetSysBitmapImage(string picName, AvgButtonIndex[] buttons, double zoom, string folder)
         {
             int width = GlobalTempVar.Pdata.Screen_hash.Width;
             int height = GlobalTempVar.Pdata.Screen_hash.Height;
@@ -394,7 +394,7 @@ namespace AvgMaker_Editor_WPF.Root
             }
             RenderTargetBitmap bitmap = new RenderTargetBitmap(Math.Max(1, (int)(width * zoom)), Math.Max(1, (int)(height * zoom)), 96, 96, PixelFormats.Pbgra32);
             bitmap.Render(visual);
-            return bitmap;
+            return ImageClass.ConventToBitmapImage(bitmap);
         }
 
         /// <summary>

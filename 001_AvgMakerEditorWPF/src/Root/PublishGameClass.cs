@@ -29,9 +29,10 @@ using System.Web;
 using System.Windows;
 using System.Windows.Threading;
 using JalsaRia;
-using JalsaRia.Model;
-using JalsaRia.Test;
-using AvgMaker_Editor_WPF.Dialog.Template;
+using ReleaseGameWin;
+using GlobalObject = MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using CydeZa = MELSAREL.AvgMaker.DataStructure.CydeZa;
+using EventClass = MELSAREL.AvgMaker.DataStructure.EventClass;
 using System.Windows.Media;
 
 namespace AvgMaker_Editor_WPF.Root
@@ -50,7 +51,7 @@ namespace AvgMaker_Editor_WPF.Root
             public bool isRed { get; set; }
             public string mapId { get; set; }
             public int itemIndex { get; set; }
-            public Visibility Lablevisbility { get; set; }
+            public bool Lablevisbility { get; set; } = true;
 
             public int typecode { get; set;}
             public int subTypeCode { get; set; }
@@ -67,7 +68,7 @@ namespace AvgMaker_Editor_WPF.Root
                 subTypeCode = Subtypecoe;
                 if (itemI == -1)
                 {
-                    Lablevisbility = Visibility.Hidden;
+                    Lablevisbility = false;
                 }
             }
         }
@@ -512,7 +513,7 @@ namespace AvgMaker_Editor_WPF.Root
                         // If ret is not 1 the list stays empty and every font is rejected.
                         if (h["ret"].ToString() == "1")
                         {
-                            ArrayList list = JalsaRia.WebClass.JsonItemToHash(h["data"].ToString(), false);
+                            List<Hashtable> list = JalsaRia.WebClass.JsonItemToHash(h["data"].ToString(), false);
                             foreach (Hashtable temp in list)
                             {
                                 fonts.Add(temp["font_name"].ToString());

@@ -1,5 +1,4 @@
 using MELSAREL.AvgMaker.CommonUI.PicControl;
-using MELSAREL.AvgMaker.CommonUI.PicControl.OAFMode;
 using System;
 using System.ComponentModel;
 using System.Text;

@@ -988,7 +988,7 @@ namespace AvgMaker_Editor_WPF.UserControls
                             {
                                 listHard.allListHard.Remove(selList[i]);
                             }
-                            listHard.listHard.SelectedIndex = ((selIndex < 0) ? 0 : selIndex >= listHard.listHard.Items.Count) ? listHard.listHard.Items.Count - 1 : selIndex;
+                            listHard.listHard.SelectedIndex = (selIndex < 0) ? 0 : (selIndex >= listHard.listHard.Items.Count ? listHard.listHard.Items.Count - 1 : selIndex);
                         }
                         else
                         {

@@ -3796,10 +3796,10 @@ namespace AvgMaker_Editor_WPF.UserControls
         public void SetSpeed()
         {
 
-            UpdateSpeedWin usWin = new UpdateSpeedWin();
+            TalkSpeed usWin = new TalkSpeed();
             usWin.ShowDialog();
             bool isUpdate = false;
-            if (usWin.isOk)
+            if (usWin.IsOK)
             {
                 List<EasyItem> listEasy = GetSelectEasyItem();
                 for (int i = 0; i < listEasy.Count; i++)
@@ -3809,7 +3809,7 @@ namespace AvgMaker_Editor_WPF.UserControls
                     {
                         if (eventBase[j] != null && eventBase[j].Code == EventID.PlainTextFormat)
                         {
-                            (((EventText)eventBase[j])).TalkSpeed = usWin.speed;
+                            (((EventText)eventBase[j])).TalkSpeed = usWin.Speed;
                             isUpdate = true;
                         }
                     }

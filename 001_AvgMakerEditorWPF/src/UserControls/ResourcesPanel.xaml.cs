@@ -37,6 +37,7 @@ using RENVALOR.AsyncTask;
 using JalsaRia;
 using MessageBox = System.Windows.MessageBox;
 using MaterialShowMode = MELSAREL.AvgMaker.DataStructure.CydeZa.MaterialShowMode;
+using GlobalObject = MELSAREL.AvgMaker.DataStructure.GlobalObject;
 
 
 namespace AvgMaker_Editor_WPF.UserControls
@@ -208,7 +209,7 @@ namespace AvgMaker_Editor_WPF.UserControls
             int state;
             // This request is synchronous. It runs on the calling thread, which is the UI thread
             // when called from RealInit.
-            Hashtable list = Utils.JsonToHash(WebClass.RequestURL(WebString.GetFinalInterface(WebClass.BASE_CG + "tool/category_good/get_category_list?sign="), out state));
+            Hashtable list = Utils.JsonToHash(WebClass.RequestURL(Utils.GetFinalInterface(WebClass.BASE_CG + "tool/category_good/get_category_list?sign="), out state));
             if (list == null || list.Count == 0)
                 return;
             if (list.ContainsKey("list") && list["ret"] != null  && list["ret"].ToString() == "1")
@@ -216,7 +217,7 @@ namespace AvgMaker_Editor_WPF.UserControls
                 List<Hashtable> globalHash = Utils.JsonItemToHash(list["list"].ToString(), true);
                 for (int i = 0; i < globalHash.Count; ++i)
                 {
-                    Hashtable tempHash = Utils.JsonToHash(WebClass.RequestURL(WebString.GetFinalInterface(WebClass.BASE_CG + "tool/category_good/get_catgory_good_list?cid=" + globalHash[i]["id"].ToString() + "&page=1&sign=") + "&goods_ver=" + GlobalObject.GlobalTempVar.ToolVersion, out state));
+                    Hashtable tempHash = Utils.JsonToHash(WebClass.RequestURL(Utils.GetFinalInterface(WebClass.BASE_CG + "tool/category_good/get_catgory_good_list?cid=" + globalHash[i]["id"].ToString() + "&page=1&sign=") + "&goods_ver=" + GlobalObject.GlobalTempVar.ToolVersion, out state));
                     if (tempHash.ContainsKey("ret") && tempHash["ret"] != null && tempHash["ret"].ToString() == "1")
                     {
                         Hashtable ht = Utils.JsonToHash(tempHash.ContainsKey("list") && tempHash["list"] != null ? tempHash["list"].ToString() : "");
@@ -1394,7 +1395,7 @@ namespace AvgMaker_Editor_WPF.UserControls
             // pack at that position. An index past the end throws inside the worker.
             var pack = nowPack.ElementAt(id);
             int state;
-            Hashtable list = Utils.JsonToHash(WebClass.RequestURL(WebString.GetFinalInterface(WebClass.BASE_CG + "tool/category_good/get_resource_list?gid=" + pack.Value.Id + "&page=1&sign=") + "&lang=" + GetLangType(GlobalStaticVar.UserTR.LanguageType), out state));
+            Hashtable list = Utils.JsonToHash(WebClass.RequestURL(Utils.GetFinalInterface(WebClass.BASE_CG + "tool/category_good/get_resource_list?gid=" + pack.Value.Id + "&page=1&sign=") + "&lang=" + GetLangType(GlobalStaticVar.UserTR.LanguageType), out state));
             if (list["ret"] != null && list["ret"].ToString() == "1")
             {
                 Hashtable ht = Utils.JsonToHash(list["list"].ToString());
@@ -1419,7 +1420,7 @@ namespace AvgMaker_Editor_WPF.UserControls
                     // back shorter than total_count.
                     for (int i = 2; i <= totalPage; i++)
                     {
-                        Hashtable nextList = Utils.JsonToHash(WebClass.RequestURL(WebString.GetFinalInterface(WebClass.BASE_CG + "tool/category_good/get_resource_list?gid=" + pack.Value.Id + "&page=" + i.ToString() + "&sign=") + "&lang=" + GetLangType(GlobalStaticVar.UserTR.LanguageType), out state));
+                        Hashtable nextList = Utils.JsonToHash(WebClass.RequestURL(Utils.GetFinalInterface(WebClass.BASE_CG + "tool/category_good/get_resource_list?gid=" + pack.Value.Id + "&page=" + i.ToString() + "&sign=") + "&lang=" + GetLangType(GlobalStaticVar.UserTR.LanguageType), out state));
 
                         if (nextList["ret"] != null && nextList["ret"].ToString() == "1")
                         {

@@ -50,10 +50,9 @@ namespace MELSAREL.AvgMaker.CommonUI.PicControl
         }
 
         /// <summary>
-        /// Plays frameCount frames, one every interval, raising UpdatePlayActionFrame. Nothing in
-        /// the maker starts playing yet; its play handler is to call this.
+        /// Plays frameCount frames, one every interval, raising UpdatePlayActionFrame.
         /// </summary>
-        internal void PlayGif(int frameCount, TimeSpan interval)
+        public void PlayGif(int frameCount, TimeSpan interval)
         {
             this.StopGif();
             int frame = 0;
@@ -64,6 +63,36 @@ namespace MELSAREL.AvgMaker.CommonUI.PicControl
                 frame = frameCount > 0 ? (frame + 1) % frameCount : 0;
             };
             this.player.Start();
+        }
+
+        /// <summary>
+        /// Shows the items on the stage, the first at the bottom. Places and sizes (Width and
+        /// Height are the shown size) are in the project's screen coordinates; the stage is scaled
+        /// to fit its width.
+        /// </summary>
+        public void Init(List<OAFBindItem> items)
+        {
+            this.ClearChild();
+            double screenWidth = GlobalTempVar.Pdata != null ? GlobalTempVar.Pdata.Screen_hash.Width : 0;
+            double scale = this.ActualWidth > 0 && screenWidth > 0 ? this.ActualWidth / screenWidth : 1;
+            this.stage.RenderTransform = new ScaleTransform(scale, scale);
+            foreach (OAFBindItem item in items)
+            {
+                if (item.PicShource == null)
+                {
+                    continue;
+                }
+                double width = Math.Max(1, item.Width);
+                double height = Math.Max(1, item.Height);
+                Image image = new Image { Source = item.PicShource, Width = width, Height = height, Stretch = Stretch.Fill, Opacity = item.Opacity / 255.0 };
+                TransformGroup transform = new TransformGroup();
+                transform.Children.Add(new ScaleTransform(item.Mirrortype >= 2 ? -1 : 1, item.Mirrortype % 2 == 1 ? -1 : 1, width / 2, height / 2));
+                transform.Children.Add(new RotateTransform(item.RotateAngle, width / 2, height / 2));
+                image.RenderTransform = transform;
+                Canvas.SetLeft(image, item.ImageLocationX);
+                Canvas.SetTop(image, item.ImageLocationY);
+                this.stage.Children.Add(image);
+            }
         }
 
         public void ClearChild()
@@ -82,22 +111,22 @@ namespace MELSAREL.AvgMaker.CommonUI.PicControl
             {
                 return;
             }
-            this.selectionMark.Width = Math.Max(1, item.Width * item.PicShowZoomW / 100);
-            this.selectionMark.Height = Math.Max(1, item.Height * item.PicShowZoomH / 100);
+            this.selectionMark.Width = Math.Max(1, item.Width);
+            this.selectionMark.Height = Math.Max(1, item.Height);
             Canvas.SetLeft(this.selectionMark, item.ImageLocationX);
             Canvas.SetTop(this.selectionMark, item.ImageLocationY);
             this.stage.Children.Add(this.selectionMark);
         }
 
         /// <summary>
-        /// The item as it shows once zoomed and turned: a copy whose Width and Height are its
-        /// bounding box and whose place is that box's top left. RotateOffset is that box's
-        /// place less the item's own place.
+        /// The item as it shows once turned (Width and Height are already the shown size): a copy
+        /// whose Width and Height are its bounding box and whose place is that box's top left.
+        /// RotateOffset is that box's place less the item's own place.
         /// </summary>
         public OAFBindItem GetWH(OAFBindItem item)
         {
-            double width = item.Width * item.PicShowZoomW / 100;
-            double height = item.Height * item.PicShowZoomH / 100;
+            double width = item.Width;
+            double height = item.Height;
             Rect bounds = new RotateTransform(item.RotateAngle, width / 2, height / 2).TransformBounds(new Rect(0, 0, width, height));
             this.RotateOffset = new Point(bounds.X, bounds.Y);
             return new OAFBindItem
@@ -150,13 +179,13 @@ namespace MELSAREL.AvgMaker.CommonUI.PicControl
                     {
                         continue;
                     }
-                    double w = (picture.MaterialW > 0 ? picture.MaterialW : bitmap.PixelWidth) * picture.MaterialZoomW / 100.0;
-                    double h = (picture.MaterialH > 0 ? picture.MaterialH : bitmap.PixelHeight) * picture.MaterialZoomH / 100.0;
+                    double w = picture.MaterialW > 0 ? picture.MaterialW : bitmap.PixelWidth;
+                    double h = picture.MaterialH > 0 ? picture.MaterialH : bitmap.PixelHeight;
                     double x = picture.MaterialX - (background != null ? background.ImageLocationX : 0);
                     double y = picture.MaterialY - (background != null ? background.ImageLocationY : 0);
                     context.PushTransform(new TranslateTransform(x, y));
                     context.PushTransform(new RotateTransform(picture.MaterialRotate, w / 2, h / 2));
-                    context.PushTransform(new ScaleTransform(picture.MaterialMirrorType == 1 ? -1 : 1, 1, w / 2, h / 2));
+                    context.PushTransform(new ScaleTransform(picture.MaterialMirrorType >= 2 ? -1 : 1, picture.MaterialMirrorType % 2 == 1 ? -1 : 1, w / 2, h / 2));
                     context.PushOpacity(picture.MaterialOpacity / 255.0);
                     context.DrawImage(bitmap, new Rect(0, 0, w, h));
                     context.Pop();

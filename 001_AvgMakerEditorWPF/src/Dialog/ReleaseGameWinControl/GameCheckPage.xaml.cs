@@ -9,6 +9,7 @@ using AvgMaker_Editor_WPF.Root;
 using RENVALOR;
 using JalsaRia;
 using System.Windows.Input;
+using static AvgMaker_Editor_WPF.Root.PublishGameClass;
 
 namespace AvgMaker_Editor_WPF.Dialog.ReleaseGameWinControl
 {
@@ -19,6 +20,7 @@ namespace AvgMaker_Editor_WPF.Dialog.ReleaseGameWinControl
     {
         List<DataItem> _filelist;//过滤列表
         List<FileData> _flist;//文件列表
+        internal NewPublishGame.CheckPageData rgd;//发布窗口给出的检查结果
 
         #region 构造函数
         public GameCheckPage()

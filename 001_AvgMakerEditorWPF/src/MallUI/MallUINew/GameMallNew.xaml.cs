@@ -348,7 +348,7 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew {
             if (gdDialog.ShowDialog() == true) {
                 // The dialog's list is deep-copied, so later edits in a reopened dialog do not
                 // change the model until it is confirmed again.
-                this.appGameMall.GoodList = (List<Good>)DeepCopy(gdDialog.appGoodsDetailList);
+                this.appGameMall.GoodList = (List<Good>)CommonClass.DeepCopy(gdDialog.appGoodsDetailList);
                 RefreshMain();
             }
         }
