@@ -431,9 +431,9 @@ namespace Material
             if (!Directory.Exists(local_0))
                 Directory.CreateDirectory(local_0);
             Console.WriteLine("Path:" + local_0);
-            // The button caption serves as state: the first caption starts a download, and the
-            // caption set after a successful download opens the save folder.
-            if (btnDownload.Text == "下载")
+            // The button caption serves as state: the caption set after a successful download
+            // opens the save folder, and any other caption (first or retry) starts a download.
+            if (btnDownload.Text != "打开文件夹")
             {
                 // The button stays disabled until Downloaded re-enables it, so only one download
                 // runs at a time.

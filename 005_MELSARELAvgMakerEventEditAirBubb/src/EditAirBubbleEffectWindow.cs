@@ -37,8 +37,8 @@ namespace MELSAREL.AvgMaker.EventEdit.AirBubbleEffect
         private const string x_OpenE = "展开背景";
 
         /// <summary>
-        /// Indexes 1 to 3 are read, so a non-null array must have at least four entries; index 0 is
-        /// the host button's caption.
+        /// Indexes 1 to 3 are read here and 4 to 14 by the check and parameter controls, so a
+        /// non-null array must have at least fifteen entries; index 0 is the host button's caption.
         /// </summary>
         public void SetText(string[] _uitext)
         {
@@ -47,6 +47,8 @@ namespace MELSAREL.AvgMaker.EventEdit.AirBubbleEffect
                 this.LocalTitle = _uitext[1];
                 buttonOk.Content = _uitext[2];
                 buttonCancel.Content = _uitext[3];
+                controlCheck.SetCheckText(_uitext);
+                controlParamSetting.SetParamsText(_uitext);
             }
         }
 

@@ -715,7 +715,7 @@ namespace MELSAREL.AvgMaker.EventEdit.PicShow
                 foreach (string file in files)
                 {
                     // Only image files are listed. The extension test is case-insensitive.
-                    if (!Regex.IsMatch(FileClass.GetEndFile(file), "(?i)(.gif|.png|.jpg|.jpeg|.bmp|.svg)"))
+                    if (!Regex.IsMatch(FileClass.GetEndFile(file), "(?i)(gif|png|jpg|jpeg|bmp|svg)"))
                         continue;
                     ResItem ri1 = new ResItem(file, FileClass.GetFileNameEx(file), 0);
                     ItemEx itemEx1 = new ItemEx(ri1.Text, ri1, 1);

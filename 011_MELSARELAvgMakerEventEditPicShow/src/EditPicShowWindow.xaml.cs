@@ -82,7 +82,7 @@ namespace MELSAREL.AvgMaker.EventEdit.PicShow
         /// <param name="e"></param>
         private void EditPicShowWindow_Loaded(object sender, RoutedEventArgs e)
         {
-            this.LblTitle = LangClass.GetResourceByKey(this.GetType().Assembly.GetName().Name);
+            this.LblTitle = LangClass.GetResourceByKey(this.GetType().Assembly.GetName().Name).Split('|')[0];
 
             // This cast assumes the base class already holds an EventPicShow. SetEvent only passes
             // on EventPicShow instances, and the constructor seeds a blank one, so returnEvent is

@@ -325,10 +325,9 @@ namespace Material.UI.Search
         {
             panel2.BackgroundImage = Properties.Resources.ScrollUpImage;
             Open = true;
-            // Location is in parent coordinates, but PointToScreen treats it as client
-            // coordinates. The screen point is therefore the control's screen origin only when
-            // Location is (0,0).
-            Point PanelLocation = this.PointToScreen(this.Location);
+            // Location is in parent coordinates, so the parent turns it into the control's screen
+            // origin.
+            Point PanelLocation = this.Parent.PointToScreen(this.Location);
             // The window is shown before it is moved and resized, so it can appear briefly at its
             // old position.
             SelectWindow.TopMost = true;

@@ -59,6 +59,7 @@ namespace WebStandIn
                 // sign-in, real name, cloud projects
                 { "/interapi/sso/v2/user/real_name_system_login", SignIn },
                 { "/interapi/sso/v2/user/set_user_real_name", RealName },
+                { "/interapi/sso/v2/user/get_bind_phone", r => Session(r, () => Json(new { ret = 1, data = new { is_bind = 1 } })) },
                 { "/interapi/project/v1/list/get_projectlist_count", r => Session(r, () => Json(new { ret = 1, data = new { count = Projects().Count } })) },
                 { "/interapi/project/v1/list/get_projectlist", ProjectList },
                 { "/api/common/versions", Versions },
@@ -209,12 +210,17 @@ namespace WebStandIn
             return r["sessionid"] == SessionId ? answer() : Json(new { ret = 0, status = 0, code = 7, msg = "session invalid" });
         }
 
-        /// <summary>A request signed as its callers sign: md5 of its parameters but sign, sorted (022 by culture, the rest ordinal), + key.</summary>
+        /// <summary>
+        /// A request signed as its callers sign: md5 of its parameters but sign, sorted (022 by culture, the rest
+        /// ordinal), + key. The callers sign HttpUtility.UrlEncode's lower-case escapes, which the request carries in
+        /// upper case.
+        /// </summary>
         private static bool Signed(Request r, string key)
         {
             List<string> parts = r.RawArgs.Where(p => !p.StartsWith("sign=")).ToList();
-            return new[] { StringComparer.Ordinal, StringComparer.CurrentCulture }.Any(order =>
-                string.Equals(Md5(Encoding.UTF8.GetBytes(string.Join("&", parts.OrderBy(p => p, order)) + key)), r["sign"], StringComparison.OrdinalIgnoreCase));
+            List<string> lowerEscapes = parts.Select(p => System.Text.RegularExpressions.Regex.Replace(p, "%[0-9A-F]{2}", m => m.Value.ToLowerInvariant())).ToList();
+            return new[] { parts, lowerEscapes }.Any(args => new[] { StringComparer.Ordinal, StringComparer.CurrentCulture }.Any(order =>
+                string.Equals(Md5(Encoding.UTF8.GetBytes(string.Join("&", args.OrderBy(p => p, order)) + key)), r["sign"], StringComparison.OrdinalIgnoreCase)));
         }
 
         private void Answer(HttpListenerContext context, Request request, object answer, int status = 200)

@@ -620,9 +620,7 @@ namespace AvgMaker_Editor_WPF.Animation
         void Command_Delete_Executed(object sender, ExecutedRoutedEventArgs e)
         {
             OAFNode seltectNode = (OAFNode)this.listTree.SelectedItem;
-            // The condition only returns when the node is null and also a placeholder, so a null
-            // selection falls through and reaches the dereference below.
-            if (seltectNode == null && seltectNode.IsOafAdd && seltectNode.IsActionAdd)
+            if (seltectNode == null || seltectNode.IsOafAdd || seltectNode.IsActionAdd)
             {
                 return;
             }

@@ -192,13 +192,16 @@ namespace AvgMaker_Editor_WPF.Animation
             Import = new MenuItem();
             Import.Click += Import_Click;
             listTreeMenu.Items.Add(Menurename);
+            listTreeMenu.Items.Add(new Separator());
             listTreeMenu.Items.Add(MenuSetTopItem);
             listTreeMenu.Items.Add(MenuUpItem);
             listTreeMenu.Items.Add(MenuDownItem);
             listTreeMenu.Items.Add(MenuBottomItem);
+            listTreeMenu.Items.Add(new Separator());
             listTreeMenu.Items.Add(MenuCopyItem);
             listTreeMenu.Items.Add(MenuPasteItem);
             listTreeMenu.Items.Add(MenuDeleteItem);
+            listTreeMenu.Items.Add(new Separator());
             listTreeMenu.Items.Add(Import);
             listTree.ContextMenu = listTreeMenu;
 

@@ -358,7 +358,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
 
                         // With IsUserString the file name is the current test value of the string,
                         // so a blank test value points at the folder itself.
-                        BitmapImage bI = items[k].IsUserString ? ImageClass.LoadBitmapSource(GlobalTempVar.ProjectPath + @"\Graphics\Other\" + GetVarValue(2, items[k].Index)) : ImageClass.LoadBitmapSource(GlobalTempVar.ProjectPath + @"\Graphics\Other\" + items[k].ImagePath1);
+                        BitmapImage bI = items[k].IsUserString ? ImageClass.LoadBitmapSource(GlobalTempVar.ProjectPath + @"\Graphics\Other\" + GetVarValue(2, items[k].StringIndex)) : ImageClass.LoadBitmapSource(GlobalTempVar.ProjectPath + @"\Graphics\Other\" + items[k].ImagePath1);
                         // For Picture and String controls, variable-driven coordinates are not
                         // resolved here; they are placed at 0,0.
                         BindItem bindStringItem = new BindItem(BindType.Image, bI, new Point(items[k].IsUserVar ? 0 : items[k].X, items[k].IsUserVar ? 0 : items[k].Y));

@@ -1098,7 +1098,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                 {
                     if (GlobalTempVar.Pdata.System.PersonList != null)
                     {
-                        rolelist = GlobalTempVar.Pdata.UserRm.BubbleImportPersonList;
+                        rolelist = GlobalTempVar.Pdata.System.PersonList;
                     }
 
                     var backlist =

@@ -869,7 +869,7 @@ namespace AvgMaker_Editor_WPF.FloatControl
             //在越界情况下强制转换到正确位置
             if (targetIndex < 0)
             {
-                targetIndex = _DataList.Count - 1;
+                targetIndex = _DataList.Count;
             }
             //克隆的东西可不能直接添加
             //添加到SourceData对象

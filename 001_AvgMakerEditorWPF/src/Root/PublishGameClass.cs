@@ -482,9 +482,9 @@ namespace AvgMaker_Editor_WPF.Root
         private List<int> mallBtnIndex() {
             List<int> tempresult = new List<int>();
             for (int i = 0; i < GlobalObject.GlobalTempVar.GameMallNew.GoodList.Count; i++) {
-                // A goods button index is flagged when it is greater than the number of system
-                // buttons; an index equal to the count is still accepted.
-                if (GlobalObject.GlobalTempVar.Pdata.System.Buttons.Count < GlobalObject.GlobalTempVar.GameMallNew.GoodList[i].BuyBtn.Index)
+                // A goods button index is flagged when it is not below the number of system
+                // buttons (indexes are 0-based).
+                if (GlobalObject.GlobalTempVar.Pdata.System.Buttons.Count <= GlobalObject.GlobalTempVar.GameMallNew.GoodList[i].BuyBtn.Index)
                 {
                     tempresult.Add(GlobalObject.GlobalTempVar.GameMallNew.GoodList[i].BuyBtn.Index);
                 }
@@ -1040,7 +1040,7 @@ namespace AvgMaker_Editor_WPF.Root
         //判断文件后缀名
         private bool JudgeExtension(FileInfo file)
         {
-            if (file.Extension == ".jpg" || file.Extension == ".JPG" || file.Extension == ".png" || file.Extension == ".PNG" || file.Extension == ".bmp" || file.Extension == ".BMP" || file.Extension == ".jpge" || file.Extension == ".JPGE")
+            if (file.Extension == ".jpg" || file.Extension == ".JPG" || file.Extension == ".png" || file.Extension == ".PNG" || file.Extension == ".bmp" || file.Extension == ".BMP" || file.Extension == ".jpeg" || file.Extension == ".JPEG")
                 return true;
             else
                 return false;
@@ -1596,13 +1596,13 @@ namespace AvgMaker_Editor_WPF.Root
                          JalsaRia.WebClass.StrToHex(PublishGame.gameUrl) + "&" +
                          "" + "&" + JalsaRia.WebClass.StrToHex("test8.22") + "&" +
                          JalsaRia.WebClass.StrToHex(worldCount.ToString() ?? "");
-            // Text of 100 characters or more is sent as hex chunks of 100; a final part shorter
-            // than 100 is dropped, so 250 characters send only the first 200.
+            // Text of 100 characters or more is sent as hex chunks of 100, the last one shorter;
+            // 250 characters send 100, 100 and 50.
             if (info.Length >= 100)
             {
                 Data += "&";
                 int start = 0;
-                while (info.Length - start >= 100)
+                while (info.Length - start > 0)
                 {
                     string t = info.Substring(start, info.Length - start >= 100 ? 100 : info.Length - start);
                     start += (info.Length - start >= 100 ? 100 : info.Length - start);

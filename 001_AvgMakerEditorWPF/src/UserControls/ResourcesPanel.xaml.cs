@@ -2459,6 +2459,7 @@ namespace AvgMaker_Editor_WPF.UserControls
             if (nowselectpack == "Button")
             {
                 SystemGameWin add = new SystemGameWin(3);
+                add.SetProName = projectName => ProjectClass.UpdateTitle();
                 add.ShowDialog();
                 LogClass.AddLog(LogClass.OperationType.ProjectOperate, "素材栏右键", "导入至当前分类：" + nowselectpack);
                 return;

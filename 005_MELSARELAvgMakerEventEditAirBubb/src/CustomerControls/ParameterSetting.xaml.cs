@@ -460,7 +460,7 @@ namespace MELSAREL.AvgMaker.EventEdit.AirBubbleEffect.CustomerControls
                             this.nudMarginBottom.Value = 0;
                             flag = false;
                         }
-                        else if (Math.Abs(-(mainEidtEvent.MarginBottom - beforeBottom)) * this.zoom >= this.tempImage.Height * this.zoom)
+                        else if (Math.Abs(-(mainEidtEvent.MarginBottom - beforeBottom)) * this.zoom >= this.tempImage.PixelHeight * this.zoom)
                         {
                             temp = new Point(-640, (this.controlDraw.Height - rect.Height) / 2 / this.zoom + this.tempImage.PixelHeight - 10);
                             beforeBottom = 10;

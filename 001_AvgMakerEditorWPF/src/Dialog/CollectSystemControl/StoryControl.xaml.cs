@@ -200,6 +200,7 @@ namespace AvgMaker_Editor_WPF.Dialog.CollectSystemControl
 			// Scale from project screen pixels to preview pixels. With the 270-high canvas and a
 			// 540-high screen, zoomStory is 0.5.
 			zoomStory = (float)gridStoryImg.Height / GlobalTempVar.Pdata.Screen_hash.Height;
+			d_x_Story = (gridStoryImg.Width - (double)GlobalTempVar.Pdata.Screen_hash.Width * zoomStory) / 2.0;
 			// Keeps the left offset from going negative.
 			d_x_Story = ((d_x_Story < 0.0) ? 0.0 : d_x_Story);
 			// The preview is built only once, so later calls only recompute zoomStory.

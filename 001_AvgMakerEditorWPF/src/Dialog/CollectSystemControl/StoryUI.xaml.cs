@@ -536,7 +536,7 @@ namespace AvgMaker_Editor_WPF.Dialog.CollectSystemControl
             if (isInit || setPic == null)
                 return;
 
-            setPic.ChangeXYByNud(nudMsgY, true, true, false, true);
+            setPic.ChangeXYByNud(nudMsgY, false, true, false, true);
         }
 
         private void nudPicX_ValueChanged(object sender, EventArgs e)
@@ -592,9 +592,9 @@ namespace AvgMaker_Editor_WPF.Dialog.CollectSystemControl
 
         private void btnReset_Click(object sender, RoutedEventArgs e)
         {
-            // After this, dataStory and beforeData refer to the same object, and Init reloads
+            // A fresh copy of beforeData, so it stays intact for a later reset; Init reloads
             // every field from it.
-            dataStory = beforeData;
+            dataStory = (StoryAppreciateModel)Root.ProjectClass.DeepCopy(beforeData);
             Init();
             SetPost();
         }

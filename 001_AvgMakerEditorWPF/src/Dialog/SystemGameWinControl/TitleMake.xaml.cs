@@ -804,8 +804,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                         ((TextButton)btnHash[i]).SetText(allButtons[btn[i].Index].Name, false, btn[i].Index);
                     }
                 }
-                // Starts at 1, so the first checkbox is never updated here.
-                for (int i = 1; i < 6; i++)
+                for (int i = 0; i < 6; i++)
                 {
                     ((CheckBox)chbHash[i]).IsChecked = btn[i] == null ? false : allButtons[btn[i].Index].NoneImage.name == "" ? false : true;
                 }
