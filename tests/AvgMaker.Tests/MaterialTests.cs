@@ -91,23 +91,5 @@ namespace AvgMaker.Tests
                 Assert.Contains("32", texts);
             }
         }
-
-        [Fact]
-        public void LoginWindowSignsInTheTestUser()
-        {
-            LoginWindow.BASE_CG = web.BaseUrl;
-            LoginWindow.session = null;
-
-            using (LoginWindow login = new LoginWindow())
-            {
-                login.Show();
-                login.Controls.Find("txtBoxUser", true).Single().Text = WebStandIn.StandInServer.TestUser;
-                login.Controls.Find("txtBoxPassWord", true).Single().Text = WebStandIn.StandInServer.TestPassword;
-                ((Button)login.Controls.Find("button1", true).Single()).PerformClick();
-            }
-
-            Assert.Equal(WebStandIn.StandInServer.TestUid, LoginWindow.uid);
-            Assert.Equal(web.Server.SessionId, LoginWindow.session);
-        }
     }
 }

@@ -1,0 +1,33 @@
+using AvgMaker_Editor_WPF.Root;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.EventClass;
+using Xunit;
+
+namespace AvgMaker.Tests
+{
+    /// <summary>
+    /// Search and replace over the scenes run inside their windows (SearchWin, ReplaceWin), which
+    /// need WPF. What they rest on runs without it: for text, bubble, choice and comment events each
+    /// window reads the text at the parameter that EventNewClass names for the event's code, and
+    /// rewrites it through the event's own field (a string event is matched on its field directly).
+    /// </summary>
+    public class SearchReplaceTests
+    {
+        [Fact]
+        public void SearchReadsTheTextThatReplaceRewrites()
+        {
+            EventBase[] events =
+            {
+                new EventText { Content = "the old word", RoleName = "" },
+                new EventSendAirBubble { MessageType = 1, MessageConten = "the old word", Name = "" },
+                new EventTextChoice { Content = "the old word" },
+                new EventComment { Content = "the old word" }
+            };
+            foreach (EventBase item in events)
+            {
+                int parameter = EventNewClass.GetEventIteMsg(item.Code).Parameter;
+                Assert.Contains("old", item.GetParameterContentById(parameter));
+            }
+        }
+    }
+}
