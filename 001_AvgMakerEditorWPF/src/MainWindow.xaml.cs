@@ -289,7 +289,6 @@ namespace AvgMaker_Editor_WPF
             Bind(DataCommands.GameSet, () => ShowGameSystem(0));
             Bind(DataCommands.SeniorUI, () => new SeniorUIMainWindow(GlobalTempVar.Pdata.System.CUIList, this) { Owner = this }.ShowDialog());
             Bind(DataCommands.FloatButton, () => new FloatEditWindow { Owner = this }.ShowDialog());
-            Bind(DataCommands.ImportAndExportButton, () => new ImportAndExportWindow(GlobalTempVar.Pdata.System.CUIList) { Owner = this }.ShowDialog());
             Bind(DataCommands.TextIn, () => new MessageAllInput { Owner = this }.ShowDialog());
             Bind(DataCommands.TextInNew, () => new MessageAllInput_New { Owner = this }.ShowDialog());
             Bind(DataCommands.Optimize, () => new AKeyText { Owner = this }.ShowDialog());
