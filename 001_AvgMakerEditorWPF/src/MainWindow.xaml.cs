@@ -333,7 +333,7 @@ namespace AvgMaker_Editor_WPF
         private void ChangeMode()
         {
             bool isHard = !GlobalTempVar.Pdata.HardMode;
-            List<EventBase> events = eventList.GetCurrentEventList(!isHard) ?? new List<EventBase>();
+            List<EventBase> events = isHard ? eventList.listEasy.ToTagList() : eventList.listHard.GetAllEventList();
             MapNode node = GetSelectedMapNode();
             if (node != null)
             {

@@ -330,6 +330,8 @@ namespace AvgMaker_Editor_WPF.Root
                 case EventID.IFVARSTR:
                 case EventID.FavourPlus:
                 case EventID.FavourMinus:
+                case EventID.Wait:
+                case EventID.CG_ADD:
                     #region NomalEvent
                     // A null event does nothing in this branch, but the counters below are still
                     // reset.

@@ -277,11 +277,13 @@ namespace AvgMaker_Editor_WPF.UserControls
 
             ProjectClass.SetUnSaveText();
 
-            // On the title page both lists are hidden and eventList is not loaded.
+            // On the title page both lists are hidden, eventList is not loaded and they no longer
+            // keep the scene shown before.
             if (isTitle)
             {
                 this.listEasy.Visibility = Visibility.Collapsed;
                 this.listHard.Visibility = Visibility.Collapsed;
+                this.listEasy.Tag = this.listHard.Tag = null;
             }
             else if (isHard)
             {

@@ -670,7 +670,6 @@ namespace AvgMaker_Editor_WPF.UserControls
 
         private void FoldImage_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            Image foldImage = (Image)sender;
             // Uses the selected row rather than the row holding the clicked image, so the image
             // click depends on selection having moved to that row first.
             EasyItem easyItem = _EasyList[easyList.SelectedIndex];
@@ -689,11 +688,12 @@ namespace AvgMaker_Editor_WPF.UserControls
             if (easyItem.EventList[1].IsFold <= 0)
             {
                 FoldClose(easyIList);
-                foldImage.Source = new BitmapImage(new Uri("pack://application:,,,/StaticResource/Bitmap/shouqi2.png"));
+                easyList.Items.Refresh();
                 return;
             }
             FoldOpen(easyIList);
-            foldImage.Source = new BitmapImage(new Uri("pack://application:,,,/StaticResource/Bitmap/jiantou_right.png"));
+            // The rows and the fold icon read the fold counts only when they are shown again.
+            easyList.Items.Refresh();
         }
 
         /// <summary>
