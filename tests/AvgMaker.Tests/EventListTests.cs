@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -96,6 +97,50 @@ namespace AvgMaker.Tests
             Assert.Equal(expected.Select(e => e.Code), saved.Take(expected.Count).Select(e => e.Code));
             Assert.Equal(EventID.Comment, saved[expected.Count].Code);
             Assert.Same(lateWait, saved[expected.Count + 1]);
+        }
+
+        [Fact]
+        public void ModeChangeTakesTheScenesEventsNotTheShownRows()
+        {
+            // MainWindow.ChangeMode hands on what the lists keep for the scene: the advanced
+            // rows' events without the rows only shown (GetAllEventList), the easy rows' ToTag
+            // (ToTagList).
+            List<EventBase> events = new List<EventBase>
+            {
+                new EventText { Content = "a\\nb" },
+                new EventIF { IsHaveElse = true },
+                new EventText { Content = "yes", Indent = 1 },
+                new EventIfChoice(),
+                new EventText { Content = "no", Indent = 1 },
+                new EventIFEnd(),
+                new EventTextDif { TextDifChoice = new List<string> { "A", "B" } },
+                new EventTextChoice { ChoicePos = 0, Indent = 1 },
+                new EventText { Content = "A", Indent = 2 },
+                new EventTextChoice { ChoicePos = 1, Indent = 1 },
+                new EventTextEnd(),
+                new EventWait { Time = 30 }
+            };
+
+            List<EventBase> kept = EventNewClass.GetHardList(events).Select(r => r.EventBase)
+                .Where(e => e != null && !EventNewClass.IsNotSave(e.Code)).ToList();
+            Assert.Equal(events.Count, kept.Count);
+            Assert.True(events.Zip(kept, (a, b) => ReferenceEquals(a, b)).All(same => same));
+
+            // Back from the easy rows come the same events, with step markers between them.
+            List<EventBase> back = EventNewClass.GetItemExList(kept).SelectMany(r => r.CanUse ? r.ToTag(true) : r.OtherEList)
+                .Where(e => !(e is EventComment marker && marker.Content.StartsWith("ORG-"))).ToList();
+            Assert.Equal(events.Count, back.Count);
+            Assert.True(events.Zip(back, (a, b) => ReferenceEquals(a, b)).All(same => same));
+        }
+
+        [Fact]
+        public void WaitAndCGOfTheEasyMenuHaveTheirPlaceInAStep()
+        {
+            // AddOrEditEasyEvent adds them through the normal-event branch, which puts an event
+            // into the step's place for its code (EventListEasy.GetArrayIndex: a wait only at 2).
+            Hashtable places = EventNewClass.SetHash();
+            Assert.Equal(new EventWait().Code, (EventID)places[2]);
+            Assert.Equal(new EventCGAdd().Code, (EventID)places[51]);
         }
 
         [Fact]
