@@ -61,6 +61,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                 btn_Sure.Content = MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_QINGCHU");
                 
             }
+            btn_Close.Content = MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_GUANBI");
         }
 
         /// <summary>
@@ -632,6 +633,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                     if (OneButton)
                     {
                         ProjectClass.SetUnSaveText();
+                        TempVar.MainForm.storyControl.SaveMapNode();
                         ProjectClass.SaveProject();
                     }
                     MELSARELMessageBox.Show(

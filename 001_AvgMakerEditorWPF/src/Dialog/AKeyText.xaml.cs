@@ -172,8 +172,6 @@ namespace AvgMaker_Editor_WPF.Dialog
                     setBar(getV(i + 1), i + 1, Node);
                 }
             }
-
-            var list = TempVar.MainForm.storyControl.stMap.ItemsSource;
         }
 
         /// <summary>

@@ -414,6 +414,8 @@ namespace AvgMaker_Editor_WPF.Dialog
         private void loadWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             var flag = e.Result;
+            // 新剧情加在树上后重建剧情树
+            TempVar.MainForm.storyControl.SetSelectMapNode(TempVar.MainForm.storyControl.GetSelectedID());
             ProjectClass.SetUnSaveText();
             MakeClass.ClearRecord();
             Close();

@@ -129,9 +129,9 @@ namespace AvgMaker_Editor_WPF.Dialog
         {
             this.InitializeComponent();
             LevelIndex = GlobalObject.GlobalTempVar.Pdata.HardMode ? 1 : 0;
-            NameIcons = GlobalStaticVar.UserTR.NameIcons ?? new System.Collections.ObjectModel.ObservableCollection<string>();
-            OptionIcons = GlobalStaticVar.UserTR.OptionIcons ?? new System.Collections.ObjectModel.ObservableCollection<string>();
-            StoryIcons = GlobalStaticVar.UserTR.StoryIcons ?? new System.Collections.ObjectModel.ObservableCollection<string>();
+            NameIcons = GlobalStaticVar.UserTR.NameIcons ?? new System.Collections.ObjectModel.ObservableCollection<string> { "【,】", "[,]", "「,」" };
+            OptionIcons = GlobalStaticVar.UserTR.OptionIcons ?? new System.Collections.ObjectModel.ObservableCollection<string> { "[,|,]", "【,/,】" };
+            StoryIcons = GlobalStaticVar.UserTR.StoryIcons ?? new System.Collections.ObjectModel.ObservableCollection<string> { "（,）", "(,)" };
         }
 
         //剧本解析
@@ -698,10 +698,13 @@ namespace AvgMaker_Editor_WPF.Dialog
                 var parentMapNode = TempVar.MainForm.GetAllMapNode();
                 List<MapNode> mapNodes = StoryTreeControl.GetAllMapNodeList();
                 int StoryID = mapNodes.Max(t => t.Id);    //取得剧情id 确保id 唯一
-                int SelectedID = TempVar.MainForm.storyControl.GetCurrentMapNode().Id;
+                int SelectedID = 0;
+                //控件只能在界面线程读取; 先把事件列表存回剧情, 之后只改剧情数据, 最后再显示
                 this.Dispatcher.Invoke(() =>
                 {
                     map = TempVar.MainForm.GetSelectedMapNode();
+                    TempVar.MainForm.storyControl.SaveMapInfo();
+                    SelectedID = TempVar.MainForm.storyControl.GetCurrentMapNode().Id;
                 });
 
                 if (itemExList.Count > 0)
@@ -752,15 +755,10 @@ namespace AvgMaker_Editor_WPF.Dialog
                         this.Dispatcher.Invoke(() =>
                         {
                             parentMapNode.ChildNodes.Add(newMapNode);
-                            TempVar.MainForm.storyControl.SetSelectMapNode(StoryID);
                         });
                     }
                     itemExList.RemoveAt(0);
                 }
-                this.Dispatcher.Invoke(() =>
-                {
-                    TempVar.MainForm.storyControl.SetSelectMapNode(SelectedID);
-                });
                 //第一个剧本比较特殊:可能追加到以选中的剧情内
                 //后续的剧本继续追加
                 foreach (var itemEx in itemExList)
@@ -793,12 +791,20 @@ namespace AvgMaker_Editor_WPF.Dialog
                         parentMapNode.ChildNodes.Add(newMapNode);
                     });
                 }
-                TempVar.MainForm.storyControl.SaveMapInfo();
+                //重新显示原剧情(可能加了流程跳转条)并重建剧情树
+                this.Dispatcher.Invoke(() =>
+                {
+                    MapNode selected = TreeClass.FindNodeByRoot(parentMapNode, SelectedID);
+                    TempVar.MainForm.eventList.ChangeHardList(selected.IsHard, selected.BaseList);
+                    TempVar.MainForm.storyControl.SetSelectMapNode(SelectedID);
+                });
             }
         }
 
         public void LoadWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+                AlertDialog(e.Error.Message);
             ProjectClass.SetUnSaveText();
 
             MakeClass.ClearRecord();
@@ -1020,6 +1026,8 @@ namespace AvgMaker_Editor_WPF.Dialog
             switch (StepIndex)
             {
                 case 1:
+                    RowNum = (int)Step2Control.NumericUpDownRow.Value;
+                    ColumnNum = (int)Step2Control.NumericUpDownColume.Value;
                     string[] strs = new string[]
                         {
                         Step2Control.SetNameLeftIcon.Text,

@@ -676,9 +676,10 @@ namespace AvgMaker_Editor_WPF.Dialog
                     // list. Node 5 of 20 gives 0.25.
                     TempVar.MainForm.storyControl.ScrollToSelect((double)i / mapList.Count);
                     TempVar.MainForm.storyControl.IsRefreshData = false;
-                    // The hard event list is reloaded from the found node so the following
-                    // selection works against that node's events.
-                    TempVar.MainForm.eventList.listHard.InitData(info.BaseList);
+                    // The found node is loaded in its own mode (easy or hard list and menu) so the
+                    // following selection works against that node's events.
+                    TempVar.MainForm.eventMenu.ChangeHardMenu(info.IsHard);
+                    TempVar.MainForm.eventList.ChangeHardList(info.IsHard, info.BaseList);
                     TempVar.MainForm.storyControl.IsRefreshData = true;
                     mapList[i] = info;
                 }
