@@ -1,0 +1,63 @@
+using System.Windows;
+using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.EventClass;
+using MELSAREL.AvgMaker.EventEdit.Base.CoreClass;
+
+namespace MELSAREL.AvgMaker.EventEdit.Music
+{
+    /// <summary>
+    /// Edits EventStartBGM: the file from Audio\BGM, the volume and the text.
+    /// </summary>
+    [EditorWindow("MELSAREL.AvgMaker.EventEdit.Music.StartBGM", InfoAttribute.ModeType.Hard, EventID.startBGM)]
+    public partial class EditStartBGMWindow : EditorWindowBase, IEdit
+    {
+        public EditStartBGMWindow()
+        {
+            InitializeComponent();
+            // Without SetEvent (or with null) OK gives this new event.
+            this.Init(new EventStartBGM());
+        }
+
+        public void SetEvent(EventBase _event)
+        {
+            if (_event is EventStartBGM)
+            {
+                // Edits go to a clone, so Cancel leaves the caller's event unchanged.
+                this.Init(_event.Clone());
+            }
+        }
+
+        public void SetText(string[] _uitext)
+        {
+            // A short array stops at the first missing text; the rest keep their XAML text.
+            try
+            {
+                base.LblTitle = _uitext[0];
+                this.btnOk.Content = _uitext[1];
+                this.btnCancel.Content = _uitext[2];
+                this.soundPanel.SetText(_uitext);
+            }
+            catch
+            {
+            }
+        }
+
+        private void EditorWindowBase_Loaded(object sender, RoutedEventArgs e)
+        {
+            this.soundPanel.Show((EventStartSoundBase)this.returnEvent, "BGM");
+        }
+
+        private void btnOk_Click(object sender, RoutedEventArgs e)
+        {
+            this.soundPanel.Save((EventStartSoundBase)this.returnEvent);
+            this.isOk = true;
+            this.Close();
+        }
+
+        private void btnCancel_Click(object sender, RoutedEventArgs e)
+        {
+            this.isOk = false;
+            this.Close();
+        }
+    }
+}
