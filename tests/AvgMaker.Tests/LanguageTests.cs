@@ -72,6 +72,13 @@ namespace AvgMaker.Tests
         [InlineData("MELSAREL.AvgMaker.EventEdit.LoopBreak", 8)]
         [InlineData("MELSAREL.AvgMaker.EventEdit.PicShow", 27)]
         [InlineData("MELSAREL.AvgMaker.EventEdit.Wait", 5)]
+        [InlineData("MELSAREL.AvgMaker.EventEdit.Music.StartBGM", 6)]
+        [InlineData("MELSAREL.AvgMaker.EventEdit.Music.StartSE", 6)]
+        [InlineData("MELSAREL.AvgMaker.EventEdit.Music.StartBGS", 6)]
+        [InlineData("MELSAREL.AvgMaker.EventEdit.Music.StartVoice", 6)]
+        [InlineData("MELSAREL.AvgMaker.EventEdit.Music.FadeBGM", 6)]
+        [InlineData("MELSAREL.AvgMaker.EventEdit.Music.FadeBGS", 6)]
+        [InlineData("MELSAREL.AvgMaker.EventEdit.Music.BGMAdd", 3)]
         public void EachPluginDescriptionSplitsIntoThePartsItReads(string descriptionKey, int parts)
         {
             string[] texts = LangClass.GetResourceByKey(descriptionKey).Split('|');
