@@ -260,7 +260,7 @@ namespace MELSAREL.AvgMaker.CommonUI
                 case "STR":
                     return pdata == null ? new List<string>() : pdata.GameStr.Data.Select((v, i) => (i + 1).ToString("D3") + ":" + v.Name).ToList();
                 case "BUTTON":
-                    return pdata == null ? new List<string>() : pdata.System.Buttons.Select(b => b.Name).ToList();
+                    return pdata == null ? new List<string>() : (GlobalTempVar.EditSystem?.Invoke() ?? pdata.System).Buttons.Select(b => b.Name).ToList();
                 case "STORY":
                     return pdata == null || pdata.Story_tree == null ? new List<string>() : pdata.Story_tree.List.Select(s => s.Name).ToList();
                 case "FONT":

@@ -49,9 +49,13 @@ namespace MELSAREL.AvgMaker.DataStructure.CydeZa
         /// </summary>
         public List<PersonSetting> PersonList = new List<PersonSetting>();
 
-        public string FontName;
+        /// <summary>
+        /// The game font and its size (a new project's: the font that the editor's previews take
+        /// when none is set).
+        /// </summary>
+        public string FontName = "SimSun";
 
-        public int FontSize;
+        public int FontSize = 24;
 
         /// <summary>
         /// The text effect of the game font (an index of the effect list).

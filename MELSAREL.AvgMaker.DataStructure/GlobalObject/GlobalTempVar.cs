@@ -127,6 +127,12 @@ namespace MELSAREL.AvgMaker.DataStructure.GlobalObject
         /// </summary>
         public static Action<object> UpdataDeepCopyEvent;
 
+        /// <summary>
+        /// The copy of the game's system that the open game system window edits (set while it is
+        /// open): the button pickers and the mall use its buttons instead of Pdata.System's.
+        /// </summary>
+        public static Func<SystemData> EditSystem;
+
         private static int lastTextIndex;
 
         private static int lastBubbleRoleId;

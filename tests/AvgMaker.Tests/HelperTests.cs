@@ -46,6 +46,12 @@ namespace AvgMaker.Tests
                 Assert.Equal("sub\\a.png", pic.GetSubFileName(project));
                 Assert.True(File.Exists(Path.Combine(other, "UI", "sub", "a.png")));
                 Assert.True(File.Exists(Path.Combine(project, "Graphics", "UI2", "sub", "a.png")));
+                // Pasted again with "replace" (ResourcesPanel hands over the folder that holds the one of
+                // the same name): the files are replaced in place, not copied into a nested folder.
+                Assert.True(FileClass.ByteToFile(pic, new byte[] { 4 }));
+                FileClass.CopyDirectory(Path.Combine(project, "Graphics", "UI"), other);
+                Assert.Equal(new byte[] { 4 }, File.ReadAllBytes(Path.Combine(other, "UI", "sub", "a.png")));
+                Assert.False(Directory.Exists(Path.Combine(other, "UI", "UI")));
                 Assert.Equal("png", FileClass.GetEndFile(pic));
                 Assert.Equal("a", FileClass.GetFileNameEx(pic));
                 Assert.Equal("sub\\a.png", FileClass.GetFileNameAfter(pic));

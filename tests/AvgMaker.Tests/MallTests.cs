@@ -5,6 +5,7 @@ using System.Linq;
 using AvgMaker_Editor_WPF;
 using AvgMaker_Editor_WPF.Root;
 using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.CydeZa;
 using MELSAREL.AvgMaker.DataStructure.CydeZa.MallClass;
 using MELSAREL.AvgMaker.DataStructure.CydeZa.MallNewClass;
 using MELSAREL.AvgMaker.DataStructure.GlobalObject;
@@ -28,6 +29,7 @@ namespace AvgMaker.Tests
             GlobalTempVar.GameMall = null;
             GlobalTempVar.GameMallNew = null;
             GlobalTempVar.UpdataDeepCopyEvent = null;
+            GlobalTempVar.EditSystem = null;
             folders.ForEach(f => Directory.Delete(f, true));
         }
 
@@ -78,6 +80,45 @@ namespace AvgMaker.Tests
             // The old mall is left as it was.
             second.GoodName = "改";
             Assert.NotEqual("改", oldSecond.GoodsName);
+        }
+
+        [Fact]
+        public void WhileTheSystemWindowIsOpenTheMallsButtonsGoToTheCopyItEdits()
+        {
+            NewProject();
+            GameMallClass.CreateGameMall();
+            int projectButtons = GlobalTempVar.Pdata.System.Buttons.Count;
+            // SystemGameWin: the tabs edit a copy of the system data, which replaces Pdata.System
+            // on OK; converting the old mall there makes the new one first.
+            SystemData copy = (SystemData)GlobalTempVar.Pdata.System.DeepCopy();
+            GlobalTempVar.EditSystem = () => copy;
+            GameMallNewModel windowCopy = null;
+            GlobalTempVar.UpdataDeepCopyEvent = data => windowCopy = data as GameMallNewModel;
+            GameMallNewClass.CreateGameMall(true);
+            GameMallNewModel mall = GameMallNewClass.MallToMallNew(GlobalTempVar.GameMall, windowCopy);
+
+            Assert.Equal("上一页", copy.Buttons[mall.PrePic.Index].Name);
+            Assert.Equal("下一页", GameMallNewClass.GetAvgButton(mall.NextPic.Index).Name);
+            Assert.Equal(projectButtons, GlobalTempVar.Pdata.System.Buttons.Count);
+        }
+
+        [Fact]
+        public void MallImportedWhileTheSystemWindowIsOpenAddsItsButtonsToTheCopyItEdits()
+        {
+            string source = NewProject();
+            GameMallNewClass.CreateGameMall(false);
+            string file = Path.Combine(source, "mall.ouisf");
+            Assert.True(new GameMallNewClass().OutMallNew(file, GlobalTempVar.GameMallNew));
+
+            NewProject();
+            SystemData copy = (SystemData)GlobalTempVar.Pdata.System.DeepCopy();
+            copy.Buttons.Add(new AvgButton(new[] { new FileName(""), new FileName("") }, "存档", 0, 0));
+            GlobalTempVar.EditSystem = () => copy;
+            GameMallNewModel imported = new GameMallNewClass().LoadMallNew(null, file, true, true);
+
+            Assert.Equal(2 + 8, copy.Buttons.Count);
+            Assert.Equal("关闭按钮", copy.Buttons[imported.ClosePic.Index].Name);
+            Assert.Single(GlobalTempVar.Pdata.System.Buttons);
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using AvgMaker_Editor_WPF.Root;
 using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.CydeZa;
 using MELSAREL.AvgMaker.DataStructure.CydeZa.EndSetting;
 using MELSAREL.AvgMaker.DataStructure.EventClass;
 using MELSAREL.AvgMaker.DataStructure.GlobalObject;
@@ -64,6 +65,18 @@ namespace AvgMaker.Tests
             Assert.False(ProjectClass.IsUnSave);
             // The game's part is written beside the editor's data.
             Assert.Equal("测试", new MainProject(new MELSAREL.AvgMaker.DataStructure.Root.DataReader(Path.Combine(folder, "Data", "Game.bin"))).Story_tree.ProjectName);
+        }
+
+        [Fact]
+        public void NewProjectsGameFontCanBeComparedOnOk()
+        {
+            ProjectClass.NewProject(folder, 0);
+            // SystemGameWin.FinishSet compares the project's font with that of the window's copy.
+            SystemData copy = (SystemData)GlobalTempVar.Pdata.System.DeepCopy();
+            copy.FontName = "黑体";
+
+            bool changed = !GlobalTempVar.Pdata.System.FontName.Equals(copy.FontName);
+            Assert.True(changed);
         }
 
         [Fact]

@@ -62,6 +62,7 @@ namespace AvgMaker_Editor_WPF.Dialog
             // Tabs edit systemData. GlobalTempVar.Pdata.System is reassigned only in FinishSet, so
             // Cancel leaves it as it was.
             systemData = (SystemData)ProjectClass.DeepCopy(GlobalTempVar.Pdata.System);
+            GlobalTempVar.EditSystem = GetSystemData;
             // Only the mall model that matches IsMallNew is loaded. The other static field keeps
             // whatever it held before.
             if(GlobalTempVar.Pdata.IsMallNew)
@@ -127,6 +128,11 @@ namespace AvgMaker_Editor_WPF.Dialog
         {
             tcSystemGame.SelectedIndex = InitSelect;
             LblTitle = LangClass.GetResourceByKey("SYSGAME_YOUXISHEZHI");
+        }
+
+        private void Window_Closed(object sender, EventArgs e)
+        {
+            GlobalTempVar.EditSystem = null;
         }
 
         private void tcSystemGame_SelectionChanged(object sender, SelectionChangedEventArgs e)

@@ -273,11 +273,12 @@ namespace AvgMaker_Editor_WPF.Root
         }
 
         /// <summary>
-        /// The project's button of that index, or null when there is none.
+        /// The project's button of that index (while the game system window is open, of the buttons
+        /// it edits), or null when there is none.
         /// </summary>
         public static AvgButton GetAvgButton(int index)
         {
-            List<AvgButton> buttons = GlobalTempVar.Pdata.System.Buttons;
+            List<AvgButton> buttons = (GlobalTempVar.EditSystem?.Invoke() ?? GlobalTempVar.Pdata.System).Buttons;
             return index >= 0 && index < buttons.Count ? buttons[index] : null;
         }
 
@@ -371,8 +372,9 @@ namespace AvgMaker_Editor_WPF.Root
         /// <summary>
         /// Reads a mall written by OutMallNew: its pictures go into the project (replacing files of
         /// the same name only when isCover) and, with isAddButton, its buttons are added to the
-        /// project's buttons; otherwise its buttons take those of gameMall. Returns the mall, or
-        /// null when the file cannot be read.
+        /// project's buttons (while the game system window is open, to the buttons it edits);
+        /// otherwise its buttons take those of gameMall. Returns the mall, or null when the file
+        /// cannot be read.
         /// </summary>
         public GameMallNewModel LoadMallNew(GameMallNewModel gameMall, string path, bool isAddButton, bool isCover)
         {
@@ -386,8 +388,9 @@ namespace AvgMaker_Editor_WPF.Root
                 List<AvgButtonIndex> buttons = Buttons(package.Mall).ToList();
                 if (isAddButton)
                 {
-                    int start = GlobalTempVar.Pdata.System.Buttons.Count;
-                    GlobalTempVar.Pdata.System.Buttons.AddRange(package.Buttons);
+                    List<AvgButton> avgButtons = (GlobalTempVar.EditSystem?.Invoke() ?? GlobalTempVar.Pdata.System).Buttons;
+                    int start = avgButtons.Count;
+                    avgButtons.AddRange(package.Buttons);
                     buttons.ForEach(b => b.Index += start);
                 }
                 else
@@ -509,13 +512,13 @@ namespace AvgMaker_Editor_WPF.Root
 
         #region 私有方法
         /// <summary>
-        /// Six buttons for the mall after the last named button of the project (close, previous
-        /// page, next page, confirm, cancel, count down) and two more (count up, buy); returns the
-        /// index of the first.
+        /// Six buttons for the mall after the last named button of the project, or of the buttons
+        /// that the open game system window edits (close, previous page, next page, confirm,
+        /// cancel, count down) and two more (count up, buy); returns the index of the first.
         /// </summary>
         private static int AddButton()
         {
-            List<AvgButton> buttons = GlobalTempVar.Pdata.System.Buttons;
+            List<AvgButton> buttons = (GlobalTempVar.EditSystem?.Invoke() ?? GlobalTempVar.Pdata.System).Buttons;
             int start = 0;
             for (int i = buttons.Count - 1; i >= 0; i--)
             {

@@ -2825,7 +2825,7 @@ namespace AvgMaker_Editor_WPF.UserControls
                         {
                             if (tempDirectory != newDirectory.FullName)
                             {
-                                FileClass.CopyDirectory(newDirectory.FullName, tempDirectory);
+                                FileClass.CopyDirectory(newDirectory.FullName, selectPath);
                             }
                             this.BindData();
                         }

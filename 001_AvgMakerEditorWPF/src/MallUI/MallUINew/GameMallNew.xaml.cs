@@ -1,3 +1,4 @@
+using AvgMaker_Editor_WPF.Dialog;
 using AvgMaker_Editor_WPF.Root;
 using MELSAREL.AvgMaker.CommonUI;
 using MELSAREL.AvgMaker.CommonUI.PicControl;
@@ -68,10 +69,10 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew {
                     else {
                         tbDecorate.FileIn = "UI";
                     }
-                    // The close button picker is only set when its index exists in the project's
-                    // button list. Init separately falls back to button 0 for an out-of-range
+                    // The close button picker is only set when its index exists in the button list
+                    // that the window edits. Init separately falls back to button 0 for an out-of-range
                     // index, so the preview never indexes past the list.
-                    if (appGameMall.ClosePic.Index < GlobalTempVar.Pdata.System.Buttons.Count) {
+                    if (appGameMall.ClosePic.Index < SystemGameWin.systemData.Buttons.Count) {
                         tbClose.SetText(appGameMall.ClosePic.Index);
                     }
                     nudX.Value = appGameMall.ClosePic.X;
@@ -166,7 +167,7 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew {
 
             #region 显示关闭按钮
             //显示关闭按钮
-            AvgButton appCloseTb = Pdata.System.Buttons[appGameMall.ClosePic.Index >= Pdata.System.Buttons.Count ? 0 : appGameMall.ClosePic.Index];
+            AvgButton appCloseTb = SystemGameWin.systemData.Buttons[appGameMall.ClosePic.Index >= SystemGameWin.systemData.Buttons.Count ? 0 : appGameMall.ClosePic.Index];
             // Unlike the page buttons, the close button is bound as a button type with the bare
             // image name, without the "Button\" prefix.
             BindItem closePicBind = new BindItem(BindType.button, appCloseTb.NoneImage.name, new System.Windows.Point() { X = appGameMall.ClosePic.X, Y = appGameMall.ClosePic.Y }, this.tbClose, new object[] { nudX, nudY }, null, "CloseBtn", true, false);
@@ -177,7 +178,7 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew {
             #endregion
 
             #region 显示向前的按钮
-            AvgButton appPreTb = Pdata.System.Buttons[appGameMall.PrePic.Index >= Pdata.System.Buttons.Count ? 0 : appGameMall.PrePic.Index];
+            AvgButton appPreTb = SystemGameWin.systemData.Buttons[appGameMall.PrePic.Index >= SystemGameWin.systemData.Buttons.Count ? 0 : appGameMall.PrePic.Index];
             BindItem prePicBind = new BindItem(BindType.Image, "Button\\" + appPreTb.NoneImage.name, new System.Windows.Point() { X = appGameMall.PrePic.X, Y = appGameMall.PrePic.Y }, this.PrePicTextBtn, new object[] { PrePicXNumUpDown, PrePicYNumUpDown }, null, "PrePicBtn", true, false);
             prePicBind.CanClick = true;
             prePicBind.IsCanMove = true;
@@ -186,7 +187,7 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew {
             #endregion
 
             #region 显示向下的按钮
-            AvgButton appNextTb = Pdata.System.Buttons[appGameMall.NextPic.Index >= Pdata.System.Buttons.Count ? 0 : appGameMall.NextPic.Index];
+            AvgButton appNextTb = SystemGameWin.systemData.Buttons[appGameMall.NextPic.Index >= SystemGameWin.systemData.Buttons.Count ? 0 : appGameMall.NextPic.Index];
             BindItem nextPicBind = new BindItem(BindType.Image, "Button\\" + appNextTb.NoneImage.name, new System.Windows.Point() { X = appGameMall.NextPic.X, Y = appGameMall.NextPic.Y }, this.NextPicTextBtn, new object[] { NextPicXNumUpDown, NextPicYNumUpDown }, null, "NextPicBtn", true, false);
             nextPicBind.CanClick = true;
             nextPicBind.IsCanMove = true;
@@ -450,11 +451,11 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew {
         /// 点击选择向前按钮，进行
         /// </summary>
         private void PrePicTextBtn_SetOver(object sender, EventArgs e) {
-            // returns[0] holds the chosen button index in the project's button list. It is stored
+            // returns[0] holds the chosen button index in the window's button list. It is stored
             // as is, with no range check.
             int fbid = Convert.ToInt32(this.PrePicTextBtn.returns[0]);
             appGameMall.PrePic.Index = fbid;
-            systemSetPic.ChangeImgSource(this.PrePicTextBtn, GlobalTempVar.Pdata.System.Buttons);
+            systemSetPic.ChangeImgSource(this.PrePicTextBtn, SystemGameWin.systemData.Buttons);
         }
 
 
@@ -464,7 +465,7 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew {
         private void NextPicTextBtn_SetOver(object sender, EventArgs e) {
             int fbid = Convert.ToInt32(this.NextPicTextBtn.returns[0]);
             appGameMall.NextPic.Index = fbid;
-            systemSetPic.ChangeImgSource(this.NextPicTextBtn, GlobalTempVar.Pdata.System.Buttons);
+            systemSetPic.ChangeImgSource(this.NextPicTextBtn, SystemGameWin.systemData.Buttons);
         }
 
         /// <summary>
@@ -480,7 +481,7 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew {
             else {
                 appGameMall.ClosePic.Index = fbid;
             }
-            systemSetPic.ChangeImgSource(this.tbClose, GlobalTempVar.Pdata.System.Buttons);
+            systemSetPic.ChangeImgSource(this.tbClose, SystemGameWin.systemData.Buttons);
         }
         #endregion
 
