@@ -29,5 +29,23 @@ namespace AvgMaker.Tests
                 Assert.Contains("old", item.GetParameterContentById(parameter));
             }
         }
+
+        [Fact]
+        public void SearchReadsTheTextOfValueOperationsAndConditions()
+        {
+            // The variable and condition windows keep the row text in Description; the search
+            // reads it at the parameter EventNewClass names for the code.
+            EventBase[] events =
+            {
+                new EventVar { Index = 2, Value = 5, Description = "[003:old] += 5" },
+                new EventIF { Index = 2, Value = 5, IsHaveElse = true, Description = "[003:old] >= 5" }
+            };
+            foreach (EventBase item in events)
+            {
+                int parameter = EventNewClass.GetEventIteMsg(item.Code).Parameter;
+                Assert.Contains("old", item.GetParameterContentById(parameter));
+                Assert.Equal(item.GetParameterContentById(parameter), item.GetDescription());
+            }
+        }
     }
 }

@@ -27,7 +27,9 @@ namespace MELSAREL.AvgMaker.DataStructure.EventClass
     }
 
     /// <summary>
-    /// A condition. Parameter 0-3 the condition, 4 "1" when it has an else part, 5 its text.
+    /// A condition. Parameter: 0 the variable's index, 1 the comparison (0 ==, 1 !=, 2 &gt;, 3 &gt;=,
+    /// 4 &lt;, 5 &lt;=), 2 "1" when it compares with a variable, 3 the number or that variable's index,
+    /// 4 "1" when it has an else part, 5 its text.
     /// </summary>
     [Serializable]
     public class EventIF : EventBase
@@ -35,7 +37,35 @@ namespace MELSAREL.AvgMaker.DataStructure.EventClass
         public EventIF()
             : base(EventID.IF, 6)
         {
+            Parameter[0] = "0";
+            Parameter[1] = "0";
+            Parameter[2] = "0";
+            Parameter[3] = "0";
             Parameter[4] = "0";
+        }
+
+        public int Index
+        {
+            get { return GetInt(0); }
+            set { SetInt(0, value); }
+        }
+
+        public int Compare
+        {
+            get { return GetInt(1); }
+            set { SetInt(1, value); }
+        }
+
+        public bool IsVarValue
+        {
+            get { return GetBool(2); }
+            set { SetBool(2, value); }
+        }
+
+        public int Value
+        {
+            get { return GetInt(3); }
+            set { SetInt(3, value); }
         }
 
         public bool IsHaveElse
@@ -576,25 +606,72 @@ namespace MELSAREL.AvgMaker.DataStructure.EventClass
     }
 
     /// <summary>
-    /// Changes a value variable.
+    /// Changes a value variable. Parameter: 0 the variable's index, 1 the operator (0 =, 1 +=,
+    /// 2 -=, 3 *=, 4 /=), 2 "1" when the operand is a variable, 3 the number or that variable's
+    /// index, 4 its text.
     /// </summary>
     [Serializable]
     public class EventVar : EventBase
     {
         public EventVar()
-            : base(EventID.Calc, 0)
+            : this(EventID.Calc)
         {
+        }
+
+        protected EventVar(EventID code)
+            : base(code, 5)
+        {
+            Parameter[0] = "0";
+            Parameter[1] = "0";
+            Parameter[2] = "0";
+            Parameter[3] = "0";
+        }
+
+        public int Index
+        {
+            get { return GetInt(0); }
+            set { SetInt(0, value); }
+        }
+
+        public int Operator
+        {
+            get { return GetInt(1); }
+            set { SetInt(1, value); }
+        }
+
+        public bool IsVarValue
+        {
+            get { return GetBool(2); }
+            set { SetBool(2, value); }
+        }
+
+        public int Value
+        {
+            get { return GetInt(3); }
+            set { SetInt(3, value); }
+        }
+
+        public string Description
+        {
+            get { return GetString(4); }
+            set { SetString(4, value); }
+        }
+
+        public override string GetDescription()
+        {
+            return Description;
         }
     }
 
     /// <summary>
-    /// Changes several value variables at once.
+    /// Changes an extended value variable (the project's GameVarEx); the parameters as EventVar's,
+    /// the indexes into the extended variables.
     /// </summary>
     [Serializable]
-    public class EventVarsEx : EventBase
+    public class EventVarsEx : EventVar
     {
         public EventVarsEx()
-            : base(EventID.adv_varEX, 0)
+            : base(EventID.adv_varEX)
         {
         }
     }
