@@ -74,11 +74,12 @@ namespace AvgMaker_Editor_WPF
         }
 
         /// <summary>
-        /// Keeps the user who signed in.
+        /// Keeps the user who signed in, and reads the user's cloud files.
         /// </summary>
         public void Login(UserInfo user)
         {
             GlobalStaticVar.userInfo = user;
+            GlobalStaticVar.Files.LoadNetDiskFileList();
         }
 
         /// <summary>

@@ -14,12 +14,14 @@ namespace MELSAREL.User
     /// <summary>
     /// 发布时的文件上传和云端文件。
     /// 共享文件（素材、bin）按MD5存放：BASE_OSS + shareres/md5前两位/md5（DownPro按此下载）；
-    /// 工程版本文件存放在 BASE_OSS + web/guid/版本/文件名。
+    /// 工程版本文件存放在 BASE_OSS + web/guid/版本/文件名；
+    /// 工程备份（用户文件）存放在 BASE_OSS + ouser/uid/guid/（DownPro按此下载）。
     /// </summary>
     public class NetFiles
     {
         /// <summary>
-        /// 用户云盘中的文件
+        /// 用户云盘中的文件（LoadNetDiskFileList读取）：名称为 guid/路径，
+        /// Shared为"0"的是工程备份，为"1"的是该工程最新发布版本的Map.bin所列文件（按MD5下载）
         /// </summary>
         public List<FileItem> NetDiskFileList = new List<FileItem>();
 
@@ -134,6 +136,39 @@ namespace MELSAREL.User
                 Hashtable ht = WebClass.jsonToHash(WebClass.RequestURL(Utils.GetFinalInterface(url), out code));
                 return ht != null && ht["ret"] != null && ht["ret"].ToString() == "1";
             });
+        }
+
+        /// <summary>
+        /// 上传工程备份到 ouser/uid/guid/：Data\StoryNew.data存为 other/StoryNew版本.data，
+        /// 有的Game.bin、Mall.bin、MallNew.bin、End.bin存为 bin/文件名；然后重新读取NetDiskFileList
+        /// </summary>
+        public async Task<bool> UploadUserFiles(string sessionId, int version)
+        {
+            string dataPath = Path.Combine(MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.ProjectPath, "Data");
+            string url = WebClass.BASE_OSS + "ouser/" + GlobalStaticVar.userInfo.UID + "/" + MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.ProjectHeader.ID + "/";
+            bool ok = await new AsyncUploadTask(Path.Combine(dataPath, "StoryNew.data"), url + "other/StoryNew" + version + ".data?sessionid=" + sessionId).Start();
+            foreach (string name in new string[] { "Game.bin", "Mall.bin", "MallNew.bin", "End.bin" })
+            {
+                if (File.Exists(Path.Combine(dataPath, name)))
+                {
+                    ok = await new AsyncUploadTask(Path.Combine(dataPath, name), url + "bin/" + name + "?sessionid=" + sessionId).Start() && ok;
+                }
+            }
+            LoadNetDiskFileList();
+            return ok;
+        }
+
+        /// <summary>
+        /// 读取用户云盘中的文件（登录后、上传备份后）；取不到时保留原来的
+        /// </summary>
+        public void LoadNetDiskFileList()
+        {
+            int code;
+            Hashtable ht = WebClass.jsonToHash(WebClass.RequestURL(WebClass.BASE_CG + "interapi/project/v1/file/get_user_files?sessionid=" + SessionId(), out code));
+            if (ht != null && ht["ret"] != null && ht["ret"].ToString() == "1")
+            {
+                NetDiskFileList = WebClass.JsonItemToHash(ht["data"].ToString()).Select(f => new FileItem(f["name"].ToString(), 0, f["md5"].ToString(), f["shared"].ToString(), false)).ToList();
+            }
         }
 
         /// <summary>

@@ -41,6 +41,8 @@ namespace MELSAREL.User
             {
                 HashSet<string> names = new HashSet<string>();
                 files.ForEach(f => names.Add(f.Objectname));
+                // Map.bin也列出Data\Game.bin
+                names.Add("data/game.bin");
                 // Map.bin：文件数，然后每个文件的名称、大小、MD5（ProjectClass.MakeMapbin写入）
                 ReadData reader = new ReadData(File.ReadAllBytes(mapBin));
                 try

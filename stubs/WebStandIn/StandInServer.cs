@@ -5,7 +5,9 @@
 //   - a body PUT or POSTed to a path that is not in the table is stored at that path in the folder (publish uploads,
 //     feedback, error reports); a GET (or HEAD) serves the file at its path (with Range and Last-Modified), lists a
 //     directory, or finds /shareres|/sharedlib/<md5[0..2]>/<md5> by content;
-//   - cloud projects are the folders web/<guid>/<version>/ (Map.bin, ...); store packs store/<category>/<pack>/<file>;
+//   - cloud projects are the folders web/<guid>/<version>/ (Map.bin, ...); a user's cloud files are the project backups
+//     ouser/<uid>/<guid>/... and the files that the newest Map.bin of each of those projects lists (fetched by md5); a
+//     user's phone is bound while the file phone/<uid> exists; store packs store/<category>/<pack>/<file>;
 //     editor update packages tool/update<version>.zip; H5 engine packages h5/<version>.zip; allowed fonts fonts/* and
 //     the fonts declared through add_font; activity/roles.txt ("id,nick" lines) and activity/<gid>.xls;
 //   - sign-in answers one test user (TestUser / TestPassword) and refuses any other; every other session-bound path
@@ -59,11 +61,12 @@ namespace WebStandIn
                 // sign-in, real name, cloud projects
                 { "/interapi/sso/v2/user/real_name_system_login", SignIn },
                 { "/interapi/sso/v2/user/set_user_real_name", RealName },
-                { "/interapi/sso/v2/user/get_bind_phone", r => Session(r, () => Json(new { ret = 1, data = new { is_bind = 1 } })) },
+                { "/interapi/sso/v2/user/get_bind_phone", r => Session(r, () => Json(new { ret = 1, data = new { is_bind = FileAt("phone/" + r["uid"]) != null ? 1 : 0 } })) },
                 { "/interapi/project/v1/list/get_projectlist_count", r => Session(r, () => Json(new { ret = 1, data = new { count = Projects().Count } })) },
                 { "/interapi/project/v1/list/get_projectlist", ProjectList },
                 { "/api/common/versions", Versions },
                 { "/o_proj_modify.php", r => Session(r, () => Rename(r)) },
+                { "/interapi/project/v1/file/get_user_files", r => Session(r, () => Json(new { ret = 1, data = UserFiles() })) },
                 // store, fonts
                 { "/tool/category_good/get_category_list", r => Json(new { ret = 1, list = Folders("store").Select(c => new { id = c.Name, name = c.Name }) }) },
                 { "/tool/category_good/get_catgory_good_list", r => Json(new { ret = 1, list = new { list = Folders("store/" + r["cid"]).Select(p => new { id = p.Name, name = p.Name }) } }) },
@@ -90,8 +93,8 @@ namespace WebStandIn
                 { "/api/activity/submit_role_setting", SubmitRoles },
                 { "/material/activity/love_role_detail", r => Json(new { status = 1, data = Chosen(r["gid"]).Select(c => new { cdk = c, joinTime = DateTime.Now.ToString("yyyy/MM/dd") }) }) },
                 { "/material/activity/download_excel", r => FileAt("activity/" + r["gid"] + ".xls") },
-                { "/material/goods/count", r => Json(new { status = 1, data = new { count = Goods(r).Count } }) },
-                { "/material/goods/list", GoodsList },
+                { "/material/goods/count", r => Session(r, () => Json(new { status = 1, data = new { count = Goods(r).Count } })) },
+                { "/material/goods/list", r => Session(r, () => GoodsList(r)) },
             };
         }
 
@@ -538,6 +541,37 @@ namespace WebStandIn
         private int HeadVersion(string guid)
         {
             return Versions(guid).Select(v => v.Number).DefaultIfEmpty(0).Max();
+        }
+
+        /// <summary>
+        /// The test user's cloud files: each file under ouser/&lt;uid&gt;/ (shared "0", named by its path there), and for
+        /// each project folder there the entries of its newest web/&lt;guid&gt;/&lt;version&gt;/Map.bin (shared "1",
+        /// named &lt;guid&gt;/&lt;entry&gt;). Map.bin: a count, then each entry's name, size and md5 (ints of 4 bytes, lowest
+        /// first; strings as their byte count and UTF-8 bytes).
+        /// </summary>
+        private List<object> UserFiles()
+        {
+            DirectoryInfo home = new DirectoryInfo(Local("ouser/" + TestUid));
+            List<object> files = (home.Exists ? home.GetFiles("*", SearchOption.AllDirectories) : new FileInfo[0])
+                .Select(f => (object)new { name = f.FullName.Substring(home.FullName.Length + 1).Replace('\\', '/'), md5 = Md5(File.ReadAllBytes(f.FullName)), shared = "0" }).ToList();
+            foreach (DirectoryInfo project in Folders("ouser/" + TestUid))
+            {
+                string map = FileAt("web/" + project.Name + "/" + HeadVersion(project.Name) + "/Map.bin");
+                if (map == null)
+                {
+                    continue;
+                }
+                using (BinaryReader reader = new BinaryReader(File.OpenRead(map)))
+                {
+                    for (int count = reader.ReadInt32(); count > 0; count--)
+                    {
+                        string name = Encoding.UTF8.GetString(reader.ReadBytes(reader.ReadInt32()));
+                        reader.ReadInt32();
+                        files.Add(new { name = project.Name + "/" + name, md5 = Encoding.UTF8.GetString(reader.ReadBytes(reader.ReadInt32())), shared = "1" });
+                    }
+                }
+            }
+            return files;
         }
 
         private object InitUpload(Request r)

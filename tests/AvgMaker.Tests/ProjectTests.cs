@@ -2,9 +2,11 @@ using System;
 using System.IO;
 using AvgMaker_Editor_WPF.Root;
 using MELSAREL.AvgMaker.DataStructure;
+using MELSAREL.AvgMaker.DataStructure.CydeZa;
 using MELSAREL.AvgMaker.DataStructure.CydeZa.EndSetting;
 using MELSAREL.AvgMaker.DataStructure.EventClass;
 using MELSAREL.AvgMaker.DataStructure.GlobalObject;
+using MELSAREL.AvgMaker.DataStructure.Root;
 using Xunit;
 
 namespace AvgMaker.Tests
@@ -64,6 +66,23 @@ namespace AvgMaker.Tests
             Assert.False(ProjectClass.IsUnSave);
             // The game's part is written beside the editor's data.
             Assert.Equal("测试", new MainProject(new MELSAREL.AvgMaker.DataStructure.Root.DataReader(Path.Combine(folder, "Data", "Game.bin"))).Story_tree.ProjectName);
+        }
+
+        [Fact]
+        public void NewProjectHoldsTheFilesPublishingReadsAndItsMalls()
+        {
+            ProjectClass.NewProject(folder, 0);
+
+            foreach (string file in new[] { "StoryNew.data", "Game.bin", "Story.bin", "Mall.bin", "MallNew.bin", "End.bin" })
+            {
+                Assert.True(File.Exists(Path.Combine(folder, "Data", file)), file);
+            }
+            StoryTree story = (StoryTree)new DataReader(Path.Combine(folder, "Data", "Story.bin")).ReadObject();
+            Assert.Equal(GlobalTempVar.Pdata.Story_tree.List[0].Name, Assert.Single(story.List).Name);
+            // The publish checks the new mall's buy buttons and sends the old mall's goods.
+            Assert.All(GlobalTempVar.GameMallNew.GoodList, g => Assert.True(g.BuyBtn.Index < GlobalTempVar.Pdata.System.Buttons.Count));
+            Assert.NotEmpty(GlobalTempVar.GameMall.GoodsList);
+            Assert.Equal("充值鲜花", GlobalTempVar.Pdata.System.Buttons[GlobalTempVar.GameMall.BuyFlower.Index].Name);
         }
 
         [Fact]

@@ -576,6 +576,8 @@ namespace AvgMaker_Editor_WPF.Dialog
 		private void downDataFile()
 		{
 			successCount = 0;
+			// 进度按工程的全部文件计：先是用户文件，然后逐个数已有的用户文件和下载完的共享文件
+			fileCount = files.Count;
 
 			try
 			{
@@ -704,6 +706,7 @@ namespace AvgMaker_Editor_WPF.Dialog
 					{
 						
 						lblMsg.Content = (fileCount + 1) + "/" + (fileCount + 1);
+						successCount = 0;
 						if (files.Count - DataList.Count == 0)
 						{
 							CopyBaseFile(false);

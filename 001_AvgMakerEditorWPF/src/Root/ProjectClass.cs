@@ -30,8 +30,9 @@ namespace AvgMaker_Editor_WPF.Root
     ///   Data\StoryNew.data       the editor's whole data (MainProject, BinaryFormatter)
     ///   Data\Story.data          the data of the older editor, read when StoryNew.data is missing
     ///   Data\Game.bin            the game's part of the data (MainProject.WriteGameData)
+    ///   Data\Story.bin           the game's story, the scenes and their events (DataWritter)
     ///   Data\Mall.bin, MallNew.bin, End.bin   the old and new mall and the endings (DataWritter)
-    ///   Data\Map.bin             the game's pictures and sounds with size and MD5, made to publish
+    ///   Data\Map.bin             Data\Game.bin and the game's pictures and sounds with size and MD5, made to publish
     ///   Graphics\, Audio\, Font\ the resources
     /// The data goes to GlobalTempVar (Pdata, ProjectPath, GameMall, GameMallNew, EndSetting).
     /// Opening and saving use no WPF type, so that they also run where WPF does not.
@@ -118,8 +119,8 @@ namespace AvgMaker_Editor_WPF.Root
         }
 
         /// <summary>
-        /// Creates a project in the folder dir with the screen size GetScreenHash()[size], one scene
-        /// and empty resource folders, saves it and leaves it open. ProgressBarWin copies the
+        /// Creates a project in the folder dir with the screen size GetScreenHash()[size], one scene,
+        /// the default malls and empty resource folders, saves it and leaves it open. ProgressBarWin copies the
         /// editor's sample pictures and sounds into it.
         /// </summary>
         public static void NewProject(string dir, int size)
@@ -143,6 +144,10 @@ namespace AvgMaker_Editor_WPF.Root
             GlobalTempVar.ProjectPath = dir;
             GlobalTempVar.Pdata = data;
             GlobalTempVar.EndSetting = new EndSettingModel();
+            // The new mall first: it adds its buttons to an empty button list too, and the old
+            // mall's (which it does not) follow them.
+            GameMallNewClass.CreateGameMall(false);
+            GameMallClass.CreateGameMall();
             SaveProject();
         }
 
@@ -158,6 +163,7 @@ namespace AvgMaker_Editor_WPF.Root
                 new BinaryFormatter().Serialize(stream, GlobalTempVar.Pdata);
             }
             GlobalTempVar.Pdata.WriteGameData(Path.Combine(dir, "Game.bin"));
+            WriteObjectFile(Path.Combine(dir, "Story.bin"), GlobalTempVar.Pdata.Story_tree);
             WriteObjectFile(Path.Combine(dir, "Mall.bin"), GlobalTempVar.GameMall);
             WriteObjectFile(Path.Combine(dir, "MallNew.bin"), GlobalTempVar.GameMallNew);
             WriteObjectFile(Path.Combine(dir, "End.bin"), GlobalTempVar.EndSetting);
@@ -335,20 +341,22 @@ namespace AvgMaker_Editor_WPF.Root
         }
 
         /// <summary>
-        /// Writes Data\Map.bin: the number of the game's pictures and sounds, then for each its name
-        /// as published (e.g. graphics/background/a.png), its size and its MD5.
+        /// Writes Data\Map.bin: the number of the game's pictures and sounds and of Data\Game.bin,
+        /// then for each its name as published (e.g. graphics/background/a.png, data/game.bin), its
+        /// size and its MD5.
         /// </summary>
         public static void MakeMapbin()
         {
             List<string> files = new List<string>();
             foreach (string folder in new[] { "Graphics", "Audio" })
             {
-                string dir = GlobalTempVar.ProjectPath + "\\" + folder;
+                string dir = Path.Combine(GlobalTempVar.ProjectPath, folder);
                 if (Directory.Exists(dir))
                 {
                     files.AddRange(Directory.GetFiles(dir, "*", SearchOption.AllDirectories));
                 }
             }
+            files.Add(Path.Combine(GlobalTempVar.ProjectPath, "Data", "Game.bin"));
             List<byte> list = new List<byte>();
             DataWritter.WriteInt(list, files.Count);
             foreach (string file in files)

@@ -1408,7 +1408,8 @@ namespace AvgMaker_Editor_WPF.Root
                 flag = await GlobalStaticVar.Files.UploadShareFile(GlobalObject.GlobalTempVar.ProjectPath + @"\Data\OAF2.bin", "bin/OAF2.bin", true, GlobalStaticVar.userInfo.SessionId);
                 if (!flag) return false;
             }
-            return true;
+            //工程备份（打开云端工程时下载）
+            return await GlobalStaticVar.Files.UploadUserFiles(GlobalStaticVar.userInfo.SessionId, HeadVersion + 1);
         }
         //上传剧名图
         public async Task<bool> AddImageFileUP(string faceEx, string filePath, int version)
