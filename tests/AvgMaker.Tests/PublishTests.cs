@@ -122,6 +122,21 @@ namespace AvgMaker.Tests
         }
 
         [Fact]
+        public void UserWithoutABoundPhoneIsAskedToBindOne()
+        {
+            WebClass.BASE_PASSPORT = web.BaseUrl;
+            string uid = StandInServer.TestUid.ToString();
+            int code;
+
+            // PublishGameClass.BindPhone: 1 opens BindPhoneTipWindow, 0 goes on, -1 stops.
+            Assert.Equal(1, UserFunction.HaveBindedPhone(uid, GlobalTempVar.ToolVersion, out code));
+            WebClass.PutUrl(web.BaseUrl + "phone/" + uid, new byte[] { 1 });
+            Assert.Equal(0, UserFunction.HaveBindedPhone(uid, GlobalTempVar.ToolVersion, out code));
+            GlobalStaticVar.userInfo.SessionId = "lost";
+            Assert.Equal(-1, UserFunction.HaveBindedPhone(uid, GlobalTempVar.ToolVersion, out code));
+        }
+
+        [Fact]
         public void NewProjectPublishesToTheEndAndShowsTheGamesAddress()
         {
             PublishGameClass check = new PublishGameClass();

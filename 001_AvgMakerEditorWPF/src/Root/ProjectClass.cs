@@ -32,7 +32,8 @@ namespace AvgMaker_Editor_WPF.Root
     ///   Data\Game.bin            the game's part of the data (MainProject.WriteGameData)
     ///   Data\Story.bin           the game's story, the scenes and their events (DataWritter)
     ///   Data\Mall.bin, MallNew.bin, End.bin   the old and new mall and the endings (DataWritter)
-    ///   Data\Map.bin             Data\Game.bin and the game's pictures and sounds with size and MD5, made to publish
+    ///   Data\Map.bin             Data\Game.bin and the game's pictures and sounds with size and MD5,
+    ///                            made to publish
     ///   Graphics\, Audio\, Font\ the resources
     /// The data goes to GlobalTempVar (Pdata, ProjectPath, GameMall, GameMallNew, EndSetting).
     /// Opening and saving use no WPF type, so that they also run where WPF does not.
@@ -120,8 +121,8 @@ namespace AvgMaker_Editor_WPF.Root
 
         /// <summary>
         /// Creates a project in the folder dir with the screen size GetScreenHash()[size], one scene,
-        /// the default malls and empty resource folders, saves it and leaves it open. ProgressBarWin copies the
-        /// editor's sample pictures and sounds into it.
+        /// the default malls and empty resource folders, saves it and leaves it open. ProgressBarWin
+        /// copies the editor's sample pictures and sounds into it.
         /// </summary>
         public static void NewProject(string dir, int size)
         {
