@@ -181,6 +181,8 @@ namespace AvgMaker.Tests
 
             FileItem story = Assert.Single(files, f => f.Shared == "0" && f.Name.IndexOf("Story") != -1);
             Assert.Equal(guid + "/other/StoryNew1.data", story.Name);
+            // DownPro takes the newest story of the list by its date.
+            Assert.True((DateTime)new CloudClass().Get_file_date("ouser", StandInServer.TestUid + "/" + story.Name)[0] > new DateTime(1900, 1, 1));
             using (MemoryStream data = new MemoryStream(new CloudClass().Down_file(StandInServer.TestUid + "/" + story.Name, "ouser")))
             {
                 Assert.Equal(guid, ((MainProject)new BinaryFormatter().Deserialize(data)).ProjectHeader.ID);
