@@ -328,19 +328,22 @@ namespace AvgMaker_Editor_WPF
         }
 
         /// <summary>
-        /// Turns the selected scene from easy to advanced mode or back.
+        /// Turns the scene the event list shows from easy to advanced mode or back; the converted
+        /// events become that scene's own. The root has no events to convert.
         /// </summary>
         private void ChangeMode()
         {
+            MapNode node = storyControl.GetCurrentMapNode();
+            if (node == null || node.Id == 0)
+            {
+                return;
+            }
             bool isHard = !GlobalTempVar.Pdata.HardMode;
             List<EventBase> events = isHard ? eventList.listEasy.ToTagList() : eventList.listHard.GetAllEventList();
-            MapNode node = GetSelectedMapNode();
-            if (node != null)
-            {
-                node.IsHard = isHard;
-            }
+            node.IsHard = isHard;
+            node.BaseList = isHard ? events : eventList.MakerModeEasy(events);
             eventMenu.ChangeHardMenu(isHard);
-            eventList.ChangeHardList(isHard, isHard ? events : eventList.MakerModeEasy(events));
+            eventList.ChangeHardList(isHard, node.BaseList);
         }
 
         /// <summary>

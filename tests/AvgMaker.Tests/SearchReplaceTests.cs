@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using AvgMaker_Editor_WPF.Root;
 using MELSAREL.AvgMaker.DataStructure;
 using MELSAREL.AvgMaker.DataStructure.EventClass;
@@ -38,7 +39,8 @@ namespace AvgMaker.Tests
             EventBase[] events =
             {
                 new EventVar { Index = 2, Value = 5, Description = "[003:old] += 5" },
-                new EventIF { Index = 2, Value = 5, IsHaveElse = true, Description = "[003:old] >= 5" }
+                new EventIF { Index = 2, Value = 5, IsHaveElse = true, Description = "[003:old] >= 5" },
+                new EventVarsEx { Index = 2, Value = 5, Description = "[003:old] += 5" }
             };
             foreach (EventBase item in events)
             {
@@ -46,6 +48,21 @@ namespace AvgMaker.Tests
                 Assert.Contains("old", item.GetParameterContentById(parameter));
                 Assert.Equal(item.GetParameterContentById(parameter), item.GetDescription());
             }
+        }
+
+        [Fact]
+        public void FindGoesToTheEasyRowThatKeepsAPlainEvent()
+        {
+            // SearchWin loads a hit at the row GetItemIndex gives; an easy step has no place for a
+            // call of a game screen, so a plain row keeps it (OtherEList).
+            EventCallMenu call = new EventCallMenu();
+            MapNode map = new MapNode
+            {
+                IsHard = false,
+                BaseList = new List<EventBase> { new EventComment("ORG-E-T | ", 0), new EventText { Content = "hello" }, call }
+            };
+            int row = ProjectClass.GetItemIndex(map, 2, call);
+            Assert.Contains(call, EventNewClass.GetItemExList(map.BaseList)[row].OtherEList);
         }
     }
 }

@@ -265,6 +265,9 @@ namespace AvgMaker_Editor_WPF.Dialog
                     MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_SHIFOYIJIANYOUHUASUCAI"),
                     1, 2, false, "", "", "").Value)
                     return; thread = new Thread(starWork);
+                // The scenes changed since the last save are written into the project first: the run
+                // moves the buttons of the project's events.
+                TempVar.MainForm.storyControl.SaveMapNode();
             }
 
             // A background thread does not keep the process alive if the editor closes while it is
@@ -633,7 +636,6 @@ namespace AvgMaker_Editor_WPF.Dialog
                     if (OneButton)
                     {
                         ProjectClass.SetUnSaveText();
-                        TempVar.MainForm.storyControl.SaveMapNode();
                         ProjectClass.SaveProject();
                     }
                     MELSARELMessageBox.Show(

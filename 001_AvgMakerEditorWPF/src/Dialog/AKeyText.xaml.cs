@@ -434,7 +434,7 @@ namespace AvgMaker_Editor_WPF.Dialog
 
             int h = message.GetTextDrawHeight(fintxt);
             isMoreRow = h > height;
-            if (isSplit && isMoreRow)
+            if (isSplit && isHard && isMoreRow)
             {
                 // The split searches backward for a sentence-ending mark if the text has one, and
                 // falls back to commas otherwise. It keeps the longest prefix that fits the box
@@ -547,15 +547,18 @@ namespace AvgMaker_Editor_WPF.Dialog
                 }
                 );
 
-                // The event list of the currently selected map is reloaded, so the editor shows
-                // the text after reflow.
+                // The event list of the currently selected map is reloaded in the map's own mode,
+                // so the editor shows the text after reflow.
                 int id = TempVar.MainForm.storyControl.GetSelectedID();
 
                 foreach (MapNode item in NodeList)
                 {
                     if (item.Id == id)
                     {
-                        TempVar.MainForm.eventList.listHard.InitData(item.BaseList);
+                        if (item.IsHard)
+                            TempVar.MainForm.eventList.listHard.InitData(item.BaseList);
+                        else
+                            TempVar.MainForm.eventList.listEasy.InitData(item.BaseList);
                     }
                 }
 

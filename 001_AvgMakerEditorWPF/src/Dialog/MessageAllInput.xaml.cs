@@ -449,7 +449,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                         var blist = (List<EventBase>) item.Tag;
                         if (blist == null || blist.Count == 0) return;
                         var targeMa = TempVar.MainForm.GetSelectedMapNode();
-                        if (targeMa != null && (storyName == "" || storyName == targeMa.Text) && targeMa.BaseList != null)
+                        if (targeMa != null && targeMa.Id != 0 && (storyName == "" || storyName == targeMa.Text) && targeMa.BaseList != null)
                         {
                             targeMa.BaseList.AddRange(blist);
                             if (!targeMa.IsHard) targeMa.BaseList = TempVar.MainForm.eventList.listEasy.MakerModeEasy(targeMa.BaseList);
@@ -902,7 +902,7 @@ namespace AvgMaker_Editor_WPF.Dialog
             baseStoryCount = TempVar.MainForm.storyControl.GetAllMapCount();
             var targeMa = TempVar.MainForm.storyControl.GetSelectedMapNode();
             var addFirstMap = false;
-            if (targeMa != null)
+            if (targeMa != null && targeMa.Id != 0)
             {
                 if (items.Count > 0)
                     items[0].StroyName = targeMa.Text;
@@ -1069,7 +1069,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                 baseStoryCount = TempVar.MainForm.storyControl.GetAllMapCount();
                 var targeMa = TempVar.MainForm.storyControl.GetSelectedMapNode();
                 var addFirstMap = false;
-                if (targeMa != null)
+                if (targeMa != null && targeMa.Id != 0)
                 {
                     if (mbitemlist.Count > 0)
                         mbitemlist[0].StroyName = targeMa.Text;

@@ -795,7 +795,8 @@ namespace AvgMaker_Editor_WPF.Dialog
                 this.Dispatcher.Invoke(() =>
                 {
                     MapNode selected = TreeClass.FindNodeByRoot(parentMapNode, SelectedID);
-                    TempVar.MainForm.eventList.ChangeHardList(selected.IsHard, selected.BaseList);
+                    if (SelectedID != 0)
+                        TempVar.MainForm.eventList.ChangeHardList(selected.IsHard, selected.BaseList);
                     TempVar.MainForm.storyControl.SetSelectMapNode(SelectedID);
                 });
             }

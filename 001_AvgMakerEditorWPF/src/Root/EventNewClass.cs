@@ -107,6 +107,7 @@ namespace AvgMaker_Editor_WPF.Root
                 {EventID.SpeClearString, new itemMsg(Color.Blue,Head + "字符串：",0)}, 
                 {EventID.CallSon, new itemMsg(Color.Blue,Head + "呼叫子剧情: ",1)}, 
                 {EventID.CalcSupper, new itemMsg(Color.Blue,Head + "高级数值操作: ",4)}, 
+                {EventID.adv_varEX, new itemMsg(Color.Blue,Head + "扩展变量操作: ",4)}, 
                 {EventID.ConditionSupper, new itemMsg(Color.Blue,Head + "高级条件分歧:   ",2)}, 
                 {EventID.SaveLoad, new itemMsg(Color.Blue,Head + "强制存档/读档: ",0)}, 
                 {EventID.BubbleBuff, new itemMsg(Color.Gray,Head + "气泡式效果: ",1)}, 

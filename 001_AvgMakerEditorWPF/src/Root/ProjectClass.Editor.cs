@@ -17,7 +17,8 @@ namespace AvgMaker_Editor_WPF.Root
     {
         /// <summary>
         /// The row of the scene's event list that shows the event at index of map.BaseList: the
-        /// same index in advanced mode, the easy row holding the event in easy mode (-1 if none).
+        /// same index in advanced mode, the easy row holding the event, in its places or its plain
+        /// rows (OtherEList), in easy mode (-1 if none).
         /// </summary>
         public static int GetItemIndex(MapNode map, int index, EventBase eventBase)
         {
@@ -28,7 +29,7 @@ namespace AvgMaker_Editor_WPF.Root
             ObservableCollection<EasyItem> items = EventNewClass.GetItemExList(map.BaseList);
             for (int i = 0; i < items.Count; i++)
             {
-                if (items[i].GetAllEvents().Contains(eventBase))
+                if (items[i].GetAllEvents().Contains(eventBase) || items[i].OtherEList.Contains(eventBase))
                 {
                     return i;
                 }
