@@ -9,6 +9,7 @@ using AvgMaker_Editor_WPF.Root;
 using JalsaRia;
 using MELSAREL.AvgMaker.DataStructure;
 using MELSAREL.AvgMaker.DataStructure.CydeZa.MallClass;
+using MELSAREL.AvgMaker.DataStructure.EventClass;
 using MELSAREL.AvgMaker.DataStructure.GlobalObject;
 using MELSAREL.AvgMaker.DataStructure.Root;
 using MELSAREL.User;
@@ -93,6 +94,21 @@ namespace AvgMaker.Tests
             return publish;
         }
 
+        /// <summary>
+        /// The checks pass and the game is published to the end: its address is shown (its number depends on the games
+        /// the stand-in has published before).
+        /// </summary>
+        private void CheckedAndPublishedToTheEnd()
+        {
+            PublishGameClass check = new PublishGameClass();
+            check.ProjectFileSize(0);
+            check.SetIsRed();
+            Assert.False(check.PublishGame.isHaveRed);
+            PublishGameClass publish = Publish();
+            Assert.StartsWith(web.BaseUrl + "game/debug/", publish.PublishGame.gameUrl);
+            Assert.EndsWith("\n" + publish.PublishGame.gameUrl, publish.ShowFinishURL());
+        }
+
         [Fact]
         public void ProjectWithoutItsStartSceneIsRefused()
         {
@@ -150,6 +166,37 @@ namespace AvgMaker.Tests
             Assert.Equal(web.BaseUrl + "game/debug/1/ver/1", publish.PublishGame.gameUrl);
             Assert.Equal("1", publish.PublishGame.gIndex);
             Assert.EndsWith("\n" + web.BaseUrl + "game/debug/1/ver/1", publish.ShowFinishURL());
+        }
+
+        [Fact]
+        public void CallOfTheSaveScreenPassesTheCheckAndPublishes()
+        {
+            // System screen 10005, as the event picker and the custom UI's save button write it.
+            EventCallMenu call = new EventCallMenu { Number = 10005 };
+            GlobalTempVar.Pdata.Story_tree.List[0].List.Add(call);
+            ProjectClass.SaveProject();
+            GlobalTempVar.mainMapList[0].ChildNodes.Add(new MapNode { Id = 1, IsHard = true, BaseList = { call } });
+
+            CheckedAndPublishedToTheEnd();
+        }
+
+        /// <summary>
+        /// DownPro's row of a version downloads only Data\Game.bin and the newest story (Data\StoryNew.data); the
+        /// project is opened as downloaded and saved as the publish window is opened.
+        /// </summary>
+        [Fact]
+        public void VersionOpenedWithoutItsMallFilesPublishesToTheEnd()
+        {
+            foreach (string file in new[] { "Mall.bin", "MallNew.bin", "End.bin", "Story.bin" })
+            {
+                File.Delete(Path.Combine(folder, "game", "Data", file));
+            }
+            ProjectClass.OpenProject(Path.Combine(folder, "game"), true);
+            ProjectClass.workActionList.ForEach(step => step());
+            ProjectClass.SaveProject();
+            GlobalTempVar.mainMapList = new List<MapNode> { new MapNode { Id = 0 } };
+
+            CheckedAndPublishedToTheEnd();
         }
 
         /// <summary>

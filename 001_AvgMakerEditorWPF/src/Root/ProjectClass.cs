@@ -106,6 +106,16 @@ namespace AvgMaker_Editor_WPF.Root
                 GlobalTempVar.Pdata = data;
                 GlobalTempVar.GameMall = (GameMallModel)ReadObjectFile(Path.Combine(path, "Data", "Mall.bin"));
                 GlobalTempVar.GameMallNew = (GameMallNewModel)ReadObjectFile(Path.Combine(path, "Data", "MallNew.bin"));
+                // A project without its mall files (a version downloaded from the cloud) gets the
+                // default malls of a new project, made in the same order (see NewProject).
+                if (GlobalTempVar.GameMallNew == null)
+                {
+                    GameMallNewClass.CreateGameMall(false);
+                }
+                if (GlobalTempVar.GameMall == null)
+                {
+                    GameMallClass.CreateGameMall();
+                }
                 GlobalTempVar.EndSetting = (EndSettingModel)ReadObjectFile(Path.Combine(path, "Data", "End.bin")) ?? new EndSettingModel();
                 if (isCloud)
                 {

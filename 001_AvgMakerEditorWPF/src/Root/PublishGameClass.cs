@@ -684,7 +684,8 @@ namespace AvgMaker_Editor_WPF.Root
                 //检查丢失的UI
                 else if (temp.Code == EventID.CallMenu)
                 {
-                    if (!ProjectClass.ExistsUI(Convert.ToInt32(((EventClass.EventCallMenu)temp).Number)))
+                    // The system screens (10001 and up) are in every game; only custom screens can be missing.
+                    if (((EventClass.EventCallMenu)temp).Number < 10001 && !ProjectClass.ExistsUI(Convert.ToInt32(((EventClass.EventCallMenu)temp).Number)))
                     {
                         int item = type == 0 ? ProjectClass.GetItemIndex(map, j, temp) : j;
                         // Screen numbers are shown 1-based and zero-padded to four digits, so
