@@ -14,8 +14,14 @@ namespace MELSAREL.AvgMaker.EventEdit.PicShow
     /// The picture editor. Its menu button opens the advanced window (EditPicShowWindow); its
     /// easy-list button opens EditEasyPicShowWindow on the picture of Config.PicType found in
     /// EventList (the easy list adds the item's picture events to it for this editor).
+    /// Built with EASY_ONLY (the plug-ins of parts 015, 017, 002: layers 2, 3, 4) it is in the easy
+    /// menu only, with one button that opens the easy window.
     /// </summary>
+#if EASY_ONLY
+    [Info("MELSAREL.AvgMaker.EventEdit.PicShow", InfoAttribute.ModeType.Easy, 3, 0, 0)]
+#else
     [Info("MELSAREL.AvgMaker.EventEdit.PicShow", InfoAttribute.ModeType.Both, 3, 0, 0)]
+#endif
     internal class EditorPicShow : EditorBase
     {
         private EditButton _displayControl;
@@ -24,7 +30,9 @@ namespace MELSAREL.AvgMaker.EventEdit.PicShow
         private bool _isRemove;
         private EndEditCallback _afterEditCallBack;
         private string[] _uiShowText;
+#if !EASY_ONLY
         private EditPicShowWindow _epsw;
+#endif
         private EditEasyPicShowWindow _eepsw;
 
         public override UserControl DisplayControl
@@ -56,7 +64,15 @@ namespace MELSAREL.AvgMaker.EventEdit.PicShow
             {
                 _displayControl.MainButton.Content = _uitext[0];
             }
+#if EASY_ONLY
+            // The easy menu shows this button; it is labelled for its layer by the language entry
+            // of the assembly name, as EditPicShowWindow titles itself.
+            _displayControl.MainButton.Content = LangClass.GetResourceByKey(GetType().Assembly.GetName().Name).Split('|')[0];
+            _displayEasyControl = _displayControl;
+            _displayControl.Click += _displayEasyControl_Click;
+#else
             _displayControl.Click += _displayControl_Click;
+#endif
             // The easy button is built once; a later Init (new texts) keeps the one already placed.
             if (_displayEasyControl == null)
             {
@@ -77,6 +93,7 @@ namespace MELSAREL.AvgMaker.EventEdit.PicShow
             _mainevent = EventList == null ? null : EventList.Find(t => t is EventPicShow && ((EventPicShow)t).PicId == (int)Config.PicType);
         }
 
+#if !EASY_ONLY
         private void _displayControl_Click(object sender, RoutedEventArgs e)
         {
             _epsw = new EditPicShowWindow();
@@ -104,6 +121,7 @@ namespace MELSAREL.AvgMaker.EventEdit.PicShow
             _epsw.ShowDialog();
             LogClass.AddLog(LogClass.OperationType.NORMAL, "编辑事件", _displayControl.MainButton.Content.ToString());
         }
+#endif
 
         private void _displayEasyControl_Click(object sender, RoutedEventArgs e)
         {

@@ -49,12 +49,40 @@ namespace AvgMaker.Tests
             Assert.True(missing.Count == 0, "No editor window for: " + string.Join(", ", missing));
         }
 
+        [Fact]
+        public void TheEasyListsPictureLayersEachHaveAPlugIn()
+        {
+            // EventEditorLoader.InitEasyWindowDic keys an easy picture window (event 400) by the end
+            // of its plug-in's file name: the last two characters if a number, else the last one (the
+            // method takes WPF types, so it cannot be called here). Background, left and right
+            // (layers 2, 3, 4) each need a plug-in of their own.
+            HashSet<string> keys = new HashSet<string>();
+            foreach (string file in Windows().Where(w => w.Item2 == 1 && w.Item3 == (int)EventID.PicShow).Select(w => w.Item1))
+            {
+                string name = Path.GetFileNameWithoutExtension(file).ToLower();
+                int number;
+                keys.Add(int.TryParse(name.Substring(name.Length - 2), out number) ? number.ToString() : name.Substring(name.Length - 1));
+            }
+
+            Assert.Subset(keys, new HashSet<string> { "2", "3", "4" });
+        }
+
         /// <summary>
         /// The EventIDs of the windows EventEditorLoader.LoadAllEventEditPlugins puts into its
         /// advanced-mode table: direct subclasses of EditorWindowBase that implement IEdit and carry
         /// EditorWindowAttribute(key, ModeType Hard or Both, EventID).
         /// </summary>
         private static HashSet<int> HardWindowIds()
+        {
+            // InfoAttribute.ModeType: 0 Hard, 1 Easy, 2 Both.
+            return new HashSet<int>(Windows().Where(w => w.Item2 == 0 || w.Item2 == 2).Select(w => w.Item3));
+        }
+
+        /// <summary>
+        /// The editor windows of the eventplugins folder: plug-in file, mode and EventID of each
+        /// direct subclass of EditorWindowBase that implements IEdit and carries EditorWindowAttribute.
+        /// </summary>
+        private static List<Tuple<string, int, int>> Windows()
         {
             string bin = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
             string framework = Path.GetFileName(bin);
@@ -67,7 +95,7 @@ namespace AvgMaker.Tests
             // EditorOutDir of Directory.Build.props.
             string plugins = Path.Combine(root, "001_AvgMakerEditorWPF", "bin", configuration, framework, "eventplugins");
 
-            HashSet<int> ids = new HashSet<int>();
+            List<Tuple<string, int, int>> windows = new List<Tuple<string, int, int>>();
             string[] files = Directory.GetFiles(plugins, "*.dll");
             Assert.NotEmpty(files);
             foreach (string file in files)
@@ -97,16 +125,12 @@ namespace AvgMaker.Tests
                             blob.ReadSerializedString();
                             int mode = blob.ReadInt32();
                             int eventId = blob.ReadInt32();
-                            // InfoAttribute.ModeType: 0 Hard, 1 Easy, 2 Both.
-                            if (mode == 0 || mode == 2)
-                            {
-                                ids.Add(eventId);
-                            }
+                            windows.Add(Tuple.Create(file, mode, eventId));
                         }
                     }
                 }
             }
-            return ids;
+            return windows;
         }
 
         private static string TypeName(MetadataReader reader, EntityHandle handle)

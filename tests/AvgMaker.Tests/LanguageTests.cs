@@ -36,9 +36,13 @@ namespace AvgMaker.Tests
                 {
                     continue;
                 }
+                // Code files the project leaves out of its build are not its sources.
+                string csproj = File.ReadAllText(Path.Combine(root, project.Groups[1].Value.Replace('\\', Path.DirectorySeparatorChar) + ".csproj"));
+                List<string> removed = Regex.Matches(csproj, "<Compile Remove=\"([^\"*]+)\"").Cast<Match>()
+                    .Select(m => Path.Combine(root, folder, m.Groups[1].Value.Replace('\\', Path.DirectorySeparatorChar))).ToList();
                 foreach (string file in Directory.EnumerateFiles(Path.Combine(root, folder), "*.*", SearchOption.AllDirectories))
                 {
-                    if (!file.EndsWith(".cs") && !file.EndsWith(".xaml"))
+                    if (!file.EndsWith(".cs") && !file.EndsWith(".xaml") || removed.Contains(file))
                     {
                         continue;
                     }

@@ -13,7 +13,8 @@ namespace MELSAREL.AvgMaker.DataStructure.EventClass
         protected EventPictureBase(EventID code, int parameterCount)
             : base(code, parameterCount)
         {
-            Parameter[0] = "1";
+            // No layer chosen: EditPicShowWindow then lets a new picture be put on layers 3-22.
+            Parameter[0] = "0";
             Parameter[2] = "0";
             Parameter[3] = "0";
             Parameter[4] = "0";
