@@ -439,7 +439,8 @@ namespace AvgMaker_Editor_WPF.Animation
                 this.nudLayerStart.Value = GetMaxLayerCount();
                 return;
             }
-            GetNeedPic();
+            this.bitmap = null;
+            SetValue(GetNeedPic());
         }
         private void nudLayerStop_ValueChanged(object sender, EventArgs e)
         {
@@ -453,7 +454,8 @@ namespace AvgMaker_Editor_WPF.Animation
                     "动画层数最大不能超过：" + GetMaxLayerCount().ToString(), MELSARELMessageBoxIcon.Warning, MELSARELMessageBoxButtons.OK);
                 return;
             }
-            GetNeedPic();
+            this.bitmap = null;
+            SetValue(GetNeedPic());
         }
         private void nudFrameStart_ValueChanged(object sender, EventArgs e)
         {
@@ -467,7 +469,8 @@ namespace AvgMaker_Editor_WPF.Animation
                     "最大帧数不能超过：" + GetMaxFrameCount().ToString(), MELSARELMessageBoxIcon.Warning, MELSARELMessageBoxButtons.OK);
                 return;
             }
-            GetNeedPic();
+            this.bitmap = null;
+            SetValue(GetNeedPic());
         }
         private void nudFrameStop_ValueChanged(object sender, EventArgs e)
         {
@@ -481,7 +484,8 @@ namespace AvgMaker_Editor_WPF.Animation
                     "最大帧数不能超过：" + GetMaxFrameCount().ToString(), MELSARELMessageBoxIcon.Warning, MELSARELMessageBoxButtons.OK);
                 return;
             }
-            GetNeedPic();
+            this.bitmap = null;
+            SetValue(GetNeedPic());
         }
         /// <summary>
         /// Once the user touches a field whose values differed, its text is shown. OK writes the
