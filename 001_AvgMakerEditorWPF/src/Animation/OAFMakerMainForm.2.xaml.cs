@@ -128,7 +128,7 @@ namespace AvgMaker_Editor_WPF.Animation
                     int currentIndex;
                     // Only names containing ".oaf" are converted. If the check fails, the
                     // node-building code below still runs against the last entry of OAFS.
-                    if (dialog.FileName.Contains(".oaf"))
+                    if (dialog.FileName.IndexOf(".oaf", StringComparison.OrdinalIgnoreCase) >= 0)
                     {
                         MELSARELAnimationFormatNew oaf2 = new MELSARELAnimationFormatNew(dialog.FileName, true);
                         for (int i = 0; i < OAFS.Count; i++)
@@ -248,12 +248,17 @@ namespace AvgMaker_Editor_WPF.Animation
                 board.Begin();
             }
         }
+        /// <summary>
+        /// How many animations SaveOaf has turned to file places; a failed save turns them back.
+        /// </summary>
+        private int savedOafCount;
         //保存动图
         private void SaveOaf()
         {
             // This runs on the BackgroundWorker thread, so every dialog shown below goes through
             // Dispatcher.Invoke.
             GetMaxFrame();
+            savedOafCount = 0;
             for (int i = 0; i < OAFS.Count; i++)
             {
                 if (!Directory.Exists(GlobalTempVar.ProjectPath + "\\Graphics\\Oafs"))
@@ -275,20 +280,22 @@ namespace AvgMaker_Editor_WPF.Animation
                 // Coordinates are converted to saved form after the bounds are taken, because the
                 // bounds rely on the editor coordinates.
                 ChangeXYSave( i);
+                savedOafCount = i + 1;
                 try
                 {
                     OAFS[i].ToFile(GlobalTempVar.ProjectPath + "\\Graphics\\Oafs\\" + OAFS[i].Oaf2Name + ".oaf2");
                 }
                 catch (Exception e)
                 {
-                    // The return inside the lambda only ends the dialog action. Saving continues
-                    // with the fallback image and the next animations.
+                    // The return inside the lambda only ends the dialog action. The error is then
+                    // passed on, which ends the save.
                     this.Dispatcher.Invoke(new Action(() =>
                     {
                         Window msgWin13 = new MessageBoxEx(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), "保存动作立绘 " + OAFS[i].Oaf2Name + " 失败~", 1, 3, false, "", "", "", false, false); msgWin13.Topmost = true;
                         msgWin13.ShowDialog();
                         return;
                     }));
+                    throw;
                 }
                 // The fallback image is built from the last frame of the first action. The index
                 // is clamped to 0 so that an empty frame list still tries frame 0.
@@ -468,7 +475,7 @@ namespace AvgMaker_Editor_WPF.Animation
         }
         /// <summary>
         /// This runs on the UI thread after SaveOaf returns. The success message appears even when
-        /// a single animation reported its own failure.
+        /// a single fallback image reported its own failure.
         /// </summary>
         private void saveOafBackgroudworker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
@@ -479,6 +486,17 @@ namespace AvgMaker_Editor_WPF.Animation
             }
             imgGifShow.Visibility = Visibility.Collapsed;
             this.maker.IsEnabled = true;
+            if (e.Error != null)
+            {
+                // The window stays open, so the animations go back to stage places for editing.
+                for (int i = 0; i < savedOafCount; i++)
+                {
+                    MoveOaf(OAFS[i], GlobalTempVar.Pdata.Screen_hash.Width / 2, GlobalTempVar.Pdata.Screen_hash.Height / 2);
+                }
+                Window msgWin9 = new MessageBoxEx(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("OAF_BAOCUNSHIBAI"), 1, 3, false, "", "", "", false, false); msgWin9.Topmost = true;
+                msgWin9.ShowDialog();
+                return;
+            }
             Window msgWin4 = new MessageBoxEx(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("OAF_BAOCUNCHENGONG"), 1, 3, false, "", "", "", false, false); msgWin4.Topmost = true;
             msgWin4.ShowDialog();
             //清除数据
