@@ -555,9 +555,9 @@ namespace AvgMaker_Editor_WPF.Animation
 
             // Expanding is toggled for sub-animation rows and the "add new item" row; animation
             // set rows are left to the TreeView's own expand handling.
-            if (currentItem == null ||
-                ((ag.OAFNode)currentItem.DataContext).IsAction ||
-                ((ag.OAFNode)currentItem.DataContext).IsOafAdd)
+            if (currentItem != null && currentItem.DataContext is ag.OAFNode &&
+                (((ag.OAFNode)currentItem.DataContext).IsAction ||
+                ((ag.OAFNode)currentItem.DataContext).IsOafAdd))
             {
                 currentItem.IsExpanded = !currentItem.IsExpanded;
             }
