@@ -374,8 +374,9 @@ namespace AvgMaker_Editor_WPF.Animation.OafImport
             List<MELSARELAnimationFormatNew.ActionNew> actionNews = new List<MELSARELAnimationFormatNew.ActionNew>();
             actionNews.Add(OAFS[currentOAFIndex].Actions[currentActionIndex]);
             oafShowActive.ShowInitOaf(actionNews,_oAFBindItem);
-            // Adds the handler again on each regeneration, so a later confirm runs it once per
-            // subscription.
+            // Keeps a single subscription of the handler across regenerations, so a later confirm
+            // runs it once.
+            oafShowActive.GreetingDelegateName -= OafShowActive_GreetingDelegateName;
             oafShowActive.GreetingDelegateName += OafShowActive_GreetingDelegateName;
 
         }
