@@ -62,7 +62,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
             {
                 // The full relative path is kept in returns while only the part under Graphics is
                 // displayed.
-                PathAsImageTextButton.returns = new string[] { "Graphics\\Other\\" + SourceData.ImagePath1, "" };
+                PathAsImageTextButton.returns = new string[] { string.IsNullOrEmpty(SourceData.ImagePath1) ? "" : "Graphics\\Other\\" + SourceData.ImagePath1, "" };
                 PathAsImageTextButton.SetText("Other\\" + SourceData.ImagePath1, true);
                 StrAsImageTextButton.SetText(0);
             }

@@ -43,12 +43,12 @@ namespace AvgMaker_Editor_WPF.CustomUI
             // returns[0] holds the path relative to the project root, for example
             // "Graphics\\Other\\bar.png", while the button shows it relative to Graphics, such as
             // "Other\\bar.png".
-            BackImageTextBtn.returns = new string[] { "Graphics\\Other\\"+SourceData.ImagePath1,"" };
+            BackImageTextBtn.returns = new string[] { string.IsNullOrEmpty(SourceData.ImagePath1) ? "" : "Graphics\\Other\\"+SourceData.ImagePath1,"" };
             BackImageTextBtn.SetText("Other\\" + SourceData.ImagePath1);
 
             // Same layout as the background image: the stored ImagePath2 has only the part below
             // Graphics\\Other.
-            ScrollImageTextBtn.returns = new string[] { "Graphics\\Other\\"+SourceData.ImagePath2,"" };
+            ScrollImageTextBtn.returns = new string[] { string.IsNullOrEmpty(SourceData.ImagePath2) ? "" : "Graphics\\Other\\"+SourceData.ImagePath2,"" };
             ScrollImageTextBtn.SetText("Other\\" + SourceData.ImagePath2);
 
             MaxTextBtn.SetText(this.SourceData.MaxVar);
