@@ -348,6 +348,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
                         return;
                     }
                 }
+                this.editWindow = null;
             }
             else if (itemSeniorUI.ShowEvent == 1)
             {
