@@ -361,6 +361,12 @@ namespace AvgMaker_Editor_WPF.Dialog
                     {
                         //找到相應的圖片
                         tmppath = MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Project_path + "\\Graphics\\Button\\" + MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.System.Buttons[i].NoneImage.name;
+                        if (FileClass.GetSubFileName(tmppath, MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.ProjectPath) == FileClass.GetSubFileName(path2, MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.ProjectPath))
+                        {
+                            getXYWH(bitmap1, bitmap2);
+                            changeData(i);
+                            continue;
+                        }
                         //加載第二張圖片
                         Bitmap bitmap = BrineLin.ImageClass.LoadImage(tmppath) as Bitmap;
                         if (bitmap != null)
@@ -556,14 +562,11 @@ namespace AvgMaker_Editor_WPF.Dialog
             int bitmap2RightX = BrineLin.ImageClass.getRightFirstX(bitmap2, 720);
             int bitmap2TopY = BrineLin.ImageClass.getTopFirstY(bitmap2);
             int bitmap2BottomY = BrineLin.ImageClass.getBottomFirstY(bitmap2);
-            // All four bounds are switched together, so the rectangle always comes from one image.
-            if (bitmap1LeftX > bitmap2LeftX)
-            {
-                bitmap1LeftX = bitmap2LeftX;
-                bitmap1RightX = bitmap2RightX;
-                bitmap1TopY = bitmap2TopY;
-                bitmap1BottomY = bitmap2BottomY;
-            }
+            // The rectangle covers the content of both images.
+            bitmap1LeftX = Math.Min(bitmap1LeftX, bitmap2LeftX);
+            bitmap1RightX = Math.Max(bitmap1RightX, bitmap2RightX);
+            bitmap1TopY = Math.Min(bitmap1TopY, bitmap2TopY);
+            bitmap1BottomY = Math.Max(bitmap1BottomY, bitmap2BottomY);
 
             clipX = bitmap1LeftX;
             clipW = bitmap1RightX - bitmap1LeftX;
