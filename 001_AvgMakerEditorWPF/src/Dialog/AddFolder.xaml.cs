@@ -33,7 +33,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                 // Rename mode: the last backslash segment is the current folder or file name.
                 string[] split = selectPath.Split('\\');
                 nameOri = split[split.Length - 1];
-                if (System.IO.File.Exists(selectPath))
+                if (System.IO.File.Exists(selectPath) && nameOri.Contains("."))
                 {
                     // For files the extension is split off so only the base name is edited;
                     // "a.b.png" gives nameOri "a.b" and fileType "png".
@@ -88,9 +88,9 @@ namespace AvgMaker_Editor_WPF.Dialog
                 {
                     folder += split[i] + "\\";
                 }
-                // Replace swaps every occurrence of nameOri in the last segment, and the extension
-                // stays because only the base name was edited.
-                if (!FileClass.Rename(selectPath, folder + split[split.Length - 1].Replace(nameOri, tbName.Text)))
+                // The new base name is joined with the original extension, so the extension stays
+                // because only the base name was edited.
+                if (!FileClass.Rename(selectPath, folder + tbName.Text + (fileType == "" ? "" : "." + fileType)))
                 {
                     MELSAREL.MessageBox.MELSARELMessageBox.Show(MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("DIALOG_CHONGXINMINGMING"), 1, 3, false, "", "", "");
                     return;
