@@ -291,8 +291,8 @@ namespace AvgMaker_Editor_WPF.Dialog.Bubble
                 {
                     if (nShowView != null)
                     {
-                        nShowView.VisiLabel = false;
-                        nShowView.VisiButton = true;
+                        nShowView.VisiLabel = true;
+                        nShowView.VisiButton = false;
                     }
                 }
             }
