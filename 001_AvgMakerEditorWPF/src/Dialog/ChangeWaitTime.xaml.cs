@@ -93,6 +93,9 @@ namespace AvgMaker_Editor_WPF.Dialog
             }
             catch (Exception ee)
             {
+                ProjectClass.SetUnSaveText();
+                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), ee.Message, 1, 3, false, "", "", "");
+                this.Close();
             }
         }
 
