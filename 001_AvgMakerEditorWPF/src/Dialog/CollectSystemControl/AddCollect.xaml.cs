@@ -62,8 +62,8 @@ namespace AvgMaker_Editor_WPF.Dialog.CollectSystemControl
                 if (rbCG.IsChecked == true)
                 {
                     appCollectAppreciate.CollectType = CollectTypeEnum.CG_Pic;
-                    // CG passes 23, while BGM and Story pass 24. GetAvgButton ignores its
-                    // argument, so all three get the same pair of buttons.
+                    // CG passes 23, while BGM and Story pass 24. GetAvgButton uses its
+                    // argument for the first button of the pair.
                     CGAppreciate model = new CGAppreciate(GetAvgButton(23));
                     appCollectAppreciate.CollectBase = model;
                 }
@@ -133,16 +133,16 @@ namespace AvgMaker_Editor_WPF.Dialog.CollectSystemControl
         }
 
         /// <summary>
-        /// Builds two buttons from system buttons 23 and 15. The second one is offset by 8 in X and
+        /// Builds two buttons from the system button at index and system button 15. The second one is offset by 8 in X and
         /// 54 in Y from button 15's stored position.
         /// </summary>
         private AvgButton[] GetAvgButton(int index)
         {
             AvgButton[] btns = new AvgButton[2];
             btns[0] = new AvgButton(
-                 new FileName[] { GlobalObject.GlobalTempVar.Pdata.System.Buttons[23].NoneImage, GlobalObject.GlobalTempVar.Pdata.System.Buttons[23].MoveImage },
-                 GlobalObject.GlobalTempVar.Pdata.System.Buttons[23].Name, GlobalObject.GlobalTempVar.Pdata.System.Buttons[23].X,
-                 GlobalObject.GlobalTempVar.Pdata.System.Buttons[23].Y);
+                 new FileName[] { GlobalObject.GlobalTempVar.Pdata.System.Buttons[index].NoneImage, GlobalObject.GlobalTempVar.Pdata.System.Buttons[index].MoveImage },
+                 GlobalObject.GlobalTempVar.Pdata.System.Buttons[index].Name, GlobalObject.GlobalTempVar.Pdata.System.Buttons[index].X,
+                 GlobalObject.GlobalTempVar.Pdata.System.Buttons[index].Y);
             btns[1] = new AvgButton(
                  new FileName[] { GlobalObject.GlobalTempVar.Pdata.System.Buttons[15].NoneImage, GlobalObject.GlobalTempVar.Pdata.System.Buttons[15].MoveImage },
                  GlobalObject.GlobalTempVar.Pdata.System.Buttons[15].Name, GlobalObject.GlobalTempVar.Pdata.System.Buttons[15].X + 8,
