@@ -54,6 +54,7 @@ namespace AvgMaker_Editor_WPF.Dialog.CollectSystemControl
                 // This cast throws if CollectBase does not match CollectType.
                 appCGAppreciate = (CGAppreciate)cam.CollectBase;
                 CGBGMSet us = new CGBGMSet();
+                us.dataCG = (CGAppreciate)BrineLin.CommonClass.DeepCopy(appCGAppreciate);
                 us.GetSystemData += GetSystemData;
                 gridContent.Children.Add(us);
 
@@ -64,6 +65,7 @@ namespace AvgMaker_Editor_WPF.Dialog.CollectSystemControl
             {
                 appBGMAppreciate = (BGMAppreciate)cam.CollectBase;
                 CGBGMSet us = new CGBGMSet();
+                us.dataBGM = (BGMAppreciate)BrineLin.CommonClass.DeepCopy(appBGMAppreciate);
                 us.GetSystemData += GetSystemData;
                 gridContent.Children.Add(us);
 
