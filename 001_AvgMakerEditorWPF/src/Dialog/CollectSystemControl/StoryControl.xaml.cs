@@ -59,7 +59,7 @@ namespace AvgMaker_Editor_WPF.Dialog.CollectSystemControl
 			{
 				ZIndex = -4
 			};
-			if (dataStory.ButtonEx.Index >= 0 && dataStory.ButtonEx.Index < GetSystemData().Buttons.Count)
+			if (dataStory.CloseButtonEx.Index >= 0 && dataStory.CloseButtonEx.Index < GetSystemData().Buttons.Count)
 			{
 				BindItem item = new BindItem(BindType.Image, "Button\\" + GetSystemData().Buttons[dataStory.CloseButtonEx.Index].NoneImage.name, new Point(dataStory.CloseButtonEx.X, dataStory.CloseButtonEx.Y), null, null, null, null)
 				{
@@ -508,7 +508,7 @@ namespace AvgMaker_Editor_WPF.Dialog.CollectSystemControl
 				if (dlcStory.SelectedItem != null)
 				{
 					selectedIndex = dlcStory.SelectedIndex;
-					dataStory.BStory[dlcStory.SelectedIndex] = tempStory;
+					dataStory.BStory[dlcStory.SelectedIndex] = (StoryItem)AvgMaker_Editor_WPF.Root.ProjectClass.DeepCopy(tempStory);
 					dlcStory.InitList(dataStory.BStory);
 				}
 				// With no selection, nothing is pasted and the first entry is selected.

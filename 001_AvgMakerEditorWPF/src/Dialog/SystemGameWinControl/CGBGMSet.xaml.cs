@@ -876,8 +876,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                     if (dlcCG.SelectedItem != null)
                     {
                         index = dlcCG.SelectedIndex;
-                        // The stored clipboard object itself goes into the list, not a copy.
-                        dataCG.CGs[dlcCG.SelectedIndex] = tempCG;
+                        dataCG.CGs[dlcCG.SelectedIndex] = (CGData.CGItem)AvgMaker_Editor_WPF.Root.ProjectClass.DeepCopy(tempCG);
                         dlcCG.InitList(dataCG.CGs);
                     }
                     InitCG();
@@ -892,7 +891,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                     if (dlcBGM.SelectedItem != null)
                     {
                         index = dlcBGM.SelectedIndex;
-                        dataBGM.BGMs[dlcBGM.SelectedIndex] = tempBGM;
+                        dataBGM.BGMs[dlcBGM.SelectedIndex] = (BGMData.BGMItem)AvgMaker_Editor_WPF.Root.ProjectClass.DeepCopy(tempBGM);
                         dlcBGM.InitList(dataBGM.BGMs);
                     }
                     InitBGM();
