@@ -218,7 +218,7 @@ namespace AvgMaker_Editor_WPF.Dialog
 
 				if (FileClass.ByteToFile(saveFile, bt))
 				{
-					successCount++;
+					Interlocked.Increment(ref successCount);
 					showProResult(saveName);
 				}
 			}
@@ -264,11 +264,18 @@ namespace AvgMaker_Editor_WPF.Dialog
 
 			if (i >= 3)
 			{
-				successCount++;
+				Interlocked.Increment(ref successCount);
 
 				string saveName = isNew ? GetSaveName(urlFileName[1]) : GetFileSaveName(urlFileName[1].Replace('/', '\\'));
 
-				showProResult(saveName);
+				if (isNew)
+				{
+					setBarRes(saveName);
+				}
+				else
+				{
+					showProResult(saveName);
+				}
 				return;
 			}
 
@@ -277,7 +284,7 @@ namespace AvgMaker_Editor_WPF.Dialog
 			BackgroundWorker downAgainWork = new BackgroundWorker();
 			downAgainWork.WorkerReportsProgress = true;
 			downAgainWork.WorkerSupportsCancellation = true;
-			downAgainWork.DoWork += aftDownFile_DoWork;
+			downAgainWork.DoWork += isNew ? (DoWorkEventHandler) aftDownNewFile_DoWork : aftDownFile_DoWork;
 			string[] pars = new string[] {urlFileName[0], urlFileName[1], i.ToString()};
 			downAgainWork.RunWorkerAsync(pars);
 			downFileTaskList.Add(downAgainWork);
@@ -730,7 +737,7 @@ namespace AvgMaker_Editor_WPF.Dialog
 									return;
 								}
 
-								successCount++;
+								Interlocked.Increment(ref successCount);
 								if (isOldData)
 								{
 									setBarRes("Data\\Story.data");
@@ -783,7 +790,7 @@ namespace AvgMaker_Editor_WPF.Dialog
 
 				if (FileClass.ByteToFile(saveFile, bt))
 				{
-					successCount++;
+					Interlocked.Increment(ref successCount);
 					setBarRes(saveName);
 				}
 			}
