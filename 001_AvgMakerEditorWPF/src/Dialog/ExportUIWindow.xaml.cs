@@ -21,8 +21,8 @@ namespace AvgMaker_Editor_WPF.Dialog
 	public partial class ExportUIWindow : BaseWindow
 	{
 		/// <summary>
-		/// Positions in CUIList of checked rows, in click order. Each entry is the grid's selected
-		/// row at the moment a box was clicked.
+		/// Positions in CUIList of checked rows, in click order. Each entry is the row that holds
+		/// the clicked box.
 		/// </summary>
 		private List<int> selectedUIIndexList = new List<int>();
 
@@ -51,14 +51,15 @@ namespace AvgMaker_Editor_WPF.Dialog
 			CheckBox checkBox = sender as CheckBox;
 			if (checkBox != null)
 			{
+				int rowIndex = ((System.Collections.IList)dgCustomEventList.ItemsSource).IndexOf(checkBox.DataContext);
 				if (checkBox.IsChecked.Value)
 				{
-					selectedUIIndexList.Add(dgCustomEventList.SelectedIndex);
+					selectedUIIndexList.Add(rowIndex);
 				}
 				else
 				{
 					// Remove drops only the first matching entry.
-					selectedUIIndexList.Remove(dgCustomEventList.SelectedIndex);
+					selectedUIIndexList.Remove(rowIndex);
 				}
 			}
 		}
@@ -334,8 +335,8 @@ namespace AvgMaker_Editor_WPF.Dialog
 		}
 
 		/// <summary>
-		/// CopyPixels writes in the source's own pixel format, so the result only matches when that
-		/// format is 32 bits per pixel. Int32Rect.Empty copies the whole image: 100x50 gives a
+		/// The source is first converted to premultiplied 32-bit BGRA, the Bitmap's own layout.
+		/// Int32Rect.Empty copies the whole image: 100x50 gives a
 		/// stride of 400 and 20000 bytes. The caller owns the returned Bitmap.
 		/// </summary>
 		private System.Drawing.Bitmap BitmapImageToBitmap(BitmapImage sourceData)
@@ -343,7 +344,8 @@ namespace AvgMaker_Editor_WPF.Dialog
 			System.Drawing.Bitmap result = null;
 			result = new System.Drawing.Bitmap(sourceData.PixelWidth, sourceData.PixelHeight, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
 			System.Drawing.Imaging.BitmapData bitmapData = result.LockBits(new System.Drawing.Rectangle(System.Drawing.Point.Empty, result.Size), System.Drawing.Imaging.ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
-			sourceData.CopyPixels(System.Windows.Int32Rect.Empty, bitmapData.Scan0, bitmapData.Height * bitmapData.Stride, bitmapData.Stride);
+			BitmapSource convertedData = new FormatConvertedBitmap(sourceData, System.Windows.Media.PixelFormats.Pbgra32, null, 0.0);
+			convertedData.CopyPixels(System.Windows.Int32Rect.Empty, bitmapData.Scan0, bitmapData.Height * bitmapData.Stride, bitmapData.Stride);
 			result.UnlockBits(bitmapData);
 			return result;
 		}
