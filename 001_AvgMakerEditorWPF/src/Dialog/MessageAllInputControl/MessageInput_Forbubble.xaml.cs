@@ -88,8 +88,8 @@ namespace AvgMaker_Editor_WPF.Dialog.MessageAllInputControl
                 return;
             }
             string showFileName = FileClass.GetSubFileName(name, GlobalTempVar.ProjectPath);
-            // This cast requires ItemsSource to be a List<OrangeMiniItem>.
-            List<OrangeMiniItem> nameList = (List<OrangeMiniItem>)(dgTextIn.ItemsSource);
+            // This cast requires ItemsSource to be a collection of OrangeMiniItem.
+            IEnumerable<OrangeMiniItem> nameList = (IEnumerable<OrangeMiniItem>)(dgTextIn.ItemsSource);
             bool isbgChanged = false;
             // A new background applies to the chosen row and to each following row, up to the
             // first row that sets its own background. A BGM change touches only the chosen row.
@@ -119,7 +119,7 @@ namespace AvgMaker_Editor_WPF.Dialog.MessageAllInputControl
                   }
 
             }
-            // The source is a plain List that raises no change notifications. Clearing and
+            // The rows raise no change notifications. Clearing and
             // rebinding ItemsSource forces the grid to redraw the edited values.
             dgTextIn.ItemsSource = null;
             dgTextIn.ItemsSource = nameList;
@@ -469,9 +469,9 @@ namespace AvgMaker_Editor_WPF.Dialog.MessageAllInputControl
         private void ComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (isInit == true || cbName.SelectedItem == null) return;
-            // This cast requires ItemsSource to be a List<OrangeMiniItem>. Only the first row
+            // This cast requires ItemsSource to be a collection of OrangeMiniItem. Only the first row
             // whose Id matches the selected row is renamed.
-            List<OrangeMiniItem> nameList = (List<OrangeMiniItem>)(dgTextIn.ItemsSource);
+            IEnumerable<OrangeMiniItem> nameList = (IEnumerable<OrangeMiniItem>)(dgTextIn.ItemsSource);
             try
             {
                 foreach (OrangeMiniItem item in nameList)
