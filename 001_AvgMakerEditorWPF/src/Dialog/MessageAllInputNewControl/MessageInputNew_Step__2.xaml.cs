@@ -74,7 +74,7 @@ namespace AvgMaker_Editor_WPF.Dialog.MessageAllInputNewControl
         /// </summary>
         private void UpdateText()
         {
-            if (gameMsg == null) return;
+            if (gameMsg == null || GlobalTempVar.Pdata == null) return;
             int colums = (int)NumericUpDownColume.Value;
             int rows = (int)NumericUpDownRow.Value;
             if (GlobalTempVar.Pdata != null)
