@@ -508,7 +508,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                 }
             }
 
-            if (tempDeepIndex == 1)
+            for (int j = 0; j < tempDeepIndex; j++)
             {
                 DetailData detailData2 = new DetailData()
                 {
@@ -516,8 +516,8 @@ namespace AvgMaker_Editor_WPF.Dialog
                     BGP = new BGP(),
                     RoleName = new Role(),
                     OptionTag = Step2Control.OptionEndTextBox.Text,
-                    DeepIndex = tempDeepIndex,
-                    ChioceIndex = -1
+                    DeepIndex = tempDeepIndex - j,
+                    ChioceIndex = tempDeepIndex - j - 1 > 0 ? detailDatas.Last(item => item.OptionTag == Step2Control.OptionTextBox.Text && item.DeepIndex == tempDeepIndex - j - 1).ChioceIndex : -1
                 };
                 detailDatas.Add(detailData2);
             }
@@ -1081,7 +1081,8 @@ namespace AvgMaker_Editor_WPF.Dialog
                     Step2Control.SetOptionQuickSelectComboBox.SelectedIndex = 0;
                     Step2Control.SetStoryQuickSelectComboBox.SelectedIndex = 0;
 
-                    StoryText = StoryText.Trim();
+                    if (StoryText != StoryText.Trim())
+                        StoryText = StoryText.Trim();
                     if (StoryText != "")
                     {
                         //是否修改过识别符      文本是否修改过
