@@ -481,6 +481,10 @@ namespace AvgMaker_Editor_WPF.Dialog.ReleaseGameWinControl
                     // Runs after every submit, so the list is re-enabled even when DoWork threw
                     // before reaching its own handlers.
                     this.lbAll.IsEnabled = true;
+                    if (e.Error != null)
+                    {
+                        ActivityMsg("网络错误:" + e.Error.Message);
+                    }
                 });
         }
         #endregion
