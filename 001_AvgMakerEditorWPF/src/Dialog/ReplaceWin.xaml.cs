@@ -306,6 +306,7 @@ namespace AvgMaker_Editor_WPF.Dialog
             GlobalTempVar.BeforeSerachHigh = cbSenior.IsChecked.HasValue && (bool)cbSenior.IsChecked;
             // //執行替換次數
             int i = 0;
+            bool picnameReplaced = false;
             // Walks every scene in mapList. mapList was taken once in the constructor, so scenes
             // added while the dialog is open are not visited.
             for (int nIndex = 0; nIndex < mapList.Count; nIndex++)
@@ -433,18 +434,18 @@ namespace AvgMaker_Editor_WPF.Dialog
                                         {
                                             string newValue = eventBubble.Name.Replace(oldKey, newKey);
                                             eventBubble.Name = newValue;
-                                            // Besides renaming the bubble, entries of
-                                            // UserRm.Picname whose first element contains the key
-                                            // past position 0 are set to the whole newKey, not to
-                                            // a substituted string.
-                                            if (GlobalTempVar.Pdata.UserRm.Picname != null)
+                                            // Besides renaming the bubble, the key is also
+                                            // replaced in the first element of every
+                                            // UserRm.Picname entry that contains it, once per run.
+                                            if (GlobalTempVar.Pdata.UserRm.Picname != null && !picnameReplaced)
                                             {
+                                                picnameReplaced = true;
                                                 int j = 0;
                                                 while (j < GlobalTempVar.Pdata.UserRm.Picname.Count)
                                                 {
-                                                    if (GlobalTempVar.Pdata.UserRm.Picname[j][0].IndexOf(oldKey) > 0)
+                                                    if (GlobalTempVar.Pdata.UserRm.Picname[j][0].IndexOf(oldKey) >= 0)
                                                     {
-                                                        GlobalTempVar.Pdata.UserRm.Picname[j][0] = newKey;
+                                                        GlobalTempVar.Pdata.UserRm.Picname[j][0] = GlobalTempVar.Pdata.UserRm.Picname[j][0].Replace(oldKey, newKey);
                                                     }
                                                     j++;
                                                 }
@@ -484,18 +485,18 @@ namespace AvgMaker_Editor_WPF.Dialog
                                 if (textDif != null)
                                 {
                                     // The list is changed in place, and every choice gets plain
-                                    // String.Replace, even for one-character keys. Changes here
-                                    // are not added to i, so they alone do not mark the project
-                                    // unsaved or show in the count.
+                                    // String.Replace, even for one-character keys. Each choice
+                                    // that contains the key is added to i.
                                     list = textDif.TextDifChoice;
                                     for (int j = 0; j < list.Count; j++)
                                     {
+                                        if (list[j].IndexOf(oldKey) >= 0) i++;
                                         string newValue = list[j].Replace(oldKey, newKey);
                                         list[j] = newValue;
                                     }
                                     textDif.TextDifChoice = list;
-                                    // Breaks after any TextDif event, even one with no match.
-                                    if (!isAll) break;
+                                    // Breaks only when a choice of this event matched.
+                                    if (!isAll && i > 0) break;
                                 }
                             }
                             if (eventString != null)
@@ -791,9 +792,10 @@ namespace AvgMaker_Editor_WPF.Dialog
             GlobalTempVar.BeforeSerachHigh = cbSenior.IsChecked.HasValue && (bool)cbSenior.IsChecked;
             // //執行替換次數
             int i = 0;
+            bool picnameReplaced = false;
             // Scope 1 searches only the scene that was selected when the dialog opened. The
             // matching rules are the same as in Replace.
-            if (currentMI != null && currentMI.BaseList.Count > 0)
+            if (currentMI != null && currentMI.BaseList != null && currentMI.BaseList.Count > 0)
             {
                 for (int eventIndex = 0; eventIndex < currentMI.BaseList.Count; eventIndex++)
                 {
@@ -894,14 +896,15 @@ namespace AvgMaker_Editor_WPF.Dialog
                                     {
                                         string newValue = eventBubble.Name.Replace(oldKey, newKey);
                                         eventBubble.Name = newValue;
-                                        if (GlobalTempVar.Pdata.UserRm.Picname != null)
+                                        if (GlobalTempVar.Pdata.UserRm.Picname != null && !picnameReplaced)
                                         {
+                                            picnameReplaced = true;
                                             int j = 0;
                                             while (j < GlobalTempVar.Pdata.UserRm.Picname.Count)
                                             {
-                                                if (GlobalTempVar.Pdata.UserRm.Picname[j][0].IndexOf(oldKey) > 0)
+                                                if (GlobalTempVar.Pdata.UserRm.Picname[j][0].IndexOf(oldKey) >= 0)
                                                 {
-                                                    GlobalTempVar.Pdata.UserRm.Picname[j][0] = newKey;
+                                                    GlobalTempVar.Pdata.UserRm.Picname[j][0] = GlobalTempVar.Pdata.UserRm.Picname[j][0].Replace(oldKey, newKey);
                                                 }
                                                 j++;
                                             }
@@ -939,13 +942,13 @@ namespace AvgMaker_Editor_WPF.Dialog
                                 list = textDif.TextDifChoice;
                                 for (int j = 0; j < list.Count; j++)
                                 {
+                                    if (list[j].IndexOf(oldKey) >= 0) i++;
                                     string newValue = list[j].Replace(oldKey, newKey);
                                     list[j] = newValue;
                                 }
                                 textDif.TextDifChoice = list;
-                                // Breaks after any TextDif event, even one with no match and with
-                                // i still 0.
-                                if (!isAll) break;
+                                // Breaks only when a choice of this event matched.
+                                if (!isAll && i > 0) break;
                             }
                         }
                         if (eventString != null)
