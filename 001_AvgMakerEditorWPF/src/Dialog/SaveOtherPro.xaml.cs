@@ -77,7 +77,14 @@ namespace AvgMaker_Editor_WPF.Dialog
                     setBar(path);
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                this.Dispatcher.Invoke(new Action(() =>
+                {
+                    MessageBox.Show(this, ex.Message);
+                    Close();
+                }));
+            }
         }
         private delegate void Flush(string path);
 
