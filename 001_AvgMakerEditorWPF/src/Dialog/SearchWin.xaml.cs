@@ -348,8 +348,8 @@ namespace AvgMaker_Editor_WPF.Dialog
         }
 
         /// <summary>
-        /// This searches only currentMI, the node selected when the dialog loaded. It needs that
-        /// node to be non-null.
+        /// This searches only currentMI, the node selected when the dialog loaded. With no node
+        /// selected it returns an empty list.
         /// </summary>
         private List<ItemResult> GetNodeResult(string sText)
         {
@@ -360,7 +360,7 @@ namespace AvgMaker_Editor_WPF.Dialog
             List<string> selectedList = new List<string>();
             // The branch stack is local to this call, so each node search starts with no open
             // branch.
-            if (currentMI.BaseList != null && currentMI.BaseList.Count > 0)
+            if (currentMI != null && currentMI.BaseList != null && currentMI.BaseList.Count > 0)
             {
                 for (int j = 0; j < currentMI.BaseList.Count; j++)
                 {
@@ -1082,7 +1082,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                                     isSelect = false;
                                 continue;
                             }
-                            string content = eventBase.Parameter.Length >= currentItem.Parameter ? eventBase.Parameter[currentItem.Parameter] : "";
+                            string content = eventBase.Parameter.Length > currentItem.Parameter ? eventBase.Parameter[currentItem.Parameter] : "";
                             if (eventBase.Code == EventID.Cul)
                             {
                                 content = eventBase.Parameter[currentItem.Parameter];
@@ -1150,9 +1150,9 @@ namespace AvgMaker_Editor_WPF.Dialog
                                 item.EventBase = eventBase;
                                 item.Section = "按钮事件";
                                 item.EventBaseList = customUIList[j].ControlList[i].EventList;
-                                // The label follows the story node selected at load time, so the
-                                // dialog needs a selected node even when searching screens.
-                                item.IsHard = currentMI.IsHard ? "高级" : "初级";
+                                // The label follows the story node selected at load time, and is
+                                // "初级" when no node was selected.
+                                item.IsHard = currentMI != null && currentMI.IsHard ? "高级" : "初级";
                                 if (isSelect)
                                 {
                                     item.EventType = currentItem.Message.Replace("◎", "").Replace(":", "").Replace(" ", "");
@@ -1277,7 +1277,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                                 uiResult.EventBase = eventBase;
                                 uiResult.Section = "界面生成事件";
                                 uiResult.EventBaseList = customUIList[j].LoadEvent;
-                                uiResult.IsHard = currentMI.IsHard ? "高级" : "初级";
+                                uiResult.IsHard = currentMI != null && currentMI.IsHard ? "高级" : "初级";
                                 if (isSelect)
                                 {
                                     uiResult.EventType = currentItem.Message.Replace("◎", "").Replace(":", "").Replace(" ", "");
@@ -1392,7 +1392,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                                 uiResult.ShowEvent = 2;
                                 uiResult.Section = "界面初始化事件";
                                 uiResult.EventBaseList = customUIList[j].AfterEvent;
-                                uiResult.IsHard = currentMI.IsHard ? "高级" : "初级";
+                                uiResult.IsHard = currentMI != null && currentMI.IsHard ? "高级" : "初级";
                                 if (isSelect)
                                 {
                                     uiResult.EventType = currentItem.Message.Replace("◎", "").Replace(":", "").Replace(" ", "");
