@@ -379,9 +379,9 @@ namespace AvgMaker_Editor_WPF.Dialog
                 BitmapFontClass.ClearCache();
             }
 
-            // After this the global and the dialog's systemData are one object. Edits made after
-            // Apply therefore reach the project directly, until the next Apply or OK.
-            GlobalTempVar.Pdata.System = systemData;
+            // After this the global holds its own copy of the dialog's systemData. Edits made after
+            // Apply reach the project only at the next Apply or OK.
+            GlobalTempVar.Pdata.System = (SystemData)ProjectClass.DeepCopy(systemData);
 
             // CanOpen is false only while SetUnSaveText runs.
             CanOpen = false;
