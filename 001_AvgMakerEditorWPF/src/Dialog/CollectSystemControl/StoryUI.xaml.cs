@@ -164,11 +164,15 @@ namespace AvgMaker_Editor_WPF.Dialog.CollectSystemControl
 
                 txtBtnBackBtn.SetText(dataStory.ButtonEx.Index >= GetSystemData().Buttons.Count ? "" : btn.Name, false, dataStory.ButtonEx.Index);
 
-                txtBtnClose.SetText(dataStory.CloseButtonEx.Index >= GetSystemData().Buttons.Count ? "" : GetSystemData().Buttons[dataStory.CloseButtonEx.Index].Name, false, dataStory.CloseButtonEx.Index);
-                BindItem close = new BindItem(BindType.Image, @"Button\" + GetSystemData().Buttons[dataStory.CloseButtonEx.Index].NoneImage.name, new Point(dataStory.CloseButtonEx.X, dataStory.CloseButtonEx.Y), txtBtnClose, new object[] { nudCloseX, nudCloseY }, null, dataStory.CloseButtonEx, true, false, 0, 0);
-                close.IsCanMove = true;
-                close.CanClick = true;
-                bindList.Add(close);
+                bool closeValid = dataStory.CloseButtonEx.Index >= 0 && dataStory.CloseButtonEx.Index < GetSystemData().Buttons.Count;
+                txtBtnClose.SetText(!closeValid ? "" : GetSystemData().Buttons[dataStory.CloseButtonEx.Index].Name, false, dataStory.CloseButtonEx.Index);
+                if (closeValid)
+                {
+                    BindItem close = new BindItem(BindType.Image, @"Button\" + GetSystemData().Buttons[dataStory.CloseButtonEx.Index].NoneImage.name, new Point(dataStory.CloseButtonEx.X, dataStory.CloseButtonEx.Y), txtBtnClose, new object[] { nudCloseX, nudCloseY }, null, dataStory.CloseButtonEx, true, false, 0, 0);
+                    close.IsCanMove = true;
+                    close.CanClick = true;
+                    bindList.Add(close);
+                }
             }
             BitmapImage bitmap;
             // With no placeholder picture chosen, a random image from the project's Background

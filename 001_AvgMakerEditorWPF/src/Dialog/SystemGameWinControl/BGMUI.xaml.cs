@@ -158,12 +158,16 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                 AvgButton b = this.GetSystemData().Buttons[this.dataBgm.ButtonEx.Index];
                 this.txtBtnBackBtn.SetText(this.dataBgm.ButtonEx.Index >= this.GetSystemData().Buttons.Count ? "" : (b.Name), false, this.dataBgm.ButtonEx.Index);
 
-                this.txtBtnClose.SetText(this.dataBgm.CloseButtonEx.Index >= this.GetSystemData().Buttons.Count ? "" : (this.GetSystemData().Buttons[this.dataBgm.CloseButtonEx.Index].Name), false, this.dataBgm.CloseButtonEx.Index);
+                bool closeValid = this.dataBgm.CloseButtonEx.Index >= 0 && this.dataBgm.CloseButtonEx.Index < this.GetSystemData().Buttons.Count;
+                this.txtBtnClose.SetText(!closeValid ? "" : (this.GetSystemData().Buttons[this.dataBgm.CloseButtonEx.Index].Name), false, this.dataBgm.CloseButtonEx.Index);
 
-                BindItem close = new BindItem(BindType.Image, "Button\\" + this.GetSystemData().Buttons[this.dataBgm.CloseButtonEx.Index].NoneImage.name, new Point(dataBgm.CloseButtonEx.X, dataBgm.CloseButtonEx.Y), this.txtBtnClose, new object[] { nudCloseX, nudCloseY }, null, dataBgm.CloseButtonEx, true);
-                close.IsCanMove = true;
-                close.CanClick = true;
-                this.bindList.Add(close);
+                if (closeValid)
+                {
+                    BindItem close = new BindItem(BindType.Image, "Button\\" + this.GetSystemData().Buttons[this.dataBgm.CloseButtonEx.Index].NoneImage.name, new Point(dataBgm.CloseButtonEx.X, dataBgm.CloseButtonEx.Y), this.txtBtnClose, new object[] { nudCloseX, nudCloseY }, null, dataBgm.CloseButtonEx, true);
+                    close.IsCanMove = true;
+                    close.CanClick = true;
+                    this.bindList.Add(close);
+                }
             }
             //设置无音频图片
             BitmapSource noImgPic = this.dataBgm.NoPic.name == "" ?

@@ -133,8 +133,8 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             bindPicAddBtnList = new List<BindItem>();
             txtBtnBackPic.SetText("UI\\" + this.dataCg.BackPic.name, true, -1);
             BindItem bindItemBc = new BindItem(BindType.Image, "UI\\" + this.dataCg.BackPic.name, new Point(0, 0), this.txtBtnBackPic, null, null, "", false, false, 0, 0, 0);
-            // The close button is only bound inside this check on the back button's index; its own
-            // CloseButtonEx.Index is not range-checked before it is used.
+            // The close button is only bound inside this check on the back button's index, and
+            // only when its own CloseButtonEx.Index is in range too.
             if (this.dataCg.BackButtonEx.Index >= 0 && this.dataCg.BackButtonEx.Index < this.GetSystemData().Buttons.Count)
             {
                 AvgButton ab = GetSystemData().Buttons[this.dataCg.BackButtonEx.Index];
@@ -142,11 +142,14 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                 this.txtBtnBackBtn.SetText(this.dataCg.BackButtonEx.Index);
 
                 this.txtBtnClose.SetText(this.dataCg.CloseButtonEx.Index);
-                BindItem bindItemClose = new BindItem(BindType.Image, "Button\\" + GetSystemData().Buttons[this.dataCg.CloseButtonEx.Index].NoneImage.name, new Point(dataCg.CloseButtonEx.X, dataCg.CloseButtonEx.Y), this.txtBtnClose, new object[] { this.nudCloseX, this.nudCloseY }, null, this.dataCg.CloseButtonEx, true, false, 0, 0, 0);
-                bindItemClose.CanClick = true;
-                bindItemClose.IsCanMove = true;
-                bindItemClose.ZIndex = 0;
-                this.bindList.Add(bindItemClose);
+                if (this.dataCg.CloseButtonEx.Index >= 0 && this.dataCg.CloseButtonEx.Index < this.GetSystemData().Buttons.Count)
+                {
+                    BindItem bindItemClose = new BindItem(BindType.Image, "Button\\" + GetSystemData().Buttons[this.dataCg.CloseButtonEx.Index].NoneImage.name, new Point(dataCg.CloseButtonEx.X, dataCg.CloseButtonEx.Y), this.txtBtnClose, new object[] { this.nudCloseX, this.nudCloseY }, null, this.dataCg.CloseButtonEx, true, false, 0, 0, 0);
+                    bindItemClose.CanClick = true;
+                    bindItemClose.IsCanMove = true;
+                    bindItemClose.ZIndex = 0;
+                    this.bindList.Add(bindItemClose);
+                }
             }
             // The grid lists must be filled before setPic.Init, which receives bindPicAddBtnList.
             InitBackBtn();
