@@ -440,12 +440,16 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
 
 		private void cbFree_Checked(object sender, RoutedEventArgs e)
 		{
-			// This runs on every check, including ones set from code, and turns off group dragging
-			// so each button moves on its own.
+			// This runs on every check, including ones set from code, and once the window has
+			// loaded turns off group dragging so each button moves on its own.
 			bool isFreeMode = this.cbFree.IsChecked.Value;
 			this.nudWSpacing.IsEnabled = !isFreeMode;
 			this.cbRow.IsEnabled = !isFreeMode;
 
+			if (!this.IsLoaded)
+			{
+				return;
+			}
 			this.GetSetPic().IsCanMoveBtnGroup = false;
 			GetSetPic().ChangeBtnEnable();
 		}
