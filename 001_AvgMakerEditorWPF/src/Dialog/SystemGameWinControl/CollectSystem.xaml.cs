@@ -442,11 +442,13 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             // The chosen file is stored as a FileName; the portrait 540 case is then re-cropped
             // just as in InitPicRe.
             appCollectSystem.BackPic = new FileName(EventNewClass.GetUIFrom(txtBackPic.TextEX), FileClass.GetSubFileName(txtBackPic.TextEX, GlobalTempVar.ProjectPath));
+            if (setPic == null) return;
             if (GlobalTempVar.Pdata.Screen_hash.Width < GlobalTempVar.Pdata.Screen_hash.Height)
             {
                 if (GlobalTempVar.Pdata.Screen_hash.Width == 540)
                 {
                     var bitmapImage = ImageClass.LoadBitmapSource(GlobalTempVar.ProjectPath + "\\Graphics\\UI\\" + appCollectSystem.BackPic.name);
+                    if (bitmapImage == null) return;
                     bitmapImage = (BitmapImage)ImageClass.BitmapSourceToBitmapImage(
                         new CroppedBitmap(bitmapImage, new Int32Rect(0, 0,
                         bitmapImage.PixelWidth > 540 ? 540 : bitmapImage.PixelWidth,
@@ -469,7 +471,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             // returns[0] holds the index into the system button list that the picker chose.
             int index = Convert.ToInt32(txtBackButton.returns[0]);
             appCollectSystem.BackButton.Index = index;
-            setPic.ChangeImgSource(txtBackButton, GetSystemData().Buttons, GlobalTempVar.ProjectPath);
+            setPic?.ChangeImgSource(txtBackButton, GetSystemData().Buttons, GlobalTempVar.ProjectPath);
         }
 
         private void txtBtnButton_SetOver(object sender, EventArgs e)
@@ -552,7 +554,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                 {
                     continue;
                 }
-                var temp = appTempCollectSystem.CamList.Where(t => t.CollectIndex == appCollectSystem.CamList[i].CollectIndex).First();
+                var temp = appTempCollectSystem.CamList.Where(t => t.CollectIndex == appCollectSystem.CamList[i].CollectIndex).FirstOrDefault();
                 if (temp != null)
                 {
                     appCollectSystem.CamList[i].CollectButton.X = temp.CollectButton.X;
@@ -807,7 +809,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                         appCollectSystem.CamList.Insert(selectIndex, (CollectAppreciateModel)CommonClass.DeepCopy(tempCollectAppreciate));
                         appCollectSystem.CamList[selectIndex].CollectIndex = CollectSystemClass.GetNewCollectIndex(appCollectSystem);
                     }
-                    RefreshList(selectIndex);
+                    InitData(selectIndex);
                     ChangeItem();
                 }
             }
