@@ -441,8 +441,8 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             }
 
             BitmapImage[] image = new BitmapImage[2];
-            image[0] = BrineLin.ImageClass.LoadBitmapSource(GlobalTempVar.ProjectPath + "\\Graphics\\Button\\" + GetSystemData().Buttons[index].NoneImage.name);
-            image[1] = BrineLin.ImageClass.LoadBitmapSource(GlobalTempVar.ProjectPath + "\\Graphics\\Button\\" + GetSystemData().Buttons[index].MoveImage.name);
+            image[0] = BrineLin.ImageClass.LoadBitmapSource(GlobalTempVar.ProjectPath + "\\Graphics\\Button\\" + GetSystemData().Buttons[data.TalkWin.ButtonsEx[index].Index].NoneImage.name);
+            image[1] = BrineLin.ImageClass.LoadBitmapSource(GlobalTempVar.ProjectPath + "\\Graphics\\Button\\" + GetSystemData().Buttons[data.TalkWin.ButtonsEx[index].Index].MoveImage.name);
             imageButtons[index] = new Root.ImageButton(image, data.TalkWin.ButtonsEx[index].X, data.TalkWin.ButtonsEx[index].Y, true, false);
         }
         public int GetKey(TextButton txtBtn, Hashtable btnHash)
@@ -551,7 +551,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                     int x = data.TalkWin.F_x;
                     int y = data.TalkWin.F_y;
                     borderItem = new BindItem(BindType.Image, "UI\\" + data.TalkWin.FacePic.name, new Point(x, y), txtBtnFace, new object[] { this.dialogSet.nudDFaceX, this.dialogSet.nudDFaceY }, null, "FaceBorder",
-                        true, false, data.TalkWin.X, (contY - GetTalkPicHeight()))
+                        true, false, data.TalkWin.X, (contY - GetTalkPicHeight() - data.TalkWin.Y))
                     {
                         ZIndex = 13,
                         CanClick = true,
@@ -617,7 +617,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                 BitmapImage biborder = BrineLin.ImageClass.LoadBitmapSource(GlobalTempVar.ProjectPath + "\\Graphics\\" + "\\UI\\\\" + data.TalkWin.FacePic.name);
                 biface = GetFaceImage(biborder.PixelWidth, biborder.PixelHeight);
                 tempFaceItem = new BindItem(BindType.Image, biface, new Point(x, y), null, new object[] { this.dialogSet.nudDFaceX, this.dialogSet.nudDFaceY }, null,
-                    "Face", false, false, data.TalkWin.X, (contY - GetTalkPicHeight()))
+                    "Face", false, false, data.TalkWin.X, (contY - GetTalkPicHeight() - data.TalkWin.Y))
                 {
                     CanClick = true,
                     IsCanMove = true,
@@ -875,7 +875,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             // Reset brings back the data loaded by the last Update, and also puts that same object
             // into the global system data.
             Update(beforedata);
-            SystemGameWin.systemData.Talk = beforedata;
+            SystemGameWin.systemData.Talk = data;
         }
         /// <summary>
         /// 处理以修改控件时可能存在的问题
@@ -895,9 +895,11 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             // to 144 high and full screen wide, which matches the 144 default in GetTalkPicHeight.
             if (data.TalkWin.BackPic.name != "")
             {
-                System.Drawing.Image myImage = System.Drawing.Image.FromFile(GlobalTempVar.ProjectPath + "\\Graphics\\UI\\" + data.TalkWin.BackPic.name);
-                imgHeight = myImage.Height;
-                imgWidth = myImage.Width;
+                using (System.Drawing.Image myImage = System.Drawing.Image.FromFile(GlobalTempVar.ProjectPath + "\\Graphics\\UI\\" + data.TalkWin.BackPic.name))
+                {
+                    imgHeight = myImage.Height;
+                    imgWidth = myImage.Width;
+                }
             }
             else
             {
