@@ -88,13 +88,14 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             startPos = GetStartPos();
 
             cbRow.IsChecked = IsRow();
-            // IsFree reads nudStartX, nudStartY and nudSpacing, so it depends on whatever those
-            // controls hold at this point.
+            // IsFree reads nudStartX, nudStartY and nudSpacing, so SetShowValue fills them from the
+            // loaded data first; isReSet keeps their handlers from moving buttons meanwhile.
+            isReSet = true;
+            SetShowValue();
             cbFree.IsChecked = IsFree();
+            isReSet = false;
 
             Init();
-
-            SetShowValue();
 
             // setPic is created by Init, so these lines must come after it. Free layout turns off
             // group moving and the start and spacing controls, and turns on the per-button X and
@@ -196,15 +197,15 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
 
             bindList.Add(item1);
 
-            // beforeIndex gets one entry for each slot whose button index is in range, added in
-            // slot order.
+            // beforeIndex gets one entry for each slot, added in slot order.
             beforeIndex.Clear();
             for (int i = 0; i < data.ButtonsEx.Length; i++)
             {
                 AvgButtonIndex item = data.ButtonsEx[i];
+                beforeIndex.Add(data.ButtonsEx[i].Index);
                 // An index past the end of the button list falls back to Buttons[0] for the
                 // returns value, but below only in-range indexes get a preview image.
-                AvgButton button = item.Index >= GetSystemData().Buttons.Count ? GetSystemData().Buttons[0] : GetSystemData().Buttons[item.Index];
+                AvgButton button = item.Index >= GetSystemData().Buttons.Count || item.Index < 0 ? GetSystemData().Buttons[0] : GetSystemData().Buttons[item.Index];
                 if (button != null)
                 {
                     ((TextButton)btnHash[i]).returns = new string[] { item.Index.ToString(), button.Name };
@@ -235,7 +236,6 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                         newItem.IsCanMove = true;
 
                         bindList.Add(newItem);
-                        beforeIndex.Add(data.ButtonsEx[i].Index);
                     }
                 }
             }
@@ -374,7 +374,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             }
             for (int i = 0; i < 6; i++)
             {
-                if (data.ButtonsEx[i].Index >= 0 && data.ButtonsEx[i].Index < GetSystemData().Buttons.Count)
+                if (data.ButtonsEx[i].Index > 0 && data.ButtonsEx[i].Index < GetSystemData().Buttons.Count)
                 {
                     if (GetSystemData().Buttons[data.ButtonsEx[i].Index].MoveImage.name != "" ||
                     GetSystemData().Buttons[data.ButtonsEx[i].Index].NoneImage.name != "")
@@ -493,13 +493,16 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             {
                 if ((bool)cbRow.IsChecked)
                 {
-                    // Row layout: slot i gets x + i * spacing, counting every slot, including ones
-                    // whose index is 0.
+                    // Row layout: each slot whose index is not 0 gets x + row * spacing, where row
+                    // counts only those slots.
                     for (int i = 0; i < data.ButtonsEx.Length; i++)
                     {
-                        data.ButtonsEx[i].X = x + row * (int)nudSpacing.Value;
-                        setPic.ChangeXYByAvgBtn(data.ButtonsEx[i]);
-                        row++;
+                        if (data.ButtonsEx[i].Index != 0)
+                        {
+                            data.ButtonsEx[i].X = x + row * (int)nudSpacing.Value;
+                            setPic.ChangeXYByAvgBtn(data.ButtonsEx[i]);
+                            row++;
+                        }
                     }
                     return;
                 }
@@ -755,7 +758,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
         {
             // Ignored before the control is loaded, during a drag, while the drag handler adjusts
             // values, and during a reset.
-            if (!IsLoaded || (setPic.isMoveing && !isCanChangeXY) || isCanChangeXY || isReSet)
+            if (!IsLoaded || isReSet || (setPic.isMoveing && !isCanChangeXY) || isCanChangeXY)
             {
                 return;
             }
@@ -768,7 +771,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
 
         private void nudStartY_ValueChanged(object sender, EventArgs e)
         {
-            if (!IsLoaded || (setPic.isMoveing && !isCanChangeXY) || isCanChangeXY || isReSet)
+            if (!IsLoaded || isReSet || (setPic.isMoveing && !isCanChangeXY) || isCanChangeXY)
             {
                 return;
             }
@@ -781,7 +784,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
 
         private void nudSpacing_ValueChanged(object sender, EventArgs e)
         {
-            if (!IsLoaded)
+            if (!IsLoaded || isReSet)
             {
                 return;
             }
