@@ -474,14 +474,14 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
         private void btnReset_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             // ReNew ends by calling Init, which sets isInit back to false, so SetApp always runs
-            // here. SystemMenu is then pointed at beforeData itself, not at the fresh copy held in
-            // settingData.
+            // here. SystemMenu is then pointed at the fresh copy held in settingData, not at
+            // beforeData itself.
             ReNew();
             if (!isInit)
             {
                 SetApp();
             }
-            SystemGameWin.systemData.SystemMenu = beforeData;
+            SystemGameWin.systemData.SystemMenu = settingData;
         }
         public void ReNew()
         {
