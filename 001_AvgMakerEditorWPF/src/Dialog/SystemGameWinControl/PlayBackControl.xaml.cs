@@ -271,12 +271,12 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
 			YOrientionUpDown.Value = data.Viewport.Y;
 			LimitWidthUpDown.Value = data.Viewport.Width;
 			LimitHeightUpDown.Value = data.Viewport.Height;
-			// Only clamps indexes that are too high; a negative stored index reaches Buttons
-			// unchanged, and an empty list gives -1.
+			// Clamps indexes that are too high to the last button and negative ones to 0.
 			int index =
 				data.CloseEx.Index >= GetSystemData().Buttons.Count
 					? GetSystemData().Buttons.Count - 1
 					: data.CloseEx.Index;
+			index = index < 0 ? 0 : index;
 			ButtonImageTextButton.SetText(GetSystemData().Buttons[index].Name, false, index);
 			XUpDown.Value = data.CloseEx.X;
 			YUpDown.Value = data.CloseEx.Y;
