@@ -145,6 +145,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                     nudTextX.Value = item.Left;
                     nudTextY.Value = item.Top;
                     picColor.Background = new SolidColorBrush(Color.FromArgb(item.ForeBrush.A, item.ForeBrush.R, item.ForeBrush.G, item.ForeBrush.B));
+                    fontcolor = Color.FromArgb(item.ForeBrush.A, item.ForeBrush.R, item.ForeBrush.G, item.ForeBrush.B);
                 }
                 else if (ex is ImageViewEx)
                 {
@@ -524,8 +525,8 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                     txt.TextFont = new Font(txtBtnFont.returns[0], (int)nudSize.Value);
                     // 文本框也要改变
                     txtBtnFont.SetText(txtBtnFont.returns[0], false, -1);
-                    // fontcolor starts as all zeros, so before a colour is picked the text is
-                    // drawn fully transparent, not with the black shown in the swatch.
+                    // fontcolor holds the colour loaded from the selected letter or picked in
+                    // the swatch.
                     txt.ForeBrush = System.Drawing.Color.FromArgb(fontcolor.A, fontcolor.R, fontcolor.G, fontcolor.B);
                     txt.Left = (int)nudTextX.Value;
                     txt.Top = (int)nudTextY.Value;
@@ -1134,7 +1135,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             }
             int v = (int)nudZoom.Value;
             halfItem item = cboHalf.SelectedItem as halfItem;
-            if (item == null)
+            if (item == null || item.halfView.Image == null)
             {
                 return;
             }
