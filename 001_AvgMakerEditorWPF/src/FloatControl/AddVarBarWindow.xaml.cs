@@ -46,10 +46,10 @@ namespace AvgMaker_Editor_WPF.FloatControl
         private void InitControl()
         {
             //图片
-            this.BackImageTextBtn.returns = new string[] { "Graphics\\Other\\" + this.SourceData.Image, "" };
+            this.BackImageTextBtn.returns = new string[] { string.IsNullOrEmpty(this.SourceData.Image) ? "" : "Graphics\\Other\\" + this.SourceData.Image, "" };
             this.BackImageTextBtn.SetText("Other\\" + this.SourceData.Image, true);
             //滚动条
-            this.ScrollImageTextBtn.returns = new string[] { "Graphics\\Other\\" + this.SourceData.FontColor, "" };
+            this.ScrollImageTextBtn.returns = new string[] { string.IsNullOrEmpty(this.SourceData.FontColor) ? "" : "Graphics\\Other\\" + this.SourceData.FontColor, "" };
             this.ScrollImageTextBtn.SetText("Other\\" + this.SourceData.FontColor, true);
             //最大值
             this.MaxTextBtn.SetText(this.SourceData.StrIndex);
