@@ -442,9 +442,9 @@ namespace AvgMaker_Editor_WPF.FloatControl
         /// </summary>
         private void ApplyBtn_Click(object sender, RoutedEventArgs e)
         {
-            // This assigns the dialog's own list, not a copy. Edits made after Apply therefore
-            // change the project's list directly.
-            GlobalTempVar.Pdata.System.FBtnList = _SourceData;
+            // This assigns a copy of the dialog's list, so edits made after Apply stay local
+            // until the next Apply or OK.
+            GlobalTempVar.Pdata.System.FBtnList = (List<FloatButtonData>)ProjectClass.DeepCopy(_SourceData);
             ProjectClass.SetUnSaveText(); // 设置为未保存
             SetApplyBtnEnabled(false);
             // The main scene is refreshed after the assignment so it draws the new list.
