@@ -246,11 +246,13 @@ namespace AvgMaker_Editor_WPF
 								foreach (var item in updateFiles)
 								{
 									string folderName = item.Substring(item.LastIndexOf("\\"));
+									bool backedUp = false;
 									if (Directory.Exists(tempPath + folderName))
 									{
 										try
 										{
 											ZipDirectory(tempPath + folderName, tempPath, folderName + "_backup");//备份之前文件
+											backedUp = true;
 											DeleteDir(tempPath + folderName);
 										}
 										catch
@@ -264,7 +266,7 @@ namespace AvgMaker_Editor_WPF
 									}
 									catch (Exception)
 									{
-										if (Directory.Exists(tempPath + folderName))
+										if (backedUp && Directory.Exists(tempPath + folderName))
 										{
 											DeleteDir(tempPath + folderName);
 										}
