@@ -120,7 +120,7 @@ namespace AvgMaker_Editor_WPF.MallUI
         {
             if (appGameMall != null)
             {
-                // With a null or empty goods list, lbGoodsList keeps whatever items it had before.
+                // With a null or empty goods list, lbGoodsList is given an empty list.
                 if (appGameMall.GoodsList != null && appGameMall.GoodsList.Count > 0)
                 {
                     // A new list is built and assigned on each call. Setting ItemsSource to a new
@@ -132,6 +132,10 @@ namespace AvgMaker_Editor_WPF.MallUI
                         itemsList.Add(new ShowGoodsDetailView(appGameMall.GoodsList[i]));
                     }
                     this.lbGoodsList.ItemsSource = itemsList;
+                }
+                else
+                {
+                    this.lbGoodsList.ItemsSource = new List<ShowGoodsDetailView>();
                 }
             }
         }
