@@ -362,14 +362,16 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew {
             // Value is read directly from ShowDialog. This relies on a modal WPF window always
             // returning a non-null result once it closes.
             if (gf.ShowDialog().Value) {
+                GameMallNewModel previousMall = this.appGameMall;
                 this.appGameMall = gf.SelectFormat;
-                // By this point appGameMall already refers to the selected format, even when the
-                // message below rejects it. Update is never called on that branch, so the controls
-                // keep showing the old data.
+                // By this point appGameMall refers to the selected format. When the message below
+                // rejects it, the previous model is put back, matching the controls, which keep
+                // showing the old data.
                 if (appGameMall.GoodList.Count < nudCount.Value) {
                     //版式的商品数量少于本地商品数量，提示无法套用
                     MELSAREL.MessageBox.MessageBoxEx msg = new MELSAREL.MessageBox.MessageBoxEx("", "应用提示", "本地商品数量大于版式商品数量，无法导入");
                     msg.ShowDialog();
+                    this.appGameMall = previousMall;
                 }
                 else {
                     if (appGameMall.GoodList.Count > nudCount.Value) {
