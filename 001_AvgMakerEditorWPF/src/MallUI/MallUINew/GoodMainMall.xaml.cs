@@ -61,7 +61,7 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew
         private List<BindItem> allList;
 
         /// <summary>
-        /// Number of goods on the canvas, at most 6. It stays -1 until a model with goods has been
+        /// Number of goods on the canvas, at most 6. It stays -1 until a model has been
         /// loaded.
         /// </summary>
         public int MaxCountinShow { get; set; } = -1;   //当前显示商品个数
@@ -211,8 +211,8 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew
             BindItem goodAreaBackBind = new BindItem(BindType.Image, "UI\\" + gameMallModelData.GoodAreaBack.name,
                 new Point(gameMallModelData.GoodAreaBack_X, gameMallModelData.GoodAreaBack_Y), txtBtnGoodRegionFloor,
                 new object[] { nudX, nudY }, null, "GoodAreaBack") {
-                    // The zoom read here is what the zoom controls hold before they are recomputed
-                    // from the stored width and height on the following lines.
+                    // The zoom read here is what the zoom controls hold; it is set again below, once
+                    // it has been computed from the stored width and height.
                     PicShowZoomW = (float)nudLimitZoomW.Value,
                     PicShowZoomH = (float)nudLimitZoomH.Value,
                     BindControlsZoom = new object[] { nudLimitZoomW, nudLimitZoomH },
@@ -225,6 +225,8 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew
             // show the goods area's zoom until an item in the loop below overwrites them.
             nudLimitZoomW.Value = (int)GameMallNewClass.GetZoomW(goodAreaBackBind, gameMallModelData.GoodAreaBack_W);
             nudLimitZoomH.Value = (int)GameMallNewClass.GetZoomH(goodAreaBackBind, gameMallModelData.GoodAreaBack_H);
+            goodAreaBackBind.PicShowZoomW = (float)nudLimitZoomW.Value;
+            goodAreaBackBind.PicShowZoomH = (float)nudLimitZoomH.Value;
             allList.Add(goodAreaBackBind);
 
             //复选是否显示名称，描叙，图片
@@ -298,7 +300,10 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew
             // With no goods, systemSetPic.Init is never called here, so the canvas keeps only what
             // RemoveAllItems left.
             if (gameMallModelData.GoodList == null || gameMallModelData.GoodList.Count == 0)
+            {
+                MaxCountinShow = 0;
                 return;
+            }
             systemSetPic.SelectIndex = 0;
             // Only the first 6 goods are edited. Any further goods in the list are never bound.
             MaxCountinShow = gameMallModelData.GoodList.Count > 6 ? 6 : gameMallModelData.GoodList.Count;
