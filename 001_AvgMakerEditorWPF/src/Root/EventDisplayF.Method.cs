@@ -252,7 +252,7 @@ namespace AvgMaker_Editor_WPF.Root
                                     using (System.Windows.Media.DrawingContext drawingContext = drawingVisual2.RenderOpen())
                                     {
                                         drawingContext.DrawRectangle(System.Windows.Media.Brushes.Transparent, null, new System.Windows.Rect(0d, 0d, (int)(tmpE.AreaWidth * zoom), (int)(tmpE.AreaHeight * zoom)));
-                                        drawingContext.DrawImage(originalbitmapimage, new System.Windows.Rect(tmpE.AreaLeft, tmpE.AreaTop, originalbitmapimage.Width, originalbitmapimage.Height));
+                                        drawingContext.DrawImage(originalbitmapimage, new System.Windows.Rect(tmpE.AreaLeft * zoom, tmpE.AreaTop * zoom, originalbitmapimage.Width, originalbitmapimage.Height));
                                     }
                                     renderTargetBitmap2.Render(drawingVisual2);
                                     bi = ImageClass.ConventToBitmapImage(renderTargetBitmap2);
