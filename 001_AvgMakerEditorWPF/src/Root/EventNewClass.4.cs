@@ -52,11 +52,11 @@ namespace AvgMaker_Editor_WPF.Root
                     }
                 }
             }
-            // This is the same test shifted one entry back. The indent is still read from index -
-            // 1, not from the entry that opens the branch.
-            if (GetList(index - 2, easyList) != null && IsEasyDiffStart(GetList(index - 2, easyList)[1].Code))
+            // This is the same test shifted one entry back, for a choice row between the entry
+            // that opens the branch and this one; the indent is read from the opening entry.
+            if (GetList(index - 2, easyList) != null && IsEasyDiffStart(GetList(index - 2, easyList)[1].Code) && IsDiffItemE(GetList(index - 1, easyList)[1].Code))
             {
-                myIndent = GetList(index - 1, easyList)[1].Indent;
+                myIndent = GetList(index - 2, easyList)[1].Indent;
                 if (GetList(index - 3, easyList) != null && IsDiffEnd(GetList(index - 3, easyList)[1].Code))
                 {
                     if (GetList(index - 3, easyList)[1].Indent == myIndent)
@@ -775,7 +775,6 @@ namespace AvgMaker_Editor_WPF.Root
 
             int bindex = TempVar.MainForm.eventList.listEasy.easyList.SelectedIndex;
             bindex = bindex >= 0 ? bindex : 0;
-            if (!(cmd.Code == EventID.type100 && cmd.Parameter[0] == "" && cmd.Parameter[2] == ""))
             {
                 // With isDel, a code-214 event is deleted by the number in Parameter[0].
                 // Convert.ToInt32 throws if that value is not numeric.
@@ -854,12 +853,16 @@ namespace AvgMaker_Editor_WPF.Root
         {
             // Collects events from the selected index back to the nearest code-219 event,
             // including that event. Inserting at the front keeps list order. With no code-219
-            // event the whole prefix is returned. The index must lie inside the list.
+            // event the whole prefix is returned. Positions past the end of the list are skipped.
             int index = GetListIndexForCont();
             List<EventBase> es = ShowEventList();
             List<EventBase> es2 = new List<EventBase>();
             for (int i = index; i >= 0; i--)
             {
+                if (i > es.Count - 1)
+                {
+                    continue;
+                }
                 es2.Insert(0, es[i]);
                 if ((int)es[i].Code == 219)
                 {

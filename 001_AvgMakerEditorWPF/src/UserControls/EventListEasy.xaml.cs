@@ -1147,9 +1147,9 @@ namespace AvgMaker_Editor_WPF.UserControls
             }
             if (index - 2 >= 0 && _EasyList[index - 2].EventList != null)
             {
-                if (EventNewClass.IsEasyDiffStart(_EasyList[index - 2].EventList[1].Code))
+                if (EventNewClass.IsEasyDiffStart(_EasyList[index - 2].EventList[1].Code) && EventNewClass.IsDiffItemE(_EasyList[index - 1].EventList[1].Code))
                 {
-                    deep = _EasyList[index - 1].EventList[1].Indent;
+                    deep = _EasyList[index - 2].EventList[1].Indent;
                     if (index - 3 >= 0 && _EasyList[index - 3].EventList != null)
                     {
                         if (EventNewClass.IsDiffEnd(_EasyList[index - 3].EventList[1].Code) && _EasyList[index - 3].EventList[1].Indent == deep)
