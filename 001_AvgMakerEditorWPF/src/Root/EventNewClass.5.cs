@@ -136,7 +136,7 @@ namespace AvgMaker_Editor_WPF.Root
 
                 if (em2 != null)
                 {
-                    addEvent(em2, isFade, true, -1, true, false);
+                    addEvent(em2, true, isFade, -1, true, false);
                 }
 
                 SetCurrentIndex(eventListEasy, selectIndexs[0]);
@@ -145,6 +145,10 @@ namespace AvgMaker_Editor_WPF.Root
             else if (IsEasyDiffStart(eventListEasy.EasyList[selectIndexs[0]].EventList[1].Code))
             {
                 addEvent(em, true, isFade, -1, true, false);
+                if (em2 != null)
+                {
+                    addEvent(em2, true, isFade, -1, true, false);
+                }
                 SetCurrentIndex(eventListEasy, selectIndexs[0]);
 
             }
