@@ -146,7 +146,7 @@ namespace AvgMaker_Editor_WPF.Root
                         }
                         #endregion
                     }
-                    else if (current.Code == EventID.EventTextDifEx2)
+                    else if (eventBase.Code == EventID.EventTextDifEx2)
                     {
                         #region EventTextDifEx2
                         var count = (eventBase as EventClass.EventTextDifEx2).ChoiceText.Count;
@@ -379,7 +379,10 @@ namespace AvgMaker_Editor_WPF.Root
             }
 
             // Refreshes the list's buttons for the selected row after any change.
-            TempVar.MainForm.eventList.listEasy.ModifyButton(TempVar.MainForm.eventList.listEasy.EasyList[TempVar.MainForm.eventList.listEasy.easyList.SelectedIndex]);
+            if (TempVar.MainForm.eventList.listEasy.easyList.SelectedIndex >= 0)
+            {
+                TempVar.MainForm.eventList.listEasy.ModifyButton(TempVar.MainForm.eventList.listEasy.EasyList[TempVar.MainForm.eventList.listEasy.easyList.SelectedIndex]);
+            }
 
             // The counters are reset again here for every event code, not only the normal events
             // above.
@@ -544,12 +547,12 @@ namespace AvgMaker_Editor_WPF.Root
             else if (newEvent.Parameter[4] == "0" && oldEvent.Parameter[4] == "1")//删除else选项
             {
                 int easyCount = TempVar.MainForm.eventList.listEasy.EasyList.Count;
-                // Searches downward for the end marker at the same indent, so a nested block's end
+                // Searches downward for the else marker at the same indent, so a nested block's else
                 // marker is passed over.
                 for (int i = selected + 1; i < easyCount; i++)
                 {
                     var eventBase = TempVar.MainForm.eventList.listEasy.EasyList[i].EventList[1];
-                    if (eventBase.Code == EventID.IFEND && eventBase.Indent == newEvent.Indent)
+                    if (eventBase is EventClass.EventIfChoice && eventBase.Indent == newEvent.Indent)
                     {
                         for (int j = i; j < easyCount; j++)
                         {
@@ -561,7 +564,7 @@ namespace AvgMaker_Editor_WPF.Root
                             TempVar.MainForm.eventList.listEasy.EasyList.Remove(TempVar.MainForm.eventList.listEasy.EasyList[i]);
                         }
 
-                        // After the removal, selection moves to the row above where the end marker
+                        // After the removal, selection moves to the row above where the else marker
                         // was found.
                         TempVar.MainForm.eventList.listEasy.easyList.SelectedIndex = i - 1;
                         break;
