@@ -100,9 +100,9 @@ namespace AvgMaker_Editor_WPF.Root
                 // Reaching the newest step removes it from every list, so it can be stepped to
                 // only once.
                 DataList.RemoveAt(index);
-                if (GlobalTempVar.Pdata.HardMode)
+                if (GlobalTempVar.Pdata.HardMode && index < HardList.Count)
                     HardList.RemoveAt(index);
-                else
+                else if (!GlobalTempVar.Pdata.HardMode && index < EasyList.Count)
                     EasyList.RemoveAt(index);
                 indexList.RemoveAt(index);
                 topList.RemoveAt(index);
