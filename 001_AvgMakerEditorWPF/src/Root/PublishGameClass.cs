@@ -1243,19 +1243,19 @@ namespace AvgMaker_Editor_WPF.Root
         {
             int result = 0;
             Hashtable hash = JalsaRia.WebClass.jsonToHash(JalsaRia.WebClass.RequestURL(ReturnUrl() + "pkg/game/check_proj_auth?guid=" + GlobalObject.GlobalTempVar.Pdata.ProjectHeader.ID + "&sessionid=" + GlobalStaticVar.userInfo.SessionId + "&target=" + _target, out result));
-            int value = Convert.ToInt32(hash["ret"].ToString());
+            int value = (hash != null && hash["ret"] != null) ? Convert.ToInt32(hash["ret"].ToString()) : -1;
             switch (value)
             {
                 case 1:
                     // Returns the ret value itself, which is always 1 in this branch.
                     int va = Convert.ToInt32(hash["ret"].ToString());
-                    if (Convert.ToInt32(hash["super_flag"].ToString()) == 1)
+                    if (hash["super_flag"] != null && Convert.ToInt32(hash["super_flag"].ToString()) == 1)
                     {
                         isSuperUser = true;
                     }
                     return va;
                 case 0:
-                    int v = Convert.ToInt32(hash["code"].ToString());
+                    int v = hash["code"] != null ? Convert.ToInt32(hash["code"].ToString()) : -1;
                     // Code 182 and 28 get their own messages; every other failure code gets the
                     // generic one.
                     if (v == 182)
@@ -1463,9 +1463,8 @@ namespace AvgMaker_Editor_WPF.Root
                 }
                 else
                 {
-                    // When the response is null this line throws, and the empty catch then lets
-                    // publishing go on to CheckFiles.
-                    resultMessage = hash["msg"].ToString();
+                    // When the response is null or has no message, the default message is used.
+                    resultMessage = (hash != null && hash["msg"] != null) ? hash["msg"].ToString() : "";
                     if (string.IsNullOrEmpty(resultMessage)) resultMessage = LangClass.GetResourceByKey("DIALOG_WENJIANFABUSHIBAI") + "\n有问题请联系蓝鲸客服，或者进QQ群咨询：\n 100000000，感谢您的使用";
                     if (pGameFlag)
                     {
@@ -1658,10 +1657,11 @@ namespace AvgMaker_Editor_WPF.Root
             string url = ReturnUrl() + "pkg/game/add_update_log?sessionid=" + GlobalStaticVar.userInfo.SessionId;
             string data = "log_intro=" + JalsaRia.WebClass.StrToHex(updateMsg) + "&gindex=" + JalsaRia.WebClass.StrToHex(PublishGame.gIndex);
             byte[] returnData = JalsaRia.WebClass.PutUrl(url, System.Text.Encoding.UTF8.GetBytes(data));
-            // A null reply makes GetString throw, as there is no null check here.
+            // An empty reply counts as failure.
+            if (returnData == null || returnData.Length == 0) return false;
             Hashtable hash = JalsaRia.WebClass.jsonToHash(System.Text.Encoding.UTF8.GetString(returnData));
             // Code 5 shows the server message and still counts as success.
-            if (hash["code"].ToString() == "5")
+            if (hash["code"] != null && hash["code"].ToString() == "5")
             {
                 string co = hash["msg"].ToString();
                 MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), co, 1, 3);
