@@ -2240,17 +2240,16 @@ namespace AvgMaker_Editor_WPF.UserControls
                 }
                 else if (newEvent is EventPicShow)
                 {
-                    // newMove is null when newEvent is a show, so this branch relies on the show
-                    // and move positions differing.
+                    // A move that shared the show's position follows the new show position.
                     if (nMove != null && nShow != null && nShow.X == nMove.X && nShow.Y == nMove.Y)
                     {
                         if (nShow.X == nMove.X)
                         {
-                            nMove.X = newMove.X;
+                            nMove.X = (newEvent as EventPicShow).X;
                         }
                         if (nShow.Y == nMove.Y)
                         {
-                            nMove.Y = newMove.Y;
+                            nMove.Y = (newEvent as EventPicShow).Y;
                         }
                     }
                     eI.EventList[30] = newEvent;
@@ -2284,11 +2283,11 @@ namespace AvgMaker_Editor_WPF.UserControls
                     {
                         if (nShow.X == nMove.X)
                         {
-                            nMove.X = newMove.X;
+                            nMove.X = (newEvent as EventPicShow).X;
                         }
                         if (nShow.Y == nMove.Y)
                         {
-                            nMove.Y = newMove.Y;
+                            nMove.Y = (newEvent as EventPicShow).Y;
                         }
                     }
                     eI.EventList[31] = newEvent;
@@ -2322,11 +2321,11 @@ namespace AvgMaker_Editor_WPF.UserControls
                     {
                         if (nShow.X == nMove.X)
                         {
-                            nMove.X = newMove.X;
+                            nMove.X = (newEvent as EventPicShow).X;
                         }
                         if (nShow.Y == nMove.Y)
                         {
-                            nMove.Y = newMove.Y;
+                            nMove.Y = (newEvent as EventPicShow).Y;
                         }
                     }
                     eI.EventList[32] = newEvent;
@@ -2480,9 +2479,8 @@ namespace AvgMaker_Editor_WPF.UserControls
             
             if (itemCount > 1)
             {
-                // Items are searched from itemIndex - itemCount, clamped at 0, to speed up the
-                // scan. Items that lie further back are not copied.
-                int tempMinIndex = itemIndex - itemCount;
+                // Items are searched from the start of the list, so every selected row is found.
+                int tempMinIndex = 0;
                 if (tempMinIndex < 0)
                 {
                     tempMinIndex = 0;
@@ -2721,6 +2719,10 @@ namespace AvgMaker_Editor_WPF.UserControls
             }
             catch (Exception)
             {
+            }
+            finally
+            {
+                isUpdateMinImage = true;
             }
         }
 
@@ -3194,7 +3196,7 @@ namespace AvgMaker_Editor_WPF.UserControls
         /// <summary>
         /// Rebuilds an If. The first body keeps the rows after the If row, the else body keeps the
         /// rows after the else row, each with an add row, and an else row is added only if
-        /// IsHaveElse. Without IfFormat, no end row is added.
+        /// IsHaveElse. The end row is always added.
         /// </summary>
         public void EditIf(List<EasyItem> eiList, int selectedIndex)
         {
@@ -3277,8 +3279,8 @@ namespace AvgMaker_Editor_WPF.UserControls
                     }
                     eiList.Add(EventNewClass.GetToolItemIF(getEvents.Indent + 1, getEvents, EventID.NULL));
                 }
-                eiList.Add(EventNewClass.DiffAdd(enew, 0));
             }
+            eiList.Add(EventNewClass.DiffAdd(enew, 0));
             for (int i = 0; i < eiList.Count; i++)
             {
                 _EasyList.Insert(selectedIndex + i, eiList[i]);
