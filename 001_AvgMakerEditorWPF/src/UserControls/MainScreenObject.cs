@@ -462,8 +462,8 @@ namespace AvgMaker_Editor_WPF.UserControls
                                     var evObj = _list[i] as DSE.EventClass.EventTextDifEx;
                                         skinPath = evObj.ChoiceText;
                                         // With a countdown the last text is taken off before
-                                        // drawing; this removes it from the event's own list, as
-                                        // skinPath is the same list the event holds.
+                                        // drawing; ChoiceText builds a new list on each read, so
+                                        // the event keeps all its texts.
                                         if(evObj.CountDownTime>0)skinPath.RemoveAt(skinPath.Count-1);
                                     if (skinPath.Count <= 0) break;
                                     for (int count = 0; count < skinPath.Count; count++)
