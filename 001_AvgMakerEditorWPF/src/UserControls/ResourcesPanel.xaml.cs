@@ -756,6 +756,7 @@ namespace AvgMaker_Editor_WPF.UserControls
 
         void loadLocalBackgroudworker_DoWork(object sender, DoWorkEventArgs e)
         {
+            BackgroundWorker localWorker = sender as BackgroundWorker;
             //本地文件夹
             DirectoryInfo folder = new DirectoryInfo(selectPath);
             if (!folder.Exists)
@@ -778,6 +779,7 @@ namespace AvgMaker_Editor_WPF.UserControls
             //加载文件夹
             for (int i = 0; i < folders.Length; i++)
             {
+                if (localWorker != null && localWorker.CancellationPending) return;
                 //显示文件夹里含有的文件和文件夹的内容
                 string s1 = "";
                 string toolTip = "";
@@ -831,6 +833,7 @@ namespace AvgMaker_Editor_WPF.UserControls
                 // moves on.
                 this.Dispatcher.Invoke(new Action(() =>
                 {
+                    if (localWorker != null && localWorker.CancellationPending) return;
                     Root.ShowData _tmp = new Root.ShowData(Root.ShowData.ShowType.Folder, Root.ShowData.DragType.MainScreen)
                     {
                         Name = FileClass.SetStringLength(FileClass.GetFileName(folders[i]), _currentMaterialShowMode == MaterialShowMode.ShowMode_List ? nameListLength : nameLargeLength),
@@ -843,8 +846,10 @@ namespace AvgMaker_Editor_WPF.UserControls
             //加载文件
             for (int i = 0; i < files.Length; i++)
             {
+                if (localWorker != null && localWorker.CancellationPending) return;
                 this.Dispatcher.Invoke(new Action(() =>
                 {
+                    if (localWorker != null && localWorker.CancellationPending) return;
                     // Image files outside the image categories fall through to the audio check and
                     // are not shown.
                     if (BrineLin.ImageClass.IsBmpMELSARELSupport(files[i]))
@@ -1040,7 +1045,7 @@ namespace AvgMaker_Editor_WPF.UserControls
                         }
                     }), DispatcherPriority.Background, tempShowData);
 
-                    dispatcherList.Add(dispatcherO);
+                    lock (dispatcherList) dispatcherList.Add(dispatcherO);
                     return;
                 }
                 #endregion
@@ -1063,7 +1068,7 @@ namespace AvgMaker_Editor_WPF.UserControls
                             }
                         }
                     }), DispatcherPriority.Background, tempShowData);
-                    dispatcherList.Add(dispatcherO);
+                    lock (dispatcherList) dispatcherList.Add(dispatcherO);
                     return;
                 }
 
@@ -1076,7 +1081,7 @@ namespace AvgMaker_Editor_WPF.UserControls
                         tempData.Pic = BrineLin.ImageClass.LoadBitmapSource(tempShowData.Path, 85, 72, true);
                     }
                 }), DispatcherPriority.Background, tempShowData);
-                dispatcherList.Add(disPatcher);
+                lock (dispatcherList) dispatcherList.Add(disPatcher);
 
                 #endregion
             }
@@ -1332,8 +1337,7 @@ namespace AvgMaker_Editor_WPF.UserControls
         private void LoadCloudImageData(int index)
         {
             // A previous pack load is cancelled and detached so that its completion no longer
-            // reattaches the list. Its DoWork keeps running until it returns, because it never
-            // checks CancellationPending.
+            // reattaches the list. Its DoWork stops adding rows once it sees CancellationPending.
             if (cloudImageBackgroudworker != null)
             {
                 cloudImageBackgroudworker.CancelAsync();
@@ -1371,6 +1375,7 @@ namespace AvgMaker_Editor_WPF.UserControls
         void cloudImageBackgroudworker_DoWork(object sender, DoWorkEventArgs e)
         {
             int id = (int)e.Argument;
+            BackgroundWorker cloudWorker = sender as BackgroundWorker;
 
             Dictionary<string, PackItem> nowPack = new Dictionary<string, PackItem>();
             switch (nowselectpack)
@@ -1435,12 +1440,14 @@ namespace AvgMaker_Editor_WPF.UserControls
                 // This clear runs on the worker thread. It relies on the collection lock
                 // registered in the constructor, which lets bound views accept changes from a
                 // non-UI thread.
+                if (cloudWorker != null && cloudWorker.CancellationPending) return;
                 showItemss.Clear();
 
                 // Send priority with a synchronous Invoke makes the Back row land first, before
                 // any resource rows the loop below adds.
                 this.Dispatcher.Invoke(new Action(() =>
                 {
+                    if (cloudWorker != null && cloudWorker.CancellationPending) return;
                     if (nowselectpack == "SE" || nowselectpack == "BGM" || nowselectpack == "Voice")
                     {
                         picList.ItemContainerStyle = Resources["MyListBoxStyleList_ForMic"] as Style;
@@ -1470,6 +1477,7 @@ namespace AvgMaker_Editor_WPF.UserControls
                 {
                     foreach (Hashtable s in curData)
                     {
+                        if (cloudWorker != null && cloudWorker.CancellationPending) return;
                         if (s.Count == 0 || !s.ContainsKey("extra"))
                             continue;
                         
@@ -1489,6 +1497,7 @@ namespace AvgMaker_Editor_WPF.UserControls
                 // pack list and the top-level list.
                 this.Dispatcher.Invoke(new Action(() =>
                 {
+                    if (cloudWorker != null && cloudWorker.CancellationPending) return;
                     var _data = new Root.ShowData(Root.ShowData.ShowType.Materials, Root.ShowData.DragType.MainScreen)
                     {
                         Name = LangClass.GetResourceByKey("MENU_SUCAIKU")
@@ -1882,6 +1891,7 @@ namespace AvgMaker_Editor_WPF.UserControls
             #endregion
 
             #region UI thread
+            lock (dispatcherList)
             if (dispatcherList != null && dispatcherList.Count > 0)
             {
                 for (int j = dispatcherList.Count - 1; j >= 0; j--)
@@ -1951,7 +1961,7 @@ namespace AvgMaker_Editor_WPF.UserControls
                  }
              }), DispatcherPriority.Background, tempShowData);
 
-            dispatcherList.Add(disPatcher);
+            lock (dispatcherList) dispatcherList.Add(disPatcher);
         }
 
         private string ConvertTime(string time)
@@ -2691,6 +2701,8 @@ namespace AvgMaker_Editor_WPF.UserControls
 
         private void Command_Copy_Executed(object sender, ExecutedRoutedEventArgs e)
         {
+            if (e != null)
+                isCut = false;
             if (picList.SelectedItem == null)
                 return;
 
@@ -2806,11 +2818,11 @@ namespace AvgMaker_Editor_WPF.UserControls
                         }
                         catch (Exception)
                         {
+                            isCut = false;
                         }
 
-                        // For a cut, the source folder is deleted after the copy call. Copy
-                        // exceptions are swallowed just above, so this delete still runs if the
-                        // copy threw.
+                        // For a cut, the source folder is deleted after the copy call. A copy
+                        // that throws clears isCut above, so the source is then kept.
                         if (isCut)
                         {
                             Directory.Delete(newDirectory.FullName, true);
