@@ -200,7 +200,24 @@ namespace Material.Logic
         {
             DownloadReq polyReq = (DownloadReq)req;
             String url = String.Format(GlobalInfo.AppBaseUrl + GlobalInfo.AppUrlInfo.ActivityDownloadExcel, polyReq.gid.ToString());
-            GetHttpBytes(url, polyReq.path);
+            try
+            {
+                GetHttpBytes(url, polyReq.path);
+            }
+            catch (Exception ex)
+            {
+                DownloadCompleted handler = Downloaded;
+                if (handler != null)
+                {
+                    WebException we = ex as WebException;
+                    HttpWebResponse resp = we == null ? null : we.Response as HttpWebResponse;
+                    DownloadEventArgs e = new DownloadEventArgs();
+                    e.Code = resp == null ? (HttpStatusCode)0 : resp.StatusCode;
+                    e.Size = 0;
+                    e.Message = ex.Message;
+                    handler(this, e);
+                }
+            }
         }
         /// <summary>
         /// Returns right after starting the thread; completion is reported only through Downloaded.
