@@ -304,6 +304,7 @@ namespace Material
             this.txtBoxPassWord.Location = new System.Drawing.Point(111, 84);
             this.txtBoxPassWord.Name = "txtBoxPassWord";
             this.txtBoxPassWord.Size = new System.Drawing.Size(100, 21);
+            this.txtBoxPassWord.UseSystemPasswordChar = true;
             this.txtBoxPassWord.TabIndex = 5;
 
             this.button1.Location = new System.Drawing.Point(95, 144);
