@@ -17,8 +17,8 @@ namespace MELSAREL.AvgMaker.EventEdit.BackTitle
     internal class EditorBackTitle : EditorBase
     {
         /// <summary>
-        /// Shared by every instance. Only the first Init builds the easy-edit button, and any later
-        /// Init leaves _displayEasyControl as it was.
+        /// Shared by every instance. An Init builds the easy-edit button when this is set or the
+        /// instance has none yet; otherwise _displayEasyControl stays as it was.
         /// </summary>
         public static bool InitCount = true;
 
@@ -124,8 +124,8 @@ namespace MELSAREL.AvgMaker.EventEdit.BackTitle
             set
             {
                 _eventList = value;
-                // Throws if assigned null. It also depends on _displayEasyControl, which only the
-                // first Init creates.
+                // Throws if assigned null. It also depends on _displayEasyControl, which Init
+                // creates.
                 foreach (EventBase eventBase in _eventList)
                 {
                     if (eventBase is EventBackTitle)
@@ -154,7 +154,7 @@ namespace MELSAREL.AvgMaker.EventEdit.BackTitle
                 _displayControl.MainButton.Content = _uitext[0];
             }
             _displayControl.Click += _displayControl_Click;
-            if (InitCount)
+            if (InitCount || _displayEasyControl == null)
             {
                 _displayEasyControl = new EditButton();
                 if (_uitext != null)
