@@ -93,12 +93,16 @@ namespace MELSAREL.AvgMaker.EventEdit.CGAdd
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void btnOk_Click(object sender, RoutedEventArgs e)
         {
+            if (this.dataListControlCG.SelectedIndex < 0)
+            {
+                return;
+            }
             base.isOk = true;
             // Index is the list row, so it matches the project's CG list only while DataBind keeps
             // the same order.
             this._eventCGAdd.Index = this.dataListControlCG.SelectedIndex;
             // Description is the 1-based position plus the picture's name, e.g. Index 2 gives "3"
-            // followed by the name of CGs[2]. A selection of -1 would index CGs[-1] and throw.
+            // followed by the name of CGs[2]. Without a selection the click does nothing.
             this._eventCGAdd.Description = (this._eventCGAdd.Index + 1) + btFy13pd5uf4WC4h18.StringLookup.ol99ukmDA(244) + GlobalTempVar.Pdata.System.CG.CGs[this._eventCGAdd.Index].Name;
             base.returnEvent = this._eventCGAdd;
             base.Close();
