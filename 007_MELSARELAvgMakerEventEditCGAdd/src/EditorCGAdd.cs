@@ -16,9 +16,8 @@ namespace MELSAREL.AvgMaker.EventEdit.CGAdd
     internal class EditorCGAdd : EditorBase
     {
         /// <summary>
-        /// Static and cleared after the first Init, so only the first editor instance in the
-        /// process builds the easy-mode button; later instances keep it null and the EventList
-        /// setter would fail on it.
+        /// Static and cleared after the first Init. An Init builds the easy-mode button when this
+        /// is set or the instance has none yet.
         /// </summary>
         public static bool InitCount = true;
         public bool _isRemove;
@@ -46,7 +45,7 @@ namespace MELSAREL.AvgMaker.EventEdit.CGAdd
                 this._displayControl.MainButton.Content = _uitext[0];
             }
             this._displayControl.Click += new RoutedEventHandler(this._displayControl_Click);
-            if (InitCount)
+            if (InitCount || this._displayEasyControl == null)
             {
                 this._displayEasyControl = new EditButton();
                 if (_uitext != null)
