@@ -63,7 +63,7 @@ namespace MELSAREL.AvgMaker.EventEdit.PicShow
         private void InitEndData(List<EventBase> ebList)
         {
             // Collects the end state of the animation from the surrounding event list. It finds
-            // the first show event whose PicId matches Config.PicType, then takes the first move
+            // the first show event whose PicId matches _picType, then takes the first move
             // event with that PicId after it. If none match, the end fields stay 0, which the
             // Loaded handler reads as "no move event".
             if (ebList != null)
@@ -84,7 +84,7 @@ namespace MELSAREL.AvgMaker.EventEdit.PicShow
                         var item = eb as EventPicShow;
                         // Only a show event for the configured type counts. Other show events are
                         // passed over without ending the search.
-                        if (item.PicId==(int)Config.PicType)
+                        if (item.PicId==_picType)
                         {
                             PicID = item.PicId;
                             index = i;

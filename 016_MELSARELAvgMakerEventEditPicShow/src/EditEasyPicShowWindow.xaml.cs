@@ -100,8 +100,8 @@ namespace MELSAREL.AvgMaker.EventEdit.PicShow
                     {
                         EventPicShow picObj = item as EventPicShow;
                         // The scan stops at the first show event whose PicId equals
-                        // Config.PicType. Show events with other ids are passed over.
-                        if (picObj.PicId == (int)Config.PicType)
+                        // _picType. Show events with other ids are passed over.
+                        if (picObj.PicId == _picType)
                         {
                             PicID = picObj.PicId;
                             idStart = i;
