@@ -205,12 +205,12 @@ namespace MELSAREL.AvgMaker.EventEdit.PicShow
                     NumUpDownY.Value = _mainEvent.Y;
                     _imageControl.Mirror = _mainEvent.IsMirror;
                     txtBtnX.SetText("V" + (1) + "："+ GlobalObject.GlobalTempVar.Pdata.GameVar.Data[0].Name, false);
-                    // This default does not parse as an integer. If variable mode is chosen and
-                    // the variable buttons are never set, Convert.ToInt32 in MakeEvent throws on
-                    // it.
-                    txtBtnX.returns = new string[2] { "V0", "" };
+                    // This default is the zero-based index of the first variable, matching the
+                    // "V1" label. MakeEvent can parse it if variable mode is chosen and the
+                    // variable buttons are never set.
+                    txtBtnX.returns = new string[2] { "0", "" };
                     txtBtnY.SetText("V" + (1) + "：" + GlobalObject.GlobalTempVar.Pdata.GameVar.Data[0].Name, false);
-                    txtBtnY.returns = new string[2] { "V0", "" };
+                    txtBtnY.returns = new string[2] { "0", "" };
                     radioBtnSet.IsChecked = true;
                 }
 
@@ -406,13 +406,13 @@ namespace MELSAREL.AvgMaker.EventEdit.PicShow
                 if (txtBtnX.returns == null)
                 {
                     txtBtnX.SetText("V" + (1) + "：" +  GlobalObject.GlobalTempVar.Pdata.GameVar.Data[0].Name, false);
-                    txtBtnX.returns = new string[2] { "V0", "" };
+                    txtBtnX.returns = new string[2] { "0", "" };
                 }
 
                 if (txtBtnY.returns == null)
                 {
                     txtBtnY.SetText("V" + (1) + "：" + GlobalObject.GlobalTempVar.Pdata.GameVar.Data[0].Name, false);
-                    txtBtnY.returns = new string[2] { "V0", "" };
+                    txtBtnY.returns = new string[2] { "0", "" };
                 }
                 // This handler can fire from XAML before the constructor creates _imageControl, so
                 // the null check is needed.
