@@ -75,7 +75,7 @@ namespace MELSAREL.AvgMaker.EventEdit.PicShow
                 EndZoom = 0;
                 WaitFramVale = 0;
                 int picShowIndex = 0, movePicIndex = 0, picShowIndex2 = 0;
-                // First pass finds the first show-picture event whose id matches Config.PicType
+                // First pass finds the first show-picture event whose id matches _picType
                 // and remembers its position, so the move-picture search below only accepts moves
                 // that come after it.
                 for (int i = 0; i < ebList.Count; i++)
@@ -84,7 +84,7 @@ namespace MELSAREL.AvgMaker.EventEdit.PicShow
                     if ((EventID)dsg.Code == EventID.显示图片)
                     {
                         EventPicShow dsgfs = dsg as EventPicShow;
-                        if (dsgfs.PicId == (int)Config.PicType)
+                        if (dsgfs.PicId == _picType)
                         {
                             PicID = dsgfs.PicId;
                             picShowIndex = i;
@@ -389,10 +389,11 @@ namespace MELSAREL.AvgMaker.EventEdit.PicShow
             }
             ResItem item = GetResItem(listBoxPic.SelectedIndex);
             // A path that is not an existing file and is not "不显示" is treated as a folder and
-            // navigated into, yet the window still closes with isOk set.
+            // navigated into, and the window stays open.
             if (!File.Exists(item.FilePath) && item.Text != "不显示")
             {
                 SetListItem(item.FilePath.Replace(GlobalTempVar.ProjectPath + @"\res\pic\", ""));
+                return;
             }
             else
             {
