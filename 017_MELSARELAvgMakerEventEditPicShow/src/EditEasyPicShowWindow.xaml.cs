@@ -384,7 +384,7 @@ namespace MELSAREL.AvgMaker.EventEdit.PicShow
                     string filePath = ((ResItem) item.Tag).FilePath;
                     if (!string.IsNullOrEmpty(filePath))
                     {
-                        SetListItem(filePath);
+                        SetListItem(filePath.Replace(GlobalTempVar.ProjectPath + "pic\\", ""));
                     }
                 }
                 else if (type == 1)
