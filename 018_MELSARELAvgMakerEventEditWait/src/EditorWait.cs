@@ -85,10 +85,9 @@ namespace MELSAREL.AvgMaker.EventEdit.Wait
                 this._eww.ShowDialog();
                 LogClass.AddLog(LogClass.OperationType.View, "啟動事件編輯：", this._displayControl.MainButton.Content.ToString());
             };
-            // InitCount is static, so only the first Init of any EditorWait builds the inline
-            // control and its handlers; later instances keep _displayEasyControl null, and
-            // EventList would then throw outside hard mode.
-            if (EditorWait.InitCount == 0)
+            // Each EditorWait builds its own inline control and handlers on its first Init;
+            // InitCount is static and only records that some instance has been initialized.
+            if (this._displayEasyControl == null)
             {
                 this._displayEasyControl = new EditEasyWait();
                 if (_uitext != null)
