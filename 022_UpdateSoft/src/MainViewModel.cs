@@ -498,6 +498,12 @@ namespace UpdateSoft
                                     }
                                 }
 
+                                FileInfoData expected = checkResultList == null ? null : checkResultList.FirstOrDefault(d => d.FileName == Path.GetFileName(path));
+                                if (expected == null || !string.Equals(ValidateFileMd5(worker, expected), expected.FileMd5, StringComparison.OrdinalIgnoreCase))
+                                {
+                                    throw new InvalidDataException("文件校验失败，请联系客服！");
+                                }
+
                                 UnZipFile(path, installPath, worker);
                             }
 
@@ -1043,7 +1049,7 @@ namespace UpdateSoft
                     installPath = installPath.Substring(0, installPath.LastIndexOf("\\") + 1);
                 }
 
-                if (Directory.Exists(installPath + GlobalCache.NewToolVersion))
+                if (!string.IsNullOrEmpty(GlobalCache.NewToolVersion) && Directory.Exists(installPath + GlobalCache.NewToolVersion))
                 {
                     GlobalCache.DeleteDir(installPath + GlobalCache.NewToolVersion);
                 }
@@ -1066,7 +1072,7 @@ namespace UpdateSoft
             {
             }
 
-            Application.Current.Shutdown();
+            Application.Current.Dispatcher.Invoke(new Action(() => Application.Current.Shutdown()));
             Environment.Exit(0);
         }
         #endregion
