@@ -163,6 +163,31 @@ namespace AvgMaker.Tests
             Assert.Equal("room.png", ((EventPicShow)EventNewClass.GetSelectPicList(events, 1)[0][2]).PicPath);
         }
 
+        [Fact]
+        public void FirstStepOfAChoiceRightAfterABranchContinuesNoStep()
+        {
+            // Rows: 0 step, 1 If, 2 step, 3 add, 4 end, 5 options, 6 choice A, 7 step, 8 add,
+            // 9 choice B, 10 add, 11 end, 12 If, 13 step, 14 step, 15 add, 16 end.
+            List<EventBase> events = new List<EventBase>
+            {
+                new EventComment("ORG-E-T | ", 0), new EventText { Content = "a" },
+                new EventIF(), new EventComment("ORG-E-T | ", 1), new EventText { Content = "yes", Indent = 1 }, new EventIFEnd(),
+                new EventTextDif { TextDifChoice = new List<string> { "A", "B" } },
+                new EventTextChoice { ChoicePos = 0, Indent = 1 }, new EventComment("ORG-E-T | ", 2), new EventText { Content = "A", Indent = 2 },
+                new EventTextChoice { ChoicePos = 1, Indent = 1 }, new EventTextEnd(),
+                new EventIF(), new EventComment("ORG-E-T | ", 1), new EventText { Content = "one", Indent = 1 },
+                new EventComment("ORG-E-T | ", 1), new EventText { Content = "two", Indent = 1 }, new EventIFEnd()
+            };
+
+            ObservableCollection<EasyItem> rows = EventNewClass.GetItemExList(events);
+
+            Assert.Equal("A", rows[7].Text);
+            Assert.Equal(-1, EventNewClass.GetBeforeIndex(7, rows));
+            // The second step of a condition right after a branch continues its first step.
+            Assert.Equal("two", rows[14].Text);
+            Assert.Equal(13, EventNewClass.GetBeforeIndex(14, rows));
+        }
+
         private static string Name(EventID code)
         {
             switch (code)

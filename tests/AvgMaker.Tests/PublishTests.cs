@@ -169,6 +169,30 @@ namespace AvgMaker.Tests
         }
 
         [Fact]
+        public void GameAddressThatGetsNoAnswerFailsThePublish()
+        {
+            ProjectClass.MakeMapbin();
+            WebClass.BASE_CG = web.BaseUrl + "down/";
+            PublishGameClass publish = new PublishGameClass();
+            string md5 = "", message = "";
+
+            bool published = publish.GetGamePath(ref md5, ref message, 0, 1, 0, 0, "", false);
+            publish.Stop_timerUpFileCount();
+
+            Assert.False(published);
+            Assert.StartsWith(LangClass.GetResourceByKey("DIALOG_WENJIANFABUSHIBAI"), message);
+        }
+
+        [Fact]
+        public void UpdateLogThatGetsNoAnswerIsNotSent()
+        {
+            // Nothing listens on port 1, so the request gets no reply.
+            WebClass.BASE_CG = "http://127.0.0.1:1/";
+
+            Assert.False(new PublishGameClass().SendUpdateLog("fixed the ending"));
+        }
+
+        [Fact]
         public void CallOfTheSaveScreenPassesTheCheckAndPublishes()
         {
             // System screen 10005, as the event picker and the custom UI's save button write it.
