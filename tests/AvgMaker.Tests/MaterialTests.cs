@@ -70,6 +70,21 @@ namespace AvgMaker.Tests
         }
 
         [Fact]
+        public void ActivityDownloadOfAMissingTableReportsTheFailure()
+        {
+            DownloadEventArgs done = null;
+            ManualResetEvent finished = new ManualResetEvent(false);
+            Activity activity = new Activity();
+            activity.Downloaded += (s, e) => { done = e; finished.Set(); };
+
+            activity.GetRoleStream(404, Path.Combine(web.Folder, "missing.xls"));
+
+            Assert.True(finished.WaitOne(20000));
+            Assert.Equal(HttpStatusCode.NotFound, done.Code);
+            Assert.Equal(0, done.Size);
+        }
+
+        [Fact]
         public void ActivityWindowShowsThePlayersOfTheActivity()
         {
             using (WebClient client = new WebClient())
