@@ -1,5 +1,5 @@
 // Namespaces that files of the editor name in a using directive although they use no type of
-// them (App.xaml.cs; the story tree and event lists: Root/EventNewClass.2, .4, .5, EventDisplayF.Method,
+// them (App.xaml.cs; the story tree and event lists: Root/EventNewClass.AddBranches, .EasyViewData, .EasyMultiEvents, EventDisplayF.Method,
 // Dialog/MapEdit, UserControls/EventListEasy; the system UI, mall, custom UI and floating button
 // windows: CustomUI/AddPictureWindow, FloatControl/ImportAndExportWindow and ItemEditWindow,
 // Dialog/CollectSystemControl/StoryControl and StoryUI, SystemGameWinControl/CGUI, CollectSystem,
