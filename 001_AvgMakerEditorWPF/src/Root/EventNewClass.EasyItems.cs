@@ -448,22 +448,22 @@ namespace AvgMaker_Editor_WPF.Root
             }
             bool placed = Array.IndexOf(ecms, item) >= 0;
             int waitPlace = -1;
-            switch ((int)item.Code)
+            switch (item.Code)
             {
-                case 400:
+                case EventID.PicShow:
                     if (!placed)
                     {
                         ecms[index[1]] = item;
                     }
                     return true;
-                case 401:
+                case EventID.DisposePic:
                     if (!placed)
                     {
                         ecms[index[0]] = item;
                     }
                     waitPlace = wait[0];
                     break;
-                case 402:
+                case EventID.MovePic:
                     if (!placed)
                     {
                         ecms[isShow ? index[2] : index[0]] = item;
@@ -889,8 +889,7 @@ namespace AvgMaker_Editor_WPF.Root
             /// </summary>
             public int PlaceOf(EventBase e, Hashtable hash, List<EventBase> list, int i)
             {
-                int code = (int)e.Code;
-                if (code == 400 || code == 401 || code == 402)
+                if (e.Code == EventID.PicShow || e.Code == EventID.DisposePic || e.Code == EventID.MovePic)
                 {
                     int layer = LayerOf(PicIdOf(e));
                     if (layer < 0)
@@ -898,11 +897,11 @@ namespace AvgMaker_Editor_WPF.Root
                         return -1;
                     }
                     int[] index = GetImageIndex(false)[layer];
-                    if (code == 400)
+                    if (e.Code == EventID.PicShow)
                     {
                         return index[1];
                     }
-                    if (code == 401)
+                    if (e.Code == EventID.DisposePic)
                     {
                         return index[0];
                     }
@@ -958,16 +957,15 @@ namespace AvgMaker_Editor_WPF.Root
             {
                 Item.EventList[place] = e;
                 LastPlace = place;
-                int code = (int)e.Code;
-                if (code == 400 || code == 401 || code == 402)
+                if (e.Code == EventID.PicShow || e.Code == EventID.DisposePic || e.Code == EventID.MovePic)
                 {
                     int layer = LayerOf(PicIdOf(e));
-                    if (code == 400)
+                    if (e.Code == EventID.PicShow)
                     {
                         shown[layer] = true;
                     }
                     Pictures.Add(e);
-                    lastPicture = code == 400 ? -1 : place;
+                    lastPicture = e.Code == EventID.PicShow ? -1 : place;
                 }
                 else if (e.Code == EventID.Wait && place != 2)
                 {
@@ -992,7 +990,7 @@ namespace AvgMaker_Editor_WPF.Root
                     {
                         return false;
                     }
-                    if ((int)e.Code == 400 && LayerOf(PicIdOf(e)) == layer)
+                    if (e.Code == EventID.PicShow && LayerOf(PicIdOf(e)) == layer)
                     {
                         return true;
                     }
@@ -1098,7 +1096,7 @@ namespace AvgMaker_Editor_WPF.Root
             for (int i = 2; i < places.Length; i++)
             {
                 EventBase e = places[i];
-                if (e == null || e.Code == EventID.Text || IsEasyDiff(e.Code) || ((int)e.Code >= 400 && (int)e.Code <= 416 && e.Code != EventID.ShowFaceChat) || waits.Contains(i))
+                if (e == null || e.Code == EventID.Text || IsEasyDiff(e.Code) || (e.Code >= EventID.PicShow && e.Code <= EventID.RepeatUnDispose && e.Code != EventID.ShowFaceChat) || waits.Contains(i))
                 {
                     continue;
                 }
