@@ -115,7 +115,7 @@ namespace MELSAREL.AvgMaker.EventEdit.PicShow
                 }
                 catch (Exception msgerr)
                 {
-                    MELSARELMessageBox.Show(LangClass.GetResourceByKey("_MSGERROR"), LangClass.GetResourceByKey("_MSGTITLE"), msgerr.StackTrace, 1, 3, false);
+                    MELSARELMessageBox.Show(LangClass.GetResourceByKey("_MSGERROR"), LangClass.GetResourceByKey("_MSGTITLE"), msgerr.StackTrace, MELSARELMessageBoxIcon.Information, MELSARELMessageBoxButtons.OK, false);
                 }
             };
             _epsw.ShowDialog();
@@ -151,7 +151,7 @@ namespace MELSAREL.AvgMaker.EventEdit.PicShow
                 }
                 catch (Exception msgerr)
                 {
-                    MELSARELMessageBox.Show(LangClass.GetResourceByKey("_MSGERROR"), LangClass.GetResourceByKey("_MSGTITLE"), msgerr.StackTrace, 1, 3, false);
+                    MELSARELMessageBox.Show(LangClass.GetResourceByKey("_MSGERROR"), LangClass.GetResourceByKey("_MSGTITLE"), msgerr.StackTrace, MELSARELMessageBoxIcon.Information, MELSARELMessageBoxButtons.OK, false);
                 }
             };
             _eepsw.ShowDialog();

@@ -914,7 +914,7 @@ namespace AvgMaker_Editor_WPF.Animation
         private void listViewCommand_Delete_Executed(object sender, ExecutedRoutedEventArgs e)
         {
             List<ShowData> selected = picListView.SelectedItems.OfType<ShowData>().ToList();
-            if (selected.Count == 0 || MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_TISHI"), LangClass.GetResourceByKey("DIALOG_QUEDINGSHANCHU"), 1, 2, false, "", "", "") != true)
+            if (selected.Count == 0 || MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_TISHI"), LangClass.GetResourceByKey("DIALOG_QUEDINGSHANCHU"), MELSARELMessageBoxIcon.Information, MELSARELMessageBoxButtons.YesNo, false, "", "", "") != true)
             {
                 return;
             }

@@ -117,7 +117,7 @@ namespace ReleaseGameWin
 
         private void ShowMessage(string message)
         {
-            MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), message, 1, 3);
+            MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), message, MELSARELMessageBoxIcon.Information, MELSARELMessageBoxButtons.OK);
         }
 
         private void ShowProgress(int value, string text)
