@@ -32,8 +32,7 @@ namespace MELSAREL.User.Windows
 
         private void BtnOk_Click(object sender, RoutedEventArgs e)
         {
-            int result;
-            if (UserFunction.HaveBindedPhone(GlobalStaticVar.userInfo.UID.ToString(), GlobalTempVar.ToolVersion, out result) == 0)
+            if (UserFunction.HaveBindedPhone(GlobalStaticVar.userInfo.UID.ToString(), GlobalTempVar.ToolVersion, out _) == 0)
             {
                 isBindSuccess = true;
                 this.Close();

@@ -104,8 +104,7 @@ namespace JalsaRia
 
         public static Hashtable FetchUrlAsHash(string url)
         {
-            int code;
-            return jsonToHash(FetchUrl(url, out code));
+            return jsonToHash(FetchUrl(url, out _));
         }
 
         /// <summary>

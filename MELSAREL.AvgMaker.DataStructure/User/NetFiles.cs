@@ -132,8 +132,7 @@ namespace MELSAREL.User
                 string url = WebClass.BASE_CG + "interapi/project/v3/upload/pre_check?object=" + Utils.URLEncode(objectName)
                     + "&md5=" + FileClass.GetMD5HashFromFile(file) + "&type=" + type + "&share=" + isShare + "&ver=" + version
                     + "&sessionid=" + SessionId();
-                int code;
-                Hashtable ht = WebClass.jsonToHash(WebClass.RequestURL(Utils.GetFinalInterface(url), out code));
+                Hashtable ht = WebClass.jsonToHash(WebClass.RequestURL(Utils.GetFinalInterface(url), out _));
                 return ht != null && ht["ret"] != null && ht["ret"].ToString() == "1";
             });
         }
@@ -163,8 +162,7 @@ namespace MELSAREL.User
         /// </summary>
         public void LoadNetDiskFileList()
         {
-            int code;
-            Hashtable ht = WebClass.jsonToHash(WebClass.RequestURL(WebClass.BASE_CG + "interapi/project/v1/file/get_user_files?sessionid=" + SessionId(), out code));
+            Hashtable ht = WebClass.jsonToHash(WebClass.RequestURL(WebClass.BASE_CG + "interapi/project/v1/file/get_user_files?sessionid=" + SessionId(), out _));
             if (ht != null && ht["ret"] != null && ht["ret"].ToString() == "1")
             {
                 NetDiskFileList = WebClass.JsonItemToHash(ht["data"].ToString()).Select(f => new FileItem(f["name"].ToString(), 0, f["md5"].ToString(), f["shared"].ToString(), false)).ToList();
@@ -197,8 +195,7 @@ namespace MELSAREL.User
         /// </summary>
         public string GetServerTime()
         {
-            int code;
-            Hashtable ht = WebClass.jsonToHash(WebClass.RequestURL(WebClass.BASE_CG + "interapi/conf/v1/get_server_time", out code));
+            Hashtable ht = WebClass.jsonToHash(WebClass.RequestURL(WebClass.BASE_CG + "interapi/conf/v1/get_server_time", out _));
             if (ht != null && ht["data"] != null && ht["data"].ToString() != "")
             {
                 return ht["data"].ToString();
@@ -211,10 +208,9 @@ namespace MELSAREL.User
         /// </summary>
         public Hashtable UploadGetQueueInfo(string tranId, int fileCount, string serverTime)
         {
-            int code;
             string url = WebClass.BASE_CG + "interapi/project/v3/upload/get_queue_info?tran_id=" + tranId + "&file_count=" + fileCount
                 + "&time=" + serverTime + "&sessionid=" + SessionId();
-            return WebClass.jsonToHash(WebClass.RequestURL(url, out code));
+            return WebClass.jsonToHash(WebClass.RequestURL(url, out _));
         }
 
         private void StartTask(AsyncUploadTask task, string md5)

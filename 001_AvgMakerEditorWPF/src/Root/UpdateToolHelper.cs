@@ -24,9 +24,8 @@ namespace AvgMaker_Editor_WPF.Root
         {
             try
             {
-                int code;
                 string url = WebClass.BASE_WEBSITE + "/api/tool?action=get_new_version&version=" + toolVersion;
-                Hashtable info = WebClass.jsonToHash(WebClass.RequestURL(url + "&sign=" + WebClass.GetSign(url, "YOUR_API_SECRET"), out code));
+                Hashtable info = WebClass.jsonToHash(WebClass.RequestURL(url + "&sign=" + WebClass.GetSign(url, "YOUR_API_SECRET"), out _));
                 if (info == null || info["status"] == null || info["status"].ToString() != "1")
                 {
                     return null;
@@ -58,9 +57,8 @@ namespace AvgMaker_Editor_WPF.Root
         private static List<FileData> GetDownFileList(string toolVersion)
         {
             List<FileData> result = new List<FileData>();
-            int code;
             string url = WebClass.BASE_WEBSITE + "?toolVersion=" + toolVersion;
-            Hashtable answer = WebClass.jsonToHash(WebClass.RequestURL(url + "&sign=" + WebClass.GetSign(url, "settings.ini"), out code));
+            Hashtable answer = WebClass.jsonToHash(WebClass.RequestURL(url + "&sign=" + WebClass.GetSign(url, "settings.ini"), out _));
             if (answer != null && answer["code"] != null && answer["code"].ToString() == "0")
             {
                 Hashtable item = Utils.JsonToHash(Utils.JsonToHash(answer["data"].ToString())["Item"].ToString());

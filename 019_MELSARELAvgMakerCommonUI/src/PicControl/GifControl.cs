@@ -33,7 +33,6 @@ namespace MELSAREL.AvgMaker.CommonUI.PicControl
         private readonly Canvas stage = new Canvas { ClipToBounds = true, Background = Brushes.Transparent };
         private readonly System.Windows.Shapes.Rectangle selectionMark = new System.Windows.Shapes.Rectangle { Stroke = Brushes.Red, StrokeThickness = 1, IsHitTestVisible = false };
         private DispatcherTimer player;
-        private OAFBindItem selected;
 
         public GifControl()
         {
@@ -99,13 +98,11 @@ namespace MELSAREL.AvgMaker.CommonUI.PicControl
         {
             this.StopGif();
             this.stage.Children.Clear();
-            this.selected = null;
         }
 
         /// <summary>Marks the item as the selected one on the stage.</summary>
         public void SetSelectItem(OAFBindItem item)
         {
-            this.selected = item;
             this.stage.Children.Remove(this.selectionMark);
             if (item == null)
             {

@@ -14,8 +14,7 @@ namespace MELSAREL.User.Cloud
         /// </summary>
         public byte[] Down_file(string key, string bucket)
         {
-            int code;
-            return WebClass.RequestURLByte(WebClass.BASE_OSS + bucket + "/" + key, out code);
+            return WebClass.RequestURLByte(WebClass.BASE_OSS + bucket + "/" + key, out _);
         }
 
         /// <summary>
