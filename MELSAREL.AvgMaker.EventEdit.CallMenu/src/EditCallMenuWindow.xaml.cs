@@ -41,11 +41,6 @@ namespace MELSAREL.AvgMaker.EventEdit.CallMenu
             this.Init(new EventCallMenu());
         }
 
-        public override void Init(EventBase _eventBase)
-        {
-            base.Init(_eventBase);
-        }
-
         public void SetEvent(EventBase _event)
         {
             // Edits go to a clone, so Cancel leaves the caller's event unchanged.

@@ -19,11 +19,6 @@ namespace MELSAREL.AvgMaker.EventEdit.OpenUrl
             this.Init(new EventOpenUrl());
         }
 
-        public override void Init(EventBase _eventBase)
-        {
-            base.Init(_eventBase);
-        }
-
         public void SetEvent(EventBase _event)
         {
             // Edits go to a clone, so Cancel leaves the caller's event unchanged.

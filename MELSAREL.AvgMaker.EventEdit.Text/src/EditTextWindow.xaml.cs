@@ -22,11 +22,6 @@ namespace MELSAREL.AvgMaker.EventEdit.Text
             this.Init(new EventText());
         }
 
-        public override void Init(EventBase _eventBase)
-        {
-            base.Init(_eventBase);
-        }
-
         public void SetEvent(EventBase _event)
         {
             // Edits go to a clone, so Cancel leaves the caller's event unchanged and the advanced
