@@ -20,11 +20,11 @@ namespace AvgMaker_Editor_WPF.Animation.OafImport
     /// </summary>
     public class OafShowActiveWindow : MELSAREL.AvgMaker.CommonUI.Root.BaseWindow
     {
-        public delegate void GreetingDelegate(string name);
+        public delegate void ActionNameHandler(string name);
 
         public delegate void SettingFrameHandler(int index);
 
-        public event GreetingDelegate GreetingDelegateName;
+        public event ActionNameHandler GreetingDelegateName;
 
         public event SettingFrameHandler SettingFrameDelegate;
 
