@@ -775,21 +775,19 @@ namespace AvgMaker_Editor_WPF.Root
 
             int bindex = TempVar.MainForm.eventList.listEasy.easyList.SelectedIndex;
             bindex = bindex >= 0 ? bindex : 0;
+            // With isDel, a code-214 event is deleted by the number in Parameter[0].
+            // Convert.ToInt32 throws if that value is not numeric.
+            if ((int)cmd.Code == 214 && isDel)
             {
-                // With isDel, a code-214 event is deleted by the number in Parameter[0].
-                // Convert.ToInt32 throws if that value is not numeric.
-                if ((int)cmd.Code == 214 && isDel)
-                {
-                    TempVar.MainForm.eventList.listEasy.DelSingleEvent(EventID.type214, Convert.ToInt32(cmd.Parameter[0]), true, -1, false);
-                }
-                else if (cmd.Code == EventID.type100 && cmd.Parameter[0] == "" && cmd.Parameter[2] == "")//文本
-                {
-                    TempVar.MainForm.eventList.listEasy.DelSingleEvent((EventID)100, 0, true, -1, false);
-                }
-                else
-                {
-                    TempVar.MainForm.eventList.listEasy.AddEvent(cmd, isFade, eIndex);
-                }
+                TempVar.MainForm.eventList.listEasy.DelSingleEvent(EventID.type214, Convert.ToInt32(cmd.Parameter[0]), true, -1, false);
+            }
+            else if (cmd.Code == EventID.type100 && cmd.Parameter[0] == "" && cmd.Parameter[2] == "")//文本
+            {
+                TempVar.MainForm.eventList.listEasy.DelSingleEvent((EventID)100, 0, true, -1, false);
+            }
+            else
+            {
+                TempVar.MainForm.eventList.listEasy.AddEvent(cmd, isFade, eIndex);
             }
             ProjectClass.SetUnSaveText();
         }

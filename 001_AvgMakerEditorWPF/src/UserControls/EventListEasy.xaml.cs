@@ -2481,10 +2481,6 @@ namespace AvgMaker_Editor_WPF.UserControls
             {
                 // Items are searched from the start of the list, so every selected row is found.
                 int tempMinIndex = 0;
-                if (tempMinIndex < 0)
-                {
-                    tempMinIndex = 0;
-                }
                 Dictionary<int, EasyItem> tempDic = new Dictionary<int, EasyItem>();
                 for (int i = 0; i < itemCount; i++)
                 {
