@@ -1031,8 +1031,8 @@ namespace AvgMaker_Editor_WPF.Root
 
         private static bool IsStepMark(EventBase e, string mark)
         {
-            return e != null && e.Code == EventID.Comment && (e as EventComment) != null
-                && ((EventComment)e).Content.StartsWith(mark, StringComparison.Ordinal);
+            return e != null && e.Code == EventID.Comment && e is EventComment comment
+                && comment.Content.StartsWith(mark, StringComparison.Ordinal);
         }
 
         private static EventComment NewStepMark(EventBase e)
