@@ -93,7 +93,7 @@ namespace AvgMaker.Tests
                 root = Path.GetDirectoryName(root);
             }
             // EditorOutDir of Directory.Build.props.
-            string plugins = Path.Combine(root, "001_AvgMakerEditorWPF", "bin", configuration, framework, "eventplugins");
+            string plugins = Path.Combine(root, "AvgMaker_Editor_WPF", "bin", configuration, framework, "eventplugins");
 
             List<Tuple<string, int, int>> windows = new List<Tuple<string, int, int>>();
             string[] files = Directory.GetFiles(plugins, "*.dll");
