@@ -1148,6 +1148,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                     {
                         var stream = new FileStream(fdlog.FileName, FileMode.Open);
                         var formatter = new BinaryFormatter();
+                        formatter.Binder = new MessageAllInput_New.ImportFileBinder();
 
                         var itemList = formatter.Deserialize(stream) as OrangeMiniClass;
                         if (itemList != null)

@@ -1170,7 +1170,7 @@ namespace AvgMaker_Editor_WPF.Dialog
         }
 
         //只允许剧本文件中出现的数据类型
-        private sealed class ImportFileBinder : SerializationBinder
+        internal sealed class ImportFileBinder : SerializationBinder
         {
             private static readonly Assembly[] DataAssemblies =
             {
