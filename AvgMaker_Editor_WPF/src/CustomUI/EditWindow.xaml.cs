@@ -396,6 +396,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
             if (SetSizeBtn.Content.ToString() == MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_ORIGINAL"))
             {
                 SetSizeBtn.Content = MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("CUSTOMUI_AUTOSIZE");
+                this.ShowCanvas.Children.Clear();
                 // Original mode draws the picture at the screen's own pixel size, with scroll
                 // bars.
                 systemSetPic = new MELSAREL.AvgMaker.CommonUI.PicControl.SystemSetPic() { IsDialogParent = false, Width = MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Width, Height = MELSAREL.AvgMaker.DataStructure.GlobalObject.GlobalTempVar.Pdata.Screen_hash.Height };
@@ -726,6 +727,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
         {
             if (this.listBox.SelectedIndex < 0) return;
             SourceData.ControlList.RemoveAt(this.listBox.SelectedIndex);
+            InitCanvas();
             UpdateConrolIndex();
         }
 
