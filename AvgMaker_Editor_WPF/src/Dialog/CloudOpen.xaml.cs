@@ -135,16 +135,22 @@ namespace AvgMaker_Editor_WPF.Dialog
         {
             if (GlobalStaticVar.userInfo == null || GlobalStaticVar.userInfo.SessionId == null)
             {
-                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("RELEASE_LIANJIECHONGDUAN"), 1, 3);
-                this.Close();
+                this.Dispatcher.Invoke(new Action(() =>
+                {
+                    MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("RELEASE_LIANJIECHONGDUAN"), 1, 3);
+                    this.Close();
+                }));
                 return;
             }
             // The counter is only reset when a new dialog is created, so the three-attempt limit
             // covers the whole lifetime of this window.
             if (loadCountNum >= 3)
             {
-                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_WANGLUOYICHANGOPEN"), 1, 3);
-                this.Close();
+                this.Dispatcher.Invoke(new Action(() =>
+                {
+                    MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_WANGLUOYICHANGOPEN"), 1, 3);
+                    this.Close();
+                }));
                 return;
             }
             string url = WebClass.BASE_CG + "/interapi/project/v1/list/get_projectlist_count?sessionid=" + GlobalStaticVar.userInfo.SessionId + "&source=0&sign=";
@@ -206,14 +212,20 @@ namespace AvgMaker_Editor_WPF.Dialog
         {
             if (GlobalStaticVar.userInfo == null || GlobalStaticVar.userInfo.SessionId == null)
             {
-                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("RELEASE_LIANJIECHONGDUAN"), 1, 3);
-                this.Close();
+                this.Dispatcher.Invoke(new Action(() =>
+                {
+                    MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("RELEASE_LIANJIECHONGDUAN"), 1, 3);
+                    this.Close();
+                }));
                 return;
             }
             if (loadListNum >= 3)
             {
-                MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_WANGLUOYICHANGOPEN"), 1, 3);
-                this.Close();
+                this.Dispatcher.Invoke(new Action(() =>
+                {
+                    MELSARELMessageBox.Show(LangClass.GetResourceByKey("DIALOG_CHENGGUANGGONGJU"), LangClass.GetResourceByKey("COMMON_YOUQINGTISHI"), LangClass.GetResourceByKey("DIALOG_WANGLUOYICHANGOPEN"), 1, 3);
+                    this.Close();
+                }));
                 return;
             }
             List<ProjectItem> projectList = new List<ProjectItem>();
@@ -360,9 +372,8 @@ namespace AvgMaker_Editor_WPF.Dialog
             // Marker rows ("-1" and "0") have no versions to fetch.
             if (currentPI.Guid != "-1" && currentPI.Guid != "0")
             {
-                // The previous version request is cancelled and detached. InitItemList never
-                // checks for cancellation, so an older request can still finish and write to
-                // projectVerList.
+                // The previous version request is cancelled and detached; a cancelled request
+                // does not bind its rows.
                 if (bgWorker != null)
                 {
                     bgWorker.CancelAsync();
@@ -381,9 +392,12 @@ namespace AvgMaker_Editor_WPF.Dialog
         /// <summary>
         /// Fetches the version list for currentPI on a worker thread. currentPI is read when the
         /// request runs, so it reflects the latest selection, not the one that started the worker.
+        /// Each request fills its own list, so an older request still running cannot mix its rows
+        /// into a newer one.
         /// </summary>
         private void InitItemList(object sender, DoWorkEventArgs args)
         {
+            List<ProjectItem2> projectVerList = new List<ProjectItem2>();
             int intCode = 0;
             Hashtable dicVersion = WebClass.jsonToHash(WebClass.RequestURL(WebClass.BASE_WEBSITE + "api/common/versions?guid=" + currentPI.Guid, out intCode));
             if (dicVersion["status"] != null)
@@ -429,7 +443,10 @@ namespace AvgMaker_Editor_WPF.Dialog
                 // Row 0 is always this "last save" entry with Guid "-1". Opening it downloads the
                 // latest save without a version.
                 projectVerList.Insert(0, new ProjectItem2("-1", currentPI.ProjectName, new List<FileItem>(), LangClass.GetResourceByKey("DIALOG_ZUIHOUYICISAVE"), "", "", false));
-                BindItemList(projectVerList);
+                if (!((BackgroundWorker)sender).CancellationPending)
+                {
+                    BindItemList(projectVerList);
+                }
             }
         }
 
