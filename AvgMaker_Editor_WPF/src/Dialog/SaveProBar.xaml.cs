@@ -194,12 +194,13 @@ namespace AvgMaker_Editor_WPF.Dialog
         {
             try
             {
-                if (board != null)
-                    board.Stop();
-                timer.Stop();
-                // Invoke blocks the calling thread until the window has closed on the UI thread.
+                // Invoke blocks the calling thread until the window has closed on the UI thread,
+                // which owns the storyboard and the timer.
                 this.Dispatcher.Invoke(new Action(() =>
                 {
+                    if (board != null)
+                        board.Stop();
+                    timer.Stop();
                     Close();
                 }));
                 Thread.Sleep(500);
