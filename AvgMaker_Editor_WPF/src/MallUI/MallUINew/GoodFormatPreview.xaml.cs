@@ -28,12 +28,11 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew
 
             
 
-            // The Close call here runs inside the constructor, before the window has been shown,
-            // and Loaded still reads mallNewModel afterwards.
+            // Without a model the window closes as soon as it has loaded; a window closed before
+            // it is shown could not be shown at all.
             if (gameMallNewModel == null || gameMallNewModel.MallNewModel == null)
             {
                 MELSAREL.MessageBox.MELSARELMessageBox.Show("", "无法预览", "获取预览图失败");
-                this.Close();
             }
             else
             {
@@ -51,6 +50,11 @@ namespace AvgMaker_Editor_WPF.MallUI.MallUINew
         ///</summary>
         private void BaseWindow_Loaded(object sender, RoutedEventArgs e)
         {
+            if (mallNewModel == null)
+            {
+                this.Close();
+                return;
+            }
             #region 初始化自身
             this.LblTitle = MELSAREL.AvgMaker.DataStructure.LangClass.GetResourceByKey("MALLNEW_XUANZHONGBANSHIYULAN");
 
