@@ -63,6 +63,8 @@ namespace AvgMaker.Tests
             GameMallNewModel mall = GameMallNewClass.MallToMallNew(old, windowCopy);
 
             Assert.Equal(old.GoodsList.Select(g => g.GoodsName), mall.GoodList.Select(g => g.GoodName));
+            // Each default goods item shows the picture named after it.
+            Assert.All(old.GoodsList, g => Assert.Equal("商品图片_" + g.GoodsName + ".png", g.GoodsPic.name));
             Good bundle = mall.GoodList[0];
             Assert.Equal(GoodsTypeEnum.NITLOCK, bundle.GoodType);
             Assert.Equal("2,3,4,5,6", bundle.GoodProperty);

@@ -1720,9 +1720,9 @@ namespace AvgMaker_Editor_WPF.Root
                 case 3:
                     gp = "商品图片_番外合集.png"; break;
                 case 4:
-                    gp = "商品图片_上帝视角.png"; break;
-                case 5:
                     gp = "商品图片_属性优化.png"; break;
+                case 5:
+                    gp = "商品图片_上帝视角.png"; break;
                 case 6:
                     gp = "商品图片_快捷通道.png"; break;
             }
