@@ -77,9 +77,14 @@ namespace AvgMaker_Editor_WPF.Root
 
         private static MELSAREL.AvgMaker.DataStructure.MapNode GetMapNodeByMapID(MELSAREL.AvgMaker.DataStructure.MapNode mapNode, int MapID)
         {
-            // Once a match is found among a node's children, stop is set. From then on every call,
-            // including the remaining recursive calls, returns the cached resultMapNode without
-            // searching. stop is not reset anywhere in this method.
+            // Once a match is found among a node's children, stop is set. From then on the
+            // remaining recursive calls return the cached resultMapNode without searching. Every
+            // lookup starts at the snapshot's root, where stop is reset.
+            if (mapNode == InitialMapNode)
+            {
+                stop = false;
+            }
+
             if (stop)
             {
                 return resultMapNode;
@@ -242,6 +247,10 @@ namespace AvgMaker_Editor_WPF.Root
             switch (operateType)
             {
                 case OperateType.Update:
+                    // Written before Order++, so these entries share the step's key with its
+                    // other records, as Del's do.
+                    OperateTypeRecord.Add(Order, OperateType.Update);
+                    MapSelectedID.Add(Order, mapNodeID);
                     switch (objectType)
                     {
                         case ObjectType.EventList:
@@ -307,13 +316,10 @@ namespace AvgMaker_Editor_WPF.Root
                             break;
                     }
 
-                    // This runs after Order++, so these two entries are keyed one step later than
-                    // the other records of the same Update or Add step. Del increments only after
-                    // writing, so its entries share one key.
-                    OperateTypeRecord.Add(Order, OperateType.Update);
-                    MapSelectedID.Add(Order, mapNodeID);
                     break;
                 case OperateType.Add:
+                    OperateTypeRecord.Add(Order, OperateType.Add);
+                    MapSelectedID.Add(Order, mapNodeID);
                     switch (objectType)
                     {
                         case ObjectType.EventList:
@@ -349,8 +355,6 @@ namespace AvgMaker_Editor_WPF.Root
                             break;
                     }
 
-                    OperateTypeRecord.Add(Order, OperateType.Add);
-                    MapSelectedID.Add(Order, mapNodeID);
                     break;
                 case OperateType.Del:
                     switch (objectType)
