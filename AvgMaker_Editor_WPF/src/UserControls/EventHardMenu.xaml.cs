@@ -46,11 +46,6 @@ namespace AvgMaker_Editor_WPF.UserControls
         /// </summary>
         public void InitEditors()
         {
-            if (GlobalStaticVar.UserTR.UserHabitEventMenuDic != null)
-            {
-                GlobalStaticVar.UserTR.UserHabitEventMenuDic.Clear();
-            }
-
             if (GlobalStaticVar.UserTR.UserHabitEventMenuDic != null && GlobalStaticVar.UserTR.UserHabitEventMenuDic.Count > 0)
             {
                 try
