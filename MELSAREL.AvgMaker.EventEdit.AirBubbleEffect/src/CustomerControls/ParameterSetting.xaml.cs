@@ -405,7 +405,7 @@ namespace MELSAREL.AvgMaker.EventEdit.AirBubbleEffect.CustomerControls
                     //如果上边距改变
                     if (sender is CommonUI.NumericUpDown && (sender as CommonUI.NumericUpDown).Name == "nudMarginTop")
                     {
-                        if ((mainEidtEvent.MarginTop - beforeTop) < 0)
+                        if (mainEidtEvent.MarginTop < 0)
                         {
                             temp = new Point(-640, (this.controlDraw.Height - rect.Height) / 2 / this.zoom);
                             // Each guide line moves by the difference from the last accepted
@@ -431,7 +431,7 @@ namespace MELSAREL.AvgMaker.EventEdit.AirBubbleEffect.CustomerControls
                     }
                     else if (sender is CommonUI.NumericUpDown && (sender as CommonUI.NumericUpDown).Name == "nudMarginLeft")
                     {
-                        if ((mainEidtEvent.MarginLeft - beforeLeft) < 0)
+                        if (mainEidtEvent.MarginLeft < 0)
                         {
                             temp = new Point((this.controlDraw.Width - rect.Width) / 2 / this.zoom, -640);
                             beforeLeft = 0;
