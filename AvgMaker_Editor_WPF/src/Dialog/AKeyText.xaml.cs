@@ -312,10 +312,10 @@ namespace AvgMaker_Editor_WPF.Dialog
                     {
                         if (Regex.IsMatch(str[i].ToString(), twoChars) && i - 1 > 0)
                         {
-                            // A run of two such characters is left alone here. The next character
+                            // A run of two such characters gets no break here. The next character
                             // decides where the break goes.
-                            if (i + 1 < str.Length && Regex.IsMatch(str[i + 1].ToString(), twoChars)) continue;
-                            if (!Regex.IsMatch(str[i - 1].ToString(), twoChars))
+                            bool runGoesOn = i + 1 < str.Length && Regex.IsMatch(str[i + 1].ToString(), twoChars);
+                            if (!runGoesOn && !Regex.IsMatch(str[i - 1].ToString(), twoChars))
                             {
                                 // LastIndexOf finds the last copy of the previous character in
                                 // fintxt. If that character appears again later, for example
@@ -328,9 +328,11 @@ namespace AvgMaker_Editor_WPF.Dialog
                                 d_x += 2;
                                 row++;
                             }
-                            else if (i - 2 > 0 && !Regex.IsMatch(str[i - 1].ToString(), twoChars))
+                            else if (!runGoesOn && i - 2 > 0 && !Regex.IsMatch(str[i - 2].ToString(), twoChars))
                             {
-                                int lastRi = fintxt.LastIndexOf(str[i - 1].ToString());
+                                // The previous character is such a mark too, so the break goes in
+                                // before the character ahead of it and three move to the new row.
+                                int lastRi = fintxt.LastIndexOf(str[i - 2].ToString());
                                 fintxt = fintxt.Insert(lastRi, @"\n");
                                 nowRowWidth = face_W + (textWidth * 3);
                                 d_x += 2;
