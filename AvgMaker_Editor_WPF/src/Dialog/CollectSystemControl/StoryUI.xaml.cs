@@ -590,7 +590,7 @@ namespace AvgMaker_Editor_WPF.Dialog.CollectSystemControl
                 dataStory.NoPic = new FileName(FileClass.GetSubFileName(file, GlobalTempVar.ProjectPath));
             }
             else
-                dataStory.NoPic = null;
+                dataStory.NoPic = new FileName("");
             setPic.ChangeImgSource(txtBtnNonePic, null, "", null, false, false);
         }
 

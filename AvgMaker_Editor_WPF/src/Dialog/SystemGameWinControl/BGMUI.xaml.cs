@@ -558,7 +558,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
 
 
         /// <summary>
-        /// Null returns clear NoPic; other code reads NoPic.name, which would then fail.
+        /// Null returns clear NoPic to an empty name, as a new screen has.
         /// </summary>
         private void txtBtnNonePic_SetOver(object sender, EventArgs e)
         {
@@ -570,7 +570,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             }
             else
             {
-                this.dataBgm.NoPic = null;
+                this.dataBgm.NoPic = new FileName("");
             }
             this.setPic.ChangeImgSource(txtBtnNonePic, null, "");
         }

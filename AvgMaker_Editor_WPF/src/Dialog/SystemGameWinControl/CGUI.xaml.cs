@@ -516,8 +516,9 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
             }
             else
             {
-                // Clearing the picker sets Nopic to null, while InitBackBtn reads Nopic.name.
-                dataCg.Nopic = null;
+                // Clearing the picker leaves an empty name, as a new CG screen has; InitBackBtn
+                // then shows a random background.
+                dataCg.Nopic = new FileName("");
             }
             setPic.ChangeImgSource(txtBtnNonePic, null, "", null, false, false);
         }
