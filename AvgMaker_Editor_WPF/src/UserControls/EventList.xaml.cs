@@ -1025,7 +1025,7 @@ namespace AvgMaker_Editor_WPF.UserControls
                     else
                     {
                         int selIndex = this.listHard.listHard.SelectedIndex;
-                        EventNewClass.MsgWrap((eb as EventClass.EventText).Content);
+                        EventNewClass.MsgWrap(eb is EventClass.EventText ? (eb as EventClass.EventText).Content : (eb as EventClass.EventComment).Content);
                         selList[0].EventBase = eb;
                         selList[0].DescriptionContent = eb.GetDescription();
                         listHard.SetUpdateNotSelect(eb);
