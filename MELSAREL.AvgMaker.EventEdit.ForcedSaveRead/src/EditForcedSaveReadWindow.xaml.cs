@@ -37,6 +37,8 @@ namespace MELSAREL.AvgMaker.EventEdit.ForcedSaveRead
             // Slots are shown from 1 but indexed from 0, so Number 1 selects the first item; a
             // Number outside 1..Max leaves no valid selection.
             comboBoxSaveIndex.SelectedIndex = _eventForcedSaveRead.Number - 1;
+            comboBoxSaveRead.SelectedIndex = _eventForcedSaveRead.SaveRead;
+            checkBoxReadDelete.IsChecked = _eventForcedSaveRead.ReadDelete;
 
             // Only the second mode item (Load) allows delete-after-load; this sets the initial
             // state, since the change handler below skips updates before load.
@@ -98,6 +100,8 @@ namespace MELSAREL.AvgMaker.EventEdit.ForcedSaveRead
 
             // Converts the 0-based selection back to the 1-based slot number.
             _eventForcedSaveRead.Number = comboBoxSaveIndex.SelectedIndex + 1;
+            _eventForcedSaveRead.SaveRead = comboBoxSaveRead.SelectedIndex;
+            _eventForcedSaveRead.ReadDelete = checkBoxReadDelete.IsChecked == true;
             returnEvent = _eventForcedSaveRead;
 
             Close();

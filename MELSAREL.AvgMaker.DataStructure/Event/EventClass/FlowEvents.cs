@@ -471,7 +471,8 @@ namespace MELSAREL.AvgMaker.DataStructure.EventClass
     }
 
     /// <summary>
-    /// Saves or loads by force; Parameter 0 the save slot, from 1.
+    /// Saves or loads by force; Parameter 0 the save slot, from 1; 1 save (0) or load (1); 2 "1"
+    /// when the save is deleted after it is loaded.
     /// </summary>
     [Serializable]
     public class EventForcedSaveRead : EventBase
@@ -486,6 +487,18 @@ namespace MELSAREL.AvgMaker.DataStructure.EventClass
         {
             get { return GetInt(0); }
             set { SetInt(0, value); }
+        }
+
+        public int SaveRead
+        {
+            get { return GetInt(1); }
+            set { SetInt(1, value); }
+        }
+
+        public bool ReadDelete
+        {
+            get { return GetBool(2); }
+            set { SetBool(2, value); }
         }
     }
 
