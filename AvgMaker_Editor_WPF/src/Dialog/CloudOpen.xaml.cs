@@ -54,7 +54,6 @@ namespace AvgMaker_Editor_WPF.Dialog
         private int loadListNum = 0;
         private BackgroundWorker bgWorker = null;
         private BackgroundWorker LoadbgWorker = null;
-        private List<ProjectItem2> projectVerList = new List<ProjectItem2>();
         /// <summary>
         /// 定位前一个选中的项目
         /// </summary>
@@ -367,7 +366,6 @@ namespace AvgMaker_Editor_WPF.Dialog
             {
                 return;
             }
-            projectVerList.Clear();
             lbProjectList.ItemsSource = null;
             // Marker rows ("-1" and "0") have no versions to fetch.
             if (currentPI.Guid != "-1" && currentPI.Guid != "0")
@@ -406,7 +404,6 @@ namespace AvgMaker_Editor_WPF.Dialog
                 if (status == 1)
                 {
                     //成功才能进行版本获取
-                    projectVerList.Clear();
                     // The JSON array is split into objects by text. All brackets are removed, a
                     // trailing comma is added, and the result is split on "},". Each piece then
                     // gets its closing brace back. Because every "[" and "]" is removed, field
