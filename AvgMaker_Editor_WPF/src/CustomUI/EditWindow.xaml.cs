@@ -715,6 +715,7 @@ namespace AvgMaker_Editor_WPF.CustomUI
         private void MenuPasteItem_Click(object sender, RoutedEventArgs e)
         {
             var item = (CustomUIItem)System.Windows.Clipboard.GetData("CustomUIItem");
+            if (item == null) return;
             SourceData.ControlList.Add(item);
             InitCanvas();
             UpdateConrolIndex();
@@ -863,11 +864,14 @@ namespace AvgMaker_Editor_WPF.CustomUI
             {
                 case CustomUIItem.controlType.Button:
                     AddButtonWindow addButtonWindow = new AddButtonWindow(SourceData.ControlList[index]);
-                    addButtonWindow.Show();
-                    SourceData.ControlList[index] = addButtonWindow.SourceData;
-                    _Data[index].X = GetXOrY(SourceData.ControlList[index].IsUserVar, addButtonWindow.SourceData.X.ToString());
-                    _Data[index].Y = GetXOrY(SourceData.ControlList[index].IsUserVar, addButtonWindow.SourceData.Y.ToString());
-                    _Data[index].Description = GetDescription(index);
+                    if (addButtonWindow.ShowDialog() == true)
+                    {
+                        SourceData.ControlList[index] = addButtonWindow.SourceData;
+                        _Data[index].X = GetXOrY(SourceData.ControlList[index].IsUserVar, addButtonWindow.SourceData.X.ToString());
+                        _Data[index].Y = GetXOrY(SourceData.ControlList[index].IsUserVar, addButtonWindow.SourceData.Y.ToString());
+                        _Data[index].Description = GetDescription(index);
+                        InitCanvas();
+                    }
                     break;
                 default:
                     break;
