@@ -168,9 +168,9 @@ namespace AvgMaker_Editor_WPF.Dialog
                 {
                     MapNode item = Node[i];
                     changeListText(item.BaseList, item, false);
-
-                    setBar(getV(i + 1), i + 1, Node);
                 }
+
+                setBar(getV(i + 1), i + 1, Node);
             }
         }
 
@@ -271,8 +271,9 @@ namespace AvgMaker_Editor_WPF.Dialog
 
             GameMessageString.TextAToNull(ref msgnow);
 
-            // d_x is how far fintxt has moved ahead of the plain text. Each inserted "\n" adds 2,
-            // and each code put back adds its own length. It has to start at zero for every event.
+            // d_x is how far fintxt has moved ahead of the plain text. Each inserted "\n" adds 2, an
+            // added comma or full stop 1, and each code put back its own length. It has to start
+            // at zero for every event.
             d_x = 0;
 
             char[] str = msgnow.ToCharArray();
@@ -365,7 +366,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                                     if (vv != "\\" && !Regex.IsMatch(vv, twoChars))
                                     {
                                         fintxt += item == "“" ? "，" : "。";
-                                        d_x += 2;
+                                        d_x += 1;
                                         textWidth = (int)ImageClass.GetTextSize("。", GlobalTempVar.Pdata.System.FontName, GlobalTempVar.Pdata.System.FontSize).Width;
                                         nowRowWidth += textWidth;
                                     }
@@ -373,7 +374,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                                 else if (!Regex.IsMatch(vv, twoChars))
                                 {
                                     fintxt += item == "“" ? "，" : "。";
-                                    d_x += 2;
+                                    d_x += 1;
                                     textWidth = (int)ImageClass.GetTextSize("。", GlobalTempVar.Pdata.System.FontName, GlobalTempVar.Pdata.System.FontSize).Width;
                                     nowRowWidth += textWidth;
                                 }
@@ -432,6 +433,13 @@ namespace AvgMaker_Editor_WPF.Dialog
                         }
                     }
                 }
+            }
+
+            // Codes that no character followed (at the end of the text, or in a text of codes
+            // alone) are put back after the last character, in their order.
+            foreach (ColorVarIndex code in indexList)
+            {
+                fintxt += code.value;
             }
 
             int h = message.GetTextDrawHeight(fintxt);
@@ -517,8 +525,8 @@ namespace AvgMaker_Editor_WPF.Dialog
         public void addBar(int value, int index, List<MapNode> NodeList)
         {
             Pro_Progress.Value = value;
-            // Completion is only detected when index equals count. Nodes without an event list
-            // skip setBar, so if the last node has no list, the wrap-up code never runs.
+            // Completion is detected when index equals count. Every node reports, with or without
+            // an event list, so the wrap-up runs after the last one.
             if (index == count)
             {
                 if (currentMap != null && currentMap.IsHard)
