@@ -749,6 +749,7 @@ namespace AvgMaker_Editor_WPF.Dialog
                 ProjectItem pi = null;
                 if (piSelect != null && piSelect.Guid == "-1")
                 {
+                    int loadedCount = GlobalStaticVar.ProjectList.Count;
                     ProjectPages++;
                     doLoadWork();
                     // The page is bound synchronously by BindItem inside doLoadWork, so the new
@@ -779,7 +780,9 @@ namespace AvgMaker_Editor_WPF.Dialog
                             pi = (ProjectItem)lbProject.SelectedItem;
                         }
                     }));
-                    if (!isSearched)
+                    // A page that failed or came back empty adds no rows, so the search ends
+                    // there instead of asking for the next page again.
+                    if (!isSearched && GlobalStaticVar.ProjectList.Count > loadedCount)
                         doLoadItems(pi);
                 }
                 else if (piSelect != null && piSelect.Guid != "0" && piSelect.Guid != "-1")
