@@ -206,6 +206,13 @@ namespace AvgMaker_Editor_WPF.Dialog
                         return false;
                     }
                     CanIN = false;
+                    // A block that follows another one at this depth, with no line between them,
+                    // gets an empty line at the outer depth, so that the first block is closed
+                    // before this one opens instead of the two merging into one choice.
+                    if (analysisDatas.Count > 0 && analysisDatas[analysisDatas.Count - 1].DeepIndex > DeepIndex)
+                    {
+                        analysisDatas.Add(new AnalysisData() { DeepIndex = DeepIndex });
+                    }
                     DeepIndex++;
                 }
                 //判断是否符合选项结束识别符   选项结束识别符
