@@ -838,6 +838,7 @@ namespace AvgMaker_Editor_WPF.UserControls
                             {
                                 inBranch = true;
                                 branchIndex++;
+                                branchEvents.Add(new List<EventBase>());
                             }
                             else if (item.EventBase is EventClass.EventAddItem && item.EventBase.Indent == selList[0].EventBase.Indent + 2)
                             {
@@ -847,10 +848,8 @@ namespace AvgMaker_Editor_WPF.UserControls
                             {
                                 if (inBranch)
                                 {
-                                    // A new list is added for every event, but only
-                                    // branchEvents[branchIndex] is filled, so the outer list can
-                                    // hold more entries than there are branches.
-                                    branchEvents.Add(new List<EventBase>());
+                                    // Each branch has its own list, opened with the branch, so an
+                                    // empty branch keeps its place.
                                     branchEvents[branchIndex].Add(item.EventBase);
                                 }
                             }
