@@ -20,7 +20,6 @@ namespace Material.UI.Search
         private SearchTypeWindow SelectWindow = null;//下拉列表窗口
         private bool open = false;
         private bool searchconten = true;//判断是否是搜索内容
-        ExecEnter _execEnter;
         public SearchPanel()
         {
             InitializeComponent();
@@ -78,9 +77,9 @@ namespace Material.UI.Search
                 // With no category, the count is 0 and no request is sent.
                 if (category == null)
                     return 0;
-                // Each call creates a new ExecEnter and stores it in the shared field, so two
-                // searches running at once overwrite each other's handle in this field.
-                _execEnter = ExecEnter.Create();
+                // Each call creates its own ExecEnter, so searches running at once do not share a
+                // handle.
+                ExecEnter _execEnter = ExecEnter.Create();
                 _execEnter.QueryFuncHandle.ToolVersion = GlobalInfo.Version;
                 // SysCache.CurrentSelectedType picks the backend. Type 1 uses the app URL and the
                 // goods count call, and any other value falls through to the store count call.
@@ -129,7 +128,7 @@ namespace Material.UI.Search
                     // check for null.
                     if (category == null)
                         return null;
-                    _execEnter = ExecEnter.Create();
+                    ExecEnter _execEnter = ExecEnter.Create();
                     _execEnter.QueryFuncHandle.ToolVersion = GlobalInfo.Version;
                     // Here types 1 and 2 are tested separately. For any other type, neither
                     // request runs and goodsList stays as the empty list created above, so the
