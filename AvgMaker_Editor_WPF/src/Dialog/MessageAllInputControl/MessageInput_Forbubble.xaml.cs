@@ -14,6 +14,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Data;
+using System.Linq;
 using System.Drawing;
 using System.Runtime.CompilerServices;
 using System.Text;
@@ -302,7 +303,11 @@ namespace AvgMaker_Editor_WPF.Dialog.MessageAllInputControl
                 //Row copy paste
                 if (Listsource != null && Listsource.Count > 0 && dgTextIn.SelectedIndex > 0 && TempPersonSetting != null)
                 {
-                    Listsource.Insert(dgTextIn.SelectedIndex, TempPersonSetting);
+                    // The pasted row is a copy with a number of its own, so editing one row
+                    // leaves the other as it was.
+                    OrangeMiniItem pasted = (OrangeMiniItem)ProjectClass.DeepCopy(TempPersonSetting);
+                    pasted.Id = Listsource.Max(t => t.Id) + 1;
+                    Listsource.Insert(dgTextIn.SelectedIndex, pasted);
                 }
             }
             catch
