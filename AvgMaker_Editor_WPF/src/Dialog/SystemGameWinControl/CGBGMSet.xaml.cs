@@ -224,7 +224,7 @@ namespace AvgMaker_Editor_WPF.Dialog.SystemGameWinControl
                         Point pP = new Point(dataBGM.P_x, dataBGM.P_y);
                         // The picture item is tagged with the entry index, the same index
                         // GetBGMIndex supplies to ChangeImgSource.
-                        BindItem bindPictureMessage = new BindItem(BindType.Image, "Background\\" + (dataBGM.BGMs[i].BgmPath == null ? "" : dataBGM.BGMs[i].BgmPath.name), pP, txtBtnBGMPic, null, null, i);
+                        BindItem bindPictureMessage = new BindItem(BindType.Image, "System\\" + (dataBGM.BGMs[i].BitmapPath == null ? "" : dataBGM.BGMs[i].BitmapPath.name), pP, txtBtnBGMPic, null, null, i);
                         bindPictureMessage.ZIndex = -1;
                         bindBGMList.Add(bindPictureMessage);
                     }
