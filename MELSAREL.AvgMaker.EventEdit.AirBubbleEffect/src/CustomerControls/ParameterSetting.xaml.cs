@@ -183,13 +183,13 @@ namespace MELSAREL.AvgMaker.EventEdit.AirBubbleEffect.CustomerControls
                 string[] files = Directory.GetFiles(defaultDir);
                 foreach (string item in files)
                 {
-                    // Matching is done on the extension as returned by GetEndFile, compared in
-                    // upper case.
+                    // The extension, as returned by GetEndFile, is compared in upper case; the
+                    // default file is matched by its name.
                     if (RENVALOR.FileClass.GetEndFile(item) == "PNG"
                       || RENVALOR.FileClass.GetEndFile(item) == "JPEG"
                       || RENVALOR.FileClass.GetEndFile(item) == "BMP"
                       || RENVALOR.FileClass.GetEndFile(item) == "GIF"
-                      || RENVALOR.FileClass.GetEndFile(item).Contains(StaticString.UI_101_JPG))
+                      || RENVALOR.FileClass.GetFileName(item).Contains(StaticString.UI_101_JPG))
                     {
                         mainEidtEvent.DialogPath = StaticString.UI_101_JPG;
                         this.defaultPath = GlobalObject.GlobalTempVar.ProjectPath + "image\\gui\\" + mainEidtEvent.DialogPath;
