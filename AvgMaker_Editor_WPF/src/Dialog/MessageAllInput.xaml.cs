@@ -932,10 +932,12 @@ namespace AvgMaker_Editor_WPF.Dialog
                     var name = "";
                     var personname = "";
                     var portraitPos = 2;
-                    if (endtxt[i].Contains("【") && endtxt[i].Contains("】"))
+                    // A name line has "】" after its "【"; a "】" that only comes before it leaves a
+                    // plain line, whose Substring would otherwise fail.
+                    if (endtxt[i].Contains("【") && endtxt[i].IndexOf("】", endtxt[i].IndexOf("【")) != -1)
                     {
                         name = endtxt[i];
-                        name = name.Substring(name.IndexOf("【") + 1, name.IndexOf("】") - name.IndexOf("【") - 1);
+                        name = name.Substring(name.IndexOf("【") + 1, name.IndexOf("】", name.IndexOf("【")) - name.IndexOf("【") - 1);
 
                         foreach (var p in GlobalTempVar.Pdata.System.PersonList)
                         {
@@ -948,7 +950,7 @@ namespace AvgMaker_Editor_WPF.Dialog
 
                         if (i + 1 <= endtxt.Length - 1)
                         {
-                            if (endtxt[i + 1].Contains("【") && endtxt[i + 1].Contains("】"))
+                            if (endtxt[i + 1].Contains("【") && endtxt[i + 1].IndexOf("】", endtxt[i + 1].IndexOf("【")) != -1)
                             {
                                 mbitemlist.Add(new OrangeMiniItem("", mbitemlist.Count + 1, 3, 0, "", name,
                                     personname.Length > 0 ? personname : name, ""));
