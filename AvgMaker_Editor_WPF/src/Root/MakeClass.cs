@@ -222,6 +222,10 @@ namespace AvgMaker_Editor_WPF.Root
                     ObjectTypeRecord.Remove(i);
                     MapOperateTypeRecord.Remove(i);
                     MapSelectedID.Remove(i);
+                    EventListIndexes.Remove(i);
+                    EventSelectedIndex.Remove(i);
+                    MapChangeOrderRecord.Remove(i);
+                    MapChangedOrder.Remove(i);
                 }
 
                 Order = Index;
@@ -240,8 +244,7 @@ namespace AvgMaker_Editor_WPF.Root
             MELSAREL.AvgMaker.DataStructure.MapNode mapNode = TempVar.MainForm.storyControl.GetSelectedMapNode();
             System.Collections.Generic.List<MELSAREL.AvgMaker.DataStructure.EventBase> oriEvents = clonedMapNode.BaseList;
             System.Collections.Generic.List<MELSAREL.AvgMaker.DataStructure.EventBase> curEvents = mapNode.BaseList;
-            // Written before the switch and not removed when the redo tail is cut. If a step
-            // number is reused, this Add throws.
+            // Written before the switch; the redo tail cut above removes it with the other records.
             EventSelectedIndex.Add(Order, selectedIndex);
 
             switch (operateType)
@@ -257,11 +260,11 @@ namespace AvgMaker_Editor_WPF.Root
                             EventListIndexes.Add(Order, changedEventIndex);
                             for (int i = 0; i < changedEventIndex.Count; i++)
                             {
+                                // The record keeps the snapshot's events from before the step, and
+                                // the snapshot gets clones of the live ones. Undo and Redo swap
+                                // the two.
+                                changedEvent.Add(oriEvents[changedEventIndex[i]]);
                                 clonedMapNode.BaseList[changedEventIndex[i]] = (MELSAREL.AvgMaker.DataStructure.EventBase)((curEvents[changedEventIndex[i]]).Clone());
-                                // The record keeps references to the live events, while the
-                                // snapshot gets clones. Later edits to those live events therefore
-                                // show up in this record.
-                                changedEvent.Add(curEvents[changedEventIndex[i]]);
                                 oriEvents[changedEventIndex[i]] = (MELSAREL.AvgMaker.DataStructure.EventBase)curEvents[changedEventIndex[i]].Clone();
                             }
 
@@ -274,7 +277,7 @@ namespace AvgMaker_Editor_WPF.Root
                             switch (mapOperateType)
                             {
                                 case MapOperateType.ChangeMode:
-                                    MapModeIsHard.Add(Order, mapNode.IsHard);
+                                    MapModeIsHard.Add(Order, clonedMapNode.IsHard);
                                     ObjectTypeRecord.Add(Order, ObjectType.MapNode);
                                     MapOperateTypeRecord.Add(Order, mapOperateType);
                                     clonedMapNode.IsHard = mapNode.IsHard;
@@ -282,7 +285,7 @@ namespace AvgMaker_Editor_WPF.Root
                                     Index++;
                                     break;
                                 case MapOperateType.ChangeName:
-                                    MapName.Add(Order, mapNode.Text);
+                                    MapName.Add(Order, clonedMapNode.Text);
                                     ObjectTypeRecord.Add(Order, ObjectType.MapNode);
                                     MapOperateTypeRecord.Add(Order, mapOperateType);
                                     clonedMapNode.Text = mapNode.Text;
@@ -290,7 +293,7 @@ namespace AvgMaker_Editor_WPF.Root
                                     Index++;
                                     break;
                                 case MapOperateType.ChangeParent:
-                                    MapParentID.Add(Order, mapNode.ParentId);
+                                    MapParentID.Add(Order, clonedMapNode.ParentId);
                                     ObjectTypeRecord.Add(Order, ObjectType.MapNode);
                                     MapOperateTypeRecord.Add(Order, mapOperateType);
                                     clonedMapNode.ParentId = mapNode.ParentId;
@@ -327,7 +330,6 @@ namespace AvgMaker_Editor_WPF.Root
                             for (int i = 0; i < changedEventIndex.Count; i++)
                             {
                                 addedEvent.Add(curEvents[changedEventIndex[i]]);
-                                oriEvents.Add((MELSAREL.AvgMaker.DataStructure.EventBase)curEvents[changedEventIndex[i]].Clone());
                                 clonedMapNode.BaseList.Insert(changedEventIndex[i], (MELSAREL.AvgMaker.DataStructure.EventBase)curEvents[changedEventIndex[i]].Clone());
                             }
 
@@ -345,6 +347,7 @@ namespace AvgMaker_Editor_WPF.Root
                             MELSAREL.AvgMaker.DataStructure.MapNode parentMapNode = GetMapNodeByMapID(InitialMapNode, mapNode.ParentId);
                             if (parentMapNode != null)
                             {
+                                MapChangedOrder.Add(Order, parentMapNode.ChildNodes.Count);
                                 parentMapNode.ChildNodes.Add((MELSAREL.AvgMaker.DataStructure.MapNode)ProjectClass.DeepCopy(addedMapNode));
                             }
 
@@ -362,13 +365,22 @@ namespace AvgMaker_Editor_WPF.Root
                         case ObjectType.EventList:
                             // The caller supplies the deleted events, because they are already
                             // gone from the live list. The list is stored as given, without a
-                            // copy.
+                            // copy, with the positions they had; the snapshot drops them too,
+                            // from the last position to the first.
                             EventList.Add(Order, deletedEventList);
+                            EventListIndexes.Add(Order, changedEventIndex);
+                            for (int i = changedEventIndex.Count - 1; i >= 0; i--)
+                            {
+                                clonedMapNode.BaseList.RemoveAt(changedEventIndex[i]);
+                            }
+
                             ObjectTypeRecord.Add(Order, ObjectType.EventList);
                             break;
                         case ObjectType.MapNode:
                             // The parent must be present in the snapshot, because the result of
-                            // the lookup is used without a null check.
+                            // the lookup is used without a null check. Its place among the
+                            // parent's children is kept for Undo.
+                            MapChangedOrder.Add(Order, GetChildOrder(clonedMapNode.ParentId, clonedMapNode.Id));
                             GetMapNodeByMapID(InitialMapNode, clonedMapNode.ParentId).ChildNodes.Remove(clonedMapNode);
                             ObjectTypeRecord.Add(Order, ObjectType.MapNode);
                             SingleMap.Add(Order, (MELSAREL.AvgMaker.DataStructure.MapNode)ProjectClass.DeepCopy(clonedMapNode));
@@ -404,23 +416,25 @@ namespace AvgMaker_Editor_WPF.Root
         /// <summary>
         /// Applies the step at Index to the snapshot. reform true replays the step for Redo. reform
         /// false reverses it for Undo: recorded adds are removed and recorded deletes are
-        /// reinserted.
+        /// reinserted. An update swaps the recorded values with the snapshot's, so the record
+        /// holds the values to put back by the next Undo or Redo of the step.
         /// </summary>
         private static void ChangeData(bool reform)
         {
             if (reform)
             {
-                MELSAREL.AvgMaker.DataStructure.MapNode mapNode = GetMapNodeByMapID(InitialMapNode, MapSelectedID[Order]);
+                MELSAREL.AvgMaker.DataStructure.MapNode mapNode = GetMapNodeByMapID(InitialMapNode, MapSelectedID[Index]);
                 if (mapNode == null)
                 {
                     return;
                 }
 
-                System.Collections.Generic.List<int> list = EventListIndexes[Order];
-                switch (OperateTypeRecord[(Order - Index) + 20 + 1])
+                // Only event steps record positions.
+                System.Collections.Generic.List<int> list = ObjectTypeRecord[Index] == ObjectType.EventList ? EventListIndexes[Index] : null;
+                switch (OperateTypeRecord[Index])
                 {
                     case OperateType.Add:
-                        switch (ObjectTypeRecord[Index - StartOrder])
+                        switch (ObjectTypeRecord[Index])
                         {
                             case ObjectType.EventList:
                                 for (int i = 0; i < list.Count; i++)
@@ -428,18 +442,18 @@ namespace AvgMaker_Editor_WPF.Root
                                     // Inserts in list order, so the positions are expected to be
                                     // ascending and to refer to the list after each earlier
                                     // insert.
-                                    mapNode.BaseList.Insert(list[i], (MELSAREL.AvgMaker.DataStructure.EventBase)ProjectClass.DeepCopy(EventList[Order][i]));
+                                    mapNode.BaseList.Insert(list[i], (MELSAREL.AvgMaker.DataStructure.EventBase)ProjectClass.DeepCopy(EventList[Index][i]));
                                 }
 
                                 break;
                             case ObjectType.MapNode:
-                                GetMapNodeByMapID(InitialMapNode, SingleMap[Order].ParentId).ChildNodes.Insert((MapChangedOrder[Order]), (MELSAREL.AvgMaker.DataStructure.MapNode)ProjectClass.DeepCopy(SingleMap[Order]));
+                                GetMapNodeByMapID(InitialMapNode, SingleMap[Index].ParentId).ChildNodes.Insert((MapChangedOrder[Index]), (MELSAREL.AvgMaker.DataStructure.MapNode)ProjectClass.DeepCopy(SingleMap[Index]));
                                 break;
                         }
 
                         break;
                     case OperateType.Del:
-                        switch (ObjectTypeRecord[Index - StartOrder])
+                        switch (ObjectTypeRecord[Index])
                         {
                             case ObjectType.EventList:
                                 for (int i = 0; i < list.Count; i++)
@@ -451,55 +465,63 @@ namespace AvgMaker_Editor_WPF.Root
                                 }
                                 break;
                             case ObjectType.MapNode:
-                                MELSAREL.AvgMaker.DataStructure.MapNode changeOrderMapNode = GetMapNodeByMapID(InitialMapNode, SingleMap[Order].ParentId);
+                                MELSAREL.AvgMaker.DataStructure.MapNode changeOrderMapNode = GetMapNodeByMapID(InitialMapNode, SingleMap[Index].ParentId);
                                 if (changeOrderMapNode != null)
                                 {
-                                    changeOrderMapNode.ChildNodes.Remove(changeOrderMapNode);
+                                    changeOrderMapNode.ChildNodes.Remove(GetMapNodeByMapID(InitialMapNode, SingleMap[Index].Id));
                                 }
                                 break;
                         }
 
                         break;
                     case OperateType.Update:
-                        System.Collections.Generic.List<MELSAREL.AvgMaker.DataStructure.EventBase> eventList = EventList[(Index - StartOrder)];
-                        System.Collections.Generic.List<int> indexes = EventListIndexes[(Index - StartOrder)];
-                        int curID = MapSelectedID[Order];
+                        int curID = MapSelectedID[Index];
                         MELSAREL.AvgMaker.DataStructure.MapNode curMapNode = GetMapNodeByMapID(InitialMapNode, curID);
-                        switch (ObjectTypeRecord[Index - StartOrder])
+                        switch (ObjectTypeRecord[Index])
                         {
                             case ObjectType.EventList:
+                                System.Collections.Generic.List<MELSAREL.AvgMaker.DataStructure.EventBase> eventList = EventList[Index];
+                                System.Collections.Generic.List<int> indexes = EventListIndexes[Index];
                                 for (int i = 0; i < indexes.Count; i++)
                                 {
                                     if (curMapNode != null)
                                     {
+                                        MELSAREL.AvgMaker.DataStructure.EventBase shown = curMapNode.BaseList[indexes[i]];
                                         curMapNode.BaseList[indexes[i]] = (MELSAREL.AvgMaker.DataStructure.EventBase)ProjectClass.DeepCopy(eventList[i]);
+                                        eventList[i] = shown;
                                     }
                                 }
 
                                 break;
                             case ObjectType.MapNode:
-                                switch (MapOperateTypeRecord[Index - StartOrder])
+                                switch (MapOperateTypeRecord[Index])
                                 {
                                     case MapOperateType.ChangeMode:
                                         if (curMapNode != null)
                                         {
-                                            curMapNode.IsHard = MapModeIsHard[Order];
+                                            bool isHard = curMapNode.IsHard;
+                                            curMapNode.IsHard = MapModeIsHard[Index];
+                                            MapModeIsHard[Index] = isHard;
                                         }
                                         break;
                                     case MapOperateType.ChangeName:
                                         if (curMapNode != null)
                                         {
-                                            curMapNode.Text = MapName[Order];
+                                            string text = curMapNode.Text;
+                                            curMapNode.Text = MapName[Index];
+                                            MapName[Index] = text;
                                         }
                                         break;
                                     case MapOperateType.ChangeOrder:
-                                        System.Collections.Generic.List<int> list1 = MapChangeOrderRecord[Order];
+                                        System.Collections.Generic.List<int> list1 = MapChangeOrderRecord[Index];
                                         ChangeOrder();
                                         break;
                                     case MapOperateType.ChangeParent:
                                         if (curMapNode != null)
                                         {
-                                            curMapNode.ParentId = MapParentID[Order];
+                                            int parentId = curMapNode.ParentId;
+                                            curMapNode.ParentId = MapParentID[Index];
+                                            MapParentID[Index] = parentId;
                                         }
 
                                         break;
@@ -514,14 +536,14 @@ namespace AvgMaker_Editor_WPF.Root
                 return;
             }
 
-            switch (OperateTypeRecord[Index - StartOrder])
+            switch (OperateTypeRecord[Index])
             {
                 case OperateType.Add:
-                    switch (ObjectTypeRecord[Index - StartOrder])
+                    switch (ObjectTypeRecord[Index])
                     {
                         case ObjectType.EventList:
-                            MELSAREL.AvgMaker.DataStructure.MapNode mapNode = GetMapNodeByMapID(InitialMapNode, MapSelectedID[Order]);
-                            System.Collections.Generic.List<int> list = EventListIndexes[Order];
+                            MELSAREL.AvgMaker.DataStructure.MapNode mapNode = GetMapNodeByMapID(InitialMapNode, MapSelectedID[Index]);
+                            System.Collections.Generic.List<int> list = EventListIndexes[Index];
                             for (int i = 0; i < list.Count; i++)
                             {
                                 // Undoing an add removes the inserted positions from the highest
@@ -531,13 +553,13 @@ namespace AvgMaker_Editor_WPF.Root
 
                             break;
                         case ObjectType.MapNode:
-                            GetMapNodeByMapID(InitialMapNode, SingleMap[Order].ParentId).ChildNodes.Remove(GetMapNodeByMapID(InitialMapNode, SingleMap[Order].Id));
+                            GetMapNodeByMapID(InitialMapNode, SingleMap[Index].ParentId).ChildNodes.Remove(GetMapNodeByMapID(InitialMapNode, SingleMap[Index].Id));
                             break;
                     }
 
                     break;
                 case OperateType.Del:
-                    switch (ObjectTypeRecord[Index - StartOrder])
+                    switch (ObjectTypeRecord[Index])
                     {
                         case ObjectType.EventList:
                             MELSAREL.AvgMaker.DataStructure.MapNode mapNode = GetMapNodeByMapID(InitialMapNode, MapSelectedID[Index]);
@@ -552,12 +574,12 @@ namespace AvgMaker_Editor_WPF.Root
 
                             break;
                         case ObjectType.MapNode:
-                            MELSAREL.AvgMaker.DataStructure.MapNode singleMapNode = SingleMap[Order];
-                            MELSAREL.AvgMaker.DataStructure.MapNode changeOrderMapNode = GetMapNodeByMapID(InitialMapNode, MapParentID[Order]);
+                            MELSAREL.AvgMaker.DataStructure.MapNode singleMapNode = SingleMap[Index];
+                            MELSAREL.AvgMaker.DataStructure.MapNode changeOrderMapNode = GetMapNodeByMapID(InitialMapNode, singleMapNode.ParentId);
                             if (changeOrderMapNode != null)
                             {
 
-                                changeOrderMapNode.ChildNodes.Insert(MapChangedOrder[Order], (MELSAREL.AvgMaker.DataStructure.MapNode)ProjectClass.DeepCopy(singleMapNode));
+                                changeOrderMapNode.ChildNodes.Insert(MapChangedOrder[Index], (MELSAREL.AvgMaker.DataStructure.MapNode)ProjectClass.DeepCopy(singleMapNode));
 
                             }
                             break;
@@ -565,9 +587,7 @@ namespace AvgMaker_Editor_WPF.Root
 
                     break;
                 case OperateType.Update:
-                    System.Collections.Generic.List<MELSAREL.AvgMaker.DataStructure.EventBase> eventList1 = EventList[Index - StartOrder];
-                    System.Collections.Generic.List<int> indexes = EventListIndexes[Index - StartOrder];
-                    int curID = MapSelectedID[Order];
+                    int curID = MapSelectedID[Index];
                     MELSAREL.AvgMaker.DataStructure.MapNode curMapNode = GetMapNodeByMapID(InitialMapNode, curID);
 
                     // When the recorded node is missing from the snapshot, the whole Update undo
@@ -577,30 +597,40 @@ namespace AvgMaker_Editor_WPF.Root
                         return;
                     }
 
-                    switch (ObjectTypeRecord[Index - StartOrder])
+                    switch (ObjectTypeRecord[Index])
                     {
                         case ObjectType.EventList:
+                            System.Collections.Generic.List<MELSAREL.AvgMaker.DataStructure.EventBase> eventList1 = EventList[Index];
+                            System.Collections.Generic.List<int> indexes = EventListIndexes[Index];
                             for (int i = 0; i < indexes.Count; i++)
                             {
+                                MELSAREL.AvgMaker.DataStructure.EventBase shown = curMapNode.BaseList[indexes[i]];
                                 curMapNode.BaseList[indexes[i]] = (MELSAREL.AvgMaker.DataStructure.EventBase)ProjectClass.DeepCopy(eventList1[i]);
+                                eventList1[i] = shown;
                             }
 
                             break;
                         case ObjectType.MapNode:
-                            switch (MapOperateTypeRecord[Index - StartOrder])
+                            switch (MapOperateTypeRecord[Index])
                             {
                                 case MapOperateType.ChangeMode:
-                                    curMapNode.IsHard = MapModeIsHard[Order];
+                                    bool isHard = curMapNode.IsHard;
+                                    curMapNode.IsHard = MapModeIsHard[Index];
+                                    MapModeIsHard[Index] = isHard;
                                     break;
                                 case MapOperateType.ChangeName:
-                                    curMapNode.Text = MapName[Order];
+                                    string text = curMapNode.Text;
+                                    curMapNode.Text = MapName[Index];
+                                    MapName[Index] = text;
                                     break;
                                 case MapOperateType.ChangeOrder:
-                                    System.Collections.Generic.List<int> list1 = MapChangeOrderRecord[Order];
+                                    System.Collections.Generic.List<int> list1 = MapChangeOrderRecord[Index];
                                     ChangeOrder();
                                     break;
                                 case MapOperateType.ChangeParent:
-                                    curMapNode.ParentId = MapParentID[Order];
+                                    int parentId = curMapNode.ParentId;
+                                    curMapNode.ParentId = MapParentID[Index];
+                                    MapParentID[Index] = parentId;
                                     break;
                             }
                             break;
@@ -630,13 +660,13 @@ namespace AvgMaker_Editor_WPF.Root
         }
 
         /// <summary>
-        /// Moves the cursor forward one step and then replays it. Index must stay at or below
-        /// Order.
+        /// Replays the step at the cursor and then moves the cursor forward one step, to where
+        /// it stood before that step was undone. Index must stay below Order.
         /// </summary>
         public static void Redo()
         {
-            Index++;
             ChangeData(true);
+            Index++;
         }
     }
 }
