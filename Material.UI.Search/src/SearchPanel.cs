@@ -79,18 +79,18 @@ namespace Material.UI.Search
                     return 0;
                 // Each call creates its own ExecEnter, so searches running at once do not share a
                 // handle.
-                ExecEnter _execEnter = ExecEnter.Create();
-                _execEnter.QueryFuncHandle.ToolVersion = GlobalInfo.Version;
+                ExecEnter execEnter = ExecEnter.Create();
+                execEnter.QueryFuncHandle.ToolVersion = GlobalInfo.Version;
                 // SysCache.CurrentSelectedType picks the backend. Type 1 uses the app URL and the
                 // goods count call, and any other value falls through to the store count call.
                 if (SysCache.CurrentSelectedType == 1)
                 {
-                    _execEnter.QueryFuncHandle.SearchGoodsCountUrlTemplate = GlobalInfo.AppBaseUrl + GlobalInfo.AppUrlInfo.SearchGoodsCount;
+                    execEnter.QueryFuncHandle.SearchGoodsCountUrlTemplate = GlobalInfo.AppBaseUrl + GlobalInfo.AppUrlInfo.SearchGoodsCount;
                     int errorCode = 0;
                     // This reads SearchText.Text from a thread-pool thread, because Task.Run
                     // leaves the UI thread, so the term is whatever the box holds when the task
                     // runs.
-                    int goodCount = _execEnter.QueryFuncHandle.SearchGoodsCount(SearchText.Text, category, type, GlobalInfo.CurrentUserInfo.UID, GlobalInfo.CurrentUserInfo.SessionID,Searchtype, out errorCode);
+                    int goodCount = execEnter.QueryFuncHandle.SearchGoodsCount(SearchText.Text, category, type, GlobalInfo.CurrentUserInfo.UID, GlobalInfo.CurrentUserInfo.SessionID,Searchtype, out errorCode);
                     // On this branch, error code 7 means the login session has expired. The other
                     // branch signals the same condition with -2.
                     if (errorCode == 7)
@@ -103,11 +103,11 @@ namespace Material.UI.Search
                 {
                     // The count branch sets the list URL template, not a count template, before
                     // calling the store count.
-                    _execEnter.QueryFuncHandle.SearchGoodsListUrlTemplate = GlobalInfo.BaseWebSiteUrl + GlobalInfo.AppUrlInfo.SearchGoodStoreList;
+                    execEnter.QueryFuncHandle.SearchGoodsListUrlTemplate = GlobalInfo.BaseWebSiteUrl + GlobalInfo.AppUrlInfo.SearchGoodStoreList;
                     int errorCode = 0;
                     // The page index is fixed at 1 and the page size at 12 here. The count is
                     // taken against the first page of the store search.
-                    int goodCount = _execEnter.QueryFuncHandle.SearchGoodSotreCount(SearchText.Text, Searchtype, 1, GlobalInfo.CurrentUserInfo.SessionID, 12, category.ID, out errorCode);
+                    int goodCount = execEnter.QueryFuncHandle.SearchGoodSotreCount(SearchText.Text, Searchtype, 1, GlobalInfo.CurrentUserInfo.SessionID, 12, category.ID, out errorCode);
                     if (errorCode == -2)
                     {
                         Utils.OnSessionInvalidNotify();
@@ -128,16 +128,16 @@ namespace Material.UI.Search
                     // check for null.
                     if (category == null)
                         return null;
-                    ExecEnter _execEnter = ExecEnter.Create();
-                    _execEnter.QueryFuncHandle.ToolVersion = GlobalInfo.Version;
+                    ExecEnter execEnter = ExecEnter.Create();
+                    execEnter.QueryFuncHandle.ToolVersion = GlobalInfo.Version;
                     // Here types 1 and 2 are tested separately. For any other type, neither
                     // request runs and goodsList stays as the empty list created above, so the
                     // result is an empty list.
                     if (SysCache.CurrentSelectedType == 1)
                     {
-                        _execEnter.QueryFuncHandle.SearchGoodsListUrlTemplate = GlobalInfo.AppBaseUrl + GlobalInfo.AppUrlInfo.SearchGoodsList;
+                        execEnter.QueryFuncHandle.SearchGoodsListUrlTemplate = GlobalInfo.AppBaseUrl + GlobalInfo.AppUrlInfo.SearchGoodsList;
                         int errorCode = 0;
-                        goodsList = _execEnter.QueryFuncHandle.SearchGoodsList(SearchText.Text, category, type, countOfOnePage, pageIndex, GlobalInfo.CurrentUserInfo.UID, GlobalInfo.CurrentUserInfo.SessionID,Searchtype, out errorCode);
+                        goodsList = execEnter.QueryFuncHandle.SearchGoodsList(SearchText.Text, category, type, countOfOnePage, pageIndex, GlobalInfo.CurrentUserInfo.UID, GlobalInfo.CurrentUserInfo.SessionID,Searchtype, out errorCode);
                         if (errorCode == 7)
                         {
                             Utils.OnSessionInvalidNotify();
@@ -145,9 +145,9 @@ namespace Material.UI.Search
                     }
                     if (SysCache.CurrentSelectedType == 2)
                     {
-                        _execEnter.QueryFuncHandle.SearchGoodsListUrlTemplate = GlobalInfo.BaseWebSiteUrl + GlobalInfo.AppUrlInfo.SearchGoodStoreList;
+                        execEnter.QueryFuncHandle.SearchGoodsListUrlTemplate = GlobalInfo.BaseWebSiteUrl + GlobalInfo.AppUrlInfo.SearchGoodStoreList;
                         int errorCode = 0;
-                        goodsList = _execEnter.QueryFuncHandle.SearchGoodSotreList(SearchText.Text, Searchtype, pageIndex, GlobalInfo.CurrentUserInfo.SessionID, countOfOnePage, category.ID, out errorCode);
+                        goodsList = execEnter.QueryFuncHandle.SearchGoodSotreList(SearchText.Text, Searchtype, pageIndex, GlobalInfo.CurrentUserInfo.SessionID, countOfOnePage, category.ID, out errorCode);
                         if (errorCode == -2)
                         {
                             Utils.OnSessionInvalidNotify();
