@@ -265,7 +265,6 @@ namespace AvgMaker_Editor_WPF.Root
                                 // the two.
                                 changedEvent.Add(oriEvents[changedEventIndex[i]]);
                                 clonedMapNode.BaseList[changedEventIndex[i]] = (MELSAREL.AvgMaker.DataStructure.EventBase)((curEvents[changedEventIndex[i]]).Clone());
-                                oriEvents[changedEventIndex[i]] = (MELSAREL.AvgMaker.DataStructure.EventBase)curEvents[changedEventIndex[i]].Clone();
                             }
 
                             EventList.Add(Order, changedEvent);
