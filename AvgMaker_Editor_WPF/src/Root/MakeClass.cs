@@ -328,7 +328,7 @@ namespace AvgMaker_Editor_WPF.Root
                             System.Collections.Generic.List<MELSAREL.AvgMaker.DataStructure.EventBase> addedEvent = new System.Collections.Generic.List<MELSAREL.AvgMaker.DataStructure.EventBase>();
                             for (int i = 0; i < changedEventIndex.Count; i++)
                             {
-                                addedEvent.Add(curEvents[changedEventIndex[i]]);
+                                addedEvent.Add((MELSAREL.AvgMaker.DataStructure.EventBase)curEvents[changedEventIndex[i]].Clone());
                                 clonedMapNode.BaseList.Insert(changedEventIndex[i], (MELSAREL.AvgMaker.DataStructure.EventBase)curEvents[changedEventIndex[i]].Clone());
                             }
 
